@@ -1,0 +1,1214 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class AchievementCheck
+{
+	private List<AchievementTableEntry> m_CurAchievementList = new List<AchievementTableEntry>();
+
+	private Dictionary<int, int> m_mapCurAchievementProgress = new Dictionary<int, int>();
+
+	public List<AchievementTableEntry> m_NewAchievementList = new List<AchievementTableEntry>();
+
+	public List<AchievementTableEntry> m_NewCompletedAchieventment = new List<AchievementTableEntry>();
+
+	private List<QuestTableEntry> m_CurCompletedQuestList = new List<QuestTableEntry>();
+
+	public List<QuestTableEntry> m_NewCompletedQuestList = new List<QuestTableEntry>();
+
+	public List<QuestRewardTableEntry> m_NewQuestRewardList = new List<QuestRewardTableEntry>();
+
+	public List<LevelTipTableEntry> m_NewLevelTipList = new List<LevelTipTableEntry>();
+
+	private static int m_iGameCenterAchievementIndex = 1047;
+
+	private static int iQuestResetTime = 4;
+
+	public int CompletedQuestSize
+	{
+		get
+		{
+			return m_CurCompletedQuestList.Count;
+		}
+	}
+
+	private bool IsLoginGameCenter()
+	{
+		return IGameCenter.IsLoggedInGameCenter;
+	}
+
+	/// <summary>
+	/// Deletes the saved progress for every table entry and empties the lists.
+	/// m_mapCurAchievementProgress is left as it is.
+	/// </summary>
+	public void ClearAllAchievement()
+	{
+		foreach (AchievementTableEntry value in CommonData.m_pAchievementTable.m_mapEntry.Values)
+		{
+			MPlayerPrefab.DeleteKey("Achievement" + value.m_iID);
+		}
+		m_CurAchievementList.Clear();
+		m_NewAchievementList.Clear();
+		m_NewCompletedAchieventment.Clear();
+	}
+
+	public void LoadAchievementFromPlayerPrefs()
+	{
+		LoadAchievementFromPlayerPrefs(m_CurAchievementList, m_mapCurAchievementProgress);
+	}
+
+	/// <summary>
+	/// A key of -1 means no progress is stored for that achievement, and 100 means completed. Only
+	/// completed entries go into the list, while every table entry, including -1 ones, goes into
+	/// the progress map, so _SetAchievementProgress only updates IDs loaded here.
+	/// </summary>
+	public static void LoadAchievementFromPlayerPrefs(List<AchievementTableEntry> list, Dictionary<int, int> progress)
+	{
+		list.Clear();
+		if (progress != null)
+		{
+			progress.Clear();
+		}
+		foreach (AchievementTableEntry value in CommonData.m_pAchievementTable.m_mapEntry.Values)
+		{
+			string key = "Achievement" + value.m_iID;
+			int @int = MPlayerPrefab.GetInt(key, -1);
+			if (progress != null)
+			{
+				progress.Add(value.m_iID, @int);
+			}
+			if (@int == 100)
+			{
+				list.Add(value);
+			}
+		}
+	}
+
+	public static void LoadUncompletedAchievementFromPlayerPrefs(List<AchievementTableEntry> list)
+	{
+		list.Clear();
+		foreach (AchievementTableEntry value in CommonData.m_pAchievementTable.m_mapEntry.Values)
+		{
+			int @int = MPlayerPrefab.GetInt("Achievement" + value.m_iID, -1);
+			if (@int != 100)
+			{
+				list.Add(value);
+			}
+		}
+	}
+
+	public static void UpdateAllAchievementToGameCenter()
+	{
+		foreach (AchievementTableEntry value in CommonData.m_pAchievementTable.m_mapEntry.Values)
+		{
+			int @int = MPlayerPrefab.GetInt("Achievement" + value.m_iID, -1);
+			// Only IDs up to m_iGameCenterAchievementIndex are reported to the game service;
+			// higher IDs stay local.
+			if (@int != -1 && value.m_iID <= m_iGameCenterAchievementIndex)
+			{
+				ServerInterface.ReportAchievementProgress(CommonData.GameCenterTitle + value.m_iID, @int);
+			}
+		}
+	}
+
+	public void UpdateAllUnfinishedAchievementToGameCenter()
+	{
+		if (!IsLoginGameCenter())
+		{
+			return;
+		}
+		foreach (AchievementTableEntry value in CommonData.m_pAchievementTable.m_mapEntry.Values)
+		{
+			int @int = MPlayerPrefab.GetInt("Achievement" + value.m_iID, -1);
+			// Reports partial progress only: skips unset (-1) and finished (100) entries.
+			if (@int != -1 && @int != 100 && value.m_iID <= 1047)
+			{
+				ServerInterface.ReportAchievementProgress(CommonData.GameCenterTitle + value.m_iID, @int);
+			}
+		}
+		int int2 = MPlayerPrefab.GetInt("Level_1_Onslaught", 0);
+	}
+
+	private bool _FindKeyInCurrentList(int key)
+	{
+		bool result = false;
+		foreach (AchievementTableEntry item in m_CurAchievementList)
+		{
+			if (item.m_iKey == key)
+			{
+				result = true;
+				break;
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Adds an achievement only once per m_iKey. It marks the entry 100 in prefs right away and
+	/// then rechecks the achievement-count achievements, which may call back here for those
+	/// entries.
+	/// </summary>
+	private void _AddEntry(AchievementTableEntry entry)
+	{
+		if (!_FindKeyInCurrentList(entry.m_iKey))
+		{
+			m_CurAchievementList.Add(entry);
+			m_NewAchievementList.Add(entry);
+			MPlayerPrefab.SetInt("Achievement" + entry.m_iID, 100);
+			// This recursion ends because each entry passes the key check only once.
+			CheckAchievementAmount(m_CurAchievementList.Count);
+			if (IsLoginGameCenter() && entry.m_iID <= 1047)
+			{
+				ServerInterface.ReportAchievementProgress(CommonData.GameCenterTitle + entry.m_iID, 100f);
+			}
+		}
+	}
+
+	public static void ReassignQuestIfNecessary()
+	{
+		DateTime now = DateTime.Now;
+		// With no saved reset time the default parses to DateTime.MinValue, so the first run
+		// always reassigns. The stored value is written with DateTime.Now.ToString(), so it has to
+		// be read under the same culture format.
+		DateTime dateTime = DateTime.Parse(MPlayerPrefab.GetString("Quest_LastResetTime", "1/1/0001"));
+		// Most recent reset boundary: today at iQuestResetTime o'clock, or yesterday's if that
+		// hour has not come yet. Example: at 02:00 on the 10th the boundary is 04:00 on the 9th.
+		DateTime dateTime2 = new DateTime(now.Year, now.Month, now.Day, iQuestResetTime, 0, 0);
+		if (dateTime2 > DateTime.Now)
+		{
+			dateTime2 = dateTime2.AddDays(-1.0);
+		}
+		// Reassign only when the last reset happened before the latest boundary, so quests change
+		// at most once per boundary.
+		if (dateTime2 > dateTime)
+		{
+			ReassignQuest(MPlayerPrefab.GetInt("PC_Lv", 1));
+		}
+	}
+
+	public static void ReassignQuest(CMainPlayer player)
+	{
+		ReassignQuest(player.LV);
+	}
+
+	public static void ReassignQuest(int iPlayerLevel)
+	{
+		// Always six daily quest slots; read back by the loops that run i = 1..6.
+		int num = 6;
+		// Does nothing until the tables are loaded and the quest table holds at least six entries.
+		if (!CommonData.ReadyToUse || CommonData.m_pQuestTable.m_iNum < num)
+		{
+			return;
+		}
+		// Clears yesterday's daily counters before new quest IDs are written.
+		ClearAllQuestPlayerPrefs();
+		List<QuestTableEntry> list = new List<QuestTableEntry>();
+		foreach (QuestTableEntry value2 in CommonData.m_pQuestTable.m_mapEntry.Values)
+		{
+			list.Add(value2);
+		}
+		List<int> list2 = new List<int>();
+		for (int i = 0; i < num; i++)
+		{
+			bool flag = false;
+			int num2 = 0;
+			int num3 = 0;
+			while (!flag)
+			{
+				flag = true;
+				// Random picks are used only while fewer than 75% of the table has been assigned
+				// this cycle; past that, a linear scan from index 0 finds the remaining unassigned
+				// quests, so the loop cannot spin on a mostly-used pool.
+				if ((float)MPlayerPrefab.GetInt("Quest_AssignedSize", 0) < 0.75f * (float)list.Count)
+				{
+					// UnityEngine.Random.value can return 1.0, which would make this index equal
+					// to list.Count.
+					num2 = (int)(UnityEngine.Random.value * (float)list.Count);
+				}
+				else
+				{
+					num2 = num3;
+					num3++;
+				}
+				// Assigned quests are marked in prefs, so a quest stays excluded across days until
+				// the whole pool has been used once.
+				if (MPlayerPrefab.GetInt("Quest_IsAssigned" + list[num2].m_iQuestID, 0) != 0)
+				{
+					flag = false;
+				}
+			}
+			MPlayerPrefab.SetInt("Quest_IsAssigned" + list[num2].m_iQuestID, 1);
+			MPlayerPrefab.SetInt("Quest_AssignedSize", MPlayerPrefab.GetInt("Quest_AssignedSize", 0) + 1);
+			list2.Add(num2);
+			// Once every quest in the table has been handed out, all marks and the counter reset,
+			// so the next pick starts a fresh cycle. Picks made earlier in this call may then be
+			// chosen again.
+			if (MPlayerPrefab.GetInt("Quest_AssignedSize") >= list.Count)
+			{
+				for (int j = 0; j < list.Count; j++)
+				{
+					MPlayerPrefab.SetInt("Quest_IsAssigned" + list[j].m_iQuestID, 0);
+				}
+				MPlayerPrefab.SetInt("Quest_AssignedSize", 0);
+			}
+		}
+		// Slot keys are 1-based (QuestID_1 .. QuestID_6), matching the loops that read them back.
+		for (int k = 0; k < list2.Count; k++)
+		{
+			MPlayerPrefab.SetInt("QuestID_" + (k + 1), list[list2[k]].m_iQuestID);
+		}
+		MPlayerPrefab.SetInt("Quest_PlayerLV", iPlayerLevel);
+		MPlayerPrefab.SetString("Quest_LastResetTime", DateTime.Now.ToString());
+	}
+
+	public static void ClearAllQuestPlayerPrefs()
+	{
+		MPlayerPrefab.DeleteKey("Daily_Sword_kill");
+		MPlayerPrefab.DeleteKey("Daily_Spear_kill");
+		MPlayerPrefab.DeleteKey("Daily_Lance_kill");
+		MPlayerPrefab.DeleteKey("Daily_Skill_kill");
+		MPlayerPrefab.DeleteKey("Daily_RushSkill_kill");
+		MPlayerPrefab.DeleteKey("Daily_Total_Kill");
+		MPlayerPrefab.DeleteKey("Daily_Combo");
+		MPlayerPrefab.DeleteKey("Daily_SwordCombo");
+		MPlayerPrefab.DeleteKey("Daily_SpearCombo");
+		MPlayerPrefab.DeleteKey("Daily_LanceCombo");
+		MPlayerPrefab.DeleteKey("Daily_Perfect_Count");
+		for (int i = 0; i < 100; i++)
+		{
+			int num = 10000 + i;
+			MPlayerPrefab.DeleteKey("Daily_Gold_" + i);
+			MPlayerPrefab.DeleteKey("Daily_Gold_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Sword_kill_" + i);
+			MPlayerPrefab.DeleteKey("Daily_Sword_kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Spear_kill_" + i);
+			MPlayerPrefab.DeleteKey("Daily_Spear_kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Lance_kill_" + i);
+			MPlayerPrefab.DeleteKey("Daily_Lance_kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Skill_kill_" + i);
+			MPlayerPrefab.DeleteKey("Daily_Skill_kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_RushSkill_kill_" + i);
+			MPlayerPrefab.DeleteKey("Daily_RushSkill_kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Total_Kill_" + i);
+			MPlayerPrefab.DeleteKey("Daily_Total_Kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Combo_" + i);
+			MPlayerPrefab.DeleteKey("Daily_Combo_" + num);
+			MPlayerPrefab.DeleteKey("Daily_SwordCombo_" + i);
+			MPlayerPrefab.DeleteKey("Daily_SwordCombo_" + num);
+			MPlayerPrefab.DeleteKey("Daily_SpearCombo_" + i);
+			MPlayerPrefab.DeleteKey("Daily_SpearCombo_" + num);
+			MPlayerPrefab.DeleteKey("Daily_LanceCombo_" + i);
+			MPlayerPrefab.DeleteKey("Daily_LanceCombo_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Perfect_Count_" + i);
+			MPlayerPrefab.DeleteKey("Daily_Perfect_Count_" + num);
+		}
+	}
+
+	public void LoadCompletedQuestFromPlayerPrefs()
+	{
+		LoadCompletedQuestFromPlayerPrefs(m_CurCompletedQuestList);
+	}
+
+	/// <summary>
+	/// Rebuilds the list from the six quest slots. A slot counts only if its stored percent is 100
+	/// or more and its ID still exists in the quest table.
+	/// </summary>
+	public static void LoadCompletedQuestFromPlayerPrefs(List<QuestTableEntry> list)
+	{
+		list.Clear();
+		for (int i = 1; i <= 6; i++)
+		{
+			int @int = MPlayerPrefab.GetInt("QuestID_" + i, -1);
+			if (@int >= 0)
+			{
+				int int2 = MPlayerPrefab.GetInt("Quest_" + @int, 0);
+				if (int2 >= 100)
+				{
+					QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(@int);
+					if (questTableEntry != null)
+					{
+						list.Add(questTableEntry);
+					}
+				}
+			}
+		}
+	}
+
+	private bool _FindQuestIDInCurrentList(int questID)
+	{
+		bool result = false;
+		foreach (QuestTableEntry item in m_CurCompletedQuestList)
+		{
+			if (item.m_iQuestID == questID)
+			{
+				result = true;
+				break;
+			}
+		}
+		return result;
+	}
+
+	/// <summary>
+	/// Each quest is rewarded once. The reward is looked up by both the player level and the quest
+	/// level; if none is found, it is only logged.
+	/// </summary>
+	private void _AddQuestEntry(int playerLV, QuestTableEntry entry)
+	{
+		if (!_FindQuestIDInCurrentList(entry.m_iQuestID))
+		{
+			m_CurCompletedQuestList.Add(entry);
+			m_NewCompletedQuestList.Add(entry);
+			QuestRewardTableEntry questRewardTableEntry = CommonData.m_pQuestRewardTable.FindEntryByLV(playerLV, entry.m_iQuestLV);
+			if (questRewardTableEntry != null)
+			{
+				m_NewQuestRewardList.Add(questRewardTableEntry);
+			}
+			else
+			{
+				Debug.Log("ERROR:Unknow quest reward_PCLV_" + playerLV + "_QuestLV_" + entry.m_iQuestLV);
+			}
+		}
+	}
+
+	/// <summary>
+	/// Progress only moves up: lower values, including the 0 sent by exact-match checks, are
+	/// ignored. Keys missing from the map (not loaded) are skipped. The value is clamped to 0..100
+	/// before the compare.
+	/// </summary>
+	private void _SetAchievementProgress(int key, int percent, int table_key)
+	{
+		if (m_mapCurAchievementProgress.ContainsKey(key))
+		{
+			percent = Mathf.Clamp(percent, 0, 100);
+			if (percent > m_mapCurAchievementProgress[key])
+			{
+				m_mapCurAchievementProgress[key] = percent;
+				// Marked newly completed only on the call that first raises the value to 100.
+				if (percent == 100 && CommonData.m_pAchievementTable.m_mapEntry.ContainsKey(table_key))
+				{
+					m_NewCompletedAchieventment.Add(CommonData.m_pAchievementTable.m_mapEntry[table_key]);
+				}
+			}
+		}
+	}
+
+	public void CheckPlayerWeaponAmount(int iWeaponType, int iAmount)
+	{
+		AchievementType iType = AchievementType.SkeanAmount;
+		switch (iWeaponType)
+		{
+		case 1:
+			iType = AchievementType.SkeanAmount;
+			break;
+		case 2:
+			iType = AchievementType.HammerAmount;
+			break;
+		case 3:
+			iType = AchievementType.BowAmount;
+			break;
+		case 4:
+			iType = AchievementType.SwordAmount;
+			break;
+		case 5:
+			iType = AchievementType.KnifeAmount;
+			break;
+		case 6:
+			iType = AchievementType.GunAmount;
+			break;
+		}
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(iType, list);
+		// Meeting the threshold unlocks the entry straight away; the percent update below still
+		// runs for every entry.
+		foreach (AchievementTableEntry item in list)
+		{
+			if (iAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			// Integer percent, clamped later. Example: 7 of 20 gives 35. An m_iArg1 of 0 would
+			// throw DivideByZeroException.
+			int percent = iAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerWeaponKillAmount(int iWeaponType, int iAmount)
+	{
+		AchievementType iType = AchievementType.SkeanKillAmount;
+		switch (iWeaponType)
+		{
+		case 1:
+			iType = AchievementType.SkeanKillAmount;
+			break;
+		case 2:
+			iType = AchievementType.HammerKillAmount;
+			break;
+		case 3:
+			iType = AchievementType.BowKillAmount;
+			break;
+		case 4:
+			iType = AchievementType.SwordKillAmount;
+			break;
+		case 5:
+			iType = AchievementType.KnifeKillAmount;
+			break;
+		case 6:
+			iType = AchievementType.GunKillAmount;
+			break;
+		}
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(iType, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (iAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = iAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerSuit(int suitID)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.Suit, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			// Exact-match achievements: 100 on a match, 0 otherwise. Because progress never
+			// decreases, the 0 does not undo earlier matches.
+			if (suitID == item.m_iArg1)
+			{
+				_SetAchievementProgress(item.m_iID, 100, item.m_iKey);
+				_AddEntry(item);
+			}
+			else
+			{
+				_SetAchievementProgress(item.m_iID, 0, item.m_iKey);
+			}
+		}
+	}
+
+	public void CheckPlayerBackSuit(int itemID)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.BackSuit, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (itemID == item.m_iArg1)
+			{
+				_SetAchievementProgress(item.m_iID, 100, item.m_iKey);
+				_AddEntry(item);
+			}
+			else
+			{
+				_SetAchievementProgress(item.m_iID, 0, item.m_iKey);
+			}
+		}
+	}
+
+	public void CheckPlayerSuitAmount(int suitAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.SuitAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (suitAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = suitAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckRobotSuitAmount(int suitAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.RobotSuitAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (suitAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = suitAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerRideAmount(int playerRideAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.RideAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerRideAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerRideAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerLevel(int playerLevel)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.PlayerLevel, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerLevel >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerLevel * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+		CheckLevelTip(playerLevel);
+	}
+
+	public void CheckPlayerPerfectClearLevelAmount(int playerPerfectClearLevelAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.PerfectClearLevelAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerPerfectClearLevelAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerPerfectClearLevelAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerLevelClear(int level)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.LevelClear, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (level == item.m_iArg1)
+			{
+				_SetAchievementProgress(item.m_iID, 100, item.m_iKey);
+				_AddEntry(item);
+			}
+			else
+			{
+				_SetAchievementProgress(item.m_iID, 0, item.m_iKey);
+			}
+		}
+	}
+
+	public void CheckPlayerClearWaveAmountOnecePlay(int playerClearWaveAmountOnecePlay)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.ClearWaveAmountOnecePlay, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerClearWaveAmountOnecePlay >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerClearWaveAmountOnecePlay * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerSceneClear(int level)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.SceneClear, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (level == item.m_iArg1)
+			{
+				_SetAchievementProgress(item.m_iID, 100, item.m_iKey);
+				_AddEntry(item);
+			}
+			else
+			{
+				_SetAchievementProgress(item.m_iID, 0, item.m_iKey);
+			}
+		}
+	}
+
+	public void CheckPlayerSilverAmount(int playerSilverAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.SilverAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerSilverAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerSilverAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerComboAmount(int playerComboAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.ComboAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerComboAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerComboAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerSuperComboKillAmount(int playerSuperComboKillAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.SuperComboKillAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerSuperComboKillAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerSuperComboKillAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerRiderKillAmount(int playerRiderKillAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.RiderKillAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerRiderKillAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerRiderKillAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerRideSkillKillAmount(int playerRideSkillKillAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.RideSkillKillAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerRideSkillKillAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerRideSkillKillAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerLowHPComboAmount(int playerLowHPComboAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.LowHPComboAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerLowHPComboAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerLowHPComboAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerHP(int playerHP)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.PlayerHP, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			// Unlike the count checks, this triggers when HP is at or below the threshold.
+			if (playerHP <= item.m_iArg1)
+			{
+				_SetAchievementProgress(item.m_iID, 100, item.m_iKey);
+				_AddEntry(item);
+			}
+			else
+			{
+				_SetAchievementProgress(item.m_iID, 0, item.m_iKey);
+			}
+		}
+	}
+
+	public void CheckPlayerKillNPCAmount(int playerKillNPCAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.KillNPCAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerKillNPCAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerKillNPCAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerRobotKillNPCAmount(int playerKillNPCAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.RobotKillNPCAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerKillNPCAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerKillNPCAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerKillTypeNPCAmount(int playerKillTypeNPCAmount, int npcType)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.KillTypeNPCAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			// Only entries for the given NPC type are evaluated.
+			if (item.m_iArg2 != npcType)
+			{
+				continue;
+			}
+			if (playerKillTypeNPCAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerKillTypeNPCAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerBrokenObjectAmount(int playerBrokenObjectAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.DestroySceneObjectAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerBrokenObjectAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerBrokenObjectAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerFriendPointAmount(int playerFriendPointAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.FriendPointAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerFriendPointAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerFriendPointAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerSendFriendship(int playerSendFriendship)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.SendFriendship, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerSendFriendship >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerSendFriendship * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerFriendAmount(int playerFriendAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.FriendAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerFriendAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerFriendAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerHireStrangerAmount(int playerStrangerAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.HireStrangerAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerStrangerAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerStrangerAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerColorAmount(int playerColorAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.ColorAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerColorAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerColorAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerDeadAmount(int playerDeadAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.DeadAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (playerDeadAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = playerDeadAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckTitleSuit(int suitID, int titleID)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.TitleSuit, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (suitID == item.m_iArg1 && titleID == item.m_iArg2)
+			{
+				_SetAchievementProgress(item.m_iID, 100, item.m_iKey);
+				_AddEntry(item);
+			}
+			else
+			{
+				_SetAchievementProgress(item.m_iID, 0, item.m_iKey);
+			}
+		}
+	}
+
+	public void CheckGoldGearAmount(int goldGearAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.GoldGearAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (goldGearAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = goldGearAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckSilverGearAmount(int silverGearAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.SilverGearAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (silverGearAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = silverGearAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckPlayerTitleSuitAmount(int suitAmount, int titleID)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.TitleSuitAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			// Unlocking needs a matching title, but percent is computed for every entry of this
+			// type regardless of title.
+			if (suitAmount >= item.m_iArg1 && titleID == item.m_iArg2)
+			{
+				_AddEntry(item);
+			}
+			int percent = suitAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckRobotTitleSuitAmount(int suitAmount, int titleID)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.RobotTitleSuitAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (suitAmount >= item.m_iArg1 && titleID == item.m_iArg2)
+			{
+				_AddEntry(item);
+			}
+			int percent = suitAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	public void CheckAchievementAmount(int achievementAmount)
+	{
+		List<AchievementTableEntry> list = new List<AchievementTableEntry>();
+		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.AchievementAmount, list);
+		foreach (AchievementTableEntry item in list)
+		{
+			if (achievementAmount >= item.m_iArg1)
+			{
+				_AddEntry(item);
+			}
+			int percent = achievementAmount * 100 / item.m_iArg1;
+			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
+		}
+	}
+
+	/// <summary>
+	/// Writes the in-memory percents back and flushes prefs. Completed entries written as 100 by
+	/// _AddEntry stay 100 because the map value only grows.
+	/// </summary>
+	public void SaveAchievementPercent()
+	{
+		foreach (KeyValuePair<int, int> item in m_mapCurAchievementProgress)
+		{
+			MPlayerPrefab.SetInt("Achievement" + item.Key, item.Value);
+		}
+		MPlayerPrefab.Save();
+	}
+
+	public void UpdateQuestKillMonster(int playerLV)
+	{
+		for (int i = 1; i <= 6; i++)
+		{
+			int @int = MPlayerPrefab.GetInt("QuestID_" + i, -1);
+			if (@int < 0)
+			{
+				continue;
+			}
+			float num = 0f;
+			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(@int);
+			if (questTableEntry == null || questTableEntry.m_MainLimit != QuestTableEntry.QuestMainLimit.KillNPCAmount)
+			{
+				continue;
+			}
+			int num2 = 0;
+			// Key suffix for the per-filter daily counters: values up to 100 are used as is,
+			// larger ones map into 10000 + (value % 100). Example: 205 becomes 10005.
+			// ClearAllQuestPlayerPrefs deletes both ranges for suffixes 0..99.
+			num2 = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			if (questTableEntry.m_AddLimit2 != 0)
+			{
+				if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Sword)
+				{
+					// AddLimit3 of 0 reads the unsuffixed daily counter; anything else reads the
+					// suffixed one. Progress is the counter divided by the quest target
+					// m_iAddLimit1.
+					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Sword_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Sword_kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+				}
+				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Spear)
+				{
+					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Spear_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Spear_kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+				}
+				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Lance)
+				{
+					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Lance_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Lance_kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+				}
+				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.RideSkill)
+				{
+					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_RushSkill_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_RushSkill_kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+				}
+				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.SuperCombo)
+				{
+					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Skill_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Skill_kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+				}
+			}
+			else if (questTableEntry.m_iAddLimit3 != 0)
+			{
+				num = (float)MPlayerPrefab.GetInt("Daily_Total_Kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1;
+			}
+			else
+			{
+				num = (float)MPlayerPrefab.GetInt("Daily_Total_Kill", 0) / (float)questTableEntry.m_iAddLimit1;
+			}
+			// A ratio of 1.0 or more completes the quest. _AddQuestEntry ignores quests already in
+			// the completed list.
+			if ((double)num >= 1.0)
+			{
+				_AddQuestEntry(playerLV, questTableEntry);
+			}
+			// Stored as a whole percent and not capped at 100. Example: 15 kills on a target of 10
+			// store 150. LoadCompletedQuestFromPlayerPrefs treats 100 or more as done.
+			MPlayerPrefab.SetInt("Quest_" + @int, (int)(num * 100f));
+		}
+	}
+
+	public void UpdateQuestCombo(int playerLV)
+	{
+		for (int i = 1; i <= 6; i++)
+		{
+			int @int = MPlayerPrefab.GetInt("QuestID_" + i, -1);
+			if (@int < 0)
+			{
+				continue;
+			}
+			float num = 0f;
+			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(@int);
+			if (questTableEntry == null || questTableEntry.m_MainLimit != QuestTableEntry.QuestMainLimit.ComboAmount)
+			{
+				continue;
+			}
+			int num2 = 0;
+			num2 = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			if (questTableEntry.m_AddLimit2 != 0)
+			{
+				if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Sword)
+				{
+					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_SwordCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_SwordCombo_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+				}
+				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Spear)
+				{
+					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_SpearCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_SpearCombo_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+				}
+				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Lance)
+				{
+					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_LanceCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_LanceCombo_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+				}
+			}
+			else if (questTableEntry.m_iAddLimit3 != 0)
+			{
+				num = (float)MPlayerPrefab.GetInt("Daily_Combo_" + num2, 0) / (float)questTableEntry.m_iAddLimit1;
+			}
+			else
+			{
+				num = (float)MPlayerPrefab.GetInt("Daily_Combo", 0) / (float)questTableEntry.m_iAddLimit1;
+			}
+			if ((double)num >= 1.0)
+			{
+				_AddQuestEntry(playerLV, questTableEntry);
+			}
+			MPlayerPrefab.SetInt("Quest_" + @int, (int)(num * 100f));
+		}
+	}
+
+	public void UpdateQuestPerfectClear(int playerLV)
+	{
+		for (int i = 1; i <= 6; i++)
+		{
+			int @int = MPlayerPrefab.GetInt("QuestID_" + i, -1);
+			if (@int < 0)
+			{
+				continue;
+			}
+			float num = 0f;
+			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(@int);
+			if (questTableEntry == null || questTableEntry.m_MainLimit != QuestTableEntry.QuestMainLimit.PerfectClearAmount)
+			{
+				continue;
+			}
+			int num2 = 0;
+			num2 = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			if (questTableEntry.m_iAddLimit3 != 0)
+			{
+				num = (float)MPlayerPrefab.GetInt("Daily_Perfect_Count_" + num2, 0) / (float)questTableEntry.m_iAddLimit1;
+			}
+			else
+			{
+				num = (float)MPlayerPrefab.GetInt("Daily_Perfect_Count", 0) / (float)questTableEntry.m_iAddLimit1;
+			}
+			if ((double)num >= 1.0)
+			{
+				_AddQuestEntry(playerLV, questTableEntry);
+			}
+			MPlayerPrefab.SetInt("Quest_" + @int, (int)(num * 100f));
+		}
+	}
+
+	public void UpdateQuestGold(int playerLV)
+	{
+		for (int i = 1; i <= 6; i++)
+		{
+			int @int = MPlayerPrefab.GetInt("QuestID_" + i, -1);
+			if (@int < 0)
+			{
+				continue;
+			}
+			float num = 0f;
+			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(@int);
+			if (questTableEntry == null || questTableEntry.m_MainLimit != QuestTableEntry.QuestMainLimit.Gold)
+			{
+				continue;
+			}
+			int num2 = 0;
+			num2 = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			// Gold quests always read the suffixed key, even when AddLimit3 is 0, which gives
+			// "Daily_Gold_0".
+			num = (float)MPlayerPrefab.GetInt("Daily_Gold_" + num2, 0) / (float)questTableEntry.m_iAddLimit1;
+			if ((double)num >= 1.0)
+			{
+				_AddQuestEntry(playerLV, questTableEntry);
+			}
+			MPlayerPrefab.SetInt("Quest_" + @int, (int)(num * 100f));
+		}
+	}
+
+	/// <summary>
+	/// Selects the tip table by language code, with the default table for any other language.
+	/// </summary>
+	private LevelTipTable _GetCurLevelTipTable()
+	{
+		string curLanguage = MutiLanguage.GetCurLanguage();
+		if (curLanguage == "TW")
+		{
+			return CommonData.m_pLevelTipTableTW;
+		}
+		if (curLanguage == "CN")
+		{
+			return CommonData.m_pLevelTipTableCN;
+		}
+		return CommonData.m_pLevelTipTable;
+	}
+
+	/// <summary>
+	/// Appends tips without clearing, so m_NewLevelTipList builds up until the caller empties it.
+	/// </summary>
+	public void CheckLevelTip(int playerLevel)
+	{
+		List<LevelTipTableEntry> list = new List<LevelTipTableEntry>();
+		_GetCurLevelTipTable().FindEntryByPlayerLevel(playerLevel, list);
+		foreach (LevelTipTableEntry item in list)
+		{
+			m_NewLevelTipList.Add(item);
+		}
+	}
+}

@@ -1,0 +1,25 @@
+using UnityEngine;
+using Signin;
+
+class IGameCenterAndroid : IGameCenter {
+
+    public IGameCenterAndroid()
+    {
+    }
+
+    public override void Init()
+    {
+    }
+    
+    public override void ExecuteCheckVersion()
+    {
+    }
+
+	public override void InviteFriends()
+	{
+	}
+	
+	public override void AuthenticateLocalPlayerWithFriends() 
+	{	
+	}
+}
