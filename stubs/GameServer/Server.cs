@@ -1,0 +1,360 @@
+// Stand-in for the game's web service and its account portal (a game's server is not rebuilt).
+// A small HTTP server on 127.0.0.1 that keeps accounts, characters, friends and backups in memory
+// and answers the calls of CAccount, CWebAPI and VersionCheck in the shapes they parse:
+// the portal answers {"valid":..,"msgId":..}, the web service answers JSON whose "DataSet" is a list
+// of result sets, each a list whose first row holds the column names (see DBResultSet).
+// It makes no payment, serves no table bundle and refuses every promo code.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.Json;
+
+namespace GameServer
+{
+	public class Server
+	{
+		public const int DefaultPort = 8090;
+		static readonly string[] ContactColumns = { "CharacterID", "CharacterName", "Attributes", "tLogin", "tHired" };
+
+		class Character
+		{
+			public string Account, Password, ID, Name, Attributes = "{}", Backup;
+			public long tLogin;
+			public int FriendHired, StrangerHired;
+			public HashSet<string> LoginDays = new HashSet<string>(), Friends = new HashSet<string>(), Invitees = new HashSet<string>(), ReceivedRewards = new HashSet<string>();
+			public Dictionary<string, long> HiredAt = new Dictionary<string, long>();
+		}
+
+		readonly HttpListener m_listener = new HttpListener();
+		readonly object m_lock = new object();
+		readonly Dictionary<string, Character> m_accounts = new Dictionary<string, Character>();
+		readonly Dictionary<string, Character> m_codes = new Dictionary<string, Character>();
+		readonly Dictionary<string, Character> m_sessions = new Dictionary<string, Character>();
+		int m_iNextID = 1000;
+
+		public int Port { get; private set; }
+		public string ClientVersion = "1.0.0";
+		public string Announcement = "Welcome back!";
+
+		public Server(int port)
+		{
+			Port = port;
+			m_listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		}
+
+		public void Start()
+		{
+			m_listener.Start();
+			m_listener.BeginGetContext(_OnContext, null);
+		}
+
+		public void Stop()
+		{
+			m_listener.Close();
+		}
+
+		public static void Main(string[] args)
+		{
+			var server = new Server(args.Length > 0 ? int.Parse(args[0]) : DefaultPort);
+			server.Start();
+			Console.WriteLine("Game server stand-in on http://127.0.0.1:" + server.Port + "/ (Enter or end of input stops it)");
+			if (Console.In.ReadLine() == null)
+			{
+				System.Threading.Thread.Sleep(System.Threading.Timeout.Infinite);
+			}
+			server.Stop();
+		}
+
+		void _OnContext(IAsyncResult ar)
+		{
+			HttpListenerContext ctx;
+			try
+			{
+				ctx = m_listener.EndGetContext(ar);
+				m_listener.BeginGetContext(_OnContext, null);
+			}
+			catch (Exception) { return; }
+
+			string body;
+			using (var sr = new StreamReader(ctx.Request.InputStream, Encoding.UTF8))
+			{
+				body = sr.ReadToEnd();
+			}
+			var form = ParseForm(body);
+			foreach (var pair in ParseForm(ctx.Request.Url.Query.TrimStart('?')))
+			{
+				form[pair.Key] = pair.Value;
+			}
+			var sid = ctx.Request.Cookies["sid"];
+			string answer;
+			lock (m_lock)
+			{
+				answer = Handle(ctx.Request.Url.AbsolutePath.TrimStart('/'), form, sid != null ? sid.Value : null, ctx.Response);
+			}
+			var bytes = Encoding.UTF8.GetBytes(answer);
+			ctx.Response.StatusCode = answer == null ? 404 : 200;
+			ctx.Response.ContentType = "application/json; charset=utf-8";
+			ctx.Response.ContentLength64 = answer == null ? 0 : bytes.Length;
+			if (answer != null)
+			{
+				ctx.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			}
+			ctx.Response.Close();
+		}
+
+		public static Dictionary<string, string> ParseForm(string body)
+		{
+			var form = new Dictionary<string, string>();
+			foreach (var part in body.Split('&'))
+			{
+				if (part.Length == 0) { continue; }
+				int eq = part.IndexOf('=');
+				string key = eq < 0 ? part : part.Substring(0, eq);
+				string value = eq < 0 ? string.Empty : part.Substring(eq + 1);
+				form[WebUtility.UrlDecode(key)] = WebUtility.UrlDecode(value);
+			}
+			return form;
+		}
+
+		string Handle(string path, Dictionary<string, string> form, string sid, HttpListenerResponse resp)
+		{
+			string value;
+			switch (path)
+			{
+				case "login_ajaxcode.html":
+				{
+					Character c;
+					string acct = form.TryGetValue("username", out value) ? value : string.Empty;
+					if (!m_accounts.TryGetValue(acct, out c) || c.Password != (form.TryGetValue("password", out value) ? value : null))
+					{
+						return Json(new Dictionary<string, object> { { "valid", false }, { "msgId", 1 } });
+					}
+					string code = Guid.NewGuid().ToString("N");
+					m_codes[code] = c;
+					return Json(new Dictionary<string, object> { { "valid", true }, { "code", code } });
+				}
+				case "register_ajax.html":
+					return Json(Register(form));
+				case "api/NotLoginPwdChange":
+					return Json(ChangePassword(form));
+				case "version.txt":
+					return ClientVersion;
+			}
+			if (!path.EndsWith(".php"))
+			{
+				return null;
+			}
+
+			string[] args = form.TryGetValue("Params", out value) ? (JsonSerializer.Deserialize<string[]>(value) ?? new string[0]) : new string[0];
+			Character me = null;
+			if (path == "Login.php")
+			{
+				if (args.Length == 0 || !m_codes.TryGetValue(args[0], out me))
+				{
+					return Json(new Dictionary<string, object> { { "result", false } });
+				}
+				m_codes.Remove(args[0]);
+				string newSid = Guid.NewGuid().ToString("N");
+				m_sessions[newSid] = me;
+				resp.Headers.Add("Set-Cookie", "sid=" + newSid + "; path=/");
+				me.tLogin = Now();
+				me.LoginDays.Add(DateTime.UtcNow.ToString("yyyy-MM-dd"));
+				return Json(new Dictionary<string, object> { { "result", true }, { "characterID", me.ID }, { "characterName", me.Name } });
+			}
+			if (sid == null || !m_sessions.TryGetValue(sid, out me))
+			{
+				return Json(new Dictionary<string, object> { { "AuthFail", true } });
+			}
+			switch (path)
+			{
+				case "Logout.php":
+					m_sessions.Remove(sid);
+					return Result();
+				case "UpdatePlayerData.php":
+					if (args.Length > 0) { me.Attributes = args[0]; }
+					return Result();
+				case "LoginReward.php":
+					return LoginReward(me, args);
+				case "Contact.php":
+					return Contact(me, args);
+				case "BackupSaveData.php":
+					me.Backup = args.Length > 0 ? args[0] : string.Empty;
+					return Result(Set(new[] { "CharacterID", "KeyList", "SavedAt" }, new object[] { me.ID, me.Backup, DateTime.UtcNow.ToString("u") }));
+				case "BackupLoadData.php":
+					return me.Backup == null ? Result(Set(new[] { "CharacterID", "KeyList", "SavedAt" }))
+						: Result(Set(new[] { "CharacterID", "KeyList", "SavedAt" }, new object[] { me.ID, me.Backup, string.Empty }));
+				case "Announcement.php":
+					return Result(Set(new[] { "version", "announcement" }, new object[] { 1, Announcement }));
+				case "LoadNewsData.php":
+					return Result(Set(new[] { "message" }, new object[] { Announcement }));
+				case "LoadNewsData_20130222.php":
+					return Result(Set(new[] { "message", "url", "json" }, new object[] { Announcement, string.Empty, string.Empty }));
+				case "LoadShopData.php":
+					return Result(Set(new[] { "store_id", "money_type", "money", "state", "enable" }));
+				case "RedeemPromoCode.php":
+					return Result(Set(new[] { "action", "type", "value" }));
+				case "QUASANIAIapLog_Record.php":
+					return Result();
+			}
+			if (path.StartsWith("Patch_"))
+			{
+				return Result(Set(new[] { "version", "url" }));
+			}
+			return null;
+		}
+
+		Dictionary<string, object> Register(Dictionary<string, string> form)
+		{
+			string acct, nick, pw, pw2;
+			form.TryGetValue("username", out acct);
+			form.TryGetValue("nickname", out nick);
+			form.TryGetValue("password", out pw);
+			form.TryGetValue("comfirmPassword", out pw2);
+			int msgId = 0;
+			if (string.IsNullOrEmpty(pw2)) { msgId = 35002; }
+			else if (pw != pw2) { msgId = 35003; }
+			else if (m_accounts.ContainsKey(acct)) { msgId = 40003; }
+			else if (m_accounts.Values.Any(c => c.Name == nick)) { msgId = 40002; }
+			if (msgId != 0)
+			{
+				return new Dictionary<string, object> { { "valid", false }, { "msgId", msgId } };
+			}
+			m_accounts[acct] = new Character { Account = acct, Password = pw, Name = nick, ID = (++m_iNextID).ToString() };
+			return new Dictionary<string, object> { { "valid", true }, { "msgId", 0 } };
+		}
+
+		Dictionary<string, object> ChangePassword(Dictionary<string, string> form)
+		{
+			string acct, pw, newPw, newPw2;
+			form.TryGetValue("username", out acct);
+			form.TryGetValue("password", out pw);
+			form.TryGetValue("new_password", out newPw);
+			form.TryGetValue("new_password_again", out newPw2);
+			Character c;
+			int msgId = 0;
+			if (acct == null || !m_accounts.TryGetValue(acct, out c) || c.Password != pw) { msgId = 1; }
+			else if (string.IsNullOrEmpty(newPw) || newPw != newPw2) { msgId = 23; }
+			else { c.Password = newPw; }
+			return new Dictionary<string, object> { { "valid", msgId == 0 }, { "msgId", msgId } };
+		}
+
+		string LoginReward(Character me, string[] args)
+		{
+			if (args.Length > 0 && args[0] == "GetLoginDays")
+			{
+				return Result(Set(new[] { "LoginDays", "iDay" }, new object[] { me.LoginDays.Count, 0 }));
+			}
+			if (args.Length > 1 && args[0] == "ReceiveLoginReward")
+			{
+				int day;
+				bool ok = int.TryParse(args[1], out day) && me.ReceivedRewards.Add(args[1]);
+				return Result(Set(new[] { "Result", "inReceive" }, new object[] { ok ? 2 : 1, day }));
+			}
+			return Result();
+		}
+
+		string Contact(Character me, string[] args)
+		{
+			string cmd = args.Length > 0 ? args[0] : string.Empty;
+			string arg = args.Length > 1 ? args[1] : string.Empty;
+			Character other = m_accounts.Values.FirstOrDefault(c => c.ID == arg);
+			switch (cmd)
+			{
+				case "GetContactList":
+					return Result(Contacts(me.Friends), Contacts(me.Invitees),
+						Contacts(m_accounts.Values.Where(c => c.Invitees.Contains(me.ID)).Select(c => c.ID)));
+				case "InviteFriend":
+					if (other == null || other == me || me.Friends.Contains(other.ID)) { return Result(Contacts(new string[0])); }
+					me.Invitees.Add(other.ID);
+					return Result(Contacts(new[] { other.ID }));
+				case "ReplyFriendInvitation":
+				{
+					if (other == null || !other.Invitees.Remove(me.ID)) { return Result(Set(new[] { "result" }, new object[] { "fail" })); }
+					if (args.Length > 2 && args[2] == "1")
+					{
+						me.Friends.Add(other.ID);
+						other.Friends.Add(me.ID);
+						return Result(Set(new[] { "result" }, new object[] { "ok" }), Contacts(new[] { other.ID }));
+					}
+					return Result(Set(new[] { "result" }, new object[] { "ok" }));
+				}
+				case "RemoveContact":
+				{
+					other = m_accounts.Values.FirstOrDefault(c => c.ID == (args.Length > 2 ? args[2] : null));
+					bool removed = false;
+					if (other != null)
+					{
+						switch (arg)
+						{
+							case "1": removed = me.Friends.Remove(other.ID); other.Friends.Remove(me.ID); break;
+							case "2": removed = me.Invitees.Remove(other.ID); break;
+							case "3": removed = other.Invitees.Remove(me.ID); break;
+						}
+					}
+					return Result(Set(new[] { "result" }, new object[] { removed ? "ok" : "fail" }));
+				}
+				case "SearchFriendByName":
+					return Result(Contacts(m_accounts.Values.Where(c => c != me && c.Name.IndexOf(arg, StringComparison.OrdinalIgnoreCase) >= 0).Select(c => c.ID)));
+				case "SearchFriendByID":
+					return Result(Contacts(other != null && other != me ? new[] { other.ID } : new string[0]));
+				case "SearchFriendBySystem":
+					return Result(Contacts(m_accounts.Values.Where(c => c != me && !me.Friends.Contains(c.ID)).Take(10).Select(c => c.ID)));
+				case "GetHelperList":
+					return Result(Contacts(me.Friends, me),
+						Contacts(m_accounts.Values.Where(c => c != me && !me.Friends.Contains(c.ID)).Take(10).Select(c => c.ID), me));
+				case "HireFriend":
+				case "UpdateHiredCount":
+					if (other != null)
+					{
+						me.HiredAt[other.ID] = Now();
+						if (other.Friends.Contains(me.ID)) { other.FriendHired++; } else { other.StrangerHired++; }
+					}
+					return Result(Set(new[] { "result" }, new object[] { other != null ? "ok" : "fail" }));
+				case "GetAndResetHiredCount":
+				{
+					string answer = Result(Set(new[] { "friend_count", "stranger_count" }, new object[] { me.FriendHired, me.StrangerHired }));
+					me.FriendHired = me.StrangerHired = 0;
+					return answer;
+				}
+			}
+			return Result();
+		}
+
+		List<object> Contacts(IEnumerable<string> ids, Character hirer = null)
+		{
+			var rows = new List<object[]>();
+			foreach (var id in ids)
+			{
+				var c = m_accounts.Values.First(a => a.ID == id);
+				long hired;
+				rows.Add(new object[] { c.ID, c.Name, c.Attributes, c.tLogin, hirer != null && hirer.HiredAt.TryGetValue(c.ID, out hired) ? hired : 0L });
+			}
+			return Set(ContactColumns, rows.ToArray());
+		}
+
+		static List<object> Set(string[] columns, params object[][] rows)
+		{
+			var set = new List<object> { columns };
+			set.AddRange(rows);
+			return set;
+		}
+
+		static string Result(params List<object>[] sets)
+		{
+			return Json(new Dictionary<string, object> { { "DataSet", sets } });
+		}
+
+		static string Json(object o)
+		{
+			return JsonSerializer.Serialize(o);
+		}
+
+		static long Now()
+		{
+			return DateTimeOffset.UtcNow.ToUnixTimeSeconds();
+		}
+	}
+}
