@@ -144,7 +144,7 @@ class CCharAnimationDisplayer : AnimationHandler
 	#region CMainPlayer接口
 	/// <summary>
 	/// Picks the weapon type for this model. The robot model reads the robot weapon slot and falls
-	/// back to 1001. The human model reads the human weapon slot and falls back to LANCE. With no
+	/// back to 1001. The human model reads the human weapon slot and falls back to skean (1). With no
 	/// attached PC, 1001 is used.
 	/// </summary>
 	public void UpdateDisplayPC()
@@ -156,7 +156,7 @@ class CCharAnimationDisplayer : AnimationHandler
 		{
 			if (m_AttachedPC.DisplayRobotModel == this.gameObject)
 			{
-				int item_id = m_AttachedPC.m_iEquipID[CCharacterModel.PART_ID_WEAPON];
+				int item_id = m_AttachedPC.m_iEquipID[(int)EQUIP.eRobotWeaponA];
 				if ( CommonData.m_pItemTable.m_mapEntry.ContainsKey(item_id) )
 				{
 					ItemTableEntry entry = CommonData.m_pItemTable.m_mapEntry[item_id];
@@ -169,7 +169,7 @@ class CCharAnimationDisplayer : AnimationHandler
 			}
 			else
 			{
-				int item_id = m_AttachedPC.m_iEquipID[CCharacterModel.PART_ID_HUMAN_WEAPON];
+				int item_id = m_AttachedPC.m_iEquipID[(int)EQUIP.eHumanWeaponA];
 				if (CommonData.m_pItemTable.m_mapEntry.ContainsKey(item_id))
 				{
 					ItemTableEntry entry = CommonData.m_pItemTable.m_mapEntry[item_id];
@@ -177,7 +177,7 @@ class CCharAnimationDisplayer : AnimationHandler
 				}
 				else
 				{
-					type = CRobotHumanWeaponType.LANCE;
+					type = (int)PlayerWeaponType.skean;
 				}
 
 			}
@@ -355,23 +355,23 @@ class CCharAnimationDisplayer : AnimationHandler
 		{
 			switch (iPartID)
 			{
-			case CRobotHumanWeaponType.LANCE:
+			case (int)PlayerWeaponType.skean:
 				motion_trail.m_refStartPoint = new Vector3(0.11f, 0.18f, +0.01f);
 				motion_trail.m_refEndPoint = new Vector3(0.16f, 0.27f, +0.23f);
 				break;
-			case CRobotHumanWeaponType.SWORD:
+			case (int)PlayerWeaponType.hammer:
 				motion_trail.m_refStartPoint = new Vector3(0.10f, 0.17f, -0.01f);
 				motion_trail.m_refEndPoint = new Vector3(0.13f, 0.24f, +0.17f);
 				break;
-			case CRobotWeaponType.BOTH_HAND_SWORD:
+			case (int)PlayerWeaponType.sword:
 				motion_trail.m_refStartPoint = new Vector3(0.31f, 0.38f, +0.05f);
 				motion_trail.m_refEndPoint = new Vector3(0.31f, 0.38f, +0.56f);
 				break;
-			case CRobotWeaponType.SYTHE_RIGHT:
+			case (int)PlayerWeaponType.knife:
 				motion_trail.m_refStartPoint = new Vector3(0.30f, 0.38f, -0.04f);
 				motion_trail.m_refEndPoint = new Vector3(0.30f, 0.38f, -0.24f);
 				break;
-			case CRobotWeaponType.SYTHE_LEFT:
+			case (int)PlayerWeaponType.knife2:
 				motion_trail.m_refStartPoint = new Vector3(-0.29f, 0.38f, -0.04f);
 				motion_trail.m_refEndPoint = new Vector3(-0.29f, 0.38f, -0.24f);
 				break;
@@ -455,19 +455,19 @@ class CCharAnimationDisplayer : AnimationHandler
     }
     public void BindDragSFX(string weapon_sfx, string drag_sfx, string skill_drag_sfx, int iPartID)
     {
-		// Shield and the centre scythe get no trail.
-		if (iPartID == CRobotHumanWeaponType.SHIELD || iPartID == CRobotWeaponType.SYTHE_CENTER)
+		// Bow and gun get no trail.
+		if (iPartID == (int)PlayerWeaponType.bow || iPartID == (int)PlayerWeaponType.gun)
 		{
 			return;
 		}
 
         BindDragSFX("trail_dummy", weapon_sfx, drag_sfx, skill_drag_sfx, iPartID);
 
-        // The right scythe also binds a second trail on the "trail_dummy2" tag, using left-scythe
+        // The knife also binds a second trail on the "trail_dummy2" tag, using knife2
         // trail points.
-        if (iPartID == CRobotWeaponType.SYTHE_RIGHT)
+        if (iPartID == (int)PlayerWeaponType.knife)
         {
-            BindDragSFX("trail_dummy2", weapon_sfx, drag_sfx, skill_drag_sfx, CRobotWeaponType.SYTHE_LEFT);
+            BindDragSFX("trail_dummy2", weapon_sfx, drag_sfx, skill_drag_sfx, (int)PlayerWeaponType.knife2);
         }
     }
 

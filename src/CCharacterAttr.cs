@@ -3,7 +3,7 @@ using UnityEngine;
 public class CCharacterAttr : MonoBehaviour
 {
     /// <summary>
-    /// Must match the length of m_AttrString and the range of ATTR_INDEX.
+    /// Must match the length of m_AttrString and the range of CHAR_ATTR.
     /// </summary>
     private const int ATTR_MAX = 35;
 
@@ -93,7 +93,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public bool IsPC
     {
-        get { return Attr[(int)ATTR_INDEX.CharType] == (int)CHAR_TYPE.PC; }
+        get { return Attr[(int)CHAR_ATTR.eCharType] == (int)CHAR_TYPE.ePC; }
     }
 
     /// <summary>
@@ -101,7 +101,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public bool IsFriend
     {
-        get { return Attr[(int)ATTR_INDEX.CharType] == (int)CHAR_TYPE.FRIEND; }
+        get { return Attr[(int)CHAR_ATTR.eCharType] == (int)CHAR_TYPE.eFriend; }
     }
 
     /// <summary>
@@ -109,7 +109,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public bool IsMonster
     {
-        get { return Attr[(int)ATTR_INDEX.CharType] == (int)CHAR_TYPE.MONSTER; }
+        get { return Attr[(int)CHAR_ATTR.eCharType] == (int)CHAR_TYPE.eMonster; }
     }
 
     /// <summary>
@@ -117,7 +117,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public bool IsSceneObj
     {
-        get { return Attr[(int)ATTR_INDEX.CharType] == (int)CHAR_TYPE.OBJ; }
+        get { return Attr[(int)CHAR_ATTR.eCharType] == (int)CHAR_TYPE.eSceneObj; }
     }
 
     /// <summary>
@@ -125,7 +125,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public int HP
     {
-        get { return Attr[(int)ATTR_INDEX.HP]; }
+        get { return Attr[(int)CHAR_ATTR.eHP]; }
     }
 
     /// <summary>
@@ -133,7 +133,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public int MaxHP
     {
-        get { return Attr[(int)ATTR_INDEX.MaxHP]; }
+        get { return Attr[(int)CHAR_ATTR.eMaxHP]; }
     }
 
     /// <summary>
@@ -141,7 +141,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public int Atk
     {
-        get { return Attr[(int)ATTR_INDEX.Atk]; }
+        get { return Attr[(int)CHAR_ATTR.eAtk]; }
     }
 
     /// <summary>
@@ -150,7 +150,7 @@ public class CCharacterAttr : MonoBehaviour
     public float AtkRate
     {
         // Stored in units of 1/10000, so 2500 gives 0.25.
-        get { return Attr[(int)ATTR_INDEX.AtkRate] * 0.0001f; }
+        get { return Attr[(int)CHAR_ATTR.eAtkRate] * 0.0001f; }
     }
 
     /// <summary>
@@ -158,7 +158,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public float Def
     {
-        get { return Attr[(int)ATTR_INDEX.Def] * 0.0001f; }
+        get { return Attr[(int)CHAR_ATTR.eDef] * 0.0001f; }
     }
 
     /// <summary>
@@ -166,7 +166,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public int Penetrate
     {
-        get { return Attr[(int)ATTR_INDEX.Penetrate]; }
+        get { return Attr[(int)CHAR_ATTR.ePenetrate]; }
     }
 
     /// <summary>
@@ -174,7 +174,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public float PenetrateRate
     {
-        get { return Attr[(int)ATTR_INDEX.PenetrateRate] * 0.0001f; }
+        get { return Attr[(int)CHAR_ATTR.ePenetrateRate] * 0.0001f; }
     }
 
     /// <summary>
@@ -182,7 +182,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public int Armor
     {
-        get { return Attr[(int)ATTR_INDEX.Armor]; }
+        get { return Attr[(int)CHAR_ATTR.eArmor]; }
     }
 
     /// <summary>
@@ -192,7 +192,7 @@ public class CCharacterAttr : MonoBehaviour
     {
         // Read as a bonus over 1.0, so 0 gives 1.0 and 2000 gives 1.2. AttackSpeed works the same
         // way.
-        get { return Attr[(int)ATTR_INDEX.MoveSpeed] * 0.0001f + 1.0f; }
+        get { return Attr[(int)CHAR_ATTR.eMoveSpeed] * 0.0001f + 1.0f; }
     }
 
     /// <summary>
@@ -200,7 +200,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public float AttackSpeed
     {
-        get { return Attr[(int)ATTR_INDEX.AttackSpd] * 0.0001f + 1.0f; }
+        get { return Attr[(int)CHAR_ATTR.eAttackSpeed] * 0.0001f + 1.0f; }
     }
 
     /// <summary>
@@ -208,14 +208,14 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public int MonsterID
     {
-        get { return Attr[(int)ATTR_INDEX.NPCID]; }
+        get { return Attr[(int)CHAR_ATTR.eNPCID]; }
     }
     /// <summary>
     /// 怪物體型
     /// </summary>
     public float MonsterSizeScale
     {
-        get { return Attr[(int)ATTR_INDEX.NPCSizeScale] * 0.0001f; }
+        get { return Attr[(int)CHAR_ATTR.eNPCSizeScale] * 0.0001f; }
     }
 
     /// <summary>
@@ -223,7 +223,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public float MonsterMoveScale
     {
-        get { return Attr[(int)ATTR_INDEX.NPCMoveScale] * 0.0001f; }
+        get { return Attr[(int)CHAR_ATTR.eNPCMoveScale] * 0.0001f; }
     }
 
     /// <summary>
@@ -231,6 +231,6 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public float MonsterAttackRangeScale
     {
-        get { return Attr[(int)ATTR_INDEX.NPCAttackRange] * 0.0001f; }
+        get { return Attr[(int)CHAR_ATTR.eNPCAttackRangeScale] * 0.0001f; }
     }
 }

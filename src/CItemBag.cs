@@ -57,7 +57,7 @@ public class CItemBag
     {
         if (m_mapItems.ContainsKey(item_id) == true)   //update count
         {
-            if (m_mapItems[item_id].m_iItemType != (int)ITEM_TYPE.PARTS)
+            if (m_mapItems[item_id].m_iItemType != (int)ItemType.eItem)
             {
                 return false; //you can add one if not parts
             }
@@ -223,8 +223,8 @@ public class CItemBag
         int count = 0;
         foreach (ItemSets it in m_mapItems.Values)
         {
-            if (it.m_iItemType == (int)ITEM_TYPE.WEAPON ||
-                it.m_iItemType == (int)ITEM_TYPE.SUPPORT_ITEM)
+            if (it.m_iItemType == (int)ItemType.eHumanWeapon ||
+                it.m_iItemType == (int)ItemType.eRobotWeapon)
             {
                 if (CommonData.GetPlayerWeaponType(it.m_iItemPart) == weapon_type)
                 {
@@ -249,7 +249,7 @@ public class CItemBag
         foreach (ItemSets it in m_mapItems.Values)
         {
             if (it.m_iItemSet == set_id &&
-                it.m_iItemType == (int)ITEM_TYPE.HUMAN)
+                it.m_iItemType == (int)ItemType.eHumanEquip)
             {
                 // Part 3 passes this range check but would index past the three-slot array.
                 if (it.m_iItemPart >= 0 &&
@@ -286,7 +286,7 @@ public class CItemBag
         {
             if (it.m_iItemSet == set_id &&
                 it.m_iItemID % 10 == title_id &&
-                it.m_iItemType == (int)ITEM_TYPE.HUMAN)
+                it.m_iItemType == (int)ItemType.eHumanEquip)
             {
                 if (it.m_iItemPart >= 0 &&
                     it.m_iItemPart <= 3)
@@ -320,7 +320,7 @@ public class CItemBag
         foreach (ItemSets it in m_mapItems.Values)
         {
             if (it.m_iItemSet == set_id &&
-                it.m_iItemType == (int)ITEM_TYPE.ROBOT)
+                it.m_iItemType == (int)ItemType.eRobotEquip)
             {
                 // Part 13 passes this range check but maps to slot 5, beyond the five-slot array.
                 if (it.m_iItemPart >= 8 &&
@@ -356,7 +356,7 @@ public class CItemBag
         {
             if (it.m_iItemSet == set_id &&
                 it.m_iItemID % 10 == title_id &&
-                it.m_iItemType == (int)ITEM_TYPE.ROBOT)
+                it.m_iItemType == (int)ItemType.eRobotEquip)
             {
                 if (it.m_iItemPart >= 8 &&
                     it.m_iItemPart <= 13)

@@ -103,7 +103,7 @@ public class ItemTableEntry : GUtTableEntry
     /// </summary>
     public string GetIcon(int iSex)
     {
-        if (m_iType == (int)ITEM_TYPE.HUMAN)
+        if (m_iType == (int)ItemType.eHumanEquip)
         {
             if (iSex == 1)
             {
@@ -170,9 +170,9 @@ public class CItemTable : GUtTableLoader
     {
         if (m_mapEntry.ContainsKey(iItemID) == true)
         {
-            if (m_mapEntry[iItemID].m_iType == (int)ITEM_TYPE.PARTS)    // present
+            if (m_mapEntry[iItemID].m_iType == (int)ItemType.eItem)    // present
             {
-                if (m_mapEntry[iItemID].m_iPartID == (int)PARTS_TYPE.PRESENT_BOX)   //box
+                if (m_mapEntry[iItemID].m_iPartID == (int)ItemUseType.ePresent)   //box
                 {
                     return m_mapEntry[iItemID].m_iSkillAID;  // drop id is here
                 }

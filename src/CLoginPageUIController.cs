@@ -401,10 +401,10 @@ public class CLoginPageUIController : NGUIControlBase
         // gives caption 13008.
         string _str_uid = MPlayerPrefab.GetStringUnique("CurrentPlayer", string.Empty);
         string _str_name = MPlayerPrefab.GetStringUnique("CurrentPlayerName", string.Empty);
-        int _iLevel = MPlayerPrefab.GetInt("PC_" + CCharacterAttr.m_AttrString[(int)CCharacterAttr.eKey.level], 0);
-        int _iSliver = MPlayerPrefab.GetInt("PC_" + CCharacterAttr.m_AttrString[(int)CCharacterAttr.eKey.sliver], 0);
-        int _iHonor = MPlayerPrefab.GetInt("PC_" + CCharacterAttr.m_AttrString[(int)CCharacterAttr.eKey.pt2], 0);        
-        int _iDiamond = MPlayerPrefab.GetInt("PC_" + CCharacterAttr.m_AttrString[(int)CCharacterAttr.eKey.pt3], 0);      
+        int _iLevel = MPlayerPrefab.GetInt("PC_" + CCharacterAttr.m_AttrString[(int)CHAR_ATTR.eLv], 0);
+        int _iSliver = MPlayerPrefab.GetInt("PC_" + CCharacterAttr.m_AttrString[(int)CHAR_ATTR.eSilver], 0);
+        int _iHonor = MPlayerPrefab.GetInt("PC_" + CCharacterAttr.m_AttrString[(int)CHAR_ATTR.eFriend], 0);        
+        int _iDiamond = MPlayerPrefab.GetInt("PC_" + CCharacterAttr.m_AttrString[(int)CHAR_ATTR.eMoney], 0);      
         // If no backup has been made, caption 13005 is shown in place of a time.
         string _strBackupDate = MPlayerPrefab.GetString("BackupTime", CommonData.UIContent(13005));
 

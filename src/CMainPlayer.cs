@@ -104,7 +104,7 @@ public class CMainPlayer : CPlayer {
                     m_iEquipItem[i] = MPlayerPrefab.GetInt(key);
                 }
 
-                for (int i = 0; i != (int)ECharacterAttr.Attr_End; i++) {
+                for (int i = 0; i != (int)CHAR_ATTR.eAttrEnd; i++) {
                     string key = "PC_" + CCharacterAttr.m_AttrString[i];
                     m_Attr[i] = MPlayerPrefab.GetInt(key);
                 }
@@ -129,7 +129,7 @@ public class CMainPlayer : CPlayer {
 
         if (iTestModeType == 0 && MPlayerPrefab.HasKey("PC_Name")) {
             m_iSex = MPlayerPrefab.GetInt("PC_Gender", 0);
-            for (int i = 0; i != (int)ECharacterAttr.Attr_End; i++) { //don't load the ECharacterAttr.Attr_End
+            for (int i = 0; i != (int)CHAR_ATTR.eAttrEnd; i++) { //don't load the CHAR_ATTR.eAttrEnd
                 string key = "PC_" + CCharacterAttr.m_AttrString[i];
                 m_Attr[i] = MPlayerPrefab.GetInt(key);
             }
@@ -177,7 +177,7 @@ public class CMainPlayer : CPlayer {
         // anything else.
         MPlayerPrefab.SetString("PC_Name", "Player");
 
-        for (int i = 0; i != (int)ECharacterAttr.Attr_End; i++) { //don't save the ECharacterAttr.Attr_End
+        for (int i = 0; i != (int)CHAR_ATTR.eAttrEnd; i++) { //don't save the CHAR_ATTR.eAttrEnd
             string key = "PC_" + CCharacterAttr.m_AttrString[i];
             MPlayerPrefab.SetInt(key, m_Attr[i]);
         }
@@ -206,9 +206,9 @@ public class CMainPlayer : CPlayer {
     /// does not call Save, so the data is written to disk only when some later save flushes it.
     /// </summary>
     public void SaveExpMoneyData() {
-        string key = "PC_" + CCharacterAttr.m_AttrString[(int)ECharacterAttr.Attr_level];
-        MPlayerPrefab.SetInt(key, m_Attr[(int)ECharacterAttr.Attr_level]);
-        for (int i = (int)ECharacterAttr.Attr_silver; i != (int)ECharacterAttr.Attr_FriendPoint + 1; i++) {
+        string key = "PC_" + CCharacterAttr.m_AttrString[(int)CHAR_ATTR.eLv];
+        MPlayerPrefab.SetInt(key, m_Attr[(int)CHAR_ATTR.eLv]);
+        for (int i = (int)CHAR_ATTR.eSilver; i != (int)CHAR_ATTR.eFriend + 1; i++) {
             key = "PC_" + CCharacterAttr.m_AttrString[i];
             MPlayerPrefab.SetInt(key, m_Attr[i]);
         }
@@ -484,13 +484,13 @@ public class CMainPlayer : CPlayer {
         return m_pItemBag.GetBestHealthItem();
     }
     public int GetEquipHealthItem() {
-        return m_iEquipItem[(int)ESKillCardType.Hp];
+        return m_iEquipItem[(int)ItemUseType.eHealth];
     }
     public int GetEquipChangeGaugeItem() {
-        return m_iEquipItem[(int)ESKillCardType.ChangeGauge];
+        return m_iEquipItem[(int)ItemUseType.eChangeGauge];
     }
     public int GetEquipSkillGaugeItem() {
-        return m_iEquipItem[(int)ESKillCardType.SkillGauge];
+        return m_iEquipItem[(int)ItemUseType.eSkillGauge];
     }
 
     public bool IsEquippedItem(int item_id) {
@@ -516,9 +516,9 @@ public class CMainPlayer : CPlayer {
         } else if (pItem.m_iType == 2 || pItem.m_iType == 4) {//human or robot
             _LoadPart(pItem.m_iPartID, pItem.m_iID);
 
-            if (m_iMode == (int)EPlayerMode.Human) {
+            if (m_iMode == (int)PlayerMode.eHuman) {
                 _CombineHumanCharacterModel();
-            } else if (m_iMode == (int)EPlayerMode.Robot) {
+            } else if (m_iMode == (int)PlayerMode.eRobot) {
                 _CombineRobotCharacterModel();
             }
         }
@@ -671,21 +671,21 @@ public class CMainPlayer : CPlayer {
         }
 
         ItemTableEntry item = CommonData.m_pItemTable.m_mapEntry[itemID];
-        if (item.m_iType != (int)EItemType.SpecialMoney) {
+        if (item.m_iType != (int)ItemType.eBank) {
             return;
         }
 
         if (item.m_iPartID == 1) {
-            m_Attr[(int)ECharacterAttr.Attr_silver] += amount;
+            m_Attr[(int)CHAR_ATTR.eSilver] += amount;
             m_AchievementCheck.CheckPlayerSilverAmount(Silver);
         } else if (item.m_iPartID == 2) {
-            m_Attr[(int)ECharacterAttr.Attr_gold] += amount;
+            m_Attr[(int)CHAR_ATTR.eGold] += amount;
             // Gold is passed to the silver achievement check.
             m_AchievementCheck.CheckPlayerSilverAmount(Gold);
         } else if (item.m_iPartID == 3) {
-            m_Attr[(int)ECharacterAttr.Attr_Money] += amount;
+            m_Attr[(int)CHAR_ATTR.eMoney] += amount;
         } else if (item.m_iPartID == 4) {
-            m_Attr[(int)ECharacterAttr.Attr_FriendPoint] += amount;
+            m_Attr[(int)CHAR_ATTR.eFriend] += amount;
             m_AchievementCheck.CheckPlayerFriendPointAmount(FriendPoint);
         }
     }
@@ -848,30 +848,30 @@ public class CMainPlayer : CPlayer {
 
     // attr
     public int Silver {
-        get { return m_Attr[(int)ECharacterAttr.Attr_silver]; }
+        get { return m_Attr[(int)CHAR_ATTR.eSilver]; }
     }
     public int Gold {
-        get { return m_Attr[(int)ECharacterAttr.Attr_gold]; }
+        get { return m_Attr[(int)CHAR_ATTR.eGold]; }
     }
     public int Money {
-        get { return m_Attr[(int)ECharacterAttr.Attr_Money]; }
+        get { return m_Attr[(int)CHAR_ATTR.eMoney]; }
     }
     public int FriendPoint {
-        get { return m_Attr[(int)ECharacterAttr.Attr_FriendPoint]; }
+        get { return m_Attr[(int)CHAR_ATTR.eFriend]; }
     }
 
     public void AddGameMoney(int silver) {
-        m_Attr[(int)ECharacterAttr.Attr_silver] += silver;
+        m_Attr[(int)CHAR_ATTR.eSilver] += silver;
         m_AchievementCheck.CheckPlayerSilverAmount(Silver);
     }
 
     public void AddFriendPoint(int fp) {
-        m_Attr[(int)ECharacterAttr.Attr_FriendPoint] += fp;
+        m_Attr[(int)CHAR_ATTR.eFriend] += fp;
         m_AchievementCheck.CheckPlayerFriendPointAmount(FriendPoint);
     }
 
     public void AddDiamond(int diamond) {
-        m_Attr[(int)ECharacterAttr.Attr_Money] += diamond;
+        m_Attr[(int)CHAR_ATTR.eMoney] += diamond;
     }
 
     /// <summary>
@@ -879,72 +879,72 @@ public class CMainPlayer : CPlayer {
     /// points), or 6 on success. Nothing is deducted unless every currency is sufficient.
     /// </summary>
     public int ExpendAll(int costSilver, int costGold, int costMoney, int costFriend) {
-        if (costSilver > m_Attr[(int)ECharacterAttr.Attr_silver]) {
+        if (costSilver > m_Attr[(int)CHAR_ATTR.eSilver]) {
             return 1;
         }
 
-        if (costGold > m_Attr[(int)ECharacterAttr.Attr_gold]) {
+        if (costGold > m_Attr[(int)CHAR_ATTR.eGold]) {
             return 2;
         }
 
-        if (costMoney > m_Attr[(int)ECharacterAttr.Attr_Money]) {
+        if (costMoney > m_Attr[(int)CHAR_ATTR.eMoney]) {
             return 3;
         }
 
-        if (costFriend > m_Attr[(int)ECharacterAttr.Attr_FriendPoint]) {
+        if (costFriend > m_Attr[(int)CHAR_ATTR.eFriend]) {
             return 4;
         }
 
-        m_Attr[(int)ECharacterAttr.Attr_silver] -= costSilver;
-        m_Attr[(int)ECharacterAttr.Attr_gold] -= costGold;
-        m_Attr[(int)ECharacterAttr.Attr_Money] -= costMoney;
-        m_Attr[(int)ECharacterAttr.Attr_FriendPoint] -= costFriend;
+        m_Attr[(int)CHAR_ATTR.eSilver] -= costSilver;
+        m_Attr[(int)CHAR_ATTR.eGold] -= costGold;
+        m_Attr[(int)CHAR_ATTR.eMoney] -= costMoney;
+        m_Attr[(int)CHAR_ATTR.eFriend] -= costFriend;
         return 6;
     }
 
     public bool ExpendSilver(int cost) {
-        if (cost > m_Attr[(int)ECharacterAttr.Attr_silver]) {
+        if (cost > m_Attr[(int)CHAR_ATTR.eSilver]) {
             return false;
         }
 
-        m_Attr[(int)ECharacterAttr.Attr_silver] -= cost;
+        m_Attr[(int)CHAR_ATTR.eSilver] -= cost;
         return true;
     }
 
     public bool ExpendGold(int cost) {
-        if (cost > m_Attr[(int)ECharacterAttr.Attr_gold]) {
+        if (cost > m_Attr[(int)CHAR_ATTR.eGold]) {
             return false;
         }
 
-        m_Attr[(int)ECharacterAttr.Attr_gold] -= cost;
+        m_Attr[(int)CHAR_ATTR.eGold] -= cost;
         return true;
     }
 
     public bool ExpendMoney(int cost) {
-        if (cost > m_Attr[(int)ECharacterAttr.Attr_Money]) {
+        if (cost > m_Attr[(int)CHAR_ATTR.eMoney]) {
             return false;
         }
 
-        m_Attr[(int)ECharacterAttr.Attr_Money] -= cost;
+        m_Attr[(int)CHAR_ATTR.eMoney] -= cost;
         return true;
     }
 
     public bool ExpendFrinedPoint(int cost) {
-        if (cost > m_Attr[(int)ECharacterAttr.Attr_FriendPoint]) {
+        if (cost > m_Attr[(int)CHAR_ATTR.eFriend]) {
             return false;
         }
 
-        m_Attr[(int)ECharacterAttr.Attr_FriendPoint] -= cost;
+        m_Attr[(int)CHAR_ATTR.eFriend] -= cost;
         return true;
     }
 
     //combat status
     public override void AddHP(int values) {
-        int hp = m_Attr[(int)ECharacterAttr.Attr_hp] + values;
+        int hp = m_Attr[(int)CHAR_ATTR.eHP] + values;
         // HP never drops below 1 here, even for large negative values, so this path cannot bring
         // the player to 0 HP.
         hp = Mathf.Clamp(hp, 1, MaxHP);
-        m_Attr[(int)ECharacterAttr.Attr_hp] = hp;
+        m_Attr[(int)CHAR_ATTR.eHP] = hp;
         m_AchievementCheck.CheckPlayerHP(hp);
     }
 
@@ -976,9 +976,9 @@ public class CMainPlayer : CPlayer {
         while (m_lExp >= iLvUpExp) {
             m_lExp -= iLvUpExp;
 
-            ++m_Attr[(int)ECharacterAttr.Attr_level];
+            ++m_Attr[(int)CHAR_ATTR.eLv];
             // Each level-up refills HP to the new maximum, which is read after the level rises.
-            m_Attr[(int)ECharacterAttr.Attr_hp] = MaxHP;
+            m_Attr[(int)CHAR_ATTR.eHP] = MaxHP;
             bLvUp = true;
             if(bLvUp)
                 m_AchievementCheck.CheckPlayerLevel(LV);

@@ -98,7 +98,7 @@ public class CMainPlayerDisplayer : CMainPlayer
         // equipped items are then read from keys with a PC_ prefix.
         if (MPlayerPrefab.HasKey("PC_Name"))
         {
-            for (int idx = (int)CCharacterAttr.Level; idx != (int)CCharacterAttr.MaxEnd; idx++)
+            for (int idx = (int)CHAR_ATTR.eLv; idx != (int)CHAR_ATTR.eAttrEnd; idx++)
             {
                 string key = "PC_" + CCharacterAttr.m_AttrString[idx];
                 m_Attr[idx] = MPlayerPrefab.GetInt(key);
@@ -127,28 +127,28 @@ public class CMainPlayerDisplayer : CMainPlayer
             // set, and "TestPCType" may override the stats: 1 gives very high stats at level 80,
             // and 2 gives robot strength only at level 1.
             CheckEquipID();
-            m_iCurrentHumanWeapon = m_iEquipID[CCharacterModel.PART_ID_HUMAN_WEAPON];
-            m_iCurrentRobotWeapon = m_iEquipID[CCharacterModel.PART_ID_WEAPON];
+            m_iCurrentHumanWeapon = m_iEquipID[(int)EQUIP.eHumanWeaponA];
+            m_iCurrentRobotWeapon = m_iEquipID[(int)EQUIP.eRobotWeaponA];
 
-            m_Attr[CCharacterAttr.Level] = 1;
-            m_Attr[CCharacterAttr.EXP] = 0;
+            m_Attr[(int)CHAR_ATTR.eLv] = 1;
+            m_Attr[(int)CHAR_ATTR.eExp] = 0;
 
             int test_type = MPlayerPrefab.GetInt("TestPCType", 0);
             if (test_type == 1)
             {
-                m_Attr[CCharacterAttr.HumanSTR] = 100000000;
-                m_Attr[CCharacterAttr.HumanRES] = 100000000;
-                m_Attr[CCharacterAttr.RobotSTR] = 100000000;
-                m_Attr[CCharacterAttr.RobotRES] = 100000000;
-                m_Attr[CCharacterAttr.Level] = 80;
+                m_Attr[(int)CHAR_ATTR.eSilver] = 100000000;
+                m_Attr[(int)CHAR_ATTR.eGold] = 100000000;
+                m_Attr[(int)CHAR_ATTR.eMoney] = 100000000;
+                m_Attr[(int)CHAR_ATTR.eFriend] = 100000000;
+                m_Attr[(int)CHAR_ATTR.eLv] = 80;
             }
             else if (test_type == 2)
             {
-                m_Attr[CCharacterAttr.HumanSTR] = 0;
-                m_Attr[CCharacterAttr.HumanRES] = 0;
-                m_Attr[CCharacterAttr.RobotSTR] = 100000;
-                m_Attr[CCharacterAttr.RobotRES] = 0;
-                m_Attr[CCharacterAttr.Level] = 1;
+                m_Attr[(int)CHAR_ATTR.eSilver] = 0;
+                m_Attr[(int)CHAR_ATTR.eGold] = 0;
+                m_Attr[(int)CHAR_ATTR.eMoney] = 100000;
+                m_Attr[(int)CHAR_ATTR.eFriend] = 0;
+                m_Attr[(int)CHAR_ATTR.eLv] = 1;
             }
         }
 
@@ -163,23 +163,23 @@ public class CMainPlayerDisplayer : CMainPlayer
         {
             // Parts from PART_ID_HEAD up to index 7 belong to the human, and parts from 8 up to
             // PART_ID_CNT belong to the robot.
-            for (int iLP = CCharacterModel.PART_ID_HEAD; iLP != 8; iLP++)
+            for (int iLP = (int)EQUIP.eHumanHead; iLP != 8; iLP++)
             {
                 _LoadPart(iLP, m_iEquipID[iLP]);
             }
 
-            m_iCurrentHumanWeapon = m_iEquipID[CCharacterModel.PART_ID_HUMAN_WEAPON];
+            m_iCurrentHumanWeapon = m_iEquipID[(int)EQUIP.eHumanWeaponA];
             _CombineHumanCharacterModel();
             _BindDragSFX(m_iCurrentHumanWeapon);
         }
         else if (IsRobotMode)
         {
-            for (int iLP = 8; iLP != CCharacterModel.PART_ID_CNT; iLP++)
+            for (int iLP = 8; iLP != (int)EQUIP.eCount; iLP++)
             {
                 _LoadPart(iLP, m_iEquipID[iLP]);
             }
 
-            m_iCurrentRobotWeapon = m_iEquipID[CCharacterModel.PART_ID_WEAPON];
+            m_iCurrentRobotWeapon = m_iEquipID[(int)EQUIP.eRobotWeaponA];
             _CombineRobotCharacterModel();
             _BindDragSFX(m_iCurrentRobotWeapon);
             LoadPartColor();
@@ -192,13 +192,13 @@ public class CMainPlayerDisplayer : CMainPlayer
 
     public void DisplayReLoadAvatorBoth()
     {
-        for (int iLP = CCharacterModel.PART_ID_HEAD; iLP != CCharacterModel.PART_ID_CNT; iLP++)
+        for (int iLP = (int)EQUIP.eHumanHead; iLP != (int)EQUIP.eCount; iLP++)
         {
             _LoadPart( iLP, m_iEquipID[iLP] );
         }
 
-        m_iCurrentHumanWeapon = m_iEquipID[CCharacterModel.PART_ID_HUMAN_WEAPON];
-        m_iCurrentRobotWeapon = m_iEquipID[CCharacterModel.PART_ID_WEAPON];
+        m_iCurrentHumanWeapon = m_iEquipID[(int)EQUIP.eHumanWeaponA];
+        m_iCurrentRobotWeapon = m_iEquipID[(int)EQUIP.eRobotWeaponA];
 
 		// Each model is activated while it is combined and bound, and then its earlier active
 		// state is restored, so the model that is hidden stays hidden.

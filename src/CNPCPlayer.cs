@@ -64,11 +64,11 @@ public class CNPCPlayer : CPlayer
             m_fDelayChangeTime -= Time.deltaTime;
             if (m_fDelayChangeTime <= 0)
             {
-                if (m_iChangeMode == (int)MODE.HUMAN)
+                if (m_iChangeMode == (int)PlayerMode.eHuman)
                 {
                     SwitchHumanMode();
                 }
-                else if (m_iChangeMode == (int)MODE.ROBOT)
+                else if (m_iChangeMode == (int)PlayerMode.eRobot)
                 {
                     SwitchRobotMode();
 
@@ -107,11 +107,7 @@ public class CNPCPlayer : CPlayer
 
             SEX = MPlayerPrefab.GetInt("Friend_Sex");
 
-            m_Attr[(int)CAttr.eATTR_LV] = MPlayerPrefab.GetInt("Friend_Level", 1);
-            m_Attr[(int)CAttr.eATTR_BIPEDAL] = 1;
-            m_Attr[(int)CAttr.eATTR_FLAMMABLE_ER] = 10000;
-            m_Attr[(int)CAttr.eATTR_ELECTRIC_ER] = 10000;
-            m_Attr[(int)CAttr.eATTR_POISON_ER] = 10000;
+            m_Attr[(int)CHAR_ATTR.eLv] = MPlayerPrefab.GetInt("Friend_Level", 1);
 
             // Each missing gear key falls back to the same slot in misc entry 11001. The mapping
             // is Params[1] human weapon, 2–4 human head/body/leg, 5 robot weapon, 6 head, 7 body,
@@ -169,11 +165,7 @@ public class CNPCPlayer : CPlayer
         m_fXpBonus = 0f;
         m_fRidingBonus = 0f;
 
-        m_Attr[(int)CAttr.eATTR_LV] = 1;
-        m_Attr[(int)CAttr.eATTR_BIPEDAL] = 1;
-        m_Attr[(int)CAttr.eATTR_FLAMMABLE_ER] = 10000;
-        m_Attr[(int)CAttr.eATTR_ELECTRIC_ER] = 10000;
-        m_Attr[(int)CAttr.eATTR_POISON_ER] = 10000;
+        m_Attr[(int)CHAR_ATTR.eLv] = 1;
 
         CMiscEntry pMisc = CommonData.m_pMiscTable.m_mapEntry[11001];
         m_iEquipID[(int)EQUIP.eHumanHead] = pMisc.m_Params[2];
@@ -189,6 +181,15 @@ public class CNPCPlayer : CPlayer
         m_iEquipID[(int)EQUIP.eRobotBack] = pMisc.m_Params[10];
         m_iEquipID[(int)EQUIP.eRobotWeaponStart] = pMisc.m_Params[5];
         m_iCurrentRobotWeapon = m_iEquipID[(int)EQUIP.eRobotWeaponStart];
+    }
+
+    /// <summary>
+    /// IDs of the companion's rows in the AI table (CommonData.m_pAITable).
+    /// </summary>
+    public enum AI_LABEL
+    {
+        NPCDEFAULT = 1,
+        NPCDEFAULT_ROBOT = 2,
     }
 
     public void InitAI()

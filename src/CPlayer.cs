@@ -63,7 +63,7 @@ public class CPlayer : MonoBehaviour
 
     SPart[] m_vParts = new SPart[CommonData.PLAYER_PART_COUNT];
     public int SEX { get { return m_iSex; } set { m_iSex = value; } }
-    public int[] m_Attr = new int[(int)E_PLAYER_ATTR.CPLAYER_ATTR_NUM];
+    public int[] m_Attr = new int[(int)CHAR_ATTR.eAttrEnd];
 
     public int[] m_iEquipID = new int[CommonData.PLAYER_PART_COUNT];
 
@@ -521,15 +521,15 @@ public class CPlayer : MonoBehaviour
         if (CommonData.m_pItemTable.m_mapEntry.ContainsKey(iItemID))
         {
             ItemTableEntry pItemEntry = CommonData.m_pItemTable.m_mapEntry[iItemID];
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP] += pItemEntry.m_iMaxHP;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ATK] += pItemEntry.m_iAtk;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_DEF] += pItemEntry.m_iDef;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_PENETRATE] += pItemEntry.m_iPenetrate;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ARMOR] += pItemEntry.m_iArmor;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MOVE_SPEED] += pItemEntry.m_iMoveSpeed;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ATK_SPEED] += pItemEntry.m_iAtkSpeed;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_CHARGE] += pItemEntry.m_iChangeCharge;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_SKILL_CHARGE] += pItemEntry.m_iSkillCharge;
+            m_Attr[(int)CHAR_ATTR.eMaxHP] += pItemEntry.m_iMaxHP;
+            m_Attr[(int)CHAR_ATTR.eAtk] += pItemEntry.m_iAtk;
+            m_Attr[(int)CHAR_ATTR.eDef] += pItemEntry.m_iDef;
+            m_Attr[(int)CHAR_ATTR.ePenetrate] += pItemEntry.m_iPenetrate;
+            m_Attr[(int)CHAR_ATTR.eArmor] += pItemEntry.m_iArmor;
+            m_Attr[(int)CHAR_ATTR.eMoveSpeed] += pItemEntry.m_iMoveSpeed;
+            m_Attr[(int)CHAR_ATTR.eAttackSpeed] += pItemEntry.m_iAtkSpeed;
+            m_Attr[(int)CHAR_ATTR.eChangeCharge] += pItemEntry.m_iChangeCharge;
+            m_Attr[(int)CHAR_ATTR.eSkillCharge] += pItemEntry.m_iSkillCharge;
         }
     }
     private void _AddHumanItemAttr(int iItemID)
@@ -537,7 +537,7 @@ public class CPlayer : MonoBehaviour
         if (CommonData.m_pItemTable.m_mapEntry.ContainsKey(iItemID))
         {
             ItemTableEntry pItemEntry = CommonData.m_pItemTable.m_mapEntry[iItemID];
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP] += pItemEntry.m_iMaxHP;
+            m_Attr[(int)CHAR_ATTR.eMaxHP] += pItemEntry.m_iMaxHP;
         }
     }
     private int _GetItemHPPercent()
@@ -571,49 +571,49 @@ public class CPlayer : MonoBehaviour
     {
         // The old maximum must be read before the reset below overwrites MAX_HP. It is the
         // baseline for healing the difference later.
-        int oldHPMax = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP];
+        int oldHPMax = m_Attr[(int)CHAR_ATTR.eMaxHP];
         
-        int level = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_LV];
+        int level = m_Attr[(int)CHAR_ATTR.eLv];
         // The indexer throws if the level is not in the level table, so LV must be a valid key
         // before any mode switch.
         CPlayerLevelEntry pPlayerLevelEntry = CommonData.m_pPlayerLevelTable.m_mapEntry[level];
         // Clears every attribute from ATK through ROBOT_SKILL_CHARGE_PERCENT so item, bonus and
         // influence sums start from zero. Anything outside that range, such as LV, HP and the
         // gauges, survives. MAX_HP is set on the next line, outside the loop.
-        for (int i = (int)E_PLAYER_ATTR.CPLAYER_ATTR_ATK; i != (int)E_PLAYER_ATTR.CPLAYER_ATTR_ROBOT_SKILL_CHARGE_PERCENT + 1; ++i)
+        for (int i = (int)CHAR_ATTR.eAtk; i != (int)CHAR_ATTR.eRobotSkillCharge + 1; ++i)
         {
             m_Attr[i] = 0;
         }
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP] = pPlayerLevelEntry.m_iMaxHP;
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ATK] = pPlayerLevelEntry.m_iAtk;
+        m_Attr[(int)CHAR_ATTR.eMaxHP] = pPlayerLevelEntry.m_iMaxHP;
+        m_Attr[(int)CHAR_ATTR.eAtk] = pPlayerLevelEntry.m_iAtk;
 
         // 计算属性强化的等级增益
-        int atkLevel = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ATK_LEVEL];
+        int atkLevel = m_Attr[(int)CHAR_ATTR.eAtkLv];
         if (atkLevel > 0)
         {
             int value = CommonData.m_pPlayerAttrLevelTable.m_mapEntry[atkLevel].m_iAtk;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ATK] += value;
+            m_Attr[(int)CHAR_ATTR.eAtk] += value;
         }
 
-        int hpLevel = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_HP_LEVEL];
+        int hpLevel = m_Attr[(int)CHAR_ATTR.eMaxHPLv];
         if (hpLevel > 0)
         {
             int value = CommonData.m_pPlayerAttrLevelTable.m_mapEntry[hpLevel].m_iMaxHP;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP] += value;
+            m_Attr[(int)CHAR_ATTR.eMaxHP] += value;
         }
 
-        int armor = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ARMOR_LEVEL];
+        int armor = m_Attr[(int)CHAR_ATTR.ePenetrateLv];
         if (armor > 0)
         {
             int value = CommonData.m_pPlayerAttrLevelTable.m_mapEntry[armor].m_iPenetrate;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_PENETRATE] += value;
+            m_Attr[(int)CHAR_ATTR.ePenetrate] += value;
         }
 
-        int avoid = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_AVD_LEVEL];
+        int avoid = m_Attr[(int)CHAR_ATTR.eArmorLv];
         if (avoid > 0)
         {
             int value = CommonData.m_pPlayerAttrLevelTable.m_mapEntry[avoid].m_iArmor;
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ARMOR] += value;
+            m_Attr[(int)CHAR_ATTR.eArmor] += value;
         }
 
         if (IsHumanMode)
@@ -640,12 +640,12 @@ public class CPlayer : MonoBehaviour
         }
 
         // 好友加成
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ATK + 1] += m_FriendBonus[CommonData.AI_TYPE_CUTTER];
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_DEF] += m_FriendBonus[CommonData.AI_TYPE_NIFE];
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_PENETRATE + 1] += m_FriendBonus[CommonData.AI_TYPE_SHOOTER];
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP_PERCENT] += m_FriendBonus[CommonData.FRIEND_MOVE_SPEED];
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_CHARGE] += m_FriendBonus[CommonData.FRIEND_MORPH_SPEED];
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_SKILL_CHARGE] += m_FriendBonus[CommonData.FRIEND_MORPH_GUAGE];
+        m_Attr[(int)CHAR_ATTR.eAtkRate] += m_FriendBonus[CommonData.AI_TYPE_CUTTER];
+        m_Attr[(int)CHAR_ATTR.eDef] += m_FriendBonus[CommonData.AI_TYPE_NIFE];
+        m_Attr[(int)CHAR_ATTR.ePenetrateRate] += m_FriendBonus[CommonData.AI_TYPE_SHOOTER];
+        m_Attr[(int)CHAR_ATTR.eMaxHPRate] += m_FriendBonus[CommonData.FRIEND_MOVE_SPEED];
+        m_Attr[(int)CHAR_ATTR.eChangeCharge] += m_FriendBonus[CommonData.FRIEND_MORPH_SPEED];
+        m_Attr[(int)CHAR_ATTR.eSkillCharge] += m_FriendBonus[CommonData.FRIEND_MORPH_GUAGE];
 
         // 先计算加成，后计算影响器
         foreach (InfluenceUnit pInfluenceUnit in m_vInfluenceManager)
@@ -659,23 +659,23 @@ public class CPlayer : MonoBehaviour
         // Percent attributes are in units of 0.0001, so 10000 means +100%. For example,
         // MAX_HP_PERCENT 2500 gives a factor of 1.25, and 1000 base HP becomes RoundToInt(1250) =
         // 1250.
-        float maxHPPercent = 1 + m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP_PERCENT] * 0.0001f;
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP] = Mathf.RoundToInt(maxHPPercent * m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP]);
+        float maxHPPercent = 1 + m_Attr[(int)CHAR_ATTR.eMaxHPRate] * 0.0001f;
+        m_Attr[(int)CHAR_ATTR.eMaxHP] = Mathf.RoundToInt(maxHPPercent * m_Attr[(int)CHAR_ATTR.eMaxHP]);
 
         // Same 0.0001 scale. For example, CHANGE_CHARGE 5000 makes the charge speed 1.5 times the
         // table base speed.
-        float percentage_changeCharge = 1 + m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_CHARGE] * 0.0001f;
+        float percentage_changeCharge = 1 + m_Attr[(int)CHAR_ATTR.eChangeCharge] * 0.0001f;
         m_fChangeGaugeChargeSpeed = percentage_changeCharge * CommonData.m_pMiscTable.m_mapEntry[CommonData.MISC_ID_CHANGECHARGE].m_Params[CommonData.MISC_SPEED_IDX];
         // The float gauges are reseeded from the integer copies in m_Attr, so any fractional
         // progress is lost on every recalculation.
-        m_fChangeGauge = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_GAUGE];
+        m_fChangeGauge = m_Attr[(int)CHAR_ATTR.eChangeGauge];
 
-        float percentage_skillCharge = 1 + m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_SKILL_CHARGE] * 0.0001f;
+        float percentage_skillCharge = 1 + m_Attr[(int)CHAR_ATTR.eSkillCharge] * 0.0001f;
         m_fSkillGaugeChargeSpeed = percentage_skillCharge * CommonData.m_pMiscTable.m_mapEntry[CommonData.MISC_ID_SKILLCHARGE].m_Params[CommonData.MISC_SPEED_IDX];
         m_fSkillGaugeDeclineSpeed = CommonData.m_pMiscTable.m_mapEntry[CommonData.MISC_ID_SKILLCHARGE].m_Params[CommonData.MISC_2DECLINE_IDX];
-        m_fSkillGauge = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_SKILL_GAUGE];
+        m_fSkillGauge = m_Attr[(int)CHAR_ATTR.eSkillGauge];
 
-        float percentage_robotSkillCharge = 1 + m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ROBOT_SKILL_CHARGE_PERCENT] * 0.0001f;
+        float percentage_robotSkillCharge = 1 + m_Attr[(int)CHAR_ATTR.eRobotSkillCharge] * 0.0001f;
         // The robot skill gauge takes its base speed from the same misc entry as the human skill
         // gauge. Only the percent differs.
         m_fRobotSkillGaugeChargeSpeed = percentage_robotSkillCharge * CommonData.m_pMiscTable.m_mapEntry[CommonData.MISC_ID_SKILLCHARGE].m_Params[CommonData.MISC_SPEED_IDX];
@@ -683,21 +683,21 @@ public class CPlayer : MonoBehaviour
         // 刷新时间
         m_fRobotCDTime = CommonData.m_pMiscTable.m_mapEntry[10015].m_Params[1] + m_fRobotTimeAdd;
 
-        if (m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_HP] > 0)
+        if (m_Attr[(int)CHAR_ATTR.eHP] > 0)
         {
             // A second max HP percentage, summed from the equipped items' m_iMaxHPPercent, is
             // applied after the rounding above and truncated toward zero. For example, a max HP of
             // 1250 with 2000 from items adds (int)(1250 * 0.2) = 250, giving 1500. This only
             // happens while HP > 0, so a character at 0 HP keeps the unscaled maximum.
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP] += (int)(m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP] * (_GetItemHPPercent() * 0.0001));
+            m_Attr[(int)CHAR_ATTR.eMaxHP] += (int)(m_Attr[(int)CHAR_ATTR.eMaxHP] * (_GetItemHPPercent() * 0.0001));
             // Any growth of the maximum over the value captured at the start is added to current
             // HP, so raising max HP heals by the same amount. AddHP also raises HP to at least 1
             // here.
-            if (m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP] > oldHPMax)
-                AddHP(m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP] - oldHPMax);
+            if (m_Attr[(int)CHAR_ATTR.eMaxHP] > oldHPMax)
+                AddHP(m_Attr[(int)CHAR_ATTR.eMaxHP] - oldHPMax);
 
             // If the maximum shrank, current HP is cut down to it.
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_HP] = Mathf.Clamp(m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_HP], 0, m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP]);
+            m_Attr[(int)CHAR_ATTR.eHP] = Mathf.Clamp(m_Attr[(int)CHAR_ATTR.eHP], 0, m_Attr[(int)CHAR_ATTR.eMaxHP]);
         }
     }
     #endregion
@@ -720,9 +720,9 @@ public class CPlayer : MonoBehaviour
     {
         m_bFighting = true;
         // Relies on MAX_HP already holding the recalculated value.
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_HP] = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP];
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_GAUGE] = 0;
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_SKILL_GAUGE] = 0;
+        m_Attr[(int)CHAR_ATTR.eHP] = m_Attr[(int)CHAR_ATTR.eMaxHP];
+        m_Attr[(int)CHAR_ATTR.eChangeGauge] = 0;
+        m_Attr[(int)CHAR_ATTR.eSkillGauge] = 0;
     }
 
     public void RevertPartColor(int iPartIndex)
@@ -910,8 +910,8 @@ public class CPlayer : MonoBehaviour
     /// </summary>
     public void InitDPC()
     {
-        m_iRobotSuperGauge = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_GAUGE];
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_GAUGE] = 0;
+        m_iRobotSuperGauge = m_Attr[(int)CHAR_ATTR.eChangeGauge];
+        m_Attr[(int)CHAR_ATTR.eChangeGauge] = 0;
 
         m_pHuman = (GameObject)Instantiate((GameObject)Resources.Load("PC/121_male/121_base"));
         if (m_pHuman)
@@ -970,8 +970,8 @@ public class CPlayer : MonoBehaviour
         m_iMode = CommonData.CPLAYER_STATE_HUMAN;
         // The change gauge is kept per form. Entering human mode parks the current value and shows
         // 0. Entering robot mode restores it.
-        m_iRobotSuperGauge = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_GAUGE];
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_GAUGE] = 0;
+        m_iRobotSuperGauge = m_Attr[(int)CHAR_ATTR.eChangeGauge];
+        m_Attr[(int)CHAR_ATTR.eChangeGauge] = 0;
 
         if (m_pHuman == null)
         {
@@ -1028,7 +1028,7 @@ public class CPlayer : MonoBehaviour
         }
 
         m_iMode = CommonData.CPLAYER_STATE_ROBOT;
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_GAUGE] = m_iRobotSuperGauge;
+        m_Attr[(int)CHAR_ATTR.eChangeGauge] = m_iRobotSuperGauge;
 
         // Every robot entry starts with a full skill gauge and a full robot timer.
         m_fRobotSkillGauge = RobotSkillGaugeMax;
@@ -1459,23 +1459,23 @@ public class CPlayer : MonoBehaviour
         return CommonData.m_pSkillTable.m_mapEntry[CommonData.NULL_SKILL];
     }
 
-    public int LV { get { return m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_LV]; } }
-    public int HP { get { return m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_HP]; } }
-    public int MaxHP { get { return m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_MAX_HP]; } }
+    public int LV { get { return m_Attr[(int)CHAR_ATTR.eLv]; } }
+    public int HP { get { return m_Attr[(int)CHAR_ATTR.eHP]; } }
+    public int MaxHP { get { return m_Attr[(int)CHAR_ATTR.eMaxHP]; } }
     public long lExp { get { return m_lExp; } }
-    public int ChangeGauge { get { return m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_GAUGE]; } }
+    public int ChangeGauge { get { return m_Attr[(int)CHAR_ATTR.eChangeGauge]; } }
     public int ChangeGaugeMax { get { return CommonData.m_pMiscTable.m_mapEntry[CommonData.MISC_ID_CHANGECHARGE].m_Params[CommonData.MISC_NEED_IDX]; } }
     public float ChangeGaugeChargeSpeed { get { return m_fChangeGaugeChargeSpeed; } }
     /// <summary>
     /// A skill costs the whole gauge.
     /// </summary>
     public int SkillCost { get { return SkillGaugeMax; } }
-    public int SkillGauge { get { return m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_SKILL_GAUGE]; } }
+    public int SkillGauge { get { return m_Attr[(int)CHAR_ATTR.eSkillGauge]; } }
     public int SkillGaugeMax { get { return CommonData.m_pMiscTable.m_mapEntry[CommonData.MISC_ID_SKILLCHARGE].m_Params[CommonData.MISC_NEED_IDX]; } }
     public float SkillGaugeChargeSpeed { get { return m_fSkillGaugeChargeSpeed; } }
     public float SkillGaugeDeclineSpeed { get { return m_fSkillGaugeDeclineSpeed; } }
     public int RobotSkillCost { get { return RobotSkillGaugeMax; } }
-    public int RobotSkillGauge { get { return m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ROBOT_SKILL_GAUGE]; } }
+    public int RobotSkillGauge { get { return m_Attr[(int)CHAR_ATTR.eRobotSkillGauge]; } }
     /// <summary>
     /// The robot skill gauge shares its capacity with the human skill gauge.
     /// </summary>
@@ -1484,7 +1484,7 @@ public class CPlayer : MonoBehaviour
 
     public long GetLvUpExp()
     {
-        int iLevel = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_LV];
+        int iLevel = m_Attr[(int)CHAR_ATTR.eLv];
         // -1 marks level 200 or higher, or a level missing from the table.
         if (iLevel < 200 && CommonData.m_pPlayerLevelTable.m_mapEntry.ContainsKey(iLevel))
         {
@@ -1497,14 +1497,14 @@ public class CPlayer : MonoBehaviour
     public virtual void SetHP(int values)
     {
         // SetHP can reach 0. AddHP below never goes under 1, so adding damage alone cannot kill.
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_HP] = Mathf.Clamp(values, 0, MaxHP);
+        m_Attr[(int)CHAR_ATTR.eHP] = Mathf.Clamp(values, 0, MaxHP);
     }
     public virtual void AddHP(int values)
     {
-        int iHP = m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_HP];
+        int iHP = m_Attr[(int)CHAR_ATTR.eHP];
         iHP = iHP + values;
         iHP = Mathf.Clamp(iHP, 1, MaxHP);
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_HP] = iHP;
+        m_Attr[(int)CHAR_ATTR.eHP] = iHP;
     }
     public virtual bool AddExp(int values)
     {
@@ -1522,7 +1522,7 @@ public class CPlayer : MonoBehaviour
         m_fChangeGauge += values;
         m_fChangeGauge = Mathf.Clamp(m_fChangeGauge, 0, ChangeGaugeMax);
         // The displayed integer is truncated. For example, 49.9 shows as 49.
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHANGE_GAUGE] = (int)m_fChangeGauge;
+        m_Attr[(int)CHAR_ATTR.eChangeGauge] = (int)m_fChangeGauge;
     }
 
     public void SetSkillGauge(float values)
@@ -1533,7 +1533,7 @@ public class CPlayer : MonoBehaviour
     {
         m_fSkillGauge += values;
         m_fSkillGauge = Mathf.Clamp(m_fSkillGauge, 0, SkillGaugeMax);
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_SKILL_GAUGE] = (int)m_fSkillGauge;
+        m_Attr[(int)CHAR_ATTR.eSkillGauge] = (int)m_fSkillGauge;
     }
 
     public void SetRobotSkillGauge(float values)
@@ -1544,7 +1544,7 @@ public class CPlayer : MonoBehaviour
     {
         m_fRobotSkillGauge += values;
         m_fRobotSkillGauge = Mathf.Clamp(m_fRobotSkillGauge, 0, RobotSkillGaugeMax);
-        m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_ROBOT_SKILL_GAUGE] = (int)m_fRobotSkillGauge;
+        m_Attr[(int)CHAR_ATTR.eRobotSkillGauge] = (int)m_fRobotSkillGauge;
     }
 
     public void SetInvincible(float time)
@@ -1589,7 +1589,7 @@ public class CPlayer : MonoBehaviour
     {
         // Only types from AI_TYPE_CUTTER to 3 are accepted. Others are ignored.
         if (type >= CommonData.AI_TYPE_CUTTER && type <= 3)
-            m_Attr[(int)E_PLAYER_ATTR.CPLAYER_ATTR_CHARACTER_TYPE] = type;
+            m_Attr[(int)CHAR_ATTR.eCharType] = type;
     }
 
     public void SetParent(Transform tParent)

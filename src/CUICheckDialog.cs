@@ -569,6 +569,12 @@ public class CUICheckDialog : MonoBehaviour {
     }
     
     // static functions
+    // A dialog with no buttons; it stays until Close is called.
+    static public bool Popup(string title, string text)
+    {
+        return Popup(title, text, null, null, null);
+    }
+
     static public bool Popup(string title,
                              string text, 
                              string ok_btn_text, 

@@ -68,6 +68,14 @@ public class CUIPrompt : MonoBehaviour
 	private static float m_fExpiredActiveTerm = 2f;
 	private static float m_fExpiredActiveTime = 0f;
 
+    /// <summary>
+    /// IDs of prompt.xml entries.
+    /// </summary>
+    public enum EType
+    {
+        LevelHint = 2,
+    }
+
 	private enum State
     {
 		Hide = 0,

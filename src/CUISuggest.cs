@@ -495,7 +495,7 @@ public class CUISuggest : MonoBehaviour
         GUI.DrawTexture(new Rect(18, 68, 75, 70), m_ShowcaseIconCover);
 
         //角色顯示用的圖片為橫式, 因此需順90度才能顯示, 其他還是顯示原本物品類型
-        if (item.m_iType == (int)ITEM_TYPE.HUMAN || item.m_iType == (int)ITEM_TYPE.ROBOT)
+        if (item.m_iType == (int)ItemType.eHumanEquip || item.m_iType == (int)ItemType.eRobotEquip)
         {
             CUICommon.DrawIcon(icon_r, m_ItemIcon);
         }
@@ -515,20 +515,20 @@ public class CUISuggest : MonoBehaviour
 
         //參數調整
         ItemTableEntry equip = null;
-        if (item.m_iType == (int)ITEM_TYPE.HUMAN_WEP)
+        if (item.m_iType == (int)ItemType.eHumanWeapon)
         {
 
             equip = CommonData.m_pItemTable.m_mapEntry[m_PC.m_iCurrentHumanWeapon];
         }
-        else if (item.m_iType == (int)ITEM_TYPE.HUMAN_ARMOR)
+        else if (item.m_iType == (int)ItemType.eHumanEquip)
         {
             equip = CommonData.m_pItemTable.m_mapEntry[m_PC.GetEquipArmor(item.m_iPartID)];
         }
-        else if (item.m_iType == (int)ITEM_TYPE.ROBOT_WEP)
+        else if (item.m_iType == (int)ItemType.eRobotWeapon)
         {
             equip = CommonData.m_pItemTable.m_mapEntry[m_PC.m_iCurrentRobotWeapon];
         }
-        else if (item.m_iType == (int)ITEM_TYPE.ROBOT_ARMOR)
+        else if (item.m_iType == (int)ItemType.eRobotEquip)
         {
             equip = CommonData.m_pItemTable.m_mapEntry[m_PC.GetEquipArmor(item.m_iPartID)];
         }
@@ -575,7 +575,7 @@ public class CUISuggest : MonoBehaviour
 
             bool bBuyItem = false;
             //銀幣 
-            if (store_item.m_iMoneyType == (int)AWARD_KIND.SILVER)
+            if (store_item.m_iMoneyType == (int)MoneyType.eSilver)
             {
                 if (m_PC.Silver >= store_item.m_fCost)
                 {
@@ -588,7 +588,7 @@ public class CUISuggest : MonoBehaviour
                 }
             }
             //金幣
-            else if (store_item.m_iMoneyType == (int)AWARD_KIND.GOLD)
+            else if (store_item.m_iMoneyType == (int)MoneyType.eGold)
             {
                 if (m_PC.Gold >= store_item.m_fCost)
                 {
@@ -601,7 +601,7 @@ public class CUISuggest : MonoBehaviour
                 }
             }
             //口袋幣
-            else if (store_item.m_iMoneyType == (int)AWARD_KIND.MONEY)
+            else if (store_item.m_iMoneyType == (int)MoneyType.eDiamond)
             {
                 if (m_PC.Money >= store_item.m_fCost)
                 {
@@ -613,7 +613,7 @@ public class CUISuggest : MonoBehaviour
                     _BuyNotEnoughMoney(store_item.m_fCost - m_PC.Money, store_item.m_iMoneyType);
                 }
             }//友情點數
-            else if (store_item.m_iMoneyType == (int)AWARD_KIND.FRIENDPOINT)
+            else if (store_item.m_iMoneyType == (int)MoneyType.eRewardPoint)
             {
                 if (m_PC.FriendPoint >= store_item.m_fCost)
                 {
@@ -625,7 +625,7 @@ public class CUISuggest : MonoBehaviour
                     _BuyNotEnoughMoney(store_item.m_fCost - m_PC.FriendPoint, store_item.m_iMoneyType);
                 }
             }
-            else if (store_item.m_iMoneyType == (int)AWARD_KIND.STRING)
+            else if (store_item.m_iMoneyType == (int)MoneyType.eDollar)
             {
                 //購買成功後將通過pc.BuyMoneyAndCheckAchievement()增加所購買的道具
                 ServerInterface.PurchaseItem(store_item.m_iID.ToString());
@@ -634,7 +634,7 @@ public class CUISuggest : MonoBehaviour
             if (bBuyItem)
             {
                 //如果購買的是money   那么一定在真錢購買里，將不會走到這里
-                if (pMenuItem.m_iType == (int)ITEM_TYPE.MENU_MONEY)
+                if (pMenuItem.m_iType == (int)ItemType.eBank)
                 {
                     m_PC.BuyMoneyAndCheckAchievement(pMenuItem.m_iID, store_item.m_iNums);
                 }
@@ -678,7 +678,7 @@ public class CUISuggest : MonoBehaviour
         foreach (StoreTableEntry item in CommonData.m_pStoreTable.m_vBank)
         {
             //非IAP支付--略過
-            if (item.m_iMoneyType != (int)AWARD_KIND.STRING)
+            if (item.m_iMoneyType != (int)MoneyType.eDollar)
             {
                 continue;
             }
@@ -749,12 +749,12 @@ public class CUISuggest : MonoBehaviour
         }
 
         ItemTableEntry item = CommonData.m_pItemTable.m_mapEntry[store_item.m_iItemID];
-        if (item.m_iType == (int)ITEM_TYPE.MENU_MONEY)
+        if (item.m_iType == (int)ItemType.eBank)
         {
-            int uiType = item.m_iPartID == (int)MONEY_KIND.SILVER ? 5002 : 5001;
+            int uiType = item.m_iPartID == (int)MoneyType.eSilver ? 5002 : 5001;
             //获得%DIAMOND
             //获得%SILVER
-            string replaceName = item.m_iPartID == (int)MONEY_KIND.SILVER ? "%SILVER" : "%DIAMOND";
+            string replaceName = item.m_iPartID == (int)MoneyType.eSilver ? "%SILVER" : "%DIAMOND";
             //提示
             string html = CUIPrompt.GetHTML(uiType).Replace(replaceName, store_item.m_iNums.ToString());
             CUIPrompt.Popup(html);
@@ -763,7 +763,7 @@ public class CUISuggest : MonoBehaviour
     //金額支付項目購買成功--紀錄
     void _ExpendRecord(StoreTableEntry pStoreItem)
     {
-        if (pStoreItem.m_iType >= (int)STORE_TYPE.SILVER)
+        if (pStoreItem.m_iType >= (int)ItemType.eRobotEquip)
         {
             if (playerRecordObj)
             {

@@ -48,7 +48,7 @@ public class CWebAPI
                     CommonData.LoadScene("LoadingPage");
                 }
             });
-        CUICheckDialog.SetButtonPosType(CUICheckDialog.eBtnPosType.BUTTON);
+        CUICheckDialog.SetButtonPosType(1);
     }
 
     static public void Register(string acct, string nick, string pw, string pw2, string email)

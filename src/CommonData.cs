@@ -61,6 +61,83 @@ public class CommonData {
 
     #endregion
 
+    #region Player Constant
+
+    // Slots of CPlayer.m_iEquipID (EQUIP). CheckEquipID fills them from misc entry 11001 in the
+    // column order CNPCPlayer uses: params 2, 3, 4 give slots 0, 1, 2; 6, 7, 8, 9, 10 give
+    // slots 9, 8, 10, 11, 12; 1 and 5 the two weapons.
+    public const int PART_BODY = (int)EQUIP.eHumanEquipStart;
+    public const int PART_LOWER_BODY = PART_BODY + 1;
+    public const int PART_HEAD = PART_BODY + 2;
+    public const int PART_HUMAN_WEAPON = (int)EQUIP.eHumanWeaponA;
+    public const int DPC_ARMOR_BODY = (int)EQUIP.eRobotBody;
+    public const int DPC_ARMOR_HELMET = (int)EQUIP.eRobotHead;
+    public const int DPC_ARMOR_LOWER_BODY = (int)EQUIP.eRobotLeg;
+    public const int DPC_ARMOR_HEAD = (int)EQUIP.eRobotHand;
+    public const int DPC_ARMOR_BRACELET = (int)EQUIP.eRobotBack;
+    public const int PART_DPC_WEAPON = (int)EQUIP.eRobotWeaponA;
+    public const int PLAYER_PART_COUNT = (int)EQUIP.eCount;
+
+    // Item table types of what goes into those slots.
+    public const int ITEM_WEAPON = (int)ItemType.eHumanWeapon;
+    public const int ITEM_ARMOR = (int)ItemType.eHumanEquip;
+    public const int ITEM_PART = (int)ItemType.eRobotEquip;
+
+    // Weapon types returned by GetPlayerWeaponType: 1 to 3 human, 4 to 6 robot.
+    public const int WEAPON_KATANA = (int)PlayerWeaponType.skean;
+    public const int WEAPON_DOUBLE_AXE = (int)PlayerWeaponType.hammer;
+    public const int WEAPON_BOW = (int)PlayerWeaponType.bow;
+    public const int WEAPON_SWORD = (int)PlayerWeaponType.sword;
+    public const int WEAPON_KNIFE = (int)PlayerWeaponType.knife;
+    public const int WEAPON_GUN = (int)PlayerWeaponType.gun;
+
+    // Indices of CPlayer.m_FriendBonus, which CMainPlayer.ApplyFriendBonus fills by EFriendBonusType.
+    public const int AI_TYPE_CUTTER = (int)EFriendBonusType.Atk;
+    public const int AI_TYPE_NIFE = (int)EFriendBonusType.Def;
+    public const int AI_TYPE_SHOOTER = (int)EFriendBonusType.Penetrate;
+    public const int FRIEND_MOVE_SPEED = (int)EFriendBonusType.HP;
+    public const int FRIEND_MORPH_SPEED = (int)EFriendBonusType.ChangeGauge;
+    public const int FRIEND_MORPH_GUAGE = (int)EFriendBonusType.SkillGauge;
+    public const int FRIEND_BONUS_COUNT = 6;
+
+    // Misc table rows and columns (column 0 holds the row ID).
+    public const int MISC_ID_CHANGECHARGE = 10004;
+    public const int MISC_ID_SKILLCHARGE = 10005;
+    public const int MISC_ID_INIT_EQUIP = 11001;
+    public const int MISC_NEED_IDX = 1;
+    public const int MISC_SPEED_IDX = 2;
+    public const int MISC_2DECLINE_IDX = 3;
+
+    public const int CPLAYER_STATE_UNKNOWN = (int)PlayerMode.eNone;
+    public const int CPLAYER_STATE_HUMAN = (int)PlayerMode.eHuman;
+    public const int CPLAYER_STATE_ROBOT = (int)PlayerMode.eRobot;
+
+    public const int NULL_ID = 0;
+    public const int NULL_SKILL = 0;
+    public const int GENDER_FEMALE = (int)SEXType.eFemale;
+    public const int DEFAULT_HUMAN_MAX_ATK_SEQ = 3;
+    public const int DEFAULT_ROBOT_MAX_ATK_SEQ = 3;
+
+    /// <summary>
+    /// FightingRecord.iType: 0 the wave stages, 1 the arena; 2 is not set anywhere.
+    /// </summary>
+    public enum GAME_MODE
+    {
+        WAVE = 0,
+        ARENA = 1,
+        ARCADE = 2,
+    }
+
+    /// <summary>
+    /// IDs of prompt.xml entries.
+    /// </summary>
+    public enum PROMPT_ID
+    {
+        LEVEL_SELECT = 1,
+    }
+
+    #endregion
+
     #region Table
 
     public static int iTableVersion = 0;

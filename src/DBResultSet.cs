@@ -12,6 +12,18 @@ public class DBResultSet
 		m_resultSet = resultSet;
 	}
 
+	/// <summary>
+	/// Reads the "DataSet" of a JSON answer (as CWebServiceResult does); empty text, from a failed
+	/// or timed-out request, gives an empty result.
+	/// </summary>
+	public DBResultSet(string sJson, string[] sCustomInfos, DBRequest request)
+	{
+		if (!string.IsNullOrEmpty(sJson))
+		{
+			m_resultSet = new CJsonValue(sJson).Get<object>("DataSet") as List<object>;
+		}
+	}
+
 	public bool FetchRow()
 	{
 		if (m_resultSet != null && m_iResultIdx < m_resultSet.Count)

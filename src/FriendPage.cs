@@ -3,8 +3,6 @@ using System.Xml.Serialization;
 using System.Collections.Generic;
 using UnityEngine;
 using App;
-using GameWebAPI;
-using Constant;
 
 // 聯絡人頁面
 public class FriendPage : MonoBehaviour

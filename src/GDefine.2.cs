@@ -110,12 +110,6 @@ internal enum SEXType
 	eFemale,
 };
 
-public struct SFriendBonus
-{
-	public int m_iNum;
-	public int m_iRate;
-}
-
 internal struct SPart
 {
 	public int							m_iItemID;

@@ -57,7 +57,7 @@ public class HUDController : MonoBehaviour {
 
 	void OnDestroy()
 	{
-		MRelease.ClearAllObjectPoint<HUDController>(this);
+		MRelease.ClearAllObjectPoint(this);
 	}
 	
 	private Rect m_rBufferString = new Rect(20, 140, 100, 20);

@@ -58,7 +58,7 @@ public class HUDPlayerInfo : MonoBehaviour
 	
 	void OnDestroy()
 	{
-		MRelease.ClearAllObjectPoint<HUDPlayerInfo>(this);
+		MRelease.ClearAllObjectPoint(this);
 	}
 	
 	// Update is called once per frame

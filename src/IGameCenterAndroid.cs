@@ -1,5 +1,4 @@
 using UnityEngine;
-using Signin;
 
 class IGameCenterAndroid : IGameCenter {
 

@@ -175,7 +175,7 @@ public class K2HUD_ShopMenu : NGUIAutoScrollGridDMenu
 			//2012-03-22 帝國幣購買上線
 			la.m_sItemCount = K2HUD_Main.MainPlayer.GetItemCount(store_item.m_iItemID).ToString();
 			// HP potions show count over capacity, e.g. 3/4.
-			if (	(la.m_iType == (int)EItemType.ITEM_TYPE_POTION) &&
+			if (	(la.m_iType == (int)ItemType.eStageShop) &&
 				(la.m_iPart == 0) )
 			{
 				la.m_sItemCount += "/" + K2HUD_Main.MainPlayer.GetMaxPotion();
@@ -185,7 +185,7 @@ public class K2HUD_ShopMenu : NGUIAutoScrollGridDMenu
 			la.m_sLvLimit = CommonData.m_pUIContentTable.m_mapEntry[1103].m_Text + " " + store_item.m_iLvLimit;
 			//貨幣類型數值不同
 
-			if (store_item.m_iType == (int)EItemType.ITEM_TYPE_POTION)
+			if (store_item.m_iType == (int)ItemType.eStageShop)
 			{
 				// The "C" format uses the current culture's currency symbol.
 				la.m_sCost = store_item.m_fCost.ToString("C"); // float 0.0000
@@ -260,7 +260,7 @@ public class K2HUD_ShopMenu : NGUIAutoScrollGridDMenu
 			
 			// refresh count
 			sc.m_sItemCount = K2HUD_Main.MainPlayer.GetItemCount(sc.m_iItemID).ToString();
-			// Type 7 is the same check as EItemType.ITEM_TYPE_POTION in _LoadShop, kept in step
+			// Type 7 is the same check as ItemType.eStageShop in _LoadShop, kept in step
 			// with it.
 			if (	(sc.m_iType == 7) &&
 				(sc.m_iPart == 0) )
@@ -336,7 +336,7 @@ public class K2HUD_ShopMenu : NGUIAutoScrollGridDMenu
 		ItemTableEntry item_table = CommonData.m_pItemTable.m_mapEntry[item_id];		
 		
 		// 不可裝備的類型
-		if(item_table.m_iPartID != (int)EItemUsedPart.EITEM_USED_PART_EQUIPMENT)
+		if(item_table.m_iPartID != (int)ItemUseType.eHealth)
 		{
 			return;
 		}
@@ -370,9 +370,9 @@ public class K2HUD_ShopMenu : NGUIAutoScrollGridDMenu
 		ItemTableEntry item_table = CommonData.m_pItemTable.m_mapEntry[item_id];
 		
 		//2012-01-25 每次使用藥品只回復1次
-		if((item_table.m_iPartID == (int)EItemUsedPart.EITEM_USED_PART_HP && K2HUD_Main.MainPlayer.HP == K2HUD_Main.MainPlayer.MaxHP) ||
-		    ((item_table.m_iPartID == (int)EItemUsedPart.EITEM_USED_PART_CHANGE) && (K2HUD_Main.MainPlayer.ChangeGauge == K2HUD_Main.MainPlayer.ChangeGaugeMax)) ||
-		    ((item_table.m_iPartID == (int)EItemUsedPart.EITEM_USED_PART_SKILL)  && (K2HUD_Main.MainPlayer.SkillGauge == K2HUD_Main.MainPlayer.SkillGaugeMax)) )
+		if((item_table.m_iPartID == (int)ItemUseType.eHealth && K2HUD_Main.MainPlayer.HP == K2HUD_Main.MainPlayer.MaxHP) ||
+		    ((item_table.m_iPartID == (int)ItemUseType.eChangeGauge) && (K2HUD_Main.MainPlayer.ChangeGauge == K2HUD_Main.MainPlayer.ChangeGaugeMax)) ||
+		    ((item_table.m_iPartID == (int)ItemUseType.eSkillGauge)  && (K2HUD_Main.MainPlayer.SkillGauge == K2HUD_Main.MainPlayer.SkillGaugeMax)) )
 		{
 			
 			return;
@@ -440,20 +440,20 @@ public class K2HUD_ShopMenu : NGUIAutoScrollGridDMenu
 		// ~使用金幣購買??
 		// ~使用黃金購買 2011-12-12 需求變更改為帝國幣購買
 		// ~其他方式購買
-		if(store_item.m_iMoneyType == (int)KItemMoneyType.eSilver && K2HUD_Main.MainPlayer.Silver >= store_item.m_fCost)
+		if(store_item.m_iMoneyType == (int)MoneyType.eSilver && K2HUD_Main.MainPlayer.Silver >= store_item.m_fCost)
 		{
 			// Cost is truncated to int when spent, while the balance check used the float value.
 			K2HUD_Main.MainPlayer.ExpendSilver((int)store_item.m_fCost);
 			is_noenough = true;
 		}
-		else if(store_item.m_iMoneyType == (int)KItemMoneyType.eGlod && K2HUD_Main.MainPlayer.Gold >= store_item.m_fCost)
+		else if(store_item.m_iMoneyType == (int)MoneyType.eGold && K2HUD_Main.MainPlayer.Gold >= store_item.m_fCost)
 		{
 			K2HUD_Main.MainPlayer.ExpendGold((int)store_item.m_fCost);
 			is_noenough = true;
 		}
-		else if(store_item.m_iMoneyType == (int)KItemMoneyType.eMoney && K2HUD_Main.MainPlayer.Money >= store_item.m_fCost)
+		else if(store_item.m_iMoneyType == (int)MoneyType.eDiamond && K2HUD_Main.MainPlayer.Money >= store_item.m_fCost)
 		{
-			if (store_item.m_iType == 7 && store_item.m_iPartID == (int)EItemUsedPart.EITEM_USED_PART_HP)
+			if (store_item.m_iType == 7 && store_item.m_iPartID == (int)ItemUseType.eHealth)
 			{
 				// At potion capacity no money is spent; instead a capacity upgrade is offered
 				// while GetMaxPotionNextCost is above 0.
@@ -464,7 +464,7 @@ public class K2HUD_ShopMenu : NGUIAutoScrollGridDMenu
 					if(K2HUD_Main.MainPlayer.GetMaxPotionNextCost() > 0)//如果沒有滿就可以向下擴充
 					{
 					CUICheckDialog.PopupRelive(CommonData.UIContent(5003).Replace("%COST", K2HUD_Main.MainPlayer.GetMaxPotionNextCost().ToString()),
-								                CUICommon.MoneyIcon((int)EItemMoneyType.Money)
+								                CUICommon.MoneyIcon((int)MoneyType.eDiamond)
 													, K2HUD_Main.MainPlayer.Money, CheckMoneyRelive);
 
 					CUICheckDialog.SetButtonPosType(1);
@@ -496,14 +496,14 @@ public class K2HUD_ShopMenu : NGUIAutoScrollGridDMenu
 				is_noenough = true;
 			}
 		}
-		else if(store_item.m_iMoneyType == (int)KItemMoneyType.eFriendPoint && K2HUD_Main.MainPlayer.FriendPoint >= store_item.m_fCost)
+		else if(store_item.m_iMoneyType == (int)MoneyType.eRewardPoint && K2HUD_Main.MainPlayer.FriendPoint >= store_item.m_fCost)
 		{
 			K2HUD_Main.MainPlayer.ExpendFrinedPoint((int)store_item.m_fCost);
 			is_noenough = true;
 		}
-		else if(store_item.m_iMoneyType == (int)KItemMoneyType.eSilverLVmul && K2HUD_Main.MainPlayer.Silver >= store_item.m_fCost*K2HUD_Main.MainPlayer.LV)
+		else if(store_item.m_iMoneyType == (int)MoneyType.eSilver_Level && K2HUD_Main.MainPlayer.Silver >= store_item.m_fCost*K2HUD_Main.MainPlayer.LV)
 		{
-			if (store_item.m_iType == (int)EItemType.ITEM_TYPE_POTION && store_item.m_iPartID == (int)EItemUsedPart.EITEM_USED_PART_HP)
+			if (store_item.m_iType == (int)ItemType.eStageShop && store_item.m_iPartID == (int)ItemUseType.eHealth)
 			{
 				if (K2HUD_Main.MainPlayer.GetItemCount(store_item.m_iItemID) >= K2HUD_Main.MainPlayer.GetMaxPotion())
 				{
@@ -511,7 +511,7 @@ public class K2HUD_ShopMenu : NGUIAutoScrollGridDMenu
 					if(K2HUD_Main.MainPlayer.GetMaxPotionNextCost() > 0)//如果沒有滿就可以向下擴充
 					{
 					CUICheckDialog.PopupRelive(CommonData.UIContent(5003).Replace("%COST", K2HUD_Main.MainPlayer.GetMaxPotionNextCost().ToString()),
-								                CUICommon.MoneyIcon((int)EItemMoneyType.Money)
+								                CUICommon.MoneyIcon((int)MoneyType.eDiamond)
 													, K2HUD_Main.MainPlayer.Money, CheckMoneyRelive);
 					CUICheckDialog.SetButtonPosType(1);
 					}
@@ -545,9 +545,9 @@ public class K2HUD_ShopMenu : NGUIAutoScrollGridDMenu
 			K2HUD_Main.MainPlayer.m_pItemBag.AddItem(item_table.m_iID, store_item.m_iNums);
 			K2HUD_Main.MainPlayer.SaveExpMoneyData();
 			
-			// Pet-item types and above are logged, either by the player record or in a persisted
+			// Store types from 4 up are logged, either by the player record or in a persisted
 			// counter for each store ID.
-			if (store_item.m_iType >= (int)EItemType.ITEM_TYPE_PET_ITEM	)
+			if (store_item.m_iType >= (int)ItemType.eRobotEquip	)
 			{
 				if (K2HUD_Main.MainPlayerRecord)
 				{

@@ -1,9 +1,6 @@
 using UnityEngine;
 
 using MiniJSON;
-using DBProtocol;
-using Protocol;
-using NetworkCoreDefines;
 
 /// <summary>
 /// One row of a shop list; setters push values into optional child widgets and skip any that are

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using MiniJSON;
-using NetworkCoreDefines;
 
 /// <summary>
 /// Heads-up panel with stage info and a label that alternates between silver total and reward rate.

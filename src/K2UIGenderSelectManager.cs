@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 using UnityEngine;
-using M2.ServerTask;
 
 /// <summary>
 /// Start-screen controller for choosing the player's gender; the choice is stored under "PC_Gender"

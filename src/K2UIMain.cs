@@ -1,9 +1,5 @@
 using System.Xml.Serialization;
 using UnityEngine;
-using M2.ServerTask;
-using M2MGUI;
-using M2;
-using FRAMEWORD;
 
 /// <summary>
 /// Root of the main screen: picks the phone or tablet layout, handles the screenshot mode and holds

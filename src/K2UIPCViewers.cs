@@ -1,8 +1,5 @@
 using System.Xml.Serialization;
 using System.Reflection.Emit;
-using M2.ServerTask;
-using M2;
-using M2MGUI;
 using UnityEngine;
 
 public class K2UIPCViewers : NGUITweenPositionControl

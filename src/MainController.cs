@@ -1105,22 +1105,21 @@ public class MainController : MonoBehaviour {
 			// null for unknown IDs, so this is reached only for known ones.
 			CMonsterEntry pMonsterTable = CommonData.m_pMonsterTable.m_mapEntry[monster_id];
 			sModelName = pMonsterTable.m_sModel;
-			mosterAttr.SetAttr(E_CHARATTR.ID, monster_id);
-			mosterAttr.SetAttr(E_CHARATTR.TYPE, 2);
-			mosterAttr.SetAttr(E_CHARATTR.LV, pMonsterTable.m_iLv);
-			mosterAttr.SetAttr(E_CHARATTR.MAXHP, pMonsterTable.m_iMaxHP);
-			mosterAttr.SetAttr(E_CHARATTR.HP, pMonsterTable.m_iMaxHP);
-			mosterAttr.SetAttr(E_CHARATTR.EXP, pMonsterTable.m_iExp);
-			mosterAttr.SetAttr(E_CHARATTR.SILVER, pMonsterTable.m_iSilver);
-			mosterAttr.SetAttr(E_CHARATTR.DROP, pMonsterTable.m_iDropID);
-			mosterAttr.SetAttr(E_CHARATTR.ATK, pMonsterTable.m_iAtk);
-			mosterAttr.SetAttr(E_CHARATTR.DEF, pMonsterTable.m_iDef);
-			mosterAttr.SetAttr(E_CHARATTR.PENETRATE, pMonsterTable.m_iPenetrate);
-			mosterAttr.SetAttr(E_CHARATTR.ARMOR, pMonsterTable.m_iArmor);
-			mosterAttr.SetAttr(E_CHARATTR.SPEED, pMonsterTable.m_iSpeed);
-			mosterAttr.SetAttr(E_CHARATTR.SIZE_SCALE, pMonsterTable.m_iSizeScale);
-			mosterAttr.SetAttr(E_CHARATTR.MOVE_SCALE, pMonsterTable.m_iMoveScale);
-			mosterAttr.SetAttr(E_CHARATTR.ATTACK_RANGE_SCALE, pMonsterTable.m_iAttackRangeScale);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eNPCID, monster_id);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eCharType, 2);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eLv, pMonsterTable.m_iLv);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eMaxHP, pMonsterTable.m_iMaxHP);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eHP, pMonsterTable.m_iMaxHP);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eExp, pMonsterTable.m_iExp);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eSilver, pMonsterTable.m_iSilver);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eAtk, pMonsterTable.m_iAtk);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eDef, pMonsterTable.m_iDef);
+			mosterAttr.SetAttr((int)CHAR_ATTR.ePenetrate, pMonsterTable.m_iPenetrate);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eArmor, pMonsterTable.m_iArmor);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eAttackSpeed, pMonsterTable.m_iSpeed);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eNPCSizeScale, pMonsterTable.m_iSizeScale);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eNPCMoveScale, pMonsterTable.m_iMoveScale);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eNPCAttackRangeScale, pMonsterTable.m_iAttackRangeScale);
 			// Size scale is applied on top of the prefab's own scale.
 			objMonster.transform.localScale = objMonster.transform.localScale * mosterAttr.MonsterSizeScale;
 		}
@@ -1357,24 +1356,23 @@ public class MainController : MonoBehaviour {
 		{
 			CMonsterEntry pMonsterTable = CommonData.m_pMonsterTable.m_mapEntry[sobj_id];
 			sModelName = pMonsterTable.m_sModel;
-			mosterAttr.SetAttr(E_CHARATTR.ID, sobj_id);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eNPCID, sobj_id);
 			// Type 3 marks a breakable object. Monsters use 2, and SceneObjBroken then pays out
 			// instead of MonsterDead.
-			mosterAttr.SetAttr(E_CHARATTR.TYPE, 3);	// 為可擊破物
-			mosterAttr.SetAttr(E_CHARATTR.LV, pMonsterTable.m_iLv);
-			mosterAttr.SetAttr(E_CHARATTR.MAXHP, pMonsterTable.m_iMaxHP);
-			mosterAttr.SetAttr(E_CHARATTR.HP, pMonsterTable.m_iMaxHP);
-			mosterAttr.SetAttr(E_CHARATTR.EXP, pMonsterTable.m_iExp);
-			mosterAttr.SetAttr(E_CHARATTR.SILVER, pMonsterTable.m_iSilver);
-			mosterAttr.SetAttr(E_CHARATTR.DROP, pMonsterTable.m_iDropID);
-			mosterAttr.SetAttr(E_CHARATTR.ATK, pMonsterTable.m_iAtk);
-			mosterAttr.SetAttr(E_CHARATTR.DEF, pMonsterTable.m_iDef);
-			mosterAttr.SetAttr(E_CHARATTR.PENETRATE, pMonsterTable.m_iPenetrate);
-			mosterAttr.SetAttr(E_CHARATTR.ARMOR, pMonsterTable.m_iArmor);
-			mosterAttr.SetAttr(E_CHARATTR.SPEED, pMonsterTable.m_iSpeed);
-			mosterAttr.SetAttr(E_CHARATTR.SIZE_SCALE, pMonsterTable.m_iSizeScale);
-			mosterAttr.SetAttr(E_CHARATTR.MOVE_SCALE, pMonsterTable.m_iMoveScale);
-			mosterAttr.SetAttr(E_CHARATTR.ATTACK_RANGE_SCALE, pMonsterTable.m_iAttackRangeScale);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eCharType, 3);	// 為可擊破物
+			mosterAttr.SetAttr((int)CHAR_ATTR.eLv, pMonsterTable.m_iLv);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eMaxHP, pMonsterTable.m_iMaxHP);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eHP, pMonsterTable.m_iMaxHP);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eExp, pMonsterTable.m_iExp);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eSilver, pMonsterTable.m_iSilver);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eAtk, pMonsterTable.m_iAtk);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eDef, pMonsterTable.m_iDef);
+			mosterAttr.SetAttr((int)CHAR_ATTR.ePenetrate, pMonsterTable.m_iPenetrate);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eArmor, pMonsterTable.m_iArmor);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eAttackSpeed, pMonsterTable.m_iSpeed);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eNPCSizeScale, pMonsterTable.m_iSizeScale);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eNPCMoveScale, pMonsterTable.m_iMoveScale);
+			mosterAttr.SetAttr((int)CHAR_ATTR.eNPCAttackRangeScale, pMonsterTable.m_iAttackRangeScale);
 			
 			objSceneObj.transform.localScale = objSceneObj.transform.localScale * mosterAttr.MonsterSizeScale;
 		}

@@ -39,7 +39,7 @@ public class MovieLogoPage : MonoBehaviour
     Texture m_tMenu;
 
     /// <summary>
-    /// Reads the step of the live instance, or Warning when none exists, so other scenes can query
+    /// Reads the step of the live instance, or eISLogo when none exists, so other scenes can query
     /// it statically.
     /// </summary>
     public static LogoStep state
@@ -48,7 +48,7 @@ public class MovieLogoPage : MonoBehaviour
         {
             if (m_Instance != null)
                 return (LogoStep)m_Instance.m_iStep;
-            return LogoStep.Warning;
+            return LogoStep.eISLogo;
         }
     }
 
@@ -146,7 +146,7 @@ public class MovieLogoPage : MonoBehaviour
         string saveMovieStep = MPlayerPrefab.GetStringUnique("PlayVideo", string.Empty);
         if (saveMovieStep != string.Empty)
         {
-            m_iStep = (int)LogoStep.Finish;
+            m_iStep = (int)LogoStep.ePreStartGame;
             return;
         }
 
@@ -155,11 +155,11 @@ public class MovieLogoPage : MonoBehaviour
 
     void PlayVideo()
     {
-        m_iStep = (int)LogoStep.Movie;
+        m_iStep = (int)LogoStep.eMovie;
         // Control passes back only after the movie ends or is cancelled, so the Movie step lasts
-        // no frame and the step goes straight to Finish.
+        // no frame and the step goes straight to ePreStartGame.
         Handheld.PlayFullScreenMovie("Open.mp4", Color.black, FullScreenMovieControlMode.CancelOnInput);
-        m_iStep = (int)LogoStep.Finish;
+        m_iStep = (int)LogoStep.ePreStartGame;
         ReleaseData();
 
         MPlayerPrefab.SetStringUnique("PlayVideo", "Played");
@@ -209,19 +209,19 @@ public class MovieLogoPage : MonoBehaviour
             //在影片中點任意鍵可中斷影片
             if (Input.GetMouseButtonDown(0))
             {
-                m_iStep = (int)LogoStep.Finish;
+                m_iStep = (int)LogoStep.ePreStartGame;
                 ReleaseData();
             }
         }
-        else if (m_iStep == (int)LogoStep.Finish)
+        else if (m_iStep == (int)LogoStep.ePreStartGame)
         {
-            // Exit is set before the load so the scene is requested only once.
-            m_iStep = (int)LogoStep.Exit;
+            // eStartGame is set before the load so the scene is requested only once.
+            m_iStep = (int)LogoStep.eStartGame;
             {
                 CommonData.LoadScene("LoginPage");
             }
         }
-        else if (m_iStep == (int)LogoStep.Exit)
+        else if (m_iStep == (int)LogoStep.eStartGame)
         {            
         }
     }

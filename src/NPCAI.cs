@@ -244,7 +244,7 @@ public class NPCAI : MonoBehaviour
 
 				switch (_state.m_pAIStateEntry.m_iAttr)
 				{
-				case (int)CCharacterAttr.Attribute.AtkSpeed:
+				case (int)CHAR_ATTR.eAttackSpeed:
 					// The table parameter is in ten-thousandths. For example, 15000 gives a 1.5×
 					// attack speed.
 					pNPCAnime.UpdateAtkSpeed(_state.m_pAIStateEntry.m_iParam * 0.0001f);
@@ -254,7 +254,7 @@ public class NPCAI : MonoBehaviour
 						pNPCAnime.PlayMySFX("buff_mon", 2);
 					}
 					break;
-				case (int)CCharacterAttr.Attribute.MoveSpeed:
+				case (int)CHAR_ATTR.eMoveSpeed:
 					// The scaled speed multiplies the monster's base move scale. For example,
 					// scale 1.2 and parameter 5000 gives 0.6.
 					pNPCWalkAround.UpdateRealSpeed(pAttr.MonsterMoveScale * _state.m_pAIStateEntry.m_iParam * 0.0001f);
@@ -278,12 +278,12 @@ public class NPCAI : MonoBehaviour
 
 				switch (_state.m_pAIStateEntry.m_iAttr)
 				{
-				case (int)CCharacterAttr.Attribute.AtkSpeed:
+				case (int)CHAR_ATTR.eAttackSpeed:
 					// Reverting resets to the base value rather than undoing one state. Two
 					// overlapping states of the same kind therefore clear each other.
 					pNPCAnime.UpdateAtkSpeed(1.0f);
 					break;
-				case (int)CCharacterAttr.Attribute.MoveSpeed:
+				case (int)CHAR_ATTR.eMoveSpeed:
 					pNPCWalkAround.UpdateRealSpeed(pAttr.MonsterMoveScale);
 					break;
 				}

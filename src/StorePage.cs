@@ -319,13 +319,13 @@ public class StorePage : MonoBehaviour
 		if( achievement_check_version != ServerInterface.Version() ) {
 			foreach( AchievementTableEntry entry in CommonData.m_pAchievementTable.m_mapEntry.Values )
 			{
-				if( entry.m_iType == (int)AchievementType.Title ) {
+				if( entry.m_iType == (int)AchievementType.TitleSuit ) {
 					if( m_PC.m_pItemBag.HaveHumanTitleSet(entry.m_iArg1, entry.m_iArg2) ||
 						m_PC.m_pItemBag.HaveRobotTitleSet(entry.m_iArg1, entry.m_iArg2) ) {
 						m_PC.m_AchievementCheck.CheckTitleSuit(entry.m_iArg1, entry.m_iArg2);
 					}
 				}
-				else if( entry.m_iType == (int)AchievementType.TotalHumanTitleSuit ) {
+				else if( entry.m_iType == (int)AchievementType.TitleSuitAmount ) {
 					if( CommonData.m_pMiscTable.m_mapEntry.ContainsKey(10201) ) {
 						int suit_amount = 0;
 						for( int i=CommonData.m_pMiscTable.m_mapEntry[10201].m_Params[1];
@@ -338,7 +338,7 @@ public class StorePage : MonoBehaviour
 						m_PC.m_AchievementCheck.CheckPlayerTitleSuitAmount(suit_amount, entry.m_iArg2);
 					}
 				}
-				else if( entry.m_iType == (int)AchievementType.TotalRobotTitleSuit ) {
+				else if( entry.m_iType == (int)AchievementType.RobotTitleSuitAmount ) {
 					if( CommonData.m_pMiscTable.m_mapEntry.ContainsKey(10201) ) {
 						int suit_amount = 0;
 						for( int i=CommonData.m_pMiscTable.m_mapEntry[10201].m_Params[3];
@@ -454,7 +454,7 @@ public class StorePage : MonoBehaviour
 		_CheckNewCompletedAchievement();
 		_CheckReward();
 					
-		CUIPrompt.Popup( CUIPrompt.EType.LevelHint );
+		CUIPrompt.Popup( (int)CUIPrompt.EType.LevelHint );
 		
 		GameObject objAchievement = GameObject.Find("AchievementPushToast");
 		if( objAchievement != null )
@@ -784,7 +784,7 @@ public class StorePage : MonoBehaviour
 		StoreTableEntry store_item = ActiveStoreTable.m_mapEntry[store_item_id];
 		
 		if( m_PC.LV < store_item.m_iLvLimit ) {
-			CUISystemMsg.Popup( CUIPrompt.ESystemMsg.eLvLimited );
+			CUISystemMsg.Popup( 100002 );
 			return;
 		}
 		
@@ -842,7 +842,7 @@ public class StorePage : MonoBehaviour
 					if( m_PC.GetItemCount(store_item.m_iItemID) >= m_PC.GetMaxPotion() ) {
 						if( m_PC.GetMaxPotionNextCost() > 0 ) {
 							CUICheckDialog.PopupRelive( CommonData.UIContent(5003).Replace("%COST", m_PC.GetMaxPotionNextCost().ToString()), CUICommon.MoneyIcon(3), m_PC.Money, CheckMoneyRelive );
-							CUICheckDialog.SetButtonPosType( CUICheckDialog.EPosType.MIDDLE );
+							CUICheckDialog.SetButtonPosType( 1 );
 						}
 						else {
 							CUICheckDialog.Popup( null, CommonData.m_pUIContentTable.m_mapEntry[5004].m_Text, null, CommonData.m_pUIContentTable.m_mapEntry[12040].m_Text, null);
@@ -940,7 +940,7 @@ public class StorePage : MonoBehaviour
 				SendMessage( "ChangedCategory", 4, SendMessageOptions.DontRequireReceiver );
 			}
 			else {
-				CUISystemMsg.Popup( CUIPrompt.ESystemMsg.eMoney );
+				CUISystemMsg.Popup( 100001 );
 			}
 		}
 	}
@@ -1099,13 +1099,13 @@ public class StorePage : MonoBehaviour
 					int reward_type = rs.GetField<int>("type");
 					int reward = rs.GetField<int>("value");
 					if(reward_type == 1) {
-						reward_setting.Add((int)CMainPlayer.ERewardAction.Money, reward);
+						reward_setting.Add((int)RewardType.eSilver, reward);
 					}
 					else if(reward_type == 3) {
-						reward_setting.Add((int)CMainPlayer.ERewardAction.Diamond, reward);
+						reward_setting.Add((int)RewardType.eDiamond, reward);
 					}
 					else if(reward_type == 4) {
-						reward_setting.Add((int)CMainPlayer.ERewardAction.FriendPoint, reward);
+						reward_setting.Add((int)RewardType.eFriend, reward);
 					}
 				}
 				else if(action == 1) {
@@ -1237,7 +1237,7 @@ public class StorePage : MonoBehaviour
 				}
 			}
 			
-			if( iCategory == STORE_BAGINDEX.eStore ) {
+			if( iCategory == STORE_BAGINDEX.eShop ) {
 				if( GUI.Toggle(toggleBarRect[5], toggleBar[5], string.Empty, "ToggleK2Bank") )
 				{
 					toggleBar[0] = false;
@@ -1283,7 +1283,7 @@ public class StorePage : MonoBehaviour
 				}
 			}
 			
-			if( iCategory == STORE_BAGINDEX.eStore ) {
+			if( iCategory == STORE_BAGINDEX.eShop ) {
 				for (int i = 0; i != toggleBarNew.Length; i++) {
 					if( toggleBarNew[i] ) {
 						Rect rNewIconPos = toggleBarRect[i];
@@ -1514,10 +1514,10 @@ public class StorePage : MonoBehaviour
 				CUICommon.DrawLabel( BuyColorLabelRect_2, CommonData.UIContent(1215), "ShowcaseTip" );
 				if(GUI.Button(ConfirmBuySingleColorConfirmBtn, string.Empty, "NormalSmallBtn"))
 				{
-					int index = m_PC.ExpendAll(TotalCost[(int)STORE_MONEY_TYPE.eSilver],
-						TotalCost[(int)STORE_MONEY_TYPE.eGold],
-						TotalCost[(int)STORE_MONEY_TYPE.eMoney],
-						TotalCost[(int)STORE_MONEY_TYPE.eFriendShip]);
+					int index = m_PC.ExpendAll(TotalCost[(int)MoneyType.eSilver],
+						TotalCost[(int)MoneyType.eGold],
+						TotalCost[(int)MoneyType.eDiamond],
+						TotalCost[(int)MoneyType.eRewardPoint]);
 					if( index != 6 ) {
 						_BuyNotEnoughMoney(TotalCost[index], index);
 						PlaySound.PlayGlobalSound("ui_shop_fail");
@@ -1544,8 +1544,8 @@ public class StorePage : MonoBehaviour
 				GUI.DrawTexture(ConfirmBuySingleColorConfirmRect, BuyColorConfirm);
 				GUI.DrawTexture(ConfirmBuySingleColorCancelRect, BuyColorCancel);
 				
-				if(TotalCost[(int)STORE_MONEY_TYPE.eSilver] != 0) {
-					CUICommon.DrawMoneyIcon( CostIconRect[0], (int)STORE_MONEY_TYPE.eSilver );
+				if(TotalCost[(int)MoneyType.eSilver] != 0) {
+					CUICommon.DrawMoneyIcon( CostIconRect[0], (int)MoneyType.eSilver );
 					Rect costRect = CostIconRect[0];
 					costRect.x += CostBackGroundRect.x;
 					costRect.y += CostBackGroundRect.y;
@@ -1556,10 +1556,10 @@ public class StorePage : MonoBehaviour
 					costRect = CostIconRect[0];
 					costRect.x += CostRect.x;
 					costRect.y += CostRect.y;
-					CUICommon.DrawLabel( costRect, TotalCost[(int)STORE_MONEY_TYPE.eSilver].ToString(), "SmallcaseCost" );
+					CUICommon.DrawLabel( costRect, TotalCost[(int)MoneyType.eSilver].ToString(), "SmallcaseCost" );
 				}
-				if(TotalCost[(int)STORE_MONEY_TYPE.eMoney] != 0) {
-					CUICommon.DrawMoneyIcon( CostIconRect[2], (int)STORE_MONEY_TYPE.eMoney );
+				if(TotalCost[(int)MoneyType.eDiamond] != 0) {
+					CUICommon.DrawMoneyIcon( CostIconRect[2], (int)MoneyType.eDiamond );
 					Rect costRect = CostIconRect[2];
 					costRect.x += CostBackGroundRect.x;
 					costRect.y += CostBackGroundRect.y;
@@ -1570,10 +1570,10 @@ public class StorePage : MonoBehaviour
 					costRect = CostIconRect[2];
 					costRect.x += CostRect.x;
 					costRect.y += CostRect.y;
-					CUICommon.DrawLabel( costRect, TotalCost[(int)STORE_MONEY_TYPE.eMoney].ToString(), "SmallcaseCost" );
+					CUICommon.DrawLabel( costRect, TotalCost[(int)MoneyType.eDiamond].ToString(), "SmallcaseCost" );
 				}
-				if(TotalCost[(int)STORE_MONEY_TYPE.eFriendShip] != 0) {
-					CUICommon.DrawMoneyIcon( CostIconRect[3], (int)STORE_MONEY_TYPE.eFriendShip );
+				if(TotalCost[(int)MoneyType.eRewardPoint] != 0) {
+					CUICommon.DrawMoneyIcon( CostIconRect[3], (int)MoneyType.eRewardPoint );
 					Rect costRect = CostIconRect[3];
 					costRect.x += CostBackGroundRect.x;
 					costRect.y += CostBackGroundRect.y;
@@ -1584,7 +1584,7 @@ public class StorePage : MonoBehaviour
 					costRect = CostIconRect[3];
 					costRect.x += CostRect.x;
 					costRect.y += CostRect.y;
-					CUICommon.DrawLabel( costRect, TotalCost[(int)STORE_MONEY_TYPE.eFriendShip].ToString(), "SmallcaseCost" );
+					CUICommon.DrawLabel( costRect, TotalCost[(int)MoneyType.eRewardPoint].ToString(), "SmallcaseCost" );
 				}
 			}
 			
@@ -1621,22 +1621,22 @@ public class StorePage : MonoBehaviour
 					bool isBuy = false;
 					switch(PartColor[BuyColorIndex].m_iMoneyType)
 					{
-					case (int)STORE_MONEY_TYPE.eSilver:
+					case (int)MoneyType.eSilver:
 						if(m_PC.ExpendSilver(PartColor[BuyColorIndex].m_iCost)) {
 							isBuy = true;
 						}
 						break;
-					case (int)STORE_MONEY_TYPE.eGold:
+					case (int)MoneyType.eGold:
 						if(m_PC.ExpendGold(PartColor[BuyColorIndex].m_iCost)) {
 							isBuy = true;
 						}
 						break;
-					case (int)STORE_MONEY_TYPE.eMoney:
+					case (int)MoneyType.eDiamond:
 						if(m_PC.ExpendMoney(PartColor[BuyColorIndex].m_iCost)) {
 							isBuy = true;
 						}
 						break;
-					case (int)STORE_MONEY_TYPE.eFriendShip:
+					case (int)MoneyType.eRewardPoint:
 						if(m_PC.ExpendFrinedPoint(PartColor[BuyColorIndex].m_iCost)) {
 							isBuy = true;
 						}
@@ -1675,7 +1675,7 @@ public class StorePage : MonoBehaviour
 			}
 		}
 		
-		string strBtnFocusedTexture = (m_iBagIndex==(int)STORE_BAGINDEX.eStore) ? "FocusedBtn" : "NormalBtn";
+		string strBtnFocusedTexture = (m_iBagIndex==(int)STORE_BAGINDEX.eShop) ? "FocusedBtn" : "NormalBtn";
 		if(GUI.Button(m_rShopBtn, CommonData.UIContent(1041), strBtnFocusedTexture))
 		{
 			if( m_PC.ReadyUse ) {
@@ -1694,12 +1694,12 @@ public class StorePage : MonoBehaviour
 				}
 			}
 			
-			m_iBagIndex = (int)STORE_BAGINDEX.eStore;
-			SendMessage("ChangedCategory", (int)STORE_BAGINDEX.eStore, SendMessageOptions.DontRequireReceiver);
+			m_iBagIndex = (int)STORE_BAGINDEX.eShop;
+			SendMessage("ChangedCategory", (int)STORE_BAGINDEX.eShop, SendMessageOptions.DontRequireReceiver);
 			PlaySound.PlayUIButtonSound();
 		}
 		
-		strBtnFocusedTexture = (m_iBagIndex==(int)STORE_BAGINDEX.eInBag) ? "FocusedBtn" : "NormalBtn";
+		strBtnFocusedTexture = (m_iBagIndex==(int)STORE_BAGINDEX.eOwned) ? "FocusedBtn" : "NormalBtn";
 		if(GUI.Button(m_rBagBtn, CommonData.UIContent(1042), strBtnFocusedTexture))
 		{
 			if( m_PC.ReadyUse ) {
@@ -1718,13 +1718,13 @@ public class StorePage : MonoBehaviour
 				}
 			}
 			
-			m_iBagIndex = (int)STORE_BAGINDEX.eInBag;
+			m_iBagIndex = (int)STORE_BAGINDEX.eOwned;
 			if(m_iFocusedCategory == 5)
 			{
 				m_iSelectIcon = 4;
 				toggleBar[4] = true;
 			}
-			SendMessage("ChangedCategory", (int)STORE_BAGINDEX.eStore, SendMessageOptions.DontRequireReceiver);
+			SendMessage("ChangedCategory", (int)STORE_BAGINDEX.eShop, SendMessageOptions.DontRequireReceiver);
 			PlaySound.PlayUIButtonSound();
 		}
 		
@@ -1743,7 +1743,7 @@ public class StorePage : MonoBehaviour
 			}
 			
 			m_iBagIndex = (int)STORE_BAGINDEX.eColorChange;
-			SendMessage("ChangedCategory", (int)STORE_BAGINDEX.eStore, SendMessageOptions.DontRequireReceiver);
+			SendMessage("ChangedCategory", (int)STORE_BAGINDEX.eShop, SendMessageOptions.DontRequireReceiver);
 			ITapjoyAD.HideAD();
 			PlaySound.PlayUIButtonSound();
 		}

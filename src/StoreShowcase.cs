@@ -1159,7 +1159,7 @@ public class StoreShowcase : MonoBehaviour {
 			{
 				if( PageType == 1 )
 				{
-					if (m_pPopShowcase.m_iPart == (int)CShopDef.TOOL.MYSTERY){
+					if (m_pPopShowcase.m_iPart == (int)ItemUseType.ePresent){
 						if( GUI.Button(m_rShowcaseEquip, CommonData.UIContent(1216), "NormalBtn") )
 						{
 							this.OpenPresent( m_pPopShowcase.m_iItemID);
@@ -1361,7 +1361,7 @@ public class StoreShowcase : MonoBehaviour {
 			{
 				if( PageType == 1 )
 				{
-					if (m_pPopShowcase.m_iPart == (int)CShopDef.TOOL.MYSTERY){
+					if (m_pPopShowcase.m_iPart == (int)ItemUseType.ePresent){
 						if( GUI.Button(m_rShowcaseEquipMarket, CommonData.UIContent(1216), "NormalBtn") )
 						{
 							this.OpenPresent( m_pPopShowcase.m_iItemID);

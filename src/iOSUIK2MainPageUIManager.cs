@@ -125,9 +125,9 @@ public class iOSUIK2MainPageUIManager : NGUIVisibleControlBase
     }
 
     /// <summary>
-    /// OnDestory is called when the object was destoryed.
+    /// OnDestroy is called when the object is destroyed.
     /// </summary>
-    void OnDestory()
+    void OnDestroy()
     {
         m_PC = null;
         GameObject.Destroy(m_PCObj);

@@ -357,7 +357,7 @@ namespace App
 			CAccount.AddEventHandler( 
 			                         delegate(CAccount.eEvent e, object o)
 			                         {
-										if (e == CAccount.eEvent.Logined)
+										if (e == CAccount.eEvent.LoginSuccess)
 										{
 											// Each login allows one more checked hired-count
 											// request.

@@ -42,18 +42,6 @@ namespace UnityEngine
 			return new Quaternion(vAxis.x * fSin, vAxis.y * fSin, vAxis.z * fSin, (float)Math.Cos(fHalf));
 		}
 
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			float fW = Mathf.Clamp(q.w, -1f, 1f);
-			angle = 2f * (float)Math.Acos(fW) * Mathf.Rad2Deg;
-			float fSin = (float)Math.Sqrt(1f - fW * fW);
-			if (fSin < 1E-06f)
-				axis = new Vector3(1f, 0f, 0f);
-			else
-				axis = new Vector3(q.x / fSin, q.y / fSin, q.z / fSin);
-		}
-
 		public static Quaternion Euler(float x, float y, float z)
 		{
 			return AngleAxis(y, Vector3.up) * AngleAxis(x, Vector3.right) * AngleAxis(z, Vector3.forward);
@@ -86,42 +74,12 @@ namespace UnityEngine
 			return LookRotation(forward, Vector3.up);
 		}
 
-		public void SetLookRotation(Vector3 view)
-		{
-			this = LookRotation(view);
-		}
-
-		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			Vector3 vAxis = Vector3.Cross(fromDirection, toDirection);
-			float fAngle = Vector3.Angle(fromDirection, toDirection);
-			if (vAxis.sqrMagnitude < 1E-10f)
-			{
-				if (fAngle < 90f)
-					return identity;
-				vAxis = Vector3.Cross(Math.Abs(fromDirection.x) < 0.9f ? Vector3.right : Vector3.up, fromDirection);
-			}
-			return AngleAxis(fAngle, vAxis);
-		}
-
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			float fNorm = Dot(rotation, rotation);
 			if (fNorm == 0f)
 				return identity;
 			return new Quaternion(-rotation.x / fNorm, -rotation.y / fNorm, -rotation.z / fNorm, rotation.w / fNorm);
-		}
-
-		// Angle in degrees between two rotations.
-		public static float Angle(Quaternion a, Quaternion b)
-		{
-			float fDot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-			return fDot > 0.999999f ? 0f : (float)Math.Acos(fDot) * 2f * Mathf.Rad2Deg;
-		}
-
-		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-		{
-			return LerpUnclamped(a, b, Mathf.Clamp01(t));
 		}
 
 		public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
@@ -140,14 +98,6 @@ namespace UnityEngine
 			float fA = (float)Math.Sin((1f - t) * fTheta) / fSin;
 			float fB = (float)Math.Sin(t * fTheta) / fSin;
 			return new Quaternion(a.x * fA + b.x * fB, a.y * fA + b.y * fB, a.z * fA + b.z * fB, a.w * fA + b.w * fB);
-		}
-
-		public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
-		{
-			float fAngle = Angle(from, to);
-			if (fAngle == 0f)
-				return to;
-			return Slerp(from, to, Math.Min(1f, maxDegreesDelta / fAngle));
 		}
 
 		public static Quaternion operator *(Quaternion lhs, Quaternion rhs)
@@ -269,8 +219,8 @@ namespace UnityEngine
 			fAngle %= 360f;
 			if (fAngle < 0f)
 				fAngle += 360f;
-			if (fAngle >= 359.9999f)
-				fAngle = 0f;
+			if (fAngle >= 359.9999f || fAngle == 0f)
+				fAngle = 0f;	// also turns -0 into 0
 			return fAngle;
 		}
 	}

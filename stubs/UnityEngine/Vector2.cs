@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public struct Vector2 : IEquatable<Vector2>
 	{
-		public const float kEpsilon = 1E-05f;
+		private const float kEpsilon = 1E-05f;
 
 		public float x;
 		public float y;
@@ -16,32 +16,8 @@ namespace UnityEngine
 			this.y = y;
 		}
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-		}
-
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
-		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 right { get { return new Vector2(1f, 0f); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
 		public float sqrMagnitude { get { return x * x + y * y; } }
@@ -65,18 +41,6 @@ namespace UnityEngine
 				this = zero;
 		}
 
-		public void Set(float newX, float newY)
-		{
-			x = newX;
-			y = newY;
-		}
-
-		public void Scale(Vector2 scale)
-		{
-			x *= scale.x;
-			y *= scale.y;
-		}
-
 		public static Vector2 Scale(Vector2 a, Vector2 b)
 		{
 			return new Vector2(a.x * b.x, a.y * b.y);
@@ -90,29 +54,6 @@ namespace UnityEngine
 		public static float Distance(Vector2 a, Vector2 b)
 		{
 			return (a - b).magnitude;
-		}
-
-		public static float Angle(Vector2 from, Vector2 to)
-		{
-			float fDenominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (fDenominator < 1E-15f)
-				return 0f;
-			return (float)Math.Acos(Mathf.Clamp(Dot(from, to) / fDenominator, -1f, 1f)) * Mathf.Rad2Deg;
-		}
-
-		public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-		}
-
-		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-		{
-			Vector2 vDelta = target - current;
-			float fDist = vDelta.magnitude;
-			if (fDist <= maxDistanceDelta || fDist == 0f)
-				return target;
-			return current + vDelta / fDist * maxDistanceDelta;
 		}
 
 		public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
@@ -145,9 +86,5 @@ namespace UnityEngine
 			return string.Format("({0:F1}, {1:F1})", x, y);
 		}
 
-		public string ToString(string format)
-		{
-			return string.Format("({0}, {1})", x.ToString(format), y.ToString(format));
-		}
 	}
 }

@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public struct Vector3 : IEquatable<Vector3>
 	{
-		public const float kEpsilon = 1E-05f;
+		private const float kEpsilon = 1E-05f;
 
 		public float x;
 		public float y;
@@ -52,10 +52,8 @@ namespace UnityEngine
 		public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
 		public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
 		public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-		public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
 		public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
 		public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-		public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
 		public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
@@ -74,20 +72,6 @@ namespace UnityEngine
 			if (fMag > kEpsilon)
 				return value / fMag;
 			return zero;
-		}
-
-		public void Set(float newX, float newY, float newZ)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-		}
-
-		public void Scale(Vector3 scale)
-		{
-			x *= scale.x;
-			y *= scale.y;
-			z *= scale.z;
 		}
 
 		public static Vector3 Scale(Vector3 a, Vector3 b)
@@ -110,45 +94,10 @@ namespace UnityEngine
 			return (a - b).magnitude;
 		}
 
-		public static float Magnitude(Vector3 a)
-		{
-			return a.magnitude;
-		}
-
-		public static float SqrMagnitude(Vector3 a)
-		{
-			return a.sqrMagnitude;
-		}
-
-		// Angle in degrees between two vectors (0..180).
-		public static float Angle(Vector3 from, Vector3 to)
-		{
-			float fDenominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (fDenominator < 1E-15f)
-				return 0f;
-			float fDot = Mathf.Clamp(Dot(from, to) / fDenominator, -1f, 1f);
-			return (float)Math.Acos(fDot) * Mathf.Rad2Deg;
-		}
-
 		public static Vector3 Lerp(Vector3 a, Vector3 b, float t)
 		{
 			t = Mathf.Clamp01(t);
 			return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
-		}
-
-		public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			float fMagA = a.magnitude;
-			float fMagB = b.magnitude;
-			if (fMagA < kEpsilon || fMagB < kEpsilon)
-				return Lerp(a, b, t);
-			float fAngle = Angle(a, b);
-			Vector3 vAxis = Cross(a, b);
-			if (vAxis.sqrMagnitude < kEpsilon)
-				return Lerp(a, b, t);
-			Vector3 vDir = Quaternion.AngleAxis(fAngle * t, vAxis) * (a / fMagA);
-			return vDir * Mathf.Lerp(fMagA, fMagB, t);
 		}
 
 		public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta)
@@ -166,13 +115,6 @@ namespace UnityEngine
 			if (fSqr < Mathf.Epsilon)
 				return zero;
 			return onNormal * Dot(vector, onNormal) / fSqr;
-		}
-
-		public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-		{
-			if (vector.sqrMagnitude > maxLength * maxLength)
-				return vector.normalized * maxLength;
-			return vector;
 		}
 
 		public static Vector3 Min(Vector3 a, Vector3 b)
@@ -219,9 +161,5 @@ namespace UnityEngine
 			return string.Format("({0:F1}, {1:F1}, {2:F1})", x, y, z);
 		}
 
-		public string ToString(string format)
-		{
-			return string.Format("({0}, {1}, {2})", x.ToString(format), y.ToString(format), z.ToString(format));
-		}
 	}
 }

@@ -1,0 +1,441 @@
+// The start: plays the Unity host's part for the game. It sets the engine stand-in going, creates the
+// script objects of each scene the code loads (only the game's own scripts, under the names and tags the
+// code looks them up by; no art, no prefabs), then runs frames while reading commands from standard input.
+//
+//   dotnet run --project example [-- persistentDataFolder]
+//
+// Commands: frames N | click X Y | nclick NAME [MESSAGE] | key KEYCODE | type TEXT | ls | scene | quit
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+static class Program
+{
+	// The scene being built: its objects stay inactive until all exist, then awake in this order, as the
+	// scripts of a loaded Unity scene only awake once the whole scene is there.
+	static List<GameObject> s_vBuilding = new List<GameObject>();
+
+	static void Main(string[] args)
+	{
+		string sDataPath = args.Length > 0 ? args[0]
+			: Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GameExample");
+		EngineHost.Init(Path.Combine(AppContext.BaseDirectory, "Resources"), sDataPath, 1024, 768);
+		EngineHost.SceneCreator = CreateScene;
+
+		// The first scene of the build (see the report: OBBLoader and PredloadPage both lead here).
+		Application.LoadLevel("LogoPage");
+
+		string sLine;
+		while ((sLine = Console.ReadLine()) != null)
+		{
+			if (!RunCommand(sLine.Trim()))
+				return;
+		}
+		// No more input: run the game for a while (20 s of game time), then quit.
+		EngineHost.RunFrames(600);
+		Quit();
+	}
+
+	static bool RunCommand(string sLine)
+	{
+		string[] words = sLine.Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+		if (words.Length == 0)
+			return true;
+		string sArg = words.Length > 1 ? words[1] : string.Empty;
+		string[] args = sArg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+
+		switch (words[0])
+		{
+		case "frames":
+			EngineHost.RunFrames(args.Length > 0 ? int.Parse(args[0]) : 1);
+			break;
+		case "click":
+			// Pressed in the next frame, released in the one after.
+			Input.QueueClick(new Vector2(float.Parse(args[0]), float.Parse(args[1])));
+			EngineHost.RunFrames(2);
+			break;
+		case "nclick":
+			// NGUI's OnClick to the object; a second word names another message, as the scene's
+			// button-message components would send to their target (e.g. "nclick LoginPage OnStartGame").
+			GameObject go = GameObject.Find(args[0]);
+			if (go == null)
+				Console.WriteLine("no live object " + args[0]);
+			else
+				go.SendMessage(args.Length > 1 ? args[1] : "OnClick", SendMessageOptions.DontRequireReceiver);
+			EngineHost.RunFrame();
+			break;
+		case "key":
+			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), args[0], true);
+			Input.SetKey(key, true);
+			EngineHost.RunFrame();
+			Input.SetKey(key, false);
+			EngineHost.RunFrame();
+			break;
+		case "type":
+			Input.QueueText(sArg);
+			EngineHost.RunFrame();
+			break;
+		case "ls":
+			foreach (GameObject obj in EngineHost.LiveObjects)
+				PrintObject(obj);
+			break;
+		case "scene":
+			Console.WriteLine(Application.loadedLevelName);
+			break;
+		case "quit":
+			Quit();
+			return false;
+		default:
+			Console.WriteLine("commands: frames N | click X Y | nclick NAME [MESSAGE] | key KEYCODE | type TEXT | ls | scene | quit");
+			break;
+		}
+		return true;
+	}
+
+	static void Quit()
+	{
+		// OnApplicationQuit to every script, then PlayerPrefs are saved.
+		EngineHost.Quit();
+	}
+
+	static void PrintObject(GameObject go)
+	{
+		string sLine = (go.transform.parent != null ? go.transform.parent.name + "/" : string.Empty) + go.name;
+		if (go.tag != "Untagged")
+			sLine += " [" + go.tag + "]";
+		if (!go.active)
+			sLine += " (inactive)";
+		foreach (Component c in go.GetComponents(typeof(Component)))
+		{
+			if (c is Transform)
+				continue;
+			sLine += " " + c.GetType().Name;
+			UILabel label = c as UILabel;
+			if (label != null)
+				sLine += "=\"" + label.text + "\"";
+		}
+		Console.WriteLine(sLine);
+	}
+
+	// ---- the scenes ----
+
+	// A scene object with the game's scripts on it, added in order. It stays inactive until the whole scene
+	// is built, so the inspector references set below are in place before the scripts awake.
+	static GameObject Obj(string name, GameObject parent, params Type[] scripts)
+	{
+		GameObject go = new GameObject(name);
+		go.active = false;
+		if (parent != null)
+			go.transform.parent = parent.transform;
+		foreach (Type t in scripts)
+			go.AddComponent(t);
+		s_vBuilding.Add(go);
+		return go;
+	}
+
+	static GameObject Obj(string name, params Type[] scripts)
+	{
+		return Obj(name, null, scripts);
+	}
+
+	static GameObject Tagged(string tag, GameObject go)
+	{
+		go.tag = tag;
+		return go;
+	}
+
+	// An NGUI text with the game's label control on it (its inspector points the control at the text).
+	static NGUIControlLabel Label(string name, GameObject parent)
+	{
+		GameObject go = Obj(name, parent, typeof(UILabel), typeof(NGUIControlLabel));
+		NGUIControlLabel label = go.GetComponent<NGUIControlLabel>();
+		label.LabelReference = go.GetComponent<UILabel>();
+		return label;
+	}
+
+	// The art a script's inspector holds (textures, texture lists, GUI skins) and that its code reads
+	// sizes or styles from: blank stand-ins, no pictures. A list gets ten blank frames.
+	static T Art<T>(T script) where T : Component
+	{
+		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (f.GetValue(script) != null)
+				continue;
+			if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D))
+				f.SetValue(script, new Texture2D(0, 0));
+			else if (f.FieldType == typeof(Texture[]))
+			{
+				Texture[] frames = new Texture[10];
+				for (int i = 0; i < frames.Length; i++)
+					frames[i] = new Texture2D(0, 0);
+				f.SetValue(script, frames);
+			}
+			else if (f.FieldType == typeof(GUISkin))
+				f.SetValue(script, new GUISkin());
+		}
+		return script;
+	}
+
+	// An IMGUI scroll menu, told apart from the others on its object by its inspector name.
+	static void ScrollMenu(GameObject go, string sName)
+	{
+		go.AddComponent<CUIScrollMenu>().m_sName = sName;
+	}
+
+	static void CreateScene(string name)
+	{
+		if (name == "LogoPage")
+			LogoScene();
+		else if (name == "LoginPage")
+			LoginScene();
+		else if (name == "LoadingPage")
+			LoadingScene();
+		else if (name == "NGUIMain")
+			NGUIMainScene();
+		else if (name == "MainPage")
+			MainPageScene();
+		else if (name.StartsWith("Fighting_") || name == "ZenFighting" || name == "Tutorial")
+			FightScene();
+		else if (name == "ShopPage")
+			ShopScene();
+		else if (name == "ArenaPage")
+			ArenaScene();
+		else if (name == "LevelPage")
+			LevelScene();
+		else if (name == "FriendPage")
+			FriendScene(typeof(FriendPage));
+		else if (name == "HelpPage")
+			FriendScene(typeof(HelpPage));
+		else if (name == "ScorePage")
+			Page(typeof(ScorePage));
+		else if (name == "QuestPage")
+			QuestScene();
+		else if (name == "NewsPage")
+			Page(typeof(NewsPage));
+		else if (name == "OptionPage")
+			OptionScene();
+		else if (name == "AchievementViewPage")
+			AchievementScene();
+		else if (name == "SuggestPage")
+			Obj("TheMain", typeof(SuggestPage));
+		else
+			Console.WriteLine("(scene " + name + " holds no scripts)");    // "empty", and the debug "Test"
+
+		foreach (GameObject go in s_vBuilding.ToArray())
+			go.active = true;
+		s_vBuilding.Clear();
+	}
+
+	// The logo, then the opening movie (MovieLogoPage), then LoginPage. "Logo" is where MNetDelegate sends
+	// the bulletin reply. LogoPage.Start makes "GameCenter" itself (IGameCenter.Instance) and instantiates
+	// the "AppStore" prefab when no such object lives; the prefab isn't here, so its object is made once.
+	static void LogoScene()
+	{
+		if (GameObject.Find("AppStore") == null)
+			Obj("AppStore", typeof(IAppStore));
+		GameObject logo = Obj("Logo", typeof(LogoPage), typeof(MovieLogoPage));
+		Art(logo.GetComponent<MovieLogoPage>());
+	}
+
+	// The loading screen with tips; LoadingPage.Start plays its sound at the "Camera" object.
+	static void LoadingScene()
+	{
+		Obj("Camera", typeof(Camera));
+		Art(Obj("TheMain", typeof(LoadingPage)).GetComponent<LoadingPage>());
+	}
+
+	// The title page: an NGUI root holding the page controller and the labels it finds by name, and the
+	// "UILocalizer" that pushes the captions to every root at Start (the login dialogs find it by name).
+	// Its buttons call the controller through NGUI's button messages: "nclick LoginPage OnStartGame",
+	// "OnLogin", "OnMoreGame", "OnReport", "OnPlayerInfo".
+	static void LoginScene()
+	{
+		Obj("UILocalizer", typeof(K2UIControlLocalization), typeof(NGUIControlLocalizer));
+		GameObject root = Obj("UI Root", typeof(UIRoot), typeof(NGUIControlRoot));
+		GameObject page = Obj("LoginPage", root, typeof(CLoginPageUIController));
+		foreach (string sLabel in new string[] { "3Start", "5Login", "6MoreGame", "13Report", "7BlackWarning", "8Warning" })
+			Label(sLabel, page);
+		Obj("BlackText", page.transform.Find("6MoreGame").gameObject, typeof(UILabel));
+		Obj("3Text", page.transform.Find("5Login").gameObject);
+		Obj("12LoginNode", page);
+	}
+
+	// The NGUI main menu: K2UIMain on the UI root picks the tablet layout (1024x768) and shows the gender
+	// select (which hides the lobby viewers; "nclick GenderSelect SelectMale" or SelectFemale chooses) or,
+	// with a gender saved, the lobby; the page manager finds or
+	// makes "MainPlayer" itself. "PlayerStatic" (found by the login reward) shows the player's money.
+	static void NGUIMainScene()
+	{
+		Obj("UILocalizer", typeof(K2UIControlLocalization), typeof(NGUIControlLocalizer));
+		GameObject root = Obj("UI Root", typeof(UIRoot), typeof(NGUIControlRoot), typeof(K2UIMain));
+		K2UIPCViewers viewers = Obj("PCViewers", root, typeof(K2UIPCViewers)).GetComponent<K2UIPCViewers>();
+		iOSUIK2MainPageUIManager manager = Obj("iPadMainManager", root, typeof(iOSUIK2MainPageUIManager)).GetComponent<iOSUIK2MainPageUIManager>();
+		GameObject genderObj = Obj("GenderSelect", root, typeof(K2UIGenderSelectManager));
+		K2UIGenderSelectManager gender = genderObj.GetComponent<K2UIGenderSelectManager>();
+		gender.GenderSelect = Obj("Genders", genderObj, typeof(K2UIGenderSelect)).GetComponent<K2UIGenderSelect>();
+		GameObject statics = Obj("PlayerStatic", root, typeof(iOSUIPlayerStatic));
+		iOSUIPlayerStatic stats = statics.GetComponent<iOSUIPlayerStatic>();
+		stats.CoinLabel = Obj("CoinLabel", statics, typeof(UILabel)).GetComponent<UILabel>();
+		stats.DiamondLabel = Obj("DiamondLabel", statics, typeof(UILabel)).GetComponent<UILabel>();
+		stats.LevelLabel = Obj("LevelLabel", statics, typeof(UILabel)).GetComponent<UILabel>();
+		stats.FameLabel = Obj("FameLabel", statics, typeof(UILabel)).GetComponent<UILabel>();
+		iOSUIMainMenu menu = Obj("MainMenu", root, typeof(iOSUIMainMenu)).GetComponent<iOSUIMainMenu>();
+
+		// Inspector references between the page's parts.
+		K2UIMain main = root.GetComponent<K2UIMain>();
+		main.attachedRoot = root.GetComponent<UIRoot>();
+		main.iPadMainManager = manager;
+		main.GenderSelectManager = gender;
+		main.PCViewers = viewers;
+		gender.PCViewers = viewers;
+		manager.PCViewers = viewers;
+		manager.PlayerStatic = stats;
+		manager.MainMenu = menu;
+		menu.K2MainUIManager = manager;
+	}
+
+	// The old orbit main page ("TheMain" is found by LevelMenu and MNetDelegate); its stations are the
+	// objects MainPage looks up by name, placed on a path of control points named by number.
+	static void MainPageScene()
+	{
+		Tagged("MainCamera", Obj("Main Camera", typeof(Camera)));
+		Obj("mainpage_fire");
+		GameObject[] stations = { Obj("2.1_LevelPage_01"), Obj("2.2_ArenaPage_01"), Obj("2.5_Continue") };
+		GameObject points = Obj("ControlPoints");
+		foreach (string sPoint in new string[] { "1", "2", "3" })
+			Obj(sPoint, points);
+		GameObject levelMenu = Obj("LevelMenu");
+		ScrollMenu(levelMenu, "Onslaught");
+		levelMenu.AddComponent<LevelMenu>();
+		GameObject go = Obj("TheMain", typeof(CUIOrbitMenu), typeof(MainPage), typeof(MainPageMenu));
+
+		// Inspector references MainPage.Awake/Start use: the pop-up menu's three marker objects and the
+		// horizontal orbit menu's path and stations.
+		MainPage page = Art(go.GetComponent<MainPage>());
+		page.m_objCurrentPos = Obj("CurrentPos", go);
+		page.m_objHidePos = Obj("HidePos", go);
+		page.m_objShowPos = Obj("ShowPos", go);
+		CUIOrbitMenu orbit = go.GetComponent<CUIOrbitMenu>();
+		orbit.ControlPoints = points;
+		orbit.Station = stations;
+		orbit.StationToCP = new int[] { 1, 2, 3 };
+		Art(go.GetComponent<MainPageMenu>());
+	}
+
+	// A fight: the main controller (tag "main_control", found by name too), the HUD root (K2HUD_Main with
+	// its "ShopPanel"), the pause and HUD controllers, the monster arrow and wave-clear HUDs, the path
+	// finders and the camera. MainController instantiates the "FightingRecord" prefab when no record is
+	// kept from before; the prefab isn't here, so its object is made then.
+	static void FightScene()
+	{
+		// SmoothFollow is declared without "public", so it is named through the game's assembly.
+		Tagged("MainCamera", Obj("Main Camera", typeof(Camera), typeof(MainController).Assembly.GetType("SmoothFollow")));
+		if (GameObject.Find("FightingRecord") == null)
+			Obj("FightingRecord", typeof(FightingRecord));
+		Obj("PathFind", typeof(PathFinder));
+		Obj("FlyPathFind", typeof(PathFinder));
+		Obj("PauseController", typeof(PauseController));
+		Obj("Controller", typeof(HUDController));
+		Obj("HUDTip", typeof(HUDTip));
+		Obj("HUDWaveClear", typeof(HUDWaveClear));
+		GameObject hud = Obj("HUD", typeof(UIRoot), typeof(NGUIControlRoot), typeof(K2HUD_Main));
+		Obj("ShopPanel", hud);
+		// The HUD's parts, inspector references of K2HUD_Main: the top-right stage and reward texts (used
+		// without a check), the player's stats with the kill count, the pad of attack and item buttons.
+		K2HUD_Main main = hud.GetComponent<K2HUD_Main>();
+		GameObject tr = Obj("HUD_TR", hud, typeof(K2HUD_TR));
+		main.HUD_TR = tr.GetComponent<K2HUD_TR>();
+		main.HUD_TR.StageInfoLabel = Label("StageInfo", tr);
+		main.HUD_TR.CoinBonusLabel = Label("CoinBonus", tr);
+		GameObject stats = Obj("PlayerStats", hud, typeof(K2HUD_PlayerStats));
+		main.PlayerStats = stats.GetComponent<K2HUD_PlayerStats>();
+		main.PlayerStats.KillCountLabel = Obj("KillCount", stats, typeof(UILabel)).GetComponent<UILabel>();
+		main.MainPad = Obj("MainPad", hud, typeof(K2HUD_MainPad)).GetComponent<K2HUD_MainPad>();
+		Tagged("main_control", Obj("MainController", typeof(DestroyController), typeof(MainController)));
+	}
+
+	// IMGUI pages: the page script on "TheMain", the player's bar on "PlayerHUD".
+	static GameObject Page(Type page)
+	{
+		Art(Obj("PlayerHUD", typeof(MPlayerHUD)).GetComponent<MPlayerHUD>());
+		GameObject go = Obj("TheMain", page);
+		Art((MonoBehaviour)go.GetComponent(page));
+		return go;
+	}
+
+	// Pages that show the player through the viewer cameras they find by name.
+	static GameObject PageWithViewers(Type page)
+	{
+		Obj("PCViewerCamera", typeof(Camera), typeof(MPlayerViewer));
+		Obj("PCSFXViewerCamera", typeof(Camera), typeof(MPlayerViewer));
+		return Page(page);
+	}
+
+	static void ShopScene()
+	{
+		Obj("ScrollPoint", typeof(ScrollPoints));
+		Obj("ScrollPointMarket", typeof(ScrollPoints));
+		Obj("TypeScrollMenu", typeof(CUIScrollMenu));
+		Obj("ShopScrollMenu", typeof(CUIScrollMenu));
+		Obj("ShopScrollMenuMarket", typeof(CUIScrollMenu));
+		Obj("ShowcaseBoard", typeof(StoreShowcaseBoard));
+		Obj("ShowcaseBoardMarket", typeof(StoreShowcaseBoard));
+		Obj("ShowcaseBuyItem", typeof(StoreShowcaseBoard));
+		Obj("ShowcaseBuyItemMarket", typeof(StoreShowcaseBoard));
+		Obj("AchievementPushToast", typeof(AchievementPushToast));
+		Art(PageWithViewers(typeof(StorePage)).AddComponent<StoreShowcase>());
+	}
+
+	// ArenaPage sets the textures of the "_BG", "_Stela" and arrow GUITextures.
+	static void ArenaScene()
+	{
+		foreach (string sName in new string[] { "_BG", "_Stela", "k10_p07", "k10_p08" })
+			Obj(sName, typeof(GUITexture));
+		Art(PageWithViewers(typeof(ArenaPage)).AddComponent<ArenaShowcase>());
+	}
+
+	// LevelPage tells its two scroll menus apart by name.
+	static void LevelScene()
+	{
+		GameObject go = PageWithViewers(typeof(LevelPage));
+		ScrollMenu(go, "Onslaught");
+		ScrollMenu(go, "Stage");
+	}
+
+	static void FriendScene(Type page)
+	{
+		Obj("ScrollPoint", typeof(ScrollPoints));
+		Obj("FriendScrollMenu", typeof(CUIScrollMenu));
+		Obj("TypeScrollMenu", typeof(CUIScrollMenu));
+		PageWithViewers(page);
+	}
+
+	static void QuestScene()
+	{
+		foreach (string sName in new string[] { "QuestInfo", "RewardInfo", "TitleBox" })
+			Obj(sName);
+		Page(typeof(QuestPage));
+	}
+
+	// OptionUI scales the "Background" and "Gear" GUITextures and tells its scroll menus apart by name.
+	static void OptionScene()
+	{
+		Obj("Background", typeof(GUITexture));
+		Obj("Gear", typeof(GUITexture));
+		GameObject go = Obj("TheMain");
+		ScrollMenu(go, "Options");
+		ScrollMenu(go, "About");
+		Art(go.AddComponent<OptionUI>());
+	}
+
+	static void AchievementScene()
+	{
+		Obj("Background", typeof(GUITexture));
+		Obj("Gear", typeof(GUITexture));
+		Obj("LeftScrollMenu", typeof(CUIScrollMenu));
+		Obj("AchievementPushToast", typeof(AchievementPushToast));
+		Page(typeof(AchievementView));
+	}
+}

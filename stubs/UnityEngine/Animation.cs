@@ -1,0 +1,335 @@
+// Part of the stand-in for the Unity engine: the legacy Animation component, its AnimationStates and
+// AnimationClip/AnimationEvent. Nothing is sampled or posed; each state keeps its time, which advances with
+// game time while it plays, so isPlaying ends after the clip's length unless the state loops. Time is brought
+// up to date lazily, whenever the component or one of its states is used. Animation events are kept on the
+// clip but not sent.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public enum WrapMode
+	{
+		Default = 0,
+		Once = 1,
+		Clamp = 1,
+		Loop = 2,
+		PingPong = 4,
+		ClampForever = 8
+	}
+
+	public enum QueueMode
+	{
+		CompleteOthers = 0,
+		PlayNow = 2
+	}
+
+	public enum AnimationCullingType
+	{
+		AlwaysAnimate = 0,
+		BasedOnRenderers = 1,
+		BasedOnClipBounds = 2,
+		BasedOnUserBounds = 3
+	}
+
+	public sealed class AnimationEvent
+	{
+		public string functionName = "";
+		public string stringParameter = "";
+		public int intParameter;
+		public float time;
+	}
+
+	public class AnimationClip : Object
+	{
+		private List<AnimationEvent> m_vEvents = new List<AnimationEvent>();
+
+		public AnimationClip()
+		{
+		}
+
+		// A placeholder clip has no curves; it lasts one second.
+		public float length { get { return 1f; } }
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			m_vEvents.Add(evt);
+		}
+	}
+
+	public sealed class AnimationState
+	{
+		internal Animation m_pOwner;
+		internal bool m_bQueued;		// a clone made by CrossFadeQueued; removed when it ends
+		internal bool m_bWaiting;		// a queued clone waiting for the other states to end
+		private bool m_bEnabled;
+		private float m_fTime;
+		private float m_fSpeed = 1f;
+		private WrapMode m_WrapMode;
+
+		internal AnimationState(Animation owner, AnimationClip clip, string name)
+		{
+			m_pOwner = owner;
+			this.clip = clip;
+			this.name = name;
+		}
+
+		public AnimationClip clip { get; private set; }
+		public string name { get; set; }
+		public int layer { get; set; }
+
+		public bool enabled
+		{
+			get { m_pOwner.Sync(); return m_bEnabled; }
+			set { m_pOwner.Sync(); m_bEnabled = value; }
+		}
+
+		public float time
+		{
+			get { m_pOwner.Sync(); return m_fTime; }
+			set { m_pOwner.Sync(); m_fTime = value; }
+		}
+
+		public float speed
+		{
+			get { m_pOwner.Sync(); return m_fSpeed; }
+			set { m_pOwner.Sync(); m_fSpeed = value; }
+		}
+
+		public WrapMode wrapMode
+		{
+			get { return m_WrapMode; }
+			set { m_pOwner.Sync(); m_WrapMode = value; }
+		}
+
+		public float length { get { return clip != null ? clip.length : 0f; } }
+
+		public static implicit operator bool(AnimationState state)
+		{
+			return state != null;
+		}
+
+		internal bool Playing { get { return m_bEnabled; } }
+
+		// Plays on from the state's time: stopping or reaching the end of a clip rewinds it, so that is 0 unless set.
+		internal void Start()
+		{
+			m_bEnabled = true;
+			m_bWaiting = false;
+		}
+
+		internal void Halt()
+		{
+			m_bEnabled = false;
+			m_bWaiting = false;
+			m_fTime = 0f;
+		}
+
+		// Moves time on; a state that does not loop stops (and rewinds) at the end of its clip.
+		internal void Advance(float fDeltaTime)
+		{
+			if (!m_bEnabled)
+				return;
+			m_fTime += fDeltaTime * m_fSpeed;
+			WrapMode mode = m_WrapMode != WrapMode.Default ? m_WrapMode : m_pOwner.wrapMode;
+			if ((mode == WrapMode.Default || mode == WrapMode.Once) && (m_fSpeed >= 0f ? m_fTime >= length : m_fTime <= 0f))
+				Halt();
+		}
+	}
+
+	public class Animation : Behaviour, IEnumerable
+	{
+		private List<AnimationState> m_vStates = new List<AnimationState>();
+		private float m_fLastTime = -1f;
+
+		public Animation()
+		{
+		}
+
+		public AnimationClip clip { get; set; }
+		public WrapMode wrapMode { get; set; }
+		public AnimationCullingType cullingType { get; set; }
+
+		public AnimationState this[string name]
+		{
+			get
+			{
+				Sync();
+				return Find(name);
+			}
+		}
+
+		public bool isPlaying
+		{
+			get
+			{
+				Sync();
+				foreach (AnimationState state in m_vStates)
+				{
+					if (state.Playing)
+						return true;
+				}
+				return false;
+			}
+		}
+
+		public void AddClip(AnimationClip clip, string newName)
+		{
+			Sync();
+			m_vStates.RemoveAll(s => s.name == newName);
+			m_vStates.Add(new AnimationState(this, clip, newName));
+		}
+
+		public bool Play()
+		{
+			if (clip == null)
+				return false;
+			if (Find(clip.name) == null)
+				m_vStates.Add(new AnimationState(this, clip, clip.name));
+			return Play(clip.name);
+		}
+
+		// Plays the state and stops the others of its layer.
+		public bool Play(string animation)
+		{
+			Sync();
+			AnimationState state = Find(animation);
+			if (state == null)
+				return false;
+			StopOthers(state);
+			state.Start();
+			return true;
+		}
+
+		// Fading is not modelled: the state plays at once, the others stop.
+		public void CrossFade(string animation)
+		{
+			Play(animation);
+		}
+
+		public void CrossFade(string animation, float fadeLength)
+		{
+			Play(animation);
+		}
+
+		public AnimationState CrossFadeQueued(string animation)
+		{
+			return PlayQueued(animation, QueueMode.CompleteOthers);
+		}
+
+		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue)
+		{
+			return PlayQueued(animation, queue);
+		}
+
+		// A clone of the state is made and played now, or once the other states have ended.
+		private AnimationState PlayQueued(string animation, QueueMode queue)
+		{
+			Sync();
+			AnimationState original = Find(animation);
+			if (original == null)
+				return null;
+			AnimationState clone = new AnimationState(this, original.clip, animation + " - Queued Clone");
+			clone.m_bQueued = true;
+			clone.layer = original.layer;
+			clone.wrapMode = original.wrapMode;
+			clone.speed = original.speed;
+			m_vStates.Add(clone);
+			if (queue == QueueMode.PlayNow || !AnyOtherPlaying(clone))
+			{
+				StopOthers(clone);
+				clone.Start();
+			}
+			else
+			{
+				clone.m_bWaiting = true;
+			}
+			return clone;
+		}
+
+		public void Stop()
+		{
+			Sync();
+			foreach (AnimationState state in m_vStates)
+				state.Halt();
+			m_vStates.RemoveAll(s => s.m_bQueued);
+		}
+
+		public IEnumerator GetEnumerator()
+		{
+			Sync();
+			return new List<AnimationState>(m_vStates).GetEnumerator();
+		}
+
+		// A disabled Animation does not advance its states.
+		internal override void OnEnabledChanged()
+		{
+			float fDelta = TakeDeltaTime();
+			if (!enabled)
+				AdvanceAll(fDelta);
+		}
+
+		// Brings every state up to the current game time.
+		internal void Sync()
+		{
+			float fDelta = TakeDeltaTime();
+			if (enabled)
+				AdvanceAll(fDelta);
+		}
+
+		private float TakeDeltaTime()
+		{
+			float fNow = Time.time;
+			float fDelta = m_fLastTime < 0f ? 0f : fNow - m_fLastTime;
+			m_fLastTime = fNow;
+			return fDelta;
+		}
+
+		private void AdvanceAll(float fDelta)
+		{
+			if (fDelta <= 0f)
+				return;
+			foreach (AnimationState state in m_vStates)
+				state.Advance(fDelta);
+			m_vStates.RemoveAll(s => s.m_bQueued && !s.Playing && !s.m_bWaiting);
+			foreach (AnimationState state in m_vStates)
+			{
+				if (state.m_bWaiting && !AnyOtherPlaying(state))
+				{
+					state.Start();
+					break;
+				}
+			}
+		}
+
+		private AnimationState Find(string name)
+		{
+			foreach (AnimationState state in m_vStates)
+			{
+				if (state.name == name)
+					return state;
+			}
+			return null;
+		}
+
+		private bool AnyOtherPlaying(AnimationState except)
+		{
+			foreach (AnimationState state in m_vStates)
+			{
+				if (state != except && state.Playing)
+					return true;
+			}
+			return false;
+		}
+
+		private void StopOthers(AnimationState playing)
+		{
+			foreach (AnimationState state in m_vStates)
+			{
+				if (state != playing && state.layer == playing.layer)
+					state.Halt();
+			}
+		}
+	}
+}

@@ -1,0 +1,102 @@
+// Part of the stand-in for the Unity engine: the Rect value type (GUI rectangles, y grows downwards in GUI space).
+using System;
+
+namespace UnityEngine
+{
+	public struct Rect : IEquatable<Rect>
+	{
+		private float m_XMin;
+		private float m_YMin;
+		private float m_Width;
+		private float m_Height;
+
+		public Rect(float left, float top, float width, float height)
+		{
+			m_XMin = left;
+			m_YMin = top;
+			m_Width = width;
+			m_Height = height;
+		}
+
+		public Rect(Rect source)
+		{
+			m_XMin = source.m_XMin;
+			m_YMin = source.m_YMin;
+			m_Width = source.m_Width;
+			m_Height = source.m_Height;
+		}
+
+		public float x { get { return m_XMin; } set { m_XMin = value; } }
+		public float y { get { return m_YMin; } set { m_YMin = value; } }
+		public float width { get { return m_Width; } set { m_Width = value; } }
+		public float height { get { return m_Height; } set { m_Height = value; } }
+
+		// Setting a min edge keeps the max edge where it is, as in Unity.
+		public float xMin
+		{
+			get { return m_XMin; }
+			set
+			{
+				float fOldMax = xMax;
+				m_XMin = value;
+				m_Width = fOldMax - m_XMin;
+			}
+		}
+
+		public float yMin
+		{
+			get { return m_YMin; }
+			set
+			{
+				float fOldMax = yMax;
+				m_YMin = value;
+				m_Height = fOldMax - m_YMin;
+			}
+		}
+
+		public float xMax
+		{
+			get { return m_Width + m_XMin; }
+			set { m_Width = value - m_XMin; }
+		}
+
+		public float yMax
+		{
+			get { return m_Height + m_YMin; }
+			set { m_Height = value - m_YMin; }
+		}
+
+		// Inclusive of the min edges, exclusive of the max edges.
+		public bool Contains(Vector2 point)
+		{
+			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
+		}
+
+		public static bool operator ==(Rect lhs, Rect rhs)
+		{
+			return lhs.x == rhs.x && lhs.y == rhs.y && lhs.width == rhs.width && lhs.height == rhs.height;
+		}
+
+		public static bool operator !=(Rect lhs, Rect rhs) { return !(lhs == rhs); }
+
+		public bool Equals(Rect other)
+		{
+			return x.Equals(other.x) && y.Equals(other.y) && width.Equals(other.width) && height.Equals(other.height);
+		}
+
+		public override bool Equals(object other)
+		{
+			return other is Rect && Equals((Rect)other);
+		}
+
+		public override int GetHashCode()
+		{
+			return x.GetHashCode() ^ (width.GetHashCode() << 2) ^ (y.GetHashCode() >> 2) ^ (height.GetHashCode() >> 1);
+		}
+
+		public override string ToString()
+		{
+			return string.Format("(x:{0:F2}, y:{1:F2}, width:{2:F2}, height:{3:F2})", x, y, width, height);
+		}
+	}
+}
