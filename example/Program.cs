@@ -4,7 +4,7 @@
 //
 //   dotnet run --project example [-- persistentDataFolder]
 //
-// Commands: frames N | click X Y | nclick NAME [MESSAGE] | key KEYCODE | type TEXT | ls | scene | quit
+// Commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | ls | scene | quit
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -57,11 +57,15 @@ static class Program
 			EngineHost.RunFrames(2);
 			break;
 		case "nclick":
-			// NGUI's OnClick to the object; a second word names another message, as the scene's
-			// button-message components would send to their target (e.g. "nclick LoginPage OnStartGame").
+			// NGUI's OnClick to the object. A second word names another message, as the scene's button
+			// message components send to their target ("nclick LoginPage OnStartGame"); a third names the
+			// button they send it from ("nclick MainMenu OnClick Shop").
 			GameObject go = GameObject.Find(args[0]);
+			GameObject sender = args.Length > 2 ? GameObject.Find(args[2]) : null;
 			if (go == null)
 				Console.WriteLine("no live object " + args[0]);
+			else if (sender != null)
+				go.SendMessage(args[1], sender, SendMessageOptions.DontRequireReceiver);
 			else
 				go.SendMessage(args.Length > 1 ? args[1] : "OnClick", SendMessageOptions.DontRequireReceiver);
 			EngineHost.RunFrame();
@@ -88,7 +92,7 @@ static class Program
 			Quit();
 			return false;
 		default:
-			Console.WriteLine("commands: frames N | click X Y | nclick NAME [MESSAGE] | key KEYCODE | type TEXT | ls | scene | quit");
+			Console.WriteLine("commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | ls | scene | quit");
 			break;
 		}
 		return true;
@@ -121,8 +125,9 @@ static class Program
 
 	// ---- the scenes ----
 
-	// A scene object with the game's scripts on it, added in order. It stays inactive until the whole scene
-	// is built, so the inspector references set below are in place before the scripts awake.
+	// A scene object with the game's scripts on it, added in order, their inspector art filled with blanks.
+	// It stays inactive until the whole scene is built, so the inspector references set below are in
+	// place before the scripts awake.
 	static GameObject Obj(string name, GameObject parent, params Type[] scripts)
 	{
 		GameObject go = new GameObject(name);
@@ -130,7 +135,11 @@ static class Program
 		if (parent != null)
 			go.transform.parent = parent.transform;
 		foreach (Type t in scripts)
-			go.AddComponent(t);
+		{
+			Component c = go.AddComponent(t);
+			if (c is MonoBehaviour)
+				Art(c);
+		}
 		s_vBuilding.Add(go);
 		return go;
 	}
@@ -155,8 +164,8 @@ static class Program
 		return label;
 	}
 
-	// The art a script's inspector holds (textures, texture lists, GUI skins) and that its code reads
-	// sizes or styles from: blank stand-ins, no pictures. A list gets ten blank frames.
+	// The art a script's inspector holds (textures, texture lists, GUI skins), which its code reads sizes,
+	// styles and frames from: blank stand-ins, no pictures. A list gets ten blank frames.
 	static T Art<T>(T script) where T : Component
 	{
 		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
@@ -181,7 +190,7 @@ static class Program
 	// An IMGUI scroll menu, told apart from the others on its object by its inspector name.
 	static void ScrollMenu(GameObject go, string sName)
 	{
-		go.AddComponent<CUIScrollMenu>().m_sName = sName;
+		Art(go.AddComponent<CUIScrollMenu>()).m_sName = sName;
 	}
 
 	static void CreateScene(string name)
@@ -236,14 +245,13 @@ static class Program
 		if (GameObject.Find("AppStore") == null)
 			Obj("AppStore", typeof(IAppStore));
 		GameObject logo = Obj("Logo", typeof(LogoPage), typeof(MovieLogoPage));
-		Art(logo.GetComponent<MovieLogoPage>());
 	}
 
 	// The loading screen with tips; LoadingPage.Start plays its sound at the "Camera" object.
 	static void LoadingScene()
 	{
 		Obj("Camera", typeof(Camera));
-		Art(Obj("TheMain", typeof(LoadingPage)).GetComponent<LoadingPage>());
+		Obj("TheMain", typeof(LoadingPage));
 	}
 
 	// The title page: an NGUI root holding the page controller and the labels it finds by name, and the
@@ -264,13 +272,17 @@ static class Program
 
 	// The NGUI main menu: K2UIMain on the UI root picks the tablet layout (1024x768) and shows the gender
 	// select (which hides the lobby viewers; "nclick GenderSelect SelectMale" or SelectFemale chooses) or,
-	// with a gender saved, the lobby; the page manager finds or
-	// makes "MainPlayer" itself. "PlayerStatic" (found by the login reward) shows the player's money.
+	// with a gender saved, the lobby; the page manager finds or makes "MainPlayer" itself. "PlayerStatic"
+	// (found by the login reward) shows the player's money; the main menu's items are its buttons
+	// ("nclick MainMenu OnClick Shop").
 	static void NGUIMainScene()
 	{
 		Obj("UILocalizer", typeof(K2UIControlLocalization), typeof(NGUIControlLocalizer));
 		GameObject root = Obj("UI Root", typeof(UIRoot), typeof(NGUIControlRoot), typeof(K2UIMain));
-		K2UIPCViewers viewers = Obj("PCViewers", root, typeof(K2UIPCViewers)).GetComponent<K2UIPCViewers>();
+		GameObject viewersObj = Obj("PCViewers", root, typeof(K2UIPCViewers));
+		K2UIPCViewers viewers = viewersObj.GetComponent<K2UIPCViewers>();
+		viewers.HumanModel = Obj("HumanModel", viewersObj, typeof(K2UIPCTransformControl)).GetComponent<K2UIPCTransformControl>();
+		viewers.RobotModel = Obj("RobotModel", viewersObj, typeof(K2UIPCTransformControl)).GetComponent<K2UIPCTransformControl>();
 		iOSUIK2MainPageUIManager manager = Obj("iPadMainManager", root, typeof(iOSUIK2MainPageUIManager)).GetComponent<iOSUIK2MainPageUIManager>();
 		GameObject genderObj = Obj("GenderSelect", root, typeof(K2UIGenderSelectManager));
 		K2UIGenderSelectManager gender = genderObj.GetComponent<K2UIGenderSelectManager>();
@@ -281,7 +293,13 @@ static class Program
 		stats.DiamondLabel = Obj("DiamondLabel", statics, typeof(UILabel)).GetComponent<UILabel>();
 		stats.LevelLabel = Obj("LevelLabel", statics, typeof(UILabel)).GetComponent<UILabel>();
 		stats.FameLabel = Obj("FameLabel", statics, typeof(UILabel)).GetComponent<UILabel>();
-		iOSUIMainMenu menu = Obj("MainMenu", root, typeof(iOSUIMainMenu)).GetComponent<iOSUIMainMenu>();
+		GameObject menuObj = Obj("MainMenu", root, typeof(iOSUIMainMenu));
+		iOSUIMainMenu menu = menuObj.GetComponent<iOSUIMainMenu>();
+		menu.Menu = menuObj.GetComponent<NGUIMenuBase>();
+		menu.Menu.Items = new GameObject[5];
+		string[] items = { "Play", "Shop", "Friend", "Achievement", "Option" };     // in the order of the item ids
+		for (int i = 0; i < items.Length; i++)
+			menu.Menu.Items[i] = Label(items[i], menuObj).gameObject;
 
 		// Inspector references between the page's parts.
 		K2UIMain main = root.GetComponent<K2UIMain>();
@@ -308,12 +326,12 @@ static class Program
 			Obj(sPoint, points);
 		GameObject levelMenu = Obj("LevelMenu");
 		ScrollMenu(levelMenu, "Onslaught");
-		levelMenu.AddComponent<LevelMenu>();
+		Art(levelMenu.AddComponent<LevelMenu>());
 		GameObject go = Obj("TheMain", typeof(CUIOrbitMenu), typeof(MainPage), typeof(MainPageMenu));
 
 		// Inspector references MainPage.Awake/Start use: the pop-up menu's three marker objects and the
 		// horizontal orbit menu's path and stations.
-		MainPage page = Art(go.GetComponent<MainPage>());
+		MainPage page = go.GetComponent<MainPage>();
 		page.m_objCurrentPos = Obj("CurrentPos", go);
 		page.m_objHidePos = Obj("HidePos", go);
 		page.m_objShowPos = Obj("ShowPos", go);
@@ -321,7 +339,6 @@ static class Program
 		orbit.ControlPoints = points;
 		orbit.Station = stations;
 		orbit.StationToCP = new int[] { 1, 2, 3 };
-		Art(go.GetComponent<MainPageMenu>());
 	}
 
 	// A fight: the main controller (tag "main_control", found by name too), the HUD root (K2HUD_Main with
@@ -359,10 +376,8 @@ static class Program
 	// IMGUI pages: the page script on "TheMain", the player's bar on "PlayerHUD".
 	static GameObject Page(Type page)
 	{
-		Art(Obj("PlayerHUD", typeof(MPlayerHUD)).GetComponent<MPlayerHUD>());
-		GameObject go = Obj("TheMain", page);
-		Art((MonoBehaviour)go.GetComponent(page));
-		return go;
+		Obj("PlayerHUD", typeof(MPlayerHUD));
+		return Obj("TheMain", page);
 	}
 
 	// Pages that show the player through the viewer cameras they find by name.

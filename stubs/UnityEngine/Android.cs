@@ -1,6 +1,8 @@
 // Part of the stand-in for the Unity engine: the Android Java bridge. There is no Java VM here: every call does
-// nothing and returns the default value, so no purchase, ad or native dialog ever answers.
+// nothing and returns the default value, so no purchase, ad or native dialog ever answers. Only the device facts
+// that the game's own Java plug-in reports (its version name and the device language) answer, from DeviceFacts.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -23,8 +25,18 @@ namespace UnityEngine
 		{
 		}
 
+		// What the device reports, by static method name; the host may change them.
+		public static readonly Dictionary<string, object> DeviceFacts = new Dictionary<string, object>
+		{
+			{ "getVersionName", "1.0.0" },
+			{ "getDeviceLanguage", "en" },
+		};
+
 		public ReturnType CallStatic<ReturnType>(string methodName, params object[] args)
 		{
+			object fact;
+			if (DeviceFacts.TryGetValue(methodName, out fact) && fact is ReturnType)
+				return (ReturnType)fact;
 			return default(ReturnType);
 		}
 
