@@ -125,9 +125,9 @@ static class Program
 
 	// ---- the scenes ----
 
-	// A scene object with the game's scripts on it, added in order, their inspector art filled with blanks.
-	// It stays inactive until the whole scene is built, so the inspector references set below are in
-	// place before the scripts awake.
+	// A scene object with the game's scripts on it, added in order, their saved fields filled in
+	// (Inspector). It stays inactive until the whole scene is built, so the inspector references set below
+	// are in place before the scripts awake.
 	static GameObject Obj(string name, GameObject parent, params Type[] scripts)
 	{
 		GameObject go = new GameObject(name);
@@ -138,7 +138,7 @@ static class Program
 		{
 			Component c = go.AddComponent(t);
 			if (c is MonoBehaviour)
-				Art(c);
+				Inspector(c);
 		}
 		s_vBuilding.Add(go);
 		return go;
@@ -164,16 +164,21 @@ static class Program
 		return label;
 	}
 
-	// The art a script's inspector holds (textures, texture lists, GUI skins), which its code reads sizes,
-	// styles and frames from: blank stand-ins, no pictures. A list gets ten blank frames.
-	static T Art<T>(T script) where T : Component
+	// What a scene's saved script fields hold: no list and no text is null (Unity saves them empty), and
+	// the art the inspector points at (textures, GUI skins), whose sizes, styles and frames the code reads,
+	// is a blank stand-in with no picture; a texture list gets ten blank frames.
+	static T Inspector<T>(T script) where T : Component
 	{
 		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 		{
-			if (f.GetValue(script) != null)
+			if (f.GetValue(script) != null || f.IsInitOnly || f.IsNotSerialized)
 				continue;
 			if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D))
 				f.SetValue(script, new Texture2D(0, 0));
+			else if (f.FieldType == typeof(GUISkin))
+				f.SetValue(script, new GUISkin());
+			else if (f.FieldType == typeof(string))
+				f.SetValue(script, string.Empty);
 			else if (f.FieldType == typeof(Texture[]))
 			{
 				Texture[] frames = new Texture[10];
@@ -181,8 +186,8 @@ static class Program
 					frames[i] = new Texture2D(0, 0);
 				f.SetValue(script, frames);
 			}
-			else if (f.FieldType == typeof(GUISkin))
-				f.SetValue(script, new GUISkin());
+			else if (f.FieldType.IsArray)
+				f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
 		}
 		return script;
 	}
@@ -190,7 +195,7 @@ static class Program
 	// An IMGUI scroll menu, told apart from the others on its object by its inspector name.
 	static void ScrollMenu(GameObject go, string sName)
 	{
-		Art(go.AddComponent<CUIScrollMenu>()).m_sName = sName;
+		Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = sName;
 	}
 
 	static void CreateScene(string name)
@@ -326,7 +331,7 @@ static class Program
 			Obj(sPoint, points);
 		GameObject levelMenu = Obj("LevelMenu");
 		ScrollMenu(levelMenu, "Onslaught");
-		Art(levelMenu.AddComponent<LevelMenu>());
+		Inspector(levelMenu.AddComponent<LevelMenu>());
 		GameObject go = Obj("TheMain", typeof(CUIOrbitMenu), typeof(MainPage), typeof(MainPageMenu));
 
 		// Inspector references MainPage.Awake/Start use: the pop-up menu's three marker objects and the
@@ -373,11 +378,11 @@ static class Program
 		Tagged("main_control", Obj("MainController", typeof(DestroyController), typeof(MainController)));
 	}
 
-	// IMGUI pages: the page script on "TheMain", the player's bar on "PlayerHUD".
-	static GameObject Page(Type page)
+	// IMGUI pages: the page's scripts on "TheMain", the player's bar on "PlayerHUD".
+	static GameObject Page(params Type[] scripts)
 	{
 		Obj("PlayerHUD", typeof(MPlayerHUD));
-		return Obj("TheMain", page);
+		return Obj("TheMain", scripts);
 	}
 
 	// Pages that show the player through the viewer cameras they find by name.
@@ -400,7 +405,7 @@ static class Program
 		Obj("ShowcaseBuyItem", typeof(StoreShowcaseBoard));
 		Obj("ShowcaseBuyItemMarket", typeof(StoreShowcaseBoard));
 		Obj("AchievementPushToast", typeof(AchievementPushToast));
-		Art(PageWithViewers(typeof(StorePage)).AddComponent<StoreShowcase>());
+		Inspector(PageWithViewers(typeof(StorePage)).AddComponent<StoreShowcase>());
 	}
 
 	// ArenaPage sets the textures of the "_BG", "_Stela" and arrow GUITextures.
@@ -408,7 +413,7 @@ static class Program
 	{
 		foreach (string sName in new string[] { "_BG", "_Stela", "k10_p07", "k10_p08" })
 			Obj(sName, typeof(GUITexture));
-		Art(PageWithViewers(typeof(ArenaPage)).AddComponent<ArenaShowcase>());
+		Inspector(PageWithViewers(typeof(ArenaPage)).AddComponent<ArenaShowcase>());
 	}
 
 	// LevelPage tells its two scroll menus apart by name.
@@ -442,7 +447,7 @@ static class Program
 		GameObject go = Obj("TheMain");
 		ScrollMenu(go, "Options");
 		ScrollMenu(go, "About");
-		Art(go.AddComponent<OptionUI>());
+		Inspector(go.AddComponent<OptionUI>());
 	}
 
 	static void AchievementScene()
@@ -451,6 +456,7 @@ static class Program
 		Obj("Gear", typeof(GUITexture));
 		Obj("LeftScrollMenu", typeof(CUIScrollMenu));
 		Obj("AchievementPushToast", typeof(AchievementPushToast));
-		Page(typeof(AchievementView));
+		// AchievementView uses the scroll points, tool bar and info panel on its own object.
+		Page(typeof(ScrollPoints), typeof(KUIToolBar), typeof(UIAchevementInfo), typeof(AchievementView));
 	}
 }

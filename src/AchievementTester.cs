@@ -319,6 +319,11 @@ public class AchievementTester : MonoBehaviour
 	void Update () 
 	{
 	}
+    void OnGUI()
+    {
+        _ProcessGUISkin();
+        KUIBase.ExplorUpdateUI(transform);
+    }
     void _ProcessGUISkin()
     {
         // With no skin assigned, GUI.skin is left as it is.

@@ -133,7 +133,9 @@ public static class CUIHtml
 
 	private static XmlNode _Parse(string sHTML)
 	{
+		// Spaces between elements are kept, e.g. between two font runs.
 		XmlDocument doc = new XmlDocument();
+		doc.PreserveWhitespace = true;
 		try
 		{
 			doc.LoadXml("<html>" + sHTML + "</html>");
