@@ -24,7 +24,8 @@ static class Program
 		EngineHost.Init(Path.Combine(AppContext.BaseDirectory, "Resources"), sDataPath, 1024, 768);
 		EngineHost.SceneCreator = CreateScene;
 
-		// The first scene of the build (see the report: OBBLoader and PredloadPage both lead here).
+		// The first scene: OBBLoader (expansion check) and PredloadPage (table patch) both go on to it, and
+		// LogoPage loads the tables itself on first use.
 		Application.LoadLevel("LogoPage");
 
 		string sLine;
@@ -33,9 +34,20 @@ static class Program
 			if (!RunCommand(sLine.Trim()))
 				return;
 		}
-		// No more input: run the game for a while (20 s of game time), then quit.
-		EngineHost.RunFrames(600);
+		// No more input: run the game for a while (20 s), then quit.
+		RunFrames(600);
 		Quit();
+	}
+
+	// Frames at the device's pace (30 a second), so that web replies and the game's real-time fades keep step
+	// with the game time.
+	static void RunFrames(int n)
+	{
+		for (int i = 0; i < n; i++)
+		{
+			EngineHost.RunFrame();
+			System.Threading.Thread.Sleep(33);
+		}
 	}
 
 	static bool RunCommand(string sLine)
@@ -49,7 +61,7 @@ static class Program
 		switch (words[0])
 		{
 		case "frames":
-			EngineHost.RunFrames(args.Length > 0 ? int.Parse(args[0]) : 1);
+			RunFrames(args.Length > 0 ? int.Parse(args[0]) : 1);
 			break;
 		case "click":
 			// Pressed in the next frame, released in the one after.
@@ -223,7 +235,7 @@ static class Program
 		else if (name == "HelpPage")
 			FriendScene(typeof(HelpPage));
 		else if (name == "ScorePage")
-			Page(typeof(ScorePage));
+			ScoreScene();
 		else if (name == "QuestPage")
 			QuestScene();
 		else if (name == "NewsPage")
@@ -249,7 +261,7 @@ static class Program
 	{
 		if (GameObject.Find("AppStore") == null)
 			Obj("AppStore", typeof(IAppStore));
-		GameObject logo = Obj("Logo", typeof(LogoPage), typeof(MovieLogoPage));
+		Obj("Logo", typeof(LogoPage), typeof(MovieLogoPage));
 	}
 
 	// The loading screen with tips; LoadingPage.Start plays its sound at the "Camera" object.
@@ -325,7 +337,10 @@ static class Program
 	{
 		Tagged("MainCamera", Obj("Main Camera", typeof(Camera)));
 		Obj("mainpage_fire");
+		// The stations are particle icons; their renderer's second material is tinted, the third is the lock.
 		GameObject[] stations = { Obj("2.1_LevelPage_01"), Obj("2.2_ArenaPage_01"), Obj("2.5_Continue") };
+		foreach (GameObject station in stations)
+			station.AddComponent<ParticleRenderer>().materials = new Material[] { new Material(), new Material(), new Material() };
 		GameObject points = Obj("ControlPoints");
 		foreach (string sPoint in new string[] { "1", "2", "3" })
 			Obj(sPoint, points);
@@ -344,6 +359,9 @@ static class Program
 		orbit.ControlPoints = points;
 		orbit.Station = stations;
 		orbit.StationToCP = new int[] { 1, 2, 3 };
+		// The skin's bottom-bar buttons are sized by their background pictures.
+		foreach (string sStyle in new string[] { "ShopBtn", "EventBtn", "OptionBtn", "MoreGamesBtn" })
+			page.m_Skin.GetStyle(sStyle).normal.background = new Texture2D(0, 0);
 	}
 
 	// A fight: the main controller (tag "main_control", found by name too), the HUD root (K2HUD_Main with
@@ -430,6 +448,14 @@ static class Program
 		Obj("FriendScrollMenu", typeof(CUIScrollMenu));
 		Obj("TypeScrollMenu", typeof(CUIScrollMenu));
 		PageWithViewers(page);
+	}
+
+	// The fight's record is kept from the fight; ScorePage instantiates its prefab when there is none.
+	static void ScoreScene()
+	{
+		if (GameObject.Find("FightingRecord") == null)
+			Obj("FightingRecord", typeof(FightingRecord));
+		Page(typeof(ScorePage));
 	}
 
 	static void QuestScene()

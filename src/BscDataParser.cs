@@ -561,12 +561,12 @@ public class BscDataParser
     }
 
     /// <summary>
-    /// The name is a Resources path without extension. This returns true whenever the asset exists,
-    /// even if parsing fails.
+    /// The name is that of a file in the Resources folder "bsc", without extension. This returns
+    /// true whenever the asset exists, even if parsing fails.
     /// </summary>
     public bool ParseFromFile(string sFilename)
     {
-        TextAsset data = (TextAsset)Resources.Load(sFilename);
+        TextAsset data = (TextAsset)Resources.Load("bsc/" + sFilename);
         if (data == null)
         {
             Debug.Log("File was not exist! ... " + sFilename);

@@ -186,7 +186,8 @@ public class CAccount : CDaemon<CAccount>
             return false;
         }
 
-        if (!new Regex("^[0-9a-zA-Z_]*$").IsMatch(acct))
+        // Accounts are registered as e-mail addresses (see Register), so that form is let through too
+        if (!new Regex("^[0-9a-zA-Z_]*$").IsMatch(acct) && !IsValidEmail(acct))
         {
             _OnEvent(eEvent.ResetPasswordFail, _ResponseMsg(eInterface.reset_password, -1));
             return false;

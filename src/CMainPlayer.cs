@@ -702,16 +702,16 @@ public class CMainPlayer : CPlayer {
     }
 
     /// <summary>
-    /// Params 1-10 are potion maximums and Params 11-20 the matching costs. A repeated maximum
-    /// keeps its first cost. Returns -1 when the current maximum has no entry, and 0 when entry
-    /// 10301 is missing.
+    /// Params 1-10 are potion maximums and Params 11-19 the costs of raising the first nine; the
+    /// tenth maximum is the cap. A repeated maximum keeps its first cost. Returns -1 when the
+    /// current maximum has no cost (the cap), and 0 when entry 10301 is missing.
     /// </summary>
     public int GetMaxPotionNextCost() {
         if (CommonData.m_pMiscTable.m_mapEntry.ContainsKey(10301)) {
             int iPotion = MPlayerPrefab.GetInt("MaxPotion", 5);
 
             Dictionary<int, int> dic = new Dictionary<int, int>();
-            for (int i = 1; i <= 10; ++i) {
+            for (int i = 1; i < 10; ++i) {
                 if (!dic.ContainsKey(CommonData.m_pMiscTable.m_mapEntry[10301].m_Params[i])) {
                     dic.Add(CommonData.m_pMiscTable.m_mapEntry[10301].m_Params[i],
                         CommonData.m_pMiscTable.m_mapEntry[10301].m_Params[i + 10]);

@@ -157,7 +157,7 @@ public class CUIPrompt : MonoBehaviour
     {
 		if(m_tBackground==null)
 		{
-			if(m_tBackground=Resources.Load(m_sBackground) as Texture)
+			if(m_tBackground=Resources.Load(m_sBackground, typeof(Texture)) as Texture)
 			{
 				m_vBackgroundPos.x = (1024 - m_tBackground.width) / 2;
 				m_vBackgroundPos.y = (768 - m_tBackground.height) / 2;

@@ -84,6 +84,11 @@ public class IAppStore : MonoBehaviour
             mStorePage.BuyMoneyItemSuccess(productID);
             CUICheckDialog.Close();
         }
+        else if (GameObject.Find("SuggestObj"))
+        {
+            // The suggestion pop-up buys outside the store page.
+            CUISuggest.Instance.BuyMoneyItemSuccess(productID);
+        }
     }
 
 	public void RateRequest()

@@ -101,7 +101,7 @@ public class LoadingPage : MonoBehaviour
 		if (m_iTestLoadingTip != 0)
 			m_iLoadingTipIndex = m_iTestLoadingTip;
 		else
-			m_iLoadingTipIndex = UnityEngine.Random.Range(1, CommonData.m_pLoadingTipTable.m_mapEntry.Count);
+			m_iLoadingTipIndex = UnityEngine.Random.Range(1, CommonData.m_pLoadingTipTable.m_mapEntry.Count + 1);
 
 		int margin = 10;
 		string tip = CommonData.m_pLoadingTipTable.m_mapEntry[m_iLoadingTipIndex].m_sTip;

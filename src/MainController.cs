@@ -1450,7 +1450,7 @@ public class MainController : MonoBehaviour {
 				{
 					break;
 				}
-			} while(!pPathFinder.CheckObstacle(pos));
+			} while(pPathFinder.CheckObstacle(pos));
 
 			return pos;
 		}
@@ -1679,6 +1679,8 @@ public class MainController : MonoBehaviour {
 			MainHUD.AddSilver(iReceiveSilver);
 			m_PC.AddGameMoney(iReceiveSilver);
 
+			_AddQuestGold(iReceiveSilver);
+
 			// check boss id and same as m_iBossID then record prefence
 			if(pFightingRecord.iType == 0 && monster_id == m_iBossID)
 			{
@@ -1714,6 +1716,11 @@ public class MainController : MonoBehaviour {
 		MainHUD.KillCount(pFightingRecord.iTotalKill);
 		
 		m_PC.m_AchievementCheck.CheckPlayerKillNPCAmount(pFightingRecord.iTotalKill);
+
+		_AddDailyCount("Daily_Total_Kill", 1);
+		_AddDailyCount("Daily_Total_Kill_" + pFightingRecord.iScene_Level, 1);
+		m_PC.m_AchievementCheck.UpdateQuestKillMonster(MPlayerPrefab.GetInt("Quest_PlayerLV", 1));
+		_ProcessQuestReward();
 		
 		if(m_PC.IsRobotMode)
 		{
@@ -1814,6 +1821,7 @@ public class MainController : MonoBehaviour {
 			MainHUD.AddSilver(iReceiveSilver);
 			DropItem(pMonsterTable.m_iDropID);
 			m_PC.AddGameMoney(iReceiveSilver);
+			_AddQuestGold(iReceiveSilver);
 		}
 
 		MPlayerPrefab.SetInt("Record_Total_Broken", MPlayerPrefab.GetInt("Record_Total_Broken", 0) + 1);
@@ -1856,7 +1864,7 @@ public class MainController : MonoBehaviour {
 			if(pObj.transform)
 			{
 				pObj.transform.root.SendMessage("OnApplyDamage", 10000, SendMessageOptions.DontRequireReceiver);
-				pObj.transform.root.SendMessage("OnHIt", SendMessageOptions.DontRequireReceiver);
+				pObj.transform.root.SendMessage("OnHit", SendMessageOptions.DontRequireReceiver);
 			}
 		}
 	}
@@ -2380,6 +2388,20 @@ public class MainController : MonoBehaviour {
 		}
 	}
 	
+	private void _AddDailyCount(string sKey, int iValue)
+	{
+		MPlayerPrefab.SetInt(sKey, MPlayerPrefab.GetInt(sKey, 0) + iValue);
+	}
+
+	// Silver earned in the fight counts for the daily "earn silver" quests.
+	private void _AddQuestGold(int iSilver)
+	{
+		_AddDailyCount("Daily_Gold_0", iSilver);
+		_AddDailyCount("Daily_Gold_" + pFightingRecord.iScene_Level, iSilver);
+		m_PC.m_AchievementCheck.UpdateQuestGold(MPlayerPrefab.GetInt("Quest_PlayerLV", 1));
+		_ProcessQuestReward();
+	}
+
 	private void _UpdateComboCount(string sKey, int iCombos)
 	{
 		if(iCombos > MPlayerPrefab.GetInt(sKey, 0))
@@ -2519,6 +2541,7 @@ public class MainController : MonoBehaviour {
 		pFightingRecord.iSilver += iReceiveSilver;
 		pFightingRecord.iPerfect ++;
 		MainHUD.AddSilver(iReceiveSilver);
+		_AddQuestGold(iReceiveSilver);
 
 		pWaveClear.FadeOutWaveClear();
 

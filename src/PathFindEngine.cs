@@ -174,7 +174,7 @@ public class PathFindGridScanner
 					{
 						if (_ObstacleRayTest(box, k, j) == true)
 						{
-							int myindex = m_arRectList.Count - ((j + 1) * m_iGridSizeX + k + 1);
+							int myindex = m_arRectList.Count - (j * m_iGridSizeX + k + 1);
 							m_arObstacleIndex.Add(myindex);
 						}
 					}
@@ -351,7 +351,7 @@ public class PathFindGridScanner
 				{
 					if (_ObstacleRayTest(box, k, j) == true)
 					{
-						int myindex = m_arRectList.Count - ((j + 1) * m_iGridSizeX + k + 1);
+						int myindex = m_arRectList.Count - (j * m_iGridSizeX + k + 1);
 						ret.Add(myindex);
 					}
 				}

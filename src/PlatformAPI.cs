@@ -112,10 +112,10 @@ public class PlatformAPI : MonoBehaviour {
         yield return new WaitForEndOfFrame();
         AndroidJavaClass cls = new AndroidJavaClass("android.plugin.AndroidPlugin");
         
-        // Concatenation never yields null, so this check always passes even when the plugin
-        // returns null.
-        string path = cls.CallStatic<string>("getAlbumPath") + "/" + fileNameWithExtension;
+        // Without an album path from the plugin nothing is saved.
+        string path = cls.CallStatic<string>("getAlbumPath");
         if (path != null) {
+            path += "/" + fileNameWithExtension;
             // A width or height of zero or less means the full screen, which is what the short
             // overload relies on by passing zeros.
             if (screenWidth <= 0) {

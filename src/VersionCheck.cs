@@ -132,7 +132,7 @@ public class VersionCheck : MonoBehaviour
         CommonData.LastVersion = true;
         string strVersion = ServerInterface.VersionForReward();
         // The pending reward flag is only set if this version's reward has not been collected.
-        if (!MPlayerPrefab.HasKey("GotUpdateVersionReward_" + strVersion))
+        if (!MPlayerPrefab.HasKeyUnique("GotUpdateVersionReward_" + strVersion))
         {
             MPlayerPrefab.SetIntUnique("UpdateVersionReward_" + strVersion, 1);
         }

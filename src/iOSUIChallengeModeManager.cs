@@ -173,8 +173,8 @@ public class iOSUIChallengeModeManager : NGUIVisibleControlBase
             if (!K2UIMain.UnlockAll && CommonData.ArenaConditionTable != null &&
                 CommonData.ArenaConditionTable.m_mapEntry.ContainsKey(ChallengeDifficulty + 1))
             {
-                // Blocks a second tap from charging again. The flag is never cleared here, so
-                // later activations on this instance skip the charge.
+                // Blocks a second tap from charging again; a refused entry clears it, so the
+                // player can pick another difficulty and try again.
                 if (bActivateChallengeMode) return;
                 bActivateChallengeMode = true;
 
@@ -190,11 +190,13 @@ public class iOSUIChallengeModeManager : NGUIVisibleControlBase
                     if (pc.LV < level)
                     {
                         K2MainUIManager.SystemUI.ShowMessageBox(mLevelUnlock.Replace("%NUMBER%", level.ToString()), string.Empty);
+                        bActivateChallengeMode = false;
                         return;
                     }
                     else if (!pc.ExpendSilver(cost))
                     {
                         K2MainUIManager.SystemUI.ShowMessageBox(mNotEnoughCoin, string.Empty);
+                        bActivateChallengeMode = false;
                         return;
                     }
 

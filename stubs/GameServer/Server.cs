@@ -36,8 +36,12 @@ namespace GameServer
 		int m_iNextID = 1000;
 
 		public int Port { get; private set; }
-		public string ClientVersion = "1.0.0";
+		// version.txt: the version code (a whole number) of the newest client; VersionCheck asks for an update when
+		// it is above the installed client's (GooglePlayDownloader.GetVersionCode).
+		public string ClientVersion = "0";
 		public string Announcement = "Welcome back!";
+		// When set, a web service call from an older client version is answered with this required version.
+		public string RequiredVersion = null;
 
 		public Server(int port)
 		{
@@ -148,6 +152,10 @@ namespace GameServer
 				return null;
 			}
 
+			if (RequiredVersion != null && (!form.TryGetValue("Version", out value) || new Version(value) < new Version(RequiredVersion)))
+			{
+				return Json(new Dictionary<string, object> { { "VersionRequired", RequiredVersion } });
+			}
 			string[] args = form.TryGetValue("Params", out value) ? (JsonSerializer.Deserialize<string[]>(value) ?? new string[0]) : new string[0];
 			Character me = null;
 			if (path == "Login.php")
@@ -163,6 +171,22 @@ namespace GameServer
 				me.tLogin = Now();
 				me.LoginDays.Add(DateTime.UtcNow.ToString("yyyy-MM-dd"));
 				return Json(new Dictionary<string, object> { { "result", true }, { "characterID", me.ID }, { "characterName", me.Name } });
+			}
+			// The news, the announcement, the patches and the shop data are read before logging in too.
+			switch (path)
+			{
+				case "Announcement.php":
+					return Result(Set(new[] { "version", "announcement" }, new object[] { 1, Announcement }));
+				case "LoadNewsData.php":
+					return Result(Set(new[] { "message" }, new object[] { Announcement }));
+				case "LoadNewsData_20130222.php":
+					return Result(Set(new[] { "message", "url", "json" }, new object[] { Announcement, string.Empty, string.Empty }));
+				case "LoadShopData.php":
+					return Result(Set(new[] { "store_id", "money_type", "money", "state", "enable" }));
+			}
+			if (path.StartsWith("Patch_"))
+			{
+				return Result(Set(new[] { "version", "url" }));
 			}
 			if (sid == null || !m_sessions.TryGetValue(sid, out me))
 			{
@@ -186,22 +210,10 @@ namespace GameServer
 				case "BackupLoadData.php":
 					return me.Backup == null ? Result(Set(new[] { "CharacterID", "KeyList", "SavedAt" }))
 						: Result(Set(new[] { "CharacterID", "KeyList", "SavedAt" }, new object[] { me.ID, me.Backup, string.Empty }));
-				case "Announcement.php":
-					return Result(Set(new[] { "version", "announcement" }, new object[] { 1, Announcement }));
-				case "LoadNewsData.php":
-					return Result(Set(new[] { "message" }, new object[] { Announcement }));
-				case "LoadNewsData_20130222.php":
-					return Result(Set(new[] { "message", "url", "json" }, new object[] { Announcement, string.Empty, string.Empty }));
-				case "LoadShopData.php":
-					return Result(Set(new[] { "store_id", "money_type", "money", "state", "enable" }));
 				case "RedeemPromoCode.php":
 					return Result(Set(new[] { "action", "type", "value" }));
 				case "QUASANIAIapLog_Record.php":
 					return Result();
-			}
-			if (path.StartsWith("Patch_"))
-			{
-				return Result(Set(new[] { "version", "url" }));
 			}
 			return null;
 		}
@@ -307,9 +319,13 @@ namespace GameServer
 						Contacts(m_accounts.Values.Where(c => c != me && !me.Friends.Contains(c.ID)).Take(10).Select(c => c.ID), me));
 				case "HireFriend":
 				case "UpdateHiredCount":
-					if (other != null)
+					// A fight reports the hire when it starts (HireFriend) and the helper's hired count when it is won.
+					if (other != null && cmd == "HireFriend")
 					{
 						me.HiredAt[other.ID] = Now();
+					}
+					else if (other != null)
+					{
 						if (other.Friends.Contains(me.ID)) { other.FriendHired++; } else { other.StrangerHired++; }
 					}
 					return Result(Set(new[] { "result" }, new object[] { other != null ? "ok" : "fail" }));

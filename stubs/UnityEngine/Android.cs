@@ -1,5 +1,6 @@
 // Part of the stand-in for the Unity engine: the Android Java bridge. There is no Java VM here: every call does
-// nothing and returns the default value, so no purchase, ad or native dialog ever answers. Only the device facts
+// nothing and returns the default value (a Java object comes back as another such object that does nothing), so no
+// purchase, ad or native dialog ever answers. Only the device facts
 // that the game's own Java plug-in reports (its version name and the device language) answer, from DeviceFacts.
 using System;
 using System.Collections.Generic;
@@ -18,7 +19,7 @@ namespace UnityEngine
 
 		public ReturnType Call<ReturnType>(string methodName, params object[] args)
 		{
-			return default(ReturnType);
+			return Nothing<ReturnType>();
 		}
 
 		public void CallStatic(string methodName, params object[] args)
@@ -37,17 +38,22 @@ namespace UnityEngine
 			object fact;
 			if (DeviceFacts.TryGetValue(methodName, out fact) && fact is ReturnType)
 				return (ReturnType)fact;
-			return default(ReturnType);
+			return Nothing<ReturnType>();
 		}
 
 		public FieldType Get<FieldType>(string fieldName)
 		{
-			return default(FieldType);
+			return Nothing<FieldType>();
 		}
 
 		public FieldType GetStatic<FieldType>(string fieldName)
 		{
-			return default(FieldType);
+			return Nothing<FieldType>();
+		}
+
+		static T Nothing<T>()
+		{
+			return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(null) : default(T);
 		}
 
 		public void Dispose()

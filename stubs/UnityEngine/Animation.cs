@@ -1,8 +1,9 @@
 // Part of the stand-in for the Unity engine: the legacy Animation component, its AnimationStates and
 // AnimationClip/AnimationEvent. Nothing is sampled or posed; each state keeps its time, which advances with
 // game time while it plays, so isPlaying ends after the clip's length unless the state loops. Time is brought
-// up to date lazily, whenever the component or one of its states is used. Animation events are kept on the
-// clip but not sent.
+// up to date lazily, whenever the component or one of its states is used, and once a frame after Update.
+// Animation events on a clip are sent (SendMessage with the AnimationEvent) to the GameObject of the Animation
+// whose state passes their time, at that once-a-frame point; a looping state sends them again each loop.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -55,6 +56,23 @@ namespace UnityEngine
 		public void AddEvent(AnimationEvent evt)
 		{
 			m_vEvents.Add(evt);
+		}
+
+		// The events a state passes when its time goes from fFrom up to fTo: those in [fFrom, fTo), the clip
+		// repeating every length for a looping state; at the end of a clip that does not loop, those at its end too.
+		internal void CollectEvents(float fFrom, float fTo, bool bLoop, bool bEnd, List<KeyValuePair<float, AnimationEvent>> vFired)
+		{
+			foreach (AnimationEvent evt in m_vEvents)
+			{
+				int iFirst = bLoop ? (int)(fFrom / length) : 0;
+				int iLast = bLoop ? (int)(fTo / length) : 0;
+				for (int i = iFirst; i <= iLast; i++)
+				{
+					float fTime = i * length + evt.time;
+					if (fTime >= fFrom && (fTime < fTo || (bEnd && fTime <= fTo)))
+						vFired.Add(new KeyValuePair<float, AnimationEvent>(fTime, evt));
+				}
+			}
 		}
 	}
 
@@ -126,15 +144,28 @@ namespace UnityEngine
 			m_fTime = 0f;
 		}
 
-		// Moves time on; a state that does not loop stops (and rewinds) at the end of its clip.
-		internal void Advance(float fDeltaTime)
+		// Moves time on, adding the clip's events passed (playing forwards) to vFired; a state that does not loop
+		// stops (and rewinds) at the end of its clip.
+		internal void Advance(float fDeltaTime, List<KeyValuePair<float, AnimationEvent>> vFired)
 		{
 			if (!m_bEnabled)
 				return;
+			float fFrom = m_fTime;
 			m_fTime += fDeltaTime * m_fSpeed;
 			WrapMode mode = m_WrapMode != WrapMode.Default ? m_WrapMode : m_pOwner.wrapMode;
-			if ((mode == WrapMode.Default || mode == WrapMode.Once) && (m_fSpeed >= 0f ? m_fTime >= length : m_fTime <= 0f))
+			bool bEnd = (mode == WrapMode.Default || mode == WrapMode.Once) && (m_fSpeed >= 0f ? m_fTime >= length : m_fTime <= 0f);
+			if (m_fSpeed > 0f && clip != null)
+				clip.CollectEvents(fFrom, m_fTime, mode == WrapMode.Loop, bEnd, vFired);
+			if (bEnd)
 				Halt();
+		}
+
+		// A copy of this state for another Animation (one made by Object.Instantiate).
+		internal AnimationState CopyFor(Animation owner)
+		{
+			AnimationState copy = (AnimationState)MemberwiseClone();
+			copy.m_pOwner = owner;
+			return copy;
 		}
 	}
 
@@ -142,6 +173,7 @@ namespace UnityEngine
 	{
 		private List<AnimationState> m_vStates = new List<AnimationState>();
 		private float m_fLastTime = -1f;
+		private List<AnimationEvent> m_vPendingEvents = new List<AnimationEvent>();
 
 		public Animation()
 		{
@@ -270,9 +302,40 @@ namespace UnityEngine
 				AdvanceAll(fDelta);
 		}
 
+		// Once a frame, after Update: every Animation of the live, active objects is brought up to the current game
+		// time, and the events its states passed since the last frame are sent to its GameObject.
+		internal static void SyncAll()
+		{
+			foreach (GameObject go in EngineHost.s_gameObjects.ToArray())
+			{
+				if (go.m_bDestroyed || !go.m_bActive)
+					continue;
+				foreach (Component c in go.m_components.ToArray())
+				{
+					Animation anim = c as Animation;
+					if (anim == null)
+						continue;
+					anim.Sync();
+					List<AnimationEvent> vEvents = anim.m_vPendingEvents;
+					anim.m_vPendingEvents = new List<AnimationEvent>();
+					foreach (AnimationEvent evt in vEvents)
+					{
+						if (!go.m_bDestroyed)
+							go.SendMessage(evt.functionName, evt);
+					}
+				}
+			}
+		}
+
 		// Brings every state up to the current game time.
 		internal void Sync()
 		{
+			// A copy made by Object.Instantiate holds the original's states: it takes copies of them as its own.
+			for (int i = 0; i < m_vStates.Count; i++)
+			{
+				if (m_vStates[i].m_pOwner != this)
+					m_vStates[i] = m_vStates[i].CopyFor(this);
+			}
 			float fDelta = TakeDeltaTime();
 			if (enabled)
 				AdvanceAll(fDelta);
@@ -290,8 +353,11 @@ namespace UnityEngine
 		{
 			if (fDelta <= 0f)
 				return;
+			List<KeyValuePair<float, AnimationEvent>> vFired = new List<KeyValuePair<float, AnimationEvent>>();
 			foreach (AnimationState state in m_vStates)
-				state.Advance(fDelta);
+				state.Advance(fDelta, vFired);
+			foreach (KeyValuePair<float, AnimationEvent> fired in System.Linq.Enumerable.OrderBy(vFired, f => f.Key))
+				m_vPendingEvents.Add(fired.Value);
 			m_vStates.RemoveAll(s => s.m_bQueued && !s.Playing && !s.m_bWaiting);
 			foreach (AnimationState state in m_vStates)
 			{

@@ -1,8 +1,8 @@
 // Part of the stand-in for the Unity engine: the host API that drives it. The program (or a test) calls Init,
 // sets SceneCreator and loads the first scene with Application.LoadLevel (so that the scene's objects are all
 // there before their Awake), then runs frames. One frame: new behaviours' Start, FixedUpdate, Update, the
-// coroutines that are due, LateUpdate, OnGUI, WaitForEndOfFrame coroutines, the end-of-frame destroys and a
-// level load asked for; then game time advances by 1/30 s.
+// coroutines that are due, the animations (and their events), LateUpdate, OnGUI, WaitForEndOfFrame coroutines,
+// the end-of-frame destroys and a level load asked for; then game time advances by 1/30 s.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -42,6 +42,15 @@ namespace UnityEngine
 			Time.Reset();
 		}
 
+		// A prefab of the game's art (what Resources.Load(path) gives as a GameObject), which isn't here: the host
+		// builds it on the object returned. It stays outside the scene until the next Init.
+		public static GameObject Prefab(string path)
+		{
+			GameObject go = new GameObject(Path.GetFileName(path), true);
+			Resources.AddPrefab(path, go);
+			return go;
+		}
+
 		public static IEnumerable<GameObject> LiveObjects
 		{
 			get { return s_gameObjects.ToArray(); }
@@ -64,10 +73,11 @@ namespace UnityEngine
 				SendToRunning("FixedUpdate");
 			SendToRunning("Update");
 			CoroutineScheduler.Resume(false);
+			Animation.SyncAll();
 			SendToRunning("LateUpdate");
 
 			GUI.BeginOnGUIFrame();
-			SendToRunning("OnGUI");
+			SendOnGUI();
 			GUI.EndOnGUIFrame();
 
 			CoroutineScheduler.Resume(true);
@@ -88,6 +98,7 @@ namespace UnityEngine
 			}
 			s_gameObjects.Clear();
 			s_behaviours.Clear();
+			s_guiDepths.Clear();
 			s_destroyQueue.Clear();
 			CoroutineScheduler.Clear();
 			s_sPendingLevel = null;
@@ -138,6 +149,31 @@ namespace UnityEngine
 				if (mb.m_bStarted && mb.IsRunning)
 					mb.CallMessage(methodName, null);
 			}
+		}
+
+		// OnGUI in the order of the GUI.depth that each behaviour set in its last pass, lowest first (stable), so
+		// that the GUI on top takes a click first, as in Unity; GUI.depth is 0 when each behaviour's pass begins.
+		static Dictionary<MonoBehaviour, int> s_guiDepths = new Dictionary<MonoBehaviour, int>();
+
+		static void SendOnGUI()
+		{
+			List<MonoBehaviour> running = new List<MonoBehaviour>();
+			foreach (MonoBehaviour mb in s_behaviours)
+			{
+				if (mb.m_bStarted && mb.IsRunning)
+					running.Add(mb);
+			}
+			int iDepth;
+			Dictionary<MonoBehaviour, int> depths = new Dictionary<MonoBehaviour, int>();
+			foreach (MonoBehaviour mb in System.Linq.Enumerable.OrderBy(running, m => s_guiDepths.TryGetValue(m, out iDepth) ? iDepth : 0))
+			{
+				if (!mb.IsRunning)
+					continue;
+				GUI.depth = 0;
+				if (mb.CallMessage("OnGUI", null))
+					depths[mb] = GUI.depth;
+			}
+			s_guiDepths = depths;
 		}
 
 		static void DestroyDue()

@@ -68,6 +68,14 @@ namespace UnityEngine
 			}
 		}
 
+		// A prefab the host built (EngineHost.Prefab), loaded untyped or as a GameObject.
+		internal static void AddPrefab(string path, GameObject prefab)
+		{
+			string key = path.Replace('\\', '/').ToLowerInvariant();
+			s_loaded[(key, typeof(Object))] = prefab;
+			s_loaded[(key, typeof(GameObject))] = prefab;
+		}
+
 		internal static IEnumerable<Object> LoadedAssets { get { return s_loaded.Values; } }
 
 		public static Object Load(string path)
@@ -100,6 +108,8 @@ namespace UnityEngine
 				return null;
 			if (typeof(Component).IsAssignableFrom(type))
 				return new GameObject(name, true).AddComponent(type);
+			if (type == typeof(Texture))
+				type = typeof(Texture2D);     // a texture asset is a Texture2D
 			try
 			{
 				Object asset = (Object)Activator.CreateInstance(type);

@@ -1,8 +1,78 @@
+using System;
+using System.IO;
+using System.Reflection;
+using System.Text;
 using UnityEngine;
 using Xunit;
 
+// Jobs 1-4: boot, the loading screen with tips, languages, save data.
 public class BootTests
 {
+	// A fresh engine and a save system as on a first start: no per-account keys, an empty shared list.
+	static void FreshStart()
+	{
+		TestHost.Start();
+		ForgetSaves();
+	}
+
+	static void ForgetSaves()
+	{
+		MPlayerPrefab.DeleteAll();
+		PlayerPrefs.SetString("Unique_KeyList", "[{},{},{}]");
+		MPlayerPrefab.Init();
+		PlayerPrefs.DeleteAll();
+	}
+
+	// The script objects of the boot and loading scenes, with blank art in their inspector fields.
+	static void CreateScene(string name)
+	{
+		if (name == "OBBLoader")
+			new GameObject("OBBLoader").AddComponent<OBBLoader>().Background = new Texture2D(0, 0);
+		else if (name == "LogoPage")
+		{
+			if (GameObject.Find("AppStore") == null)
+				new GameObject("AppStore").AddComponent<IAppStore>();
+			GameObject logo = new GameObject("Logo");
+			logo.active = false;
+			logo.AddComponent<LogoPage>();
+			MovieLogoPage movie = logo.AddComponent<MovieLogoPage>();
+			movie.m_Skin = new GUISkin();
+			movie.m_BackTexture = new Texture2D(0, 0);
+			movie.m_TestLogo = new Texture2D(0, 0);
+			movie.m_TestGameStartBtn = new Texture2D(0, 0);
+			movie.m_tISLogo = new Texture[] { new Texture2D(0, 0), new Texture2D(0, 0) };
+			logo.active = true;
+		}
+		else if (name == "LoadingPage")
+		{
+			new GameObject("Camera").AddComponent<Camera>();
+			GameObject main = new GameObject("TheMain");
+			main.active = false;
+			LoadingPage page = main.AddComponent<LoadingPage>();
+			page.m_Skin = new GUISkin();
+			page.m_vLoadingAnime = new Texture[] { new Texture2D(0, 0) };
+			page.m_tLogo = new Texture[] { new Texture2D(0, 0) };
+			main.active = true;
+		}
+	}
+
+	// Closes a check dialog left up (its state is shared by the whole game) and waits until it is gone.
+	static void CloseDialog()
+	{
+		if (CUICheckDialog.IsPoping())
+		{
+			CUICheckDialog.Close();
+			TestHost.RunUntil(() => !CUICheckDialog.IsPoping(), 600);
+		}
+	}
+
+	static int LoadingTipIndex(LoadingPage page)
+	{
+		return (int)typeof(LoadingPage).GetField("m_iLoadingTipIndex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+	}
+
+	// ---- 1 Boot ----
+
 	[Fact]
 	public void EveryTableLoadsFromResources()
 	{
@@ -10,5 +80,315 @@ public class BootTests
 		Assert.True(CommonData.ReadyToUse);
 		Assert.NotEmpty(CommonData.m_pMiscTable.m_mapEntry);
 		Assert.NotEmpty(CommonData.m_pUIContentTable.m_mapEntry);
+		Assert.Equal(16, CommonData.m_mapMonsterEnter.Count);
+		Assert.NotNull(CommonData.m_xmlDoc.DocumentElement);
+		// An unknown key shows a marked placeholder, not an exception.
+		Assert.Equal("*999999*", CommonData.UIContent(999999));
+		Assert.Equal("*ITEM*-1*", CommonData.ItemName(-1));
+	}
+
+	// The expansion check finds the content here, the logo scene sets up the save system, the language
+	// and the player record, plays the opening once and goes on to the login page.
+	[Fact]
+	public void BootGoesFromTheExpansionCheckThroughTheLogoToLogin()
+	{
+		FreshStart();
+		string sScenes = string.Empty;
+		EngineHost.SceneCreator = name => { sScenes += name + " "; CreateScene(name); };
+		Application.LoadLevel("OBBLoader");
+
+		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoginPage", 300));
+		Assert.Equal("OBBLoader LogoPage LoginPage ", sScenes);
+		Assert.Equal("Done", MPlayerPrefab.GetString("FirstTime"));
+		Assert.Equal("ENG", MutiLanguage.GetCurLanguage());
+		Assert.Equal("Played", MPlayerPrefab.GetStringUnique("PlayVideo"));
+		Assert.NotNull(GameObject.Find("PlayerRecord"));
+		Assert.NotNull(GameObject.Find("AppStore"));
+		EngineHost.SceneCreator = null;
+	}
+
+	// The first start takes the device's language (Chinese shows the class rating for 3 s more); a later
+	// start keeps the language chosen, whatever the device says.
+	[Fact]
+	public void FirstStartTakesTheDeviceLanguageAndLaterStartsKeepIt()
+	{
+		FreshStart();
+		EngineHost.SceneCreator = CreateScene;
+		AndroidJavaObject.DeviceFacts["getDeviceLanguage"] = "zh_TW";
+		try
+		{
+			Application.LoadLevel("LogoPage");
+			Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoginPage", 300));
+			Assert.Equal("TW", MutiLanguage.GetCurLanguage());
+			Assert.InRange(Time.time, 4f, 4.5f);
+
+			AndroidJavaObject.DeviceFacts["getDeviceLanguage"] = "en";
+			Application.LoadLevel("LogoPage");
+			Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoginPage", 300));
+			Assert.Equal("TW", MutiLanguage.GetCurLanguage());
+		}
+		finally
+		{
+			AndroidJavaObject.DeviceFacts["getDeviceLanguage"] = "en";
+			MutiLanguage.SetCurLanguage("ENG");
+			EngineHost.SceneCreator = null;
+		}
+	}
+
+	// The data rows: a header, a dimension line, quotes dropped, "\n" made a line break, a repeated key
+	// ignored, the full-width comma made a comma when asked.
+	[Fact]
+	public void TableTextIsParsedByItsRules()
+	{
+		CLoadingTipTable table = new CLoadingTipTable();
+		Assert.True(table.ParseText("Table:t.csv\r\nDimension:2,3,4\r\n1,\"one\\ntwo\"\r\n1,again\r\n2,a，b\r\n", true));
+		Assert.Equal(3, table.m_iRows);
+		Assert.Equal(2, table.m_mapEntry.Count);
+		Assert.Equal("one\ntwo", table.m_mapEntry[1].m_sTip);
+		Assert.Equal("a,b", table.m_mapEntry[2].m_sTip);
+		Assert.False(table.ParseText(string.Empty));
+		Assert.Empty(table.m_mapEntry);
+	}
+
+	// version.txt holds the version code of the newest client; a newer one than the installed one asks
+	// for an update. Being on the newest version earns the update reward, once (the shop gives it and
+	// marks it collected).
+	[Theory]
+	[InlineData("0", false, false)]
+	[InlineData("0", false, true)]
+	[InlineData("1", true, false)]
+	public void VersionCheckAsksForAnUpdateOnlyForANewerVersion(string sServerCode, bool bUpdate, bool bRewardCollected)
+	{
+		FreshStart();
+		if (bRewardCollected)
+			MPlayerPrefab.SetIntUnique("GotUpdateVersionReward_" + ServerInterface.VersionForReward(), 1);
+		string sDefault = TestHost.Server.ClientVersion;
+		TestHost.Server.ClientVersion = sServerCode;
+		CloseDialog();
+		try
+		{
+			VersionCheck check = VersionCheck.Instance;
+			check.CheckVersion(ServerInterface.Version());
+			Assert.True(TestHost.RunUntil(() => check.m_pWWW == null && (check.m_bCheckSuccessed || CUICheckDialog.IsPoping()), 300));
+
+			Assert.Equal(!bUpdate, check.m_bCheckSuccessed);
+			Assert.Equal(!bUpdate, CommonData.LastVersion);
+			Assert.Equal(bUpdate, CUICheckDialog.IsPoping());
+			Assert.Equal(bUpdate || bRewardCollected ? 0 : 1, MPlayerPrefab.GetIntUnique("UpdateVersionReward_" + ServerInterface.VersionForReward()));
+		}
+		finally
+		{
+			TestHost.Server.ClientVersion = sDefault;
+			CommonData.LastVersion = true;
+			CloseDialog();
+		}
+	}
+
+	// ---- 2 Loading screen ----
+
+	[Fact]
+	public void LoadingPageShowsATipThenOpensTheNextPage()
+	{
+		FreshStart();
+		EngineHost.SceneCreator = CreateScene;
+		MPlayerPrefab.SetString("NextLoadingPage", "OptionPage");
+		CommonData.LoadScene("LoadingPage");
+		TestHost.RunUntil(() => Application.loadedLevelName == "LoadingPage", 5);
+		LoadingPage page = GameObject.Find("TheMain").GetComponent<LoadingPage>();
+		float fStart = Time.time;
+
+		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "OptionPage", 300));
+		Assert.InRange(Time.time - fStart, 3f, 3.5f);
+		Assert.Contains(LoadingTipIndex(page), CommonData.m_pLoadingTipTable.m_mapEntry.Keys);
+		Assert.False(MPlayerPrefab.HasKey("NextLoadingPage"));
+		EngineHost.SceneCreator = null;
+	}
+
+	// No page named: the main menu; the fights (and the shop and a named main menu) wait a second longer.
+	[Theory]
+	[InlineData("", "NGUIMain", 3f)]
+	[InlineData("Fighting_01", "Fighting_01", 4f)]
+	public void LoadingPageDefaultsToTheMainMenuAndWaitsLongerForHeavyScenes(string sNext, string sExpected, float fWait)
+	{
+		FreshStart();
+		EngineHost.SceneCreator = CreateScene;
+		MPlayerPrefab.SetString("NextLoadingPage", sNext);
+		CommonData.LoadScene("LoadingPage");
+		TestHost.RunUntil(() => Application.loadedLevelName == "LoadingPage", 5);
+		float fStart = Time.time;
+
+		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName != "LoadingPage", 300));
+		Assert.Equal(sExpected, Application.loadedLevelName);
+		Assert.InRange(Time.time - fStart, fWait, fWait + 0.5f);
+		EngineHost.SceneCreator = null;
+	}
+
+	// Every tip of the table can come up, the last one too.
+	[Fact]
+	public void EveryLoadingTipCanBeShown()
+	{
+		FreshStart();
+		EngineHost.SceneCreator = CreateScene;
+		bool bLastShown = false;
+		for (int i = 0; i < 60 && !bLastShown; i++)
+		{
+			Application.LoadLevel("LoadingPage");
+			EngineHost.RunFrame();
+			bLastShown = LoadingTipIndex(GameObject.Find("TheMain").GetComponent<LoadingPage>()) == CommonData.m_pLoadingTipTable.m_mapEntry.Count;
+		}
+		Assert.True(bLastShown);
+		EngineHost.SceneCreator = null;
+	}
+
+	// ---- 3 Languages ----
+
+	// The option page's language button goes ENG -> TW -> CN -> ENG; texts, NGUI captions, sprites,
+	// level tips and the font follow the language.
+	[Theory]
+	[InlineData(1, "TW", "確定", "標題 2103", "sprite_tw", "競技場", "MSJH2")]
+	[InlineData(2, "CN", "确定", "标题 2103", "sprite_cn", "竞技场", "DFGB5")]
+	[InlineData(3, "ENG", "OK", "Caption 2103", "sprite_eng", "Arena", "arial")]
+	public void TextsAndNamesFollowTheChosenLanguage(int iPresses, string sLanguage, string sOK, string sCaption, string sSprite, string sTip, string sFont)
+	{
+		FreshStart();
+		try
+		{
+			for (int i = 0; i < iPresses; i++)
+				MutiLanguage.SetNextLanguage();
+			Assert.Equal(sLanguage, MutiLanguage.GetCurLanguage());
+
+			GameObject localizer = new GameObject("UILocalizer");
+			K2UIControlLocalization localization = localizer.AddComponent<K2UIControlLocalization>();
+			localizer.AddComponent<NGUIControlLocalizer>();
+			GameObject root = new GameObject("UI Root");
+			root.AddComponent<NGUIControlRoot>();
+			GameObject icon = new GameObject("Icon");
+			icon.transform.parent = root.transform;
+			K2UISpriteLocalization sprite = icon.AddComponent<K2UISpriteLocalization>();
+			sprite.SpriteReference = icon.AddComponent<UISprite>();
+			sprite.SpriteNames = new string[] { "sprite_tw", "sprite_cn", "sprite_eng" };
+			EngineHost.RunFrame();
+
+			Assert.Equal(sOK, CommonData.UIContent(205002));
+			Assert.Equal(sCaption, localization.GetUICaption(2103));
+			Assert.Equal(sSprite, sprite.SpriteReference.spriteName);
+			Assert.Equal(sFont, MutiLanguage.GetCurFontName());
+			AchievementCheck check = new AchievementCheck();
+			check.CheckLevelTip(3);
+			Assert.Equal(sTip, Assert.Single(check.m_NewLevelTipList).m_strTipName);
+		}
+		finally
+		{
+			MutiLanguage.SetCurLanguage("ENG");
+		}
+	}
+
+	// The device language picks the game's language on the first start; anything else keeps it. An
+	// unknown language is never stored.
+	[Fact]
+	public void DeviceLanguageCodesMapToTheGameLanguages()
+	{
+		FreshStart();
+		try
+		{
+			MutiLanguage.CheckLanguage("zh_TW");
+			Assert.Equal("TW", MutiLanguage.GetCurLanguage());
+			MutiLanguage.CheckLanguage("zh-Hans");
+			Assert.Equal("CN", MutiLanguage.GetCurLanguage());
+			MutiLanguage.CheckLanguage("fr");
+			Assert.Equal("CN", MutiLanguage.GetCurLanguage());
+			MutiLanguage.CheckLanguage("en");
+			Assert.Equal("ENG", MutiLanguage.GetCurLanguage());
+			MutiLanguage.SetCurLanguage("JP");
+			Assert.Equal("ENG", MutiLanguage.GetCurLanguage());
+			Assert.Equal(string.Empty, MutiLanguage.GetFontName("JP"));
+		}
+		finally
+		{
+			MutiLanguage.SetCurLanguage("ENG");
+		}
+	}
+
+	// ---- 4 Save data ----
+
+	[Fact]
+	public void SaveDataRoundTripsThroughTheEncryptedFile()
+	{
+		FreshStart();
+		MPlayerPrefab.SetInt("PC_Lv", 7);
+		MPlayerPrefab.SetFloat("Friend_XP_Bonus", 1.5f);
+		MPlayerPrefab.SetString("PC_Name", "SaveTester");
+		MPlayerPrefab.Save();
+
+		string sFile = Path.Combine(Application.persistentDataPath, "0.txt");
+		Assert.True(File.Exists(sFile));
+		Assert.DoesNotContain("SaveTester", Encoding.ASCII.GetString(File.ReadAllBytes(sFile)));
+
+		// The next start reads the file (not the copy in PlayerPrefs); then a key is deleted and saved.
+		MPlayerPrefab.SetInt("PC_Lv", 1);
+		PlayerPrefs.DeleteKey("0_KeyList");
+		MPlayerPrefab.Init();
+		Assert.Equal(7, MPlayerPrefab.GetInt("PC_Lv"));
+		Assert.Equal(1.5f, MPlayerPrefab.GetFloat("Friend_XP_Bonus"));
+		Assert.Equal("SaveTester", MPlayerPrefab.GetString("PC_Name"));
+
+		MPlayerPrefab.DeleteKey("PC_Name");
+		MPlayerPrefab.Save();
+		MPlayerPrefab.Init();
+		Assert.False(MPlayerPrefab.HasKey("PC_Name"));
+		Assert.Equal(7, MPlayerPrefab.GetInt("PC_Lv"));
+	}
+
+	static string LogIn(string sAccount)
+	{
+		CAccount.Logout();
+		CAccount.Register(sAccount, sAccount.Substring(0, 11), "secret1", "secret1", string.Empty);
+		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn, 300));
+		return CAccount.characterID;
+	}
+
+	// Each character has its own key list: a second character starts empty after the restart the game
+	// asks for, and going back restores the first one's data; a restored key list replaces the data.
+	[Fact]
+	public void EachAccountKeepsItsOwnSaveAndARestoreReplacesIt()
+	{
+		FreshStart();
+		CAccount.Logout();
+		string sA = "t1a" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+		string sB = "t1b" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@example.com";
+		try
+		{
+			LogIn(sA);
+			Assert.False(MPlayerPrefab.bNeedRestartGame);
+			MPlayerPrefab.SetInt("PC_Lv", 5);
+			MPlayerPrefab.Save();
+
+			LogIn(sB);
+			Assert.True(MPlayerPrefab.bNeedRestartGame);
+			MPlayerPrefab.RestartGame(true);         // the dialog's button
+			Assert.Equal(1, MPlayerPrefab.GetInt("PC_Lv", 1));
+			MPlayerPrefab.SetInt("PC_Lv", 2);
+			MPlayerPrefab.Save();
+
+			CAccount.Logout();
+			CAccount.Authenticate(sA, "secret1");
+			Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn, 300));
+			MPlayerPrefab.RestartGame(true);
+			Assert.Equal(5, MPlayerPrefab.GetInt("PC_Lv"));
+
+			// A backup of this key list, then more play, then the backup is restored.
+			string sBackup = MPlayerPrefab.GetKeyList();
+			MPlayerPrefab.SetInt("PC_Lv", 6);
+			MPlayerPrefab.Save();
+			MPlayerPrefab.LoadGameFromiCloud(sBackup);
+			Assert.Equal(5, MPlayerPrefab.GetInt("PC_Lv"));
+			EngineHost.RunFrame();
+			Assert.Equal("LogoPage", Application.loadedLevelName);
+		}
+		finally
+		{
+			CAccount.Logout();
+			ForgetSaves();
+		}
 	}
 }

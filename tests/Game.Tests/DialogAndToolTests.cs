@@ -7,10 +7,10 @@ using Xunit;
 // Jobs 28 (dialogs and prompts), 29 (JSON serializer), 31 (debug tools).
 public class DialogAndToolTests
 {
-	// A private static field of a game class (the rect a dialog hands to its GUI.Button).
-	static T Field<T>(System.Type type, string name)
+	// A private field of a game class (e.g. the rect a dialog hands to its GUI.Button); obj null for a static one.
+	static T Field<T>(System.Type type, string name, object obj = null)
 	{
-		return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).GetValue(null);
+		return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).GetValue(obj);
 	}
 
 	static Vector2 Centre(Rect r)
@@ -26,18 +26,31 @@ public class DialogAndToolTests
 	}
 
 	[Fact]
-	public void CheckDialogOkButtonCallsBackWithTrue()
+	public void LoginCheckDialogLeftButtonGoesToTheLoginPage()
 	{
 		TestHost.Start();
-		bool? bResult = null;
-		float fPopupTime = Time.realtimeSinceStartup;
-		CUICheckDialog.Popup("Title", "Buy it?", "OK", "Cancel", b => bResult = b);
-		WaitUntilCheckDialogTakesClicks(fPopupTime);
+		Assert.True(CommonData.ReadyToUse);
+		System.Action<string> oldCreator = EngineHost.SceneCreator;
+		EngineHost.SceneCreator = null;
+		try
+		{
+			float fPopupTime = Time.realtimeSinceStartup;
+			CWebAPI.CheckLogin();
+			WaitUntilCheckDialogTakesClicks(fPopupTime);
 
-		Input.QueueClick(Centre(Field<Rect>(typeof(CUICheckDialog), "m_vOKTextPos")));
-		Assert.True(TestHost.RunUntil(() => bResult != null, 5000));
-		Assert.True(bResult.Value);
-		Assert.False(CUICheckDialog.IsPoping());
+			// Buttons side by side (SetButtonPosType(1)); the left one answers true.
+			Rect rOK = Field<Rect>(typeof(CUICheckDialog), "m_vOKTextPos");
+			Assert.Equal(Field<Rect>(typeof(CUICheckDialog), "m_vCancelTextPos").y, rOK.y);
+			Input.QueueClick(Centre(rOK));
+			Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoadingPage", 5000));
+			Assert.Equal("LoginPage", MPlayerPrefab.GetString("NextLoadingPage", string.Empty));
+			Assert.False(CUICheckDialog.IsPoping());
+		}
+		finally
+		{
+			EngineHost.SceneCreator = oldCreator;
+			MPlayerPrefab.DeleteKey("NextLoadingPage");
+		}
 	}
 
 	[Fact]
@@ -71,6 +84,7 @@ public class DialogAndToolTests
 	public void PromptByIdShowsItsHtmlOnceAndAClickClosesIt()
 	{
 		TestHost.Start();
+		Assert.True(CommonData.ReadyToUse);    // the boot has loaded prompt.xml
 		CUIPrompt.Reset();
 		bool bClosed = false;
 		float fPopupTime = Time.realtimeSinceStartup;
@@ -95,6 +109,30 @@ public class DialogAndToolTests
 	}
 
 	[Fact]
+	public void ScorePromptRollsEachNumberUpToItsResultBeforeAClickCloses()
+	{
+		TestHost.Start();
+		System.IO.TextWriter oldError = System.Console.Error;
+		System.IO.StringWriter error = new System.IO.StringWriter();
+		System.Console.SetError(error);
+		try
+		{
+			bool bClosed = false;
+			CUIPrompt.Popup("<font color='#FFFFFF'>Silver %SILVER Friendship %HONOR</font>", () => bClosed = true, new System.Collections.ArrayList { 250, 3 });
+			Assert.True(TestHost.RunUntil(() => Field<int>(typeof(CUIPrompt), "m_iScoreRollingIndex") == -1, 10000));
+			Assert.Equal("<font color='#FFFFFF'>Silver 250 Friendship 3</font>", Field<string>(typeof(CUIPrompt), "m_sHTML"));
+
+			Input.QueueClick(new Vector2(512f, 384f));
+			Assert.True(TestHost.RunUntil(() => bClosed, 5000));
+			Assert.Equal(string.Empty, error.ToString());
+		}
+		finally
+		{
+			System.Console.SetError(oldError);
+		}
+	}
+
+	[Fact]
 	public void HtmlPrintsUIContentTextAndReadsColours()
 	{
 		TestHost.Start();
@@ -109,6 +147,68 @@ public class DialogAndToolTests
 		Assert.Equal(new Color(0f, 1f, 0f, 1f), CUIHtml.ColorFromHtml("00FF00"));
 		Assert.Equal(Color.white, CUIHtml.ColorFromHtml("#12345"));
 		Assert.Equal(Color.white, CUIHtml.ColorFromHtml("#GG0000"));
+	}
+
+	[Fact]
+	public void SystemMessagesShowOneAtATimeAndQueueAtMostFive()
+	{
+		TestHost.Start();
+		Assert.True(CommonData.ReadyToUse);
+		CUISystemMsg.Popup("first");
+		for (int i = 2; i <= 7; i++)
+			CUISystemMsg.Popup("msg " + i);
+		EngineHost.RunFrame();
+		Assert.Equal("first", Field<string>(typeof(CUISystemMsg), "m_sMsg"));
+
+		// Each notice stays 3 s (real time); the ring holds five waiting ones, so "msg 7" is dropped.
+		Assert.True(TestHost.RunUntil(() => Field<string>(typeof(CUISystemMsg), "m_sMsg") == "msg 2", 5000));
+		var waiting = Field<System.Collections.Generic.Dictionary<int, CSystemMsg>>(typeof(CUISystemMsg), "m_mapMsg");
+		Assert.Equal(new[] { "msg 3", "msg 4", "msg 5", "msg 6" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Select(waiting.Values, m => m.m_sMsg), m => m)));
+	}
+
+	[Fact]
+	public void NGUIMessageBoxReportsTheClickedButtonAndThenShowsTheQueuedBox()
+	{
+		TestHost.Start();
+		GameObject root = new GameObject("SystemUI");
+		NGUICommonSystemUI systemUI = root.AddComponent<NGUICommonSystemUI>();
+		GameObject boxGO = new GameObject("MessageBox");
+		boxGO.transform.parent = root.transform;
+		NGUIMessageBox box = boxGO.AddComponent<NGUIMessageBox>();
+		GameObject labelGO = new GameObject("Description");
+		labelGO.transform.parent = boxGO.transform;
+		box.DescriptionLabel = labelGO.AddComponent<UILabel>();
+		GameObject buttonsGO = new GameObject("Buttons");
+		buttonsGO.transform.parent = boxGO.transform;
+		buttonsGO.AddComponent<UIGrid>();
+		NGUIMessageBoxButtons buttons = buttonsGO.AddComponent<NGUIMessageBoxButtons>();
+		NGUIDynamicMenuBase menu = buttonsGO.AddComponent<NGUIDynamicMenuBase>();
+		// What the scene sets in the inspector: the button prefab and the links between the parts.
+		GameObject buttonPrefab = new GameObject("ButtonPrefab");
+		NGUIMessageBoxButton prefabButton = buttonPrefab.AddComponent<NGUIMessageBoxButton>();
+		prefabButton.Label = buttonPrefab.AddComponent<UILabel>();
+		menu.MenuItemReference = buttonPrefab;
+		buttons.DynamicMenu = menu;
+		buttons.ParentControl = box;
+		box.MessageButtons = buttons;
+		systemUI.MessageBox = box;
+		EngineHost.RunFrame();
+
+		var events = new System.Collections.Generic.List<NGUICommonSystemUI.EMessageBoxButtonEvent>();
+		systemUI.ShowMessageBox("Not enough coins", "Shop", NGUIMessageBox.EButtonsType.OKCancel, (id, e) => events.Add(e));
+		Assert.Equal("Not enough coins", box.DescriptionLabel.text);
+		Assert.Equal(2, menu.Items.Count);
+		Assert.Equal("Cancel", ((GameObject)menu.Items[1]).GetComponent<NGUIMessageBoxButton>().Caption);
+		// A second box waits while the first is up.
+		systemUI.ShowMessageBox("Locked", "Level");
+		EngineHost.RunFrame();
+		Assert.Equal("Not enough coins", box.DescriptionLabel.text);
+
+		((GameObject)menu.Items[1]).SendMessage("OnClick");
+		Assert.Equal(new[] { NGUICommonSystemUI.EMessageBoxButtonEvent.Cancel }, events);
+		EngineHost.RunFrames(2);
+		Assert.Equal("Locked", box.DescriptionLabel.text);
+		Assert.Single(menu.Items);
 	}
 
 	[Fact]
@@ -170,7 +270,7 @@ public class DialogAndToolTests
 		{
 			new GameObject("Detected").AddComponent<MDetected>();
 			EngineHost.RunFrame();
-			Assert.NotNull(Object.FindObjectOfType(typeof(MProfile)));
+			Assert.NotNull(GameObject.Find("#Daemon").GetComponent<MProfile>());
 
 			Input.SetKey(KeyCode.F12, true);
 			EngineHost.RunFrame();
@@ -187,7 +287,34 @@ public class DialogAndToolTests
 	}
 
 	[Fact]
-	public void AchievementTesterButtonsQueueAToastAndClearTheList()
+	public void ProfilerOverlayTextureButtonListsTheLoadedTextures()
+	{
+		TestHost.Start();
+		Resources.Load("Common/alpha_50", typeof(Texture));
+		new GameObject("Detected").AddComponent<MDetected>();
+		EngineHost.RunFrame();
+		MProfile profile = GameObject.Find("#Daemon").GetComponent<MProfile>();
+		Rect rWindow = Field<Rect>(typeof(MProfile), "m_rWindowRect", profile);
+
+		System.IO.TextWriter oldOut = System.Console.Out;
+		System.IO.StringWriter output = new System.IO.StringWriter();
+		System.Console.SetOut(output);
+		try
+		{
+			// The "m" button, second in the row right of the overlay window.
+			Input.QueueClick(new Vector2(rWindow.xMax + 22f + 11f, rWindow.yMin + 11f));
+			EngineHost.RunFrames(2);
+		}
+		finally
+		{
+			System.Console.SetOut(oldOut);
+		}
+		Assert.Contains("Textures(", output.ToString());
+		Assert.Matches(@"new\s+alpha_50", output.ToString());
+	}
+
+	[Fact]
+	public void AchievementTesterToastButtonQueuesAToast()
 	{
 		TestHost.Start();
 		GameObject tester = new GameObject("AchievementTester");

@@ -1,0 +1,388 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// The fight (Fighting_01) and the shop inside it. The player's and the monsters' models are prefabs that
+// are not here, so MainController.Start stops where it builds the player's model; the tests run the parts
+// of the fight that the game joins without the art: a hit's damage, a monster's death and what it pays,
+// the combo, the drop roll, the revive and the HUD shop.
+public class FightTests
+{
+	static List<GameObject> s_vBuilding = new List<GameObject>();
+
+	static GameObject Obj(string name, GameObject parent, params Type[] scripts)
+	{
+		GameObject go = new GameObject(name);
+		go.active = false;
+		if (parent != null)
+			go.transform.parent = parent.transform;
+		foreach (Type t in scripts)
+			Inspector(go.AddComponent(t));
+		s_vBuilding.Add(go);
+		return go;
+	}
+
+	// What a scene's saved script fields hold: empty lists and texts, blank textures and skins.
+	static void Inspector(Component c)
+	{
+		if (!(c is MonoBehaviour))
+			return;
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (f.GetValue(c) != null || f.IsInitOnly || f.IsNotSerialized)
+				continue;
+			if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D))
+				f.SetValue(c, new Texture2D(0, 0));
+			else if (f.FieldType == typeof(GUISkin))
+				f.SetValue(c, new GUISkin());
+			else if (f.FieldType == typeof(string))
+				f.SetValue(c, string.Empty);
+			else if (f.FieldType == typeof(Texture[]))
+			{
+				Texture[] frames = new Texture[10];
+				for (int i = 0; i < frames.Length; i++)
+					frames[i] = new Texture2D(0, 0);
+				f.SetValue(c, frames);
+			}
+			else if (f.FieldType.IsArray)
+				f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+		}
+	}
+
+	static NGUIControlLabel Label(string name, GameObject parent)
+	{
+		NGUIControlLabel label = Obj(name, parent, typeof(UILabel), typeof(NGUIControlLabel)).GetComponent<NGUIControlLabel>();
+		label.LabelReference = label.GetComponent<UILabel>();
+		return label;
+	}
+
+	// The fight scene's script objects, as the example program builds them.
+	static void FightScene(string scene)
+	{
+		Obj("Main Camera", null, typeof(Camera), typeof(MainController).Assembly.GetType("SmoothFollow")).tag = "MainCamera";
+		if (GameObject.Find("FightingRecord") == null)
+			Obj("FightingRecord", null, typeof(FightingRecord));
+		Obj("PathFind", null, typeof(PathFinder));
+		Obj("FlyPathFind", null, typeof(PathFinder));
+		Obj("PauseController", null, typeof(PauseController));
+		Obj("Controller", null, typeof(HUDController));
+		Obj("HUDTip", null, typeof(HUDTip));
+		Obj("HUDWaveClear", null, typeof(HUDWaveClear));
+		GameObject hud = Obj("HUD", null, typeof(UIRoot), typeof(NGUIControlRoot), typeof(K2HUD_Main));
+		Obj("ShopPanel", hud);
+		K2HUD_Main main = hud.GetComponent<K2HUD_Main>();
+		GameObject tr = Obj("HUD_TR", hud, typeof(K2HUD_TR));
+		main.HUD_TR = tr.GetComponent<K2HUD_TR>();
+		main.HUD_TR.StageInfoLabel = Label("StageInfo", tr);
+		main.HUD_TR.CoinBonusLabel = Label("CoinBonus", tr);
+		GameObject stats = Obj("PlayerStats", hud, typeof(K2HUD_PlayerStats));
+		main.PlayerStats = stats.GetComponent<K2HUD_PlayerStats>();
+		main.PlayerStats.KillCountLabel = Obj("KillCount", stats, typeof(UILabel)).GetComponent<UILabel>();
+		main.MainPad = Obj("MainPad", hud, typeof(K2HUD_MainPad)).GetComponent<K2HUD_MainPad>();
+		Obj("MainController", null, typeof(DestroyController), typeof(MainController)).tag = "main_control";
+		foreach (GameObject go in s_vBuilding)
+			go.active = true;
+		s_vBuilding.Clear();
+	}
+
+	// Level 1, onslaught 1, wave 1 of Fighting_01, loaded as LevelPage leaves it.
+	static MainController StartFight()
+	{
+		TestHost.Start();
+		Assert.True(CommonData.ReadyToUse);
+		MPlayerPrefab.DeleteAll();
+		MPlayerPrefab.SetInt("Selected_Level", 1);
+		MPlayerPrefab.SetInt("Selected_Onslaught", 1);
+		MPlayerPrefab.SetInt("Selected_Wave", 1);
+		MPlayerPrefab.SetInt("QuestID_1", 1);     // "Defeat 20 monsters."
+		MPlayerPrefab.SetInt("QuestID_2", 3);     // "Make a 10 hit combo."
+		MPlayerPrefab.SetInt("QuestID_3", 7);     // "Earn 500 silver."
+		Action<string> creator = EngineHost.SceneCreator;
+		EngineHost.SceneCreator = FightScene;
+		Application.LoadLevel("Fighting_01");
+		EngineHost.SceneCreator = creator;
+		TestHost.RunUntil(() => false, 5);
+		return GameObject.FindWithTag("main_control").GetComponent<MainController>();
+	}
+
+	// A monster as MainController._CreateMonsterAfterLoad sets up the prefab it instantiates.
+	static CCharacterAttr Monster(int iMonsterID)
+	{
+		CMonsterEntry entry = CommonData.m_pMonsterTable.m_mapEntry[iMonsterID];
+		GameObject go = new GameObject(entry.m_sModel);
+		go.tag = "corpse";
+		CCharacterAttr attr = go.AddComponent<CCharacterAttr>();
+		go.AddComponent<HealthController>();
+		attr.SetAttr(A("NPCID"), iMonsterID);
+		attr.SetAttr(A("CharType"), 2);
+		attr.SetAttr(A("MaxHP"), entry.m_iMaxHP);
+		attr.SetAttr(A("HP"), entry.m_iMaxHP);
+		attr.SetAttr(A("Atk"), entry.m_iAtk);
+		attr.SetAttr(A("Def"), entry.m_iDef);
+		attr.SetAttr(A("Armor"), entry.m_iArmor);
+		TestHost.RunUntil(() => false, 1);
+		return attr;
+	}
+
+	// An attribute's index (the game's CHAR_ATTR is internal), by its name in CCharacterAttr.m_AttrString.
+	static int A(string sName)
+	{
+		return Array.IndexOf(CCharacterAttr.m_AttrString, sName);
+	}
+
+	static FightingRecord Record
+	{
+		get { return GameObject.Find("FightingRecord").GetComponent<FightingRecord>(); }
+	}
+
+	// MainController.Start takes the level, onslaught and wave that LevelPage chose, keeps them as the
+	// continue point and picks the level's monster table ("level_1_NN"); its waves come out in batches.
+	[Fact]
+	public void FightStartsAtTheChosenWaveOfItsLevelTable()
+	{
+		StartFight();
+		Assert.Equal(1, MPlayerPrefab.GetInt("Continue_Level"));
+		Assert.Equal(1, MPlayerPrefab.GetInt("Continue_Onslaught"));
+		Assert.Equal(1, MPlayerPrefab.GetInt("Continue_Wave"));
+		Assert.Equal(1, Record.GetTableIndex());
+		Assert.Equal(1, Record.GetMonsterWave());
+
+		MonsterEnterTable table = CommonData.m_mapMonsterEnter["level_1_01"];
+		MonsterEnterBatchData first = table.GetMonsterEnterData(1, 1);       // at the wave's start
+		Assert.Single(first.m_vEntry);
+		Assert.Equal(10101, first.m_vEntry[0].m_iMonsterID);
+		Assert.Equal(3, first.m_vEntry[0].m_iValue);
+		MonsterEnterBatchData second = table.GetMonsterEnterData(1, 2);      // once the field is clear
+		Assert.Equal(-1.0f, second.m_fTime);
+		Assert.Equal(90001, second.m_vEntry[0].m_iSceneEntityID);
+		Assert.Equal(new Rect(-5, -5, 10, 10), second.m_vEntry[0].m_EnterRect);
+		Assert.Null(table.GetMonsterEnterData(1, 3));                         // the wave has no more
+	}
+
+	[Fact]
+	public void KilledMonsterPaysTheFightAndTheDailyQuests()
+	{
+		MainController mc = StartFight();
+		CMainPlayer pc = mc.GetPlayer();
+		Assert.Null(pc.Model);       // the "PC/Base/human_base" prefab isn't here
+		int iSilver = pc.Silver;
+
+		// The player's hits (SuperCharController._ExecuteHit) until the goblin (10101: 100 HP, 5 silver,
+		// 10 exp) dies.
+		CCharacterAttr goblin = Monster(10101);
+		GameObject hero = new GameObject("hero");
+		CCharacterAttr attacker = hero.AddComponent<CCharacterAttr>();
+		attacker.SetAttr(A("Atk"), 40);
+		int iHits = 0;
+		while (goblin.HP > 0)
+		{
+			goblin.SendMessage("OnApplyDamage", FightingFomula.ComputerDamage("", attacker, goblin));
+			iHits++;
+		}
+		Assert.Equal(3, iHits);
+
+		int iPaid = Mathf.RoundToInt(5 * Record.fRewardRate);
+		Assert.Equal(1, Record.iKillMonsterCount);
+		Assert.Equal(1, Record.iTotalKill);
+		Assert.Equal(iPaid, Record.iSilver);
+		Assert.Equal(10, Record.iExp);
+		Assert.True(pc.Silver >= iSilver + iPaid);        // plus a drop of 50 silver or an item
+		Assert.Equal(1, MPlayerPrefab.GetInt("Daily_Total_Kill"));
+		Assert.Equal(5, MPlayerPrefab.GetInt("Quest_1"));        // 1 of 20
+		Assert.Equal(iPaid * 100 / 500, MPlayerPrefab.GetInt("Quest_7"));
+
+		// A dead monster takes no more damage and is not paid twice.
+		goblin.SendMessage("OnApplyDamage", 10);
+		Assert.Equal(1, Record.iTotalKill);
+	}
+
+	// SuperCharController._ExecuteHit: the pose's attack rate and the attacker's rate add to the multiplier,
+	// the target's Def takes its share; the pose's penetration against the target's armour decides the hurt.
+	[Theory]
+	[InlineData("", 0, 0, 100)]                       // no pose bonus, no defence
+	[InlineData("boy_katana_atk01", 0, 0, 200)]       // pose attack rate 10000: x2
+	[InlineData("boy_katana_atk01", 2500, 5000, 112)] // (1 + 0.25 + 1) * 100 * (1 - 0.5), truncated
+	public void HitDamageFollowsPoseAndDefence(string sPose, int iAtkRate, int iDef, int iDamage)
+	{
+		TestHost.Start();
+		Assert.True(CommonData.ReadyToUse);
+		CCharacterAttr attacker = new GameObject("attacker").AddComponent<CCharacterAttr>();
+		CCharacterAttr target = new GameObject("target").AddComponent<CCharacterAttr>();
+		attacker.SetAttr(A("Atk"), 100);
+		attacker.SetAttr(A("AtkRate"), iAtkRate);
+		target.SetAttr(A("Def"), iDef);
+		Assert.Equal(iDamage, FightingFomula.ComputerDamage(sPose, attacker, target));
+	}
+
+	[Fact]
+	public void HurtNeedsPenetrationOrAForcedHit()
+	{
+		TestHost.Start();
+		Assert.True(CommonData.ReadyToUse);
+		CCharacterAttr attacker = new GameObject("attacker").AddComponent<CCharacterAttr>();
+		CCharacterAttr target = new GameObject("target").AddComponent<CCharacterAttr>();
+		attacker.SetAttr(A("Penetrate"), 5);
+		target.SetAttr(A("Armor"), 5);
+
+		CHurtInfo hurt = FightingFomula.ComputerHurtPose("boy_katana_atk01", target, attacker, false);
+		Assert.True(hurt.m_bHurt);
+		Assert.Equal(0.5f, hurt.m_fDistance);      // the pose's hit-back distance
+
+		target.SetAttr(A("Armor"), 6);
+		Assert.False(FightingFomula.ComputerHurtPose("boy_katana_atk01", target, attacker, false).m_bHurt);
+		hurt = FightingFomula.ComputerHurtPose("", target, attacker, true);
+		Assert.True(hurt.m_bHurt);
+		Assert.Equal(0.3f, hurt.m_fDistance);      // a forced hurt always knocks back
+	}
+
+	// SuperCharController.updateScore hands its hits to the combo; a normal hit charges the change gauge,
+	// a skill hit does not; the best combo goes to the record and the daily combo quest.
+	[Fact]
+	public void ComboCountsHitsAndKeepsTheBest()
+	{
+		MainController mc = StartFight();
+		CMainPlayer pc = mc.GetPlayer();
+		int iGauge = pc.ChangeGauge;
+
+		mc.UpdateComboCount(0, false);
+		Assert.Equal(0, mc.comboValue);
+		mc.UpdateComboCount(3, false);
+		int iCharged = pc.ChangeGauge - iGauge;
+		Assert.Equal((int)(3 * pc.ChangeGaugeChargeSpeed), iCharged);
+		mc.UpdateComboCount(4, true);
+		Assert.Equal(iCharged, pc.ChangeGauge - iGauge);
+		Assert.Equal(7, mc.comboValue);
+		Assert.Equal(7, Record.iMaxComboValue);
+		Assert.Equal(7, MPlayerPrefab.GetInt("Daily_Combo"));
+		Assert.Equal(7, MPlayerPrefab.GetInt("Daily_Combo_1"));
+		Assert.Equal(70, MPlayerPrefab.GetInt("Quest_3"));       // 7 of 10 hits
+	}
+
+	// A dead monster's drop (monster_table drop ID 1): one of drop 1's contents, 50 silver or item
+	// 500000001, is picked and given; an unknown drop gives nothing.
+	[Fact]
+	public void DropGivesOneOfItsContents()
+	{
+		MainController mc = StartFight();
+		CMainPlayer pc = mc.GetPlayer();
+		int iSilver = pc.Silver;
+		int iItems = pc.GetItemCount(500000001);
+
+		int iType = mc.DropItem(1);
+		if (iType == 1)
+			Assert.Equal(iSilver + 50, pc.Silver);
+		else
+		{
+			Assert.Equal(500000001, iType);
+			Assert.Equal(iItems + 1, pc.GetItemCount(500000001));
+		}
+
+		iSilver = pc.Silver;
+		Assert.Equal(0, mc.DropItem(999));
+		Assert.Equal(iSilver, pc.Silver);
+	}
+
+	// After the player's death the revive dialog answers: 5 diamonds (the store row of item 500030005)
+	// bring the player back with full HP, too few change nothing.
+	[Fact]
+	public void DeadPlayerRevivesOnlyForEnoughDiamonds()
+	{
+		MainController mc = StartFight();
+		CMainPlayer pc = mc.GetPlayer();
+		pc.SetHP(0);
+
+		pc.AddDiamond(4 - pc.Money);
+		mc.CheckMoneyRelive(true);
+		Assert.Equal(4, pc.Money);
+		Assert.Equal(0, pc.HP);
+
+		pc.AddDiamond(3);
+		mc.CheckMoneyRelive(false);
+		Assert.Equal(7, pc.Money);
+		mc.CheckMoneyRelive(true);
+		Assert.Equal(2, pc.Money);
+		Assert.Equal(pc.MaxHP, pc.HP);
+	}
+
+	// NPCAI._ChangeAIBehavior takes the first of the AI's behaviours (ai.csv) whose HP and distance
+	// condition holds; a first-only behaviour holds only when the AI starts, when distance isn't tested.
+	[Fact]
+	public void MonsterBehaviourHoldsByHpAndDistance()
+	{
+		TestHost.Start();
+		Assert.True(CommonData.ReadyToUse);
+		Assert.Equal(new List<int> { 1, 2 }, CommonData.m_pAITable.m_mapEntry[1].m_vBehavior);
+		AIBehaviorEntry near = CommonData.m_pAIBehaviorTable.m_mapEntry[1];      // 0 to 2.5 away
+		Assert.True(near.CheckCondition(50, 2.0f, false));
+		Assert.False(near.CheckCondition(50, 3.0f, false));
+		Assert.True(near.CheckCondition(50, 3.0f, true));
+		AIBehaviorEntry opening = CommonData.m_pAIBehaviorTable.m_mapEntry[3];   // first only
+		Assert.False(opening.CheckCondition(100, 0.0f, false));
+		Assert.True(opening.CheckCondition(100, 0.0f, true));
+
+		AIBehaviorEntry low = new AIBehaviorEntry();       // a row for HP 0 to 30 percent
+		low._Update(new[] { "9", "0", "30", "0", "999", "0", "100", "301|302", "1.5", "0", "1" });
+		Assert.True(low.CheckCondition(30, 1.0f, false));
+		Assert.False(low.CheckCondition(31, 1.0f, false));
+		Assert.Equal(new List<int> { 301, 302 }, low.m_vAction);
+	}
+
+	// The shop inside the fight: K2HUD_Main.OpenShop instantiates the "NGUI/Prefabs/HUD/SHOP" prefab under
+	// "ShopPanel" and starts it (K2HUD_Shop.Init); that prefab isn't here, so the test builds its objects
+	// as the prefab holds them, starts it the same way and hands it to K2HUD_Main.
+	static K2HUD_ShopMenu BuildShop()
+	{
+		K2HUD_Main main = K2HUD_Main.Instance;
+		GameObject shop = Obj("SHOP", GameObject.Find("ShopPanel"), typeof(K2HUD_Shop));
+		K2HUD_Shop hudShop = shop.GetComponent<K2HUD_Shop>();
+		hudShop.ReturnButton = Obj("Return", shop, typeof(UISprite), typeof(UIImageButton)).GetComponent<UIImageButton>();
+		hudShop.ReturnButton.target = hudShop.ReturnButton.GetComponent<UISprite>();
+		hudShop.HomeButton = Obj("Home", shop, typeof(UISprite), typeof(UIImageButton)).GetComponent<UIImageButton>();
+		hudShop.HomeButton.target = hudShop.HomeButton.GetComponent<UISprite>();
+		hudShop.CoinLabel = Obj("Coin", shop, typeof(UILabel)).GetComponent<UILabel>();
+		GameObject menuObj = Obj("ShopMenu", shop, typeof(UIGrid), typeof(K2HUD_ShopMenuBase), typeof(K2HUD_ShopMenu));
+		K2HUD_ShopMenu menu = menuObj.GetComponent<K2HUD_ShopMenu>();
+		menu.DynamicMenu = menuObj.GetComponent<K2HUD_ShopMenuBase>();
+		hudShop.HUD_ShopMenu = menu;
+		foreach (GameObject go in s_vBuilding)
+			go.active = true;
+		s_vBuilding.Clear();
+		// The row prefab, kept out of the scene.
+		GameObject row = new GameObject("ShopItem");
+		row.active = false;
+		row.AddComponent<K2HUD_ShopMenuItem>();
+		menu.DynamicMenu.MenuItemReference = row;
+		main.HUD_Shop = hudShop;
+		hudShop.Init(main);
+		hudShop.ControlUpdateEnabled = true;
+		TestHost.RunUntil(() => false, 2);
+		return menu;
+	}
+
+	// The HUD shop's potion row (store 10: item 500000001, 50 silver) bought with its row's buy button.
+	[Fact]
+	public void HudShopSellsForSilverOnlyWhenThereIsEnough()
+	{
+		MainController mc = StartFight();
+		CMainPlayer pc = mc.GetPlayer();
+		K2HUD_ShopMenu menu = BuildShop();
+		K2HUD_Main.Instance.HUD_TR.OnPAUSEClick();
+		Assert.True(GameObject.Find("PauseController").GetComponent<PauseController>().IsPauseGame);
+		Assert.Equal(CommonData.m_pStoreTable.m_vHUDShop.Count, menu.MenuItemCount);
+
+		int iRow = CommonData.m_pStoreTable.m_vHUDShop.FindIndex(e => e.m_iID == 10);
+		K2HUD_ShopMenuItem buy = ((GameObject)menu.DynamicMenu.Items[iRow]).GetComponent<K2HUD_ShopMenuItem>();
+		pc.AddGameMoney(60 - pc.Silver);
+		int iCount = pc.GetItemCount(500000001);
+		buy.OnButton2Click();
+		Assert.Equal(10, pc.Silver);
+		Assert.Equal(iCount + 1, pc.GetItemCount(500000001));
+		Assert.Equal("10", K2HUD_Shop.Instance.CoinLabel.text);
+
+		buy.OnButton2Click();       // 10 silver is too little
+		Assert.Equal(10, pc.Silver);
+		Assert.Equal(iCount + 1, pc.GetItemCount(500000001));
+	}
+}

@@ -1,0 +1,399 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class PlayerAndStoreTests
+{
+	// The shop scene's script objects, as the example builds them (no art): the page and showcase on
+	// "TheMain", the player's bar, the viewer cameras and the boards it finds by name.
+	static StorePage OpenShop()
+	{
+		Fresh();
+		// The player's display models (art): the two shop bases hold the attributes; the parts are blank.
+		foreach (string sBase in new[] { "PC/Base/human_base_shop", "PC/Base/robot_base_shop" })
+			EngineHost.Prefab(sBase).AddComponent<CCharacterAttr>();
+		foreach (ItemTableEntry item in CommonData.m_pItemTable.m_mapEntry.Values)
+		{
+			foreach (string sPart in new[] { "PC/PC/Huma/", "PC/PC/R/", "PC/weapon/skean/", "PC/weapon/sword/" })
+				EngineHost.Prefab(sPart + item.m_sModelName);
+		}
+		List<GameObject> scene = new List<GameObject>();
+		Func<string, Type[], GameObject> obj = (name, scripts) =>
+		{
+			GameObject go = new GameObject(name);
+			go.active = false;
+			foreach (Type t in scripts)
+				Inspector(go.AddComponent(t));
+			scene.Add(go);
+			return go;
+		};
+		if (GameObject.Find("AppStore") == null)
+			obj("AppStore", new[] { typeof(IAppStore) });
+		foreach (string s in new[] { "ScrollPoint", "ScrollPointMarket" })
+			obj(s, new[] { typeof(ScrollPoints) });
+		foreach (string s in new[] { "TypeScrollMenu", "ShopScrollMenu", "ShopScrollMenuMarket" })
+			obj(s, new[] { typeof(CUIScrollMenu) });
+		foreach (string s in new[] { "ShowcaseBoard", "ShowcaseBoardMarket", "ShowcaseBuyItem", "ShowcaseBuyItemMarket" })
+			obj(s, new[] { typeof(StoreShowcaseBoard) });
+		obj("AchievementPushToast", new[] { typeof(AchievementPushToast) });
+		obj("PCViewerCamera", new[] { typeof(Camera), typeof(MPlayerViewer) });
+		obj("PCSFXViewerCamera", new[] { typeof(Camera), typeof(MPlayerViewer) });
+		obj("PlayerHUD", new[] { typeof(MPlayerHUD) });
+		GameObject main = obj("TheMain", new[] { typeof(StorePage), typeof(StoreShowcase) });
+		foreach (GameObject go in scene)
+			go.active = true;
+		StorePage page = main.GetComponent<StorePage>();
+		TestHost.RunUntil(() => false, 5);
+		return page;
+	}
+
+	// What a scene's saved script fields hold: empty lists and texts, blank textures.
+	static void Inspector(Component c)
+	{
+		if (!(c is MonoBehaviour))
+			return;
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (f.GetValue(c) != null || f.IsInitOnly || f.IsNotSerialized)
+				continue;
+			if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D))
+				f.SetValue(c, new Texture2D(0, 0));
+			else if (f.FieldType == typeof(GUISkin))
+				f.SetValue(c, new GUISkin());
+			else if (f.FieldType == typeof(string))
+				f.SetValue(c, string.Empty);
+			else if (f.FieldType == typeof(Texture[]))
+			{
+				Texture[] frames = new Texture[10];
+				for (int i = 0; i < frames.Length; i++)
+					frames[i] = new Texture2D(0, 0);
+				f.SetValue(c, frames);
+			}
+			else if (f.FieldType.IsArray)
+				f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+		}
+	}
+
+	// A fresh engine and an empty save (the save system keeps its keys in memory too), tables loaded.
+	static void Fresh()
+	{
+		TestHost.Start();
+		MPlayerPrefab.DeleteAll();
+		Assert.True(CommonData.ReadyToUse);
+	}
+
+	// A player as the pages make one: on its own object, loaded from the save (a new player without one).
+	static CMainPlayer LoadPlayer()
+	{
+		CMainPlayer pc = new GameObject("MainPlayer").AddComponent<CMainPlayer>();
+		pc.LoadData();
+		return pc;
+	}
+
+	// Job 17: experience rolls over into levels (HP refilled to the new maximum), and the level,
+	// experience, money and bag come back from the save.
+	[Fact]
+	public void PlayerLevelsUpAndComesBackFromTheSave()
+	{
+		Fresh();
+		CMainPlayer pc = LoadPlayer();
+		Assert.Equal(1, pc.LV);
+		Assert.Equal(500000001, pc.GetEquipHealthItem());
+		int iPotions = pc.GetItemCount(500000001);
+
+		Assert.True(pc.AddExp(150));            // level 1 needs 100
+		pc.AddGameMoney(300);
+		pc.SaveData();
+		Assert.Equal(2, pc.LV);
+		Assert.Equal(50, pc.lExp);
+		Assert.Equal(pc.MaxHP, pc.HP);
+
+		CMainPlayer loaded = LoadPlayer();
+		Assert.Equal(2, loaded.LV);
+		Assert.Equal(550, loaded.MaxHP);
+		Assert.Equal(50, loaded.lExp);
+		Assert.Equal(300, loaded.Silver);
+		Assert.Equal(iPotions, loaded.GetItemCount(500000001));
+	}
+
+	// Job 17: a short currency names itself and nothing is spent; what can't be used or opened stays
+	// in the bag; the potion cap's next cost comes from misc row 10301, and the last maximum is the cap.
+	[Fact]
+	public void PlayerRefusesWhatItCannotPayOrUse()
+	{
+		Fresh();
+		CMainPlayer pc = LoadPlayer();
+		pc.AddGameMoney(10);
+		Assert.Equal(1, pc.ExpendAll(11, 0, 0, 0));
+		Assert.Equal(2, pc.ExpendAll(10, 1, 0, 0));
+		Assert.Equal(10, pc.Silver);
+
+		Assert.False(pc.UseItem(123));
+		Assert.False(pc.UseItem(100000001));        // a weapon is no consumable
+		Assert.Null(pc.OpenPresent(500000001));     // a potion is no present
+		Assert.Equal(1, pc.GetItemCount(100000001));
+
+		Assert.Equal(1, pc.GetMaxPotionNextCost());   // the first maximum, 5
+		pc.AddMaxPotion(13);
+		Assert.Equal(9, pc.GetMaxPotionNextCost());
+		pc.AddMaxPotion(14);
+		Assert.Equal(-1, pc.GetMaxPotionNextCost());
+	}
+
+	// Job 18: the shop sells for silver, diamonds, gold, friend points and silver by level, puts the
+	// goods in the bag and equips them, and a present box opens into its items.
+	[Fact]
+	public void ShopSellsForEachMoneyAndOpensThePresent()
+	{
+		StorePage page = OpenShop();
+		StoreShowcase showcase = page.GetComponent<StoreShowcase>();
+		CMainPlayer pc = page.m_PC;
+		pc.AddGameMoney(1310);
+		pc.AddDiamond(5);
+		pc.BuyMoneyAndCheckAchievement(600020001, 20);   // gold
+		pc.AddFriendPoint(50);
+		int iBoxes = pc.GetItemCount(500040001);
+		int iRevives = pc.GetItemCount(500030005);
+		int iPotions = pc.GetItemCount(500000001);
+		int iChange = pc.GetItemCount(500020001);
+		int iSkill = pc.GetItemCount(500010001);
+
+		showcase.BuyItem(7, "Present Box", false);     // 1000 silver
+		showcase.BuyItem(2, "Leather Shirt", false);   // 300 silver
+		showcase.BuyItem(6, "Revive Stone", false);    // 5 diamonds
+		showcase.BuyItem(12, "Change Potion", false);  // 20 gold
+		showcase.BuyItem(13, "Skill Potion", false);   // 50 friend points
+		showcase.BuyItem(5, "Health Potion", false);   // 10 silver a level
+		Assert.Equal(0, pc.Silver);
+		Assert.Equal(0, pc.Money);
+		Assert.Equal(0, pc.Gold);
+		Assert.Equal(0, pc.FriendPoint);
+		Assert.Equal(iBoxes + 1, pc.GetItemCount(500040001));
+		Assert.Equal(iRevives + 1, pc.GetItemCount(500030005));
+		Assert.Equal(iChange + 1, pc.GetItemCount(500020001));
+		Assert.Equal(iSkill + 1, pc.GetItemCount(500010001));
+		Assert.Equal(iPotions + 1, pc.GetItemCount(500000001));
+		Assert.Equal(200010002, pc.GetEquipArmor(1));
+		Assert.Equal(500030005, pc.m_iEquipItem[3]);
+
+		showcase.OpenPresent(500040001);               // present row 1
+		Assert.Equal(iBoxes, pc.GetItemCount(500040001));
+		Assert.Equal(iPotions + 3, pc.GetItemCount(500000001));
+		Assert.True(pc.HaveItem(100000002));
+		Assert.Equal(iPotions + 3, LoadPlayer().GetItemCount(500000001));   // saved
+	}
+
+	// Job 18: too little money or too low a level refuses and changes nothing; short silver offers
+	// the real-money bank item instead; a full potion stack offers to raise the cap.
+	[Fact]
+	public void ShopRefusesWhenMoneyOrLevelFallShort()
+	{
+		StorePage page = OpenShop();
+		StoreShowcase showcase = page.GetComponent<StoreShowcase>();
+		CMainPlayer pc = page.m_PC;
+		pc.AddGameMoney(999);
+		int iBoxes = pc.GetItemCount(500040001);
+
+		float fPopupTime = Time.realtimeSinceStartup;
+		showcase.BuyItem(7, "Present Box", false);     // 1000 silver
+		Assert.Equal(999, pc.Silver);
+		Assert.Equal(iBoxes, pc.GetItemCount(500040001));
+		AnswerCheckDialog("m_vCancelTextPos", fPopupTime);
+
+		pc.AddFriendPoint(100);
+		showcase.BuyItem(4, "Mech Body", false);       // level 2 and up
+		Assert.Equal(100, pc.FriendPoint);
+
+		pc.AddMaxPotion(pc.GetItemCount(500000001));
+		fPopupTime = Time.realtimeSinceStartup;
+		showcase.BuyItem(5, "Health Potion", false);
+		Assert.Equal(999, pc.Silver);
+		AnswerCheckDialog("m_vCancelTextPos", fPopupTime);
+		Assert.Equal(999, pc.Silver);
+	}
+
+	// Clicks a button of the check dialog that popped, and waits until it has closed.
+	static void AnswerCheckDialog(string sButton, float fPopupTime)
+	{
+		Input.QueueClick(DialogButton(sButton, fPopupTime));
+		Assert.True(TestHost.RunUntil(() => !CUICheckDialog.IsPoping(), 600));
+	}
+
+	// Where a part of the check dialog that popped is on the screen, once it takes clicks (2 s after).
+	static Vector2 DialogButton(string sButton, float fPopupTime)
+	{
+		Assert.True(CUICheckDialog.IsPoping());
+		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsDisplay() && Time.realtimeSinceStartup > fPopupTime + 2.1f, 5000));
+		Rect r = (Rect)typeof(CUICheckDialog).GetField(sButton, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		Vector3 v = CUICommon.GUIMatrix.MultiplyPoint3x4(new Vector3(r.x + r.width * 0.5f, r.y + r.height * 0.5f, 0));
+		return new Vector2(v.x, v.y);
+	}
+
+	static string DialogText()
+	{
+		return (string)typeof(CUICheckDialog).GetField("m_sContent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+	}
+
+	// The suggestion pop-up as SuggestPage opens it for a weapon, and a click on its "buy" button.
+	static void SuggestAndBuy(int iItemID)
+	{
+		if (GameObject.Find("AppStore") == null)
+			new GameObject("AppStore").AddComponent<IAppStore>();
+		CUISuggest.PopUp(iItemID, "Fighting_1_01");
+		TestHost.RunUntil(() => false, 5);
+		Vector3 v = CUICommon.GUIMatrix.MultiplyPoint3x4(new Vector3(518 + 58 + 90, 168 + 362 + 20, 0));
+		Input.QueueClick(new Vector2(v.x, v.y));
+		TestHost.RunUntil(() => false, 3);
+	}
+
+	// Job 19: the offered weapon is bought with the player's saved silver from the pop-up's own
+	// button, equipped and saved, and the game goes on to the fight it was heading for.
+	[Fact]
+	public void SuggestionSellsTheOfferedWeapon()
+	{
+		Fresh();
+		CMainPlayer pc = LoadPlayer();
+		pc.AddGameMoney(500);
+		pc.SaveData();
+		SuggestAndBuy(100000002);                       // store row 1: 500 silver
+
+		CMainPlayer loaded = LoadPlayer();
+		Assert.Equal(0, loaded.Silver);
+		Assert.True(loaded.HaveItem(100000002));
+		Assert.Equal(100000002, loaded.m_iCurrentHumanWeapon);
+		Assert.Equal("Fighting_1_01", MPlayerPrefab.GetString("NextLoadingPage"));
+	}
+
+	// Job 19: short of silver, the pop-up offers silver for real money; that goes to billing and stays
+	// unpaid; only the billing answer (played here) grants it.
+	[Fact]
+	public void SuggestionRealMoneyStaysUnpaidUntilBillingAnswers()
+	{
+		Fresh();
+		LoadPlayer().SaveData();
+		float fPopupTime = Time.realtimeSinceStartup;
+		SuggestAndBuy(100000002);
+		AnswerCheckDialog("m_vOKTextPos", fPopupTime);   // "buy silver"
+		TestHost.RunUntil(() => false, 30);
+		Assert.Equal(0, LoadPlayer().Silver);
+
+		GameObject.Find("AppStore").GetComponent<IAppStore>().PurchaseSuccessful("m2i8");   // store row 8
+		Assert.Equal(1000, LoadPlayer().Silver);
+		Assert.False(LoadPlayer().HaveItem(100000002));
+	}
+
+	// Job 18: a real-money item goes to billing and stays unpaid; only the billing answer (played here,
+	// as the billing plug-in sends it to "AppStore") grants it.
+	[Fact]
+	public void ShopRealMoneyStaysUnpaidUntilBillingAnswers()
+	{
+		StorePage page = OpenShop();
+		page.GetComponent<StoreShowcase>().BuyItem(8, "Silver", false);   // 1000 silver for real money
+		TestHost.RunUntil(() => false, 30);
+		Assert.Equal(0, page.m_PC.Silver);
+
+		GameObject.Find("AppStore").GetComponent<IAppStore>().PurchaseSuccessful("m2i8");
+		Assert.Equal(1000, page.m_PC.Silver);
+		Assert.Equal(1000, LoadPlayer().Silver);
+	}
+
+	// Job 20: a promo code typed in the store's dialog goes to the server, which refuses every code: the
+	// game says so and grants nothing.
+	[Fact]
+	public void PromoCodeIsRefused()
+	{
+		StorePage page = OpenShop();
+		float fPopupTime = Time.realtimeSinceStartup;
+		page.GetComponent<StoreShowcase>().SerialNumberAction();
+		Input.QueueClick(DialogButton("m_vTextFieldPos", fPopupTime));
+		Input.QueueText("FREE-DIAMONDS");
+		TestHost.RunUntil(() => false, 3);
+		Assert.Equal("FREE-DIAMONDS", CUICheckDialog.GetTextFeildString());
+		Input.QueueClick(DialogButton("m_vOKTextPos", fPopupTime));
+		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsPoping() && DialogText() == CommonData.UIContent(204005), 3000));
+		Assert.Equal(0, page.m_PC.Money);
+		Assert.Equal(0, page.m_PC.Silver);
+	}
+
+	// The score scene's script objects: the page with the labels it fills by name (each with the font
+	// style the scene saves), the NPC list with its bar template, and the fight's record.
+	static ScorePage OpenScorePage(FightingRecord record)
+	{
+		GameObject main = new GameObject("TheMain");
+		main.active = false;
+		ScorePage page = main.AddComponent<ScorePage>();
+		foreach (string sName in new[] { "ClearInfo_Wave", "ClearInfo_ClearAmount", "ScoreValue1", "ScoreValue2", "ScoreValue4" })
+			ScoreLabel(sName, main);
+		GameObject drag = new GameObject("NPCInfoDragPoint");
+		drag.transform.parent = main.transform;
+		drag.AddComponent<KUIDragPoint>();
+		GameObject list = new GameObject("NPCInfoBarList");
+		list.transform.parent = drag.transform;
+		list.AddComponent<KUIBase>();
+		GameObject bar = new GameObject("TemplateNPCInfoBar");
+		bar.transform.parent = list.transform;
+		bar.AddComponent<KUIBase>();
+		main.active = true;
+		TestHost.RunUntil(() => false, 2);
+		return page;
+	}
+
+	static void ScoreLabel(string sName, GameObject parent)
+	{
+		GameObject go = new GameObject(sName);
+		go.transform.parent = parent.transform;
+		KUILabel label = go.AddComponent<KUILabel>();
+		label.m_CustomStyle = new GUIStyle();
+		label.m_CustomStyle.font = (Font)Resources.Load("Font/0_ENG", typeof(Font));
+	}
+
+	static FightingRecord Record(int iType, int iOnslaught, int iWave)
+	{
+		FightingRecord record = new GameObject("FightingRecord").AddComponent<FightingRecord>();
+		record.iType = iType;
+		record.iScene_Onslaught = iOnslaught;
+		record.iScene_StartWave = 1;
+		record.iScene_Wave = iWave;
+		return record;
+	}
+
+	static string Caption(string sName)
+	{
+		return GameObject.Find(sName).GetComponent<KUILabel>().m_strCaption;
+	}
+
+	// Job 16: the score page shows what the fight's record holds (waves cleared, silver, experience,
+	// kills, a bar for each kind of monster) and then lets the record go.
+	[Fact]
+	public void ScorePageShowsTheFightsRecord()
+	{
+		Fresh();
+		FightingRecord record = Record(0, 2, 12);
+		record.iSilver = 350;
+		record.iExp = 120;
+		record.iKillMonsterCount = 7;
+		record.mapKillMonster[101] = 5;
+		record.mapKillMonster[102] = 2;
+		OpenScorePage(record);
+
+		Assert.Equal(CommonData.UIContent(4008) + " 2 " + CommonData.UIContent(4010) + " 12", Caption("ClearInfo_Wave"));
+		Assert.Equal("11 " + CommonData.UIContent(4011), Caption("ClearInfo_ClearAmount"));
+		Assert.Equal("350", Caption("ScoreValue1"));
+		Assert.Equal("120", Caption("ScoreValue2"));
+		Assert.Equal("7", Caption("ScoreValue4"));
+		Assert.NotNull(GameObject.Find("NPCInfoBar1"));
+		Assert.Equal(1, GameObject.Find("NPCInfoDragPoint").GetComponent<KUIDragPoint>().m_iDragHMaxMoveIndex);
+		Assert.Null(GameObject.Find("FightingRecord"));
+	}
+
+	// Job 16: an arena record names its place from the texts, and the wave shown stops at 60.
+	[Fact]
+	public void ScorePageNamesTheArenaAndCapsTheWave()
+	{
+		Fresh();
+		OpenScorePage(Record(1, 3, 75));
+		Assert.Equal(CommonData.UIContent(4009) + " " + CommonData.UIContent(4023) + " " + CommonData.UIContent(4010) + " 60", Caption("ClearInfo_Wave"));
+	}
+}

@@ -1,0 +1,481 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using App;
+using UnityEngine;
+using Xunit;
+
+// Friends (FriendPage, HelpPage, CContactSystem, Contact.php), options (OptionUI backup to the server) and the
+// platform services around the game (IGameCenter, PlatformAPI), against the game server stand-in.
+public class SocialTests
+{
+	[Fact]
+	public void InvitedFriendAcceptedOnFriendPageShowsInBothLists()
+	{
+		TestHost.Start();
+		Social.Account a = Social.Register("inv");
+		Social.Account b = Social.Register("acc");
+
+		// A invites B (the search tab's invite button ends in this call).
+		Social.LogIn(a);
+		Assert.True(CContactSystem.InviteFriend(b.ID));
+		Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.FriendInvitee).ContainsKey(b.ID)));
+
+		// B opens the friend page, which fetches B's lists: A is an inviter. B accepts (what the inviters
+		// tab's confirm button calls; the button itself first shows the inviter's model, whose art isn't here).
+		Social.LogIn(b);
+		Social.LoadScene("FriendPage");
+		Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.FriendInviter).ContainsKey(a.ID)));
+		Assert.True(CContactSystem.ReplyFriendInvitation(a.ID, true));
+		Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.Friend).ContainsKey(a.ID)));
+		Assert.Equal(a.Name, Social.List(eContactListType.Friend)[a.ID].name);
+		Assert.Empty(Social.List(eContactListType.FriendInviter));
+		// The page counted its friends from the synced list.
+		Assert.True(TestHost.RunUntil(() => FriendPage.GetFreindCount() == 1));
+
+		// A's list shows B as a friend, no more as invited.
+		Social.LogIn(a);
+		Assert.True(Social.List(eContactListType.Friend).ContainsKey(b.ID));
+		Assert.Empty(Social.List(eContactListType.FriendInvitee));
+		Social.LogOut();
+	}
+
+	[Fact]
+	public void FullFriendListRefusesInviteAndAccept()
+	{
+		TestHost.Start();
+		Social.Account me = Social.Register("full");
+		Social.Account inviter = Social.Register("knock");
+		List<Social.Account> others = new List<Social.Account>();
+		int iMax = CommonData.m_pPlayerLevelTable.m_mapEntry[1].m_iMaxFriendNum;
+		for (int i = 0; i <= iMax; i++)
+			others.Add(Social.Register("f" + i));
+		Social.LogIn(inviter);
+		Assert.True(CContactSystem.InviteFriend(me.ID));
+		Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.FriendInvitee).ContainsKey(me.ID)));
+
+		// At level 1, pending invitations count toward the level's max friend number.
+		Social.LogIn(me);
+		MPlayerPrefab.SetInt("PC_Lv", 1);
+		Assert.True(Social.List(eContactListType.FriendInviter).ContainsKey(inviter.ID));
+		List<object> refused = new List<object>();
+		Action<CContactSystem.eEvent, object> handler = (e, o) => { if (e == CContactSystem.eEvent.TooManyFriends) refused.Add(o); };
+		CContactSystem.AddEventHandler(handler);
+		try
+		{
+			for (int i = 0; i < iMax; i++)
+				Assert.True(CContactSystem.InviteFriend(others[i].ID));
+			Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.FriendInvitee).Count == iMax));
+			Assert.Empty(refused);
+
+			// One more invitation, or accepting one, is refused before anything is sent.
+			Assert.False(CContactSystem.InviteFriend(others[iMax].ID));
+			Assert.False(CContactSystem.ReplyFriendInvitation(inviter.ID, true));
+			Assert.Equal(new object[] { iMax, iMax }, refused.ToArray());
+			Social.Sync();
+			Assert.Equal(iMax, Social.List(eContactListType.FriendInvitee).Count);
+			Assert.False(Social.List(eContactListType.FriendInvitee).ContainsKey(others[iMax].ID));
+			Assert.Empty(Social.List(eContactListType.Friend));
+		}
+		finally
+		{
+			CContactSystem.RemoveEventHandler(handler);
+			Social.LogOut();
+		}
+	}
+
+	[Fact]
+	public void SearchByNameAndIDFindsPlayersAndRemovedFriendLeavesBothLists()
+	{
+		TestHost.Start();
+		Social.Account a = Social.Register("srch");
+		Social.Account b = Social.Register("found");
+		Social.MakeFriends(a, b);
+		Social.LogIn(a);
+
+		Dictionary<string, CContactListEntry> found = null;
+		Action<CContactSystem.eEvent, object> handler = (e, o) => { if (e == CContactSystem.eEvent.SearchResult) found = new Dictionary<string, CContactListEntry>((Dictionary<string, CContactListEntry>)o); };
+		CContactSystem.AddEventHandler(handler);
+		try
+		{
+			CContactSystem.SearchFriendByName(b.Name.ToUpperInvariant());
+			Assert.True(TestHost.RunUntil(() => found != null));
+			Assert.Equal(new[] { b.ID }, found.Keys);
+			Assert.Equal(b.Name, found[b.ID].name);
+			found = null;
+			CContactSystem.SearchFriendByID(b.ID);
+			Assert.True(TestHost.RunUntil(() => found != null));
+			Assert.Equal(new[] { b.ID }, found.Keys);
+			found = null;
+			CContactSystem.SearchFriendByName("nobody" + Guid.NewGuid().ToString("N"));
+			Assert.True(TestHost.RunUntil(() => found != null));
+			Assert.Empty(found);
+		}
+		finally
+		{
+			CContactSystem.RemoveEventHandler(handler);
+		}
+
+		Assert.True(Social.List(eContactListType.Friend).ContainsKey(b.ID));
+		CContactSystem.RemoveContact(eContactListType.Friend, b.ID);
+		Assert.True(TestHost.RunUntil(() => !Social.List(eContactListType.Friend).ContainsKey(b.ID)));
+		Social.LogIn(b);
+		Assert.Empty(Social.List(eContactListType.Friend));
+		Social.LogOut();
+	}
+
+	[Fact]
+	public void HiredHelperGetsHonourOnceForEachHire()
+	{
+		TestHost.Start();
+		Social.Account helper = Social.Register("help");
+		Social.Account friend = Social.Register("pal");
+		Social.Account stranger = Social.Register("strg");
+		Social.MakeFriends(helper, friend);
+
+		// The friend opens the helper page: the helper is among the friend helpers. A won fight with a hired
+		// helper reports the hire when it starts and the hired count when it ends (MainController).
+		Social.LogIn(friend);
+		Dictionary<string, CContactListEntry>[] helpers = null;
+		Action<CContactSystem.eEvent, object> handler = (e, o) => { if (e == CContactSystem.eEvent.HelperListResult) helpers = (Dictionary<string, CContactListEntry>[])o; };
+		CContactSystem.AddEventHandler(handler);
+		try
+		{
+			Social.LoadScene("HelpPage");
+			Assert.True(TestHost.RunUntil(() => helpers != null));
+			Assert.True(helpers[0].ContainsKey(helper.ID));
+			Assert.False(helpers[1].ContainsKey(helper.ID));
+		}
+		finally
+		{
+			CContactSystem.RemoveEventHandler(handler);
+		}
+		CContactSystem.HireFriend(helper.ID);
+		CContactSystem.UpdateHiredCount(helper.ID);
+		TestHost.RunUntil(() => false, 20);
+		Social.LogIn(stranger);
+		CContactSystem.HireFriend(helper.ID);
+		CContactSystem.UpdateHiredCount(helper.ID);
+		TestHost.RunUntil(() => false, 20);
+
+		// The helper collects: 100 honour for the friend's hire and 50 for the stranger's, once.
+		Social.LogIn(helper);
+		int iRewards = 0;
+		Action<CContactSystem.eEvent, object> rewarded = (e, o) => { if (e == CContactSystem.eEvent.GetHelperReward) iRewards++; };
+		CContactSystem.AddEventHandler(rewarded);
+		try
+		{
+			int iBefore = Social.FriendPoint();
+			CContactSystem.GetAndResetHiredCount();
+			Assert.True(TestHost.RunUntil(() => iRewards == 1));
+			Assert.Equal(iBefore + 150, Social.FriendPoint());
+			CContactSystem.GetAndResetHiredCount();
+			TestHost.RunUntil(() => false, 30);
+			Assert.Equal(1, iRewards);
+			Assert.Equal(iBefore + 150, Social.FriendPoint());
+		}
+		finally
+		{
+			CContactSystem.RemoveEventHandler(rewarded);
+			Social.LogOut();
+		}
+	}
+
+	[Fact]
+	public void BackupSavedFromOptionsLoadsBack()
+	{
+		TestHost.Start();
+		Social.Account acct = Social.Register("bak");
+		Social.LogIn(acct);
+		MPlayerPrefab.SetInt("PC_Lv", 7);
+		Social.LoadScene("OptionPage");
+
+		// Backup, then Save and Yes: the save data goes to the server.
+		Social.ClickRow("Options", 3);
+		Social.DialogClick(130, 367);
+		Social.DialogClick(130, 367);
+		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsPoping()));
+		Social.DialogClick(380, 367);      // OK on "saved"
+
+		// Later, with other data here: Backup, Load, and Yes on the loaded backup (it shows its level).
+		MPlayerPrefab.SetInt("PC_Lv", 3);
+		MPlayerPrefab.Save();
+		Social.ClickRow("Options", 3);
+		Social.DialogClick(380, 367);
+		Assert.True(TestHost.RunUntil(() => CUIiCloudDialog.IsVisible()));
+		Social.DialogClick(130, 367);
+		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LogoPage"));
+		Assert.Equal(7, MPlayerPrefab.GetInt("PC_Lv"));
+		Social.LogOut();
+	}
+
+	[Fact]
+	public void OptionsToggleSoundAndAskToLogInBeforeBackup()
+	{
+		TestHost.Start();
+		Social.LogOut();
+		Social.LoadScene("OptionPage");
+		Assert.True(PlaySound.IsSoundEnabled);
+		Social.ClickRow("Options", 1);
+		Assert.False(PlaySound.IsSoundEnabled);
+		Social.ClickRow("Options", 1);
+		Assert.True(PlaySound.IsSoundEnabled);
+
+		// Backup without a login: the "please login first" prompt, no backup dialog.
+		Social.ClickRow("Options", 3);
+		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsPoping(), 10));
+		Assert.False(CUIiCloudDialog.IsVisible());
+	}
+
+	[Theory]
+	[InlineData(RuntimePlatform.Android, "IGameCenterAndroid", false)]
+	[InlineData(RuntimePlatform.IPhonePlayer, "IGameCenterIOS", true)]
+	public void GameCenterOfThePlatformRunsTheVersionCheck(RuntimePlatform platform, string sGameCenter, bool bChecksVersion)
+	{
+		TestHost.Start();
+		Assert.True(CommonData.ReadyToUse);
+		EngineHost.Platform = platform;
+		try
+		{
+			Assert.Equal(sGameCenter, IGameCenter.Instance.GetType().Name);
+			Assert.Same(IGameCenter.Instance.gameObject, GameObject.Find("GameCenter"));
+			IGameCenter.Instance.Init();
+			Assert.False(IGameCenter.IsLoggedInGameCenter);
+
+			// On iOS the game center asks the server's version; on Android the preload page does that.
+			IGameCenter.DoExecuteCheckVersion();
+			GameObject check = GameObject.Find("VersionCheck");
+			Assert.Equal(bChecksVersion, check != null && check.GetComponent<VersionCheck>().m_pWWW != null);
+		}
+		finally
+		{
+			EngineHost.Platform = RuntimePlatform.Android;
+		}
+	}
+
+	[Fact]
+	public void ScreenshotIsSavedToTheDeviceAlbumOnlyWhenThereIsOne()
+	{
+		TestHost.Start();
+		string sShot = "shot-" + Guid.NewGuid().ToString("N") + ".jpg";
+		string sAlbum = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "album-" + Guid.NewGuid().ToString("N"));
+		// Where a missing album path would put the file ("" + "/" + name).
+		string sNoAlbum = System.IO.Path.Combine(System.IO.Path.GetPathRoot(sAlbum), sShot);
+		System.IO.Directory.CreateDirectory(sAlbum);
+		try
+		{
+			// No album answers here: the shot is taken and nothing is written.
+			PlatformAPI.takeScreenShotAndSaveToAlbum(sShot);
+			EngineHost.RunFrames(2);
+			Assert.False(System.IO.File.Exists(sNoAlbum));
+
+			// On a device with an album the shot is saved there as a PNG.
+			AndroidJavaObject.DeviceFacts["getAlbumPath"] = sAlbum;
+			PlatformAPI.takeScreenShotAndSaveToAlbum(sShot);
+			EngineHost.RunFrames(2);
+			byte[] png = System.IO.File.ReadAllBytes(System.IO.Path.Combine(sAlbum, sShot));
+			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, new[] { png[0], png[1], png[2], png[3] });
+		}
+		finally
+		{
+			AndroidJavaObject.DeviceFacts.Remove("getAlbumPath");
+			System.IO.Directory.Delete(sAlbum, true);
+			System.IO.File.Delete(sNoAlbum);
+		}
+	}
+}
+
+// Accounts on the server stand-in, logins through CAccount, the scenes' script objects and clicks.
+static class Social
+{
+	public class Account
+	{
+		public string Acct, Name, ID;
+	}
+
+	public const string Password = "secret1";
+
+	// A fresh account through the game's registration (which logs it in); logged out again after.
+	public static Account Register(string sPrefix)
+	{
+		LogOut();
+		string sTag = sPrefix + Guid.NewGuid().ToString("N").Substring(0, 10);
+		Account acct = new Account { Acct = sTag + "@example.com", Name = sTag };
+		MPlayerPrefab.SetStringUnique("CurrentPlayer", string.Empty);
+		CWebAPI.Register(acct.Acct, acct.Name, Password, Password, acct.Acct);
+		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn), "register " + acct.Acct);
+		acct.ID = CAccount.characterID;
+		LogOut();
+		return acct;
+	}
+
+	// Logs in as the account, as on a device that kept no earlier player (no "restart the game" prompt).
+	public static void LogIn(Account acct)
+	{
+		LogOut();
+		MPlayerPrefab.SetStringUnique("CurrentPlayer", string.Empty);
+		Assert.True(CAccount.Authenticate(acct.Acct, Password));
+		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn), "login " + acct.Acct);
+		Assert.Equal(acct.ID, CAccount.characterID);
+		Sync();
+	}
+
+	// The account's lists from the server, as the friend page fetches them when it opens.
+	public static void Sync()
+	{
+		bool bSynced = false;
+		Action<CContactSystem.eEvent, object> handler = (e, o) => { if (e == CContactSystem.eEvent.Synced) bSynced = true; };
+		CContactSystem.AddEventHandler(handler);
+		CContactSystem.GetContactList();
+		Assert.True(TestHost.RunUntil(() => bSynced));
+		CContactSystem.RemoveEventHandler(handler);
+	}
+
+	public static void LogOut()
+	{
+		CWebAPI.Logout();
+		TestHost.RunUntil(() => CAccount.state == CAccount.eState.none, 10);
+	}
+
+	// A invites B, B accepts.
+	public static void MakeFriends(Account a, Account b)
+	{
+		LogIn(a);
+		Assert.True(CContactSystem.InviteFriend(b.ID));
+		Assert.True(TestHost.RunUntil(() => List(eContactListType.FriendInvitee).ContainsKey(b.ID)));
+		LogIn(b);
+		Assert.True(CContactSystem.ReplyFriendInvitation(a.ID, true));
+		Assert.True(TestHost.RunUntil(() => List(eContactListType.Friend).ContainsKey(a.ID)));
+		LogOut();
+	}
+
+	// The honour (friend points) in the player's save.
+	public static int FriendPoint()
+	{
+		CMainPlayer player = new GameObject("MainPlayer").AddComponent<CMainPlayer>();
+		player.LoadData();
+		int iPoints = player.FriendPoint;
+		UnityEngine.Object.DestroyImmediate(player.gameObject);
+		return iPoints;
+	}
+
+	public static Dictionary<string, CContactListEntry> List(eContactListType e)
+	{
+		return CContactSystem.contactListManager.GetContactList(e);
+	}
+
+	// A click at a point of the 1024x768 screen: pressed in the next frame, then a frame more.
+	public static void Click(float x, float y)
+	{
+		Input.QueueClick(new Vector2(x, y));
+		EngineHost.RunFrames(2);
+	}
+
+	// A click on the middle of a row of the scene's scroll menu of that inspector name, where it is now.
+	public static void ClickRow(string sMenu, int iRow)
+	{
+		EngineHost.RunFrames(10);
+		foreach (CUIScrollMenu menu in GameObject.Find("TheMain").GetComponents(typeof(CUIScrollMenu)))
+		{
+			if (menu.m_sName != sMenu)
+				continue;
+			Rect frame = menu.m_rFrameRect;
+			float y = frame.y + menu.fOffsetY + (frame.height - menu.m_fGridHeight) * 0.5f + iRow * (menu.m_fGridHeight + menu.m_fGridSpanY) + menu.m_fGridHeight * 0.5f;
+			Click(frame.x + menu.fOffsetX + frame.width * 0.5f, y);
+		}
+	}
+
+	// A click on a dialog's button once the dialog may take it (the dialogs ignore clicks for up to two seconds
+	// of real time after they show), then its fade-out (up to a second) to the end.
+	public static void DialogClick(float x, float y)
+	{
+		float fUntil = Time.realtimeSinceStartup + 2.1f;
+		TestHost.RunUntil(() => Time.realtimeSinceStartup > fUntil, 5000);
+		Click(x, y);
+		fUntil = Time.realtimeSinceStartup + 1.1f;
+		TestHost.RunUntil(() => Time.realtimeSinceStartup > fUntil, 5000);
+	}
+
+	public static void LoadScene(string sName)
+	{
+		EngineHost.SceneCreator = CreateScene;
+		Application.LoadLevel(sName);
+		EngineHost.RunFrames(2);
+	}
+
+	// ---- the scenes' script objects, as the example program makes them, with the inspector values the
+	// clicks above rely on ----
+
+	static List<GameObject> s_vBuilding = new List<GameObject>();
+
+	static void CreateScene(string sName)
+	{
+		if (sName == "FriendPage" || sName == "HelpPage")
+		{
+			Obj("ScrollPoint", typeof(ScrollPoints));
+			CUIScrollMenu list = Obj("FriendScrollMenu", typeof(CUIScrollMenu)).GetComponent<CUIScrollMenu>();
+			list.m_rFrameRect = new Rect(450, 250, 440, 400);
+			list.m_fGridWidth = 420;
+			list.m_fGridHeight = 100;
+			CUIScrollMenu tabs = Obj("TypeScrollMenu", typeof(CUIScrollMenu)).GetComponent<CUIScrollMenu>();
+			tabs.m_rFrameRect = new Rect(20, 130, 320, 60);
+			tabs.m_iColCount = 4;
+			Obj("PCViewerCamera", typeof(Camera), typeof(MPlayerViewer));
+			Obj("PCSFXViewerCamera", typeof(Camera), typeof(MPlayerViewer));
+			Obj("PlayerHUD", typeof(MPlayerHUD));
+			Obj("TheMain", sName == "FriendPage" ? typeof(FriendPage) : typeof(HelpPage));
+		}
+		else if (sName == "OptionPage")
+		{
+			Obj("Background", typeof(GUITexture));
+			Obj("Gear", typeof(GUITexture));
+			GameObject go = Obj("TheMain");
+			Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "Options";
+			Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "About";
+			Inspector(go.AddComponent<OptionUI>());
+		}
+		foreach (GameObject go in s_vBuilding.ToArray())
+			go.active = true;
+		s_vBuilding.Clear();
+	}
+
+	static GameObject Obj(string sName, params Type[] scripts)
+	{
+		GameObject go = new GameObject(sName);
+		go.active = false;
+		foreach (Type t in scripts)
+		{
+			Component c = go.AddComponent(t);
+			if (c is MonoBehaviour)
+				Inspector(c);
+		}
+		s_vBuilding.Add(go);
+		return go;
+	}
+
+	// The saved fields of a scene's script: blank art where the inspector points at art, empty texts and lists.
+	static T Inspector<T>(T script) where T : Component
+	{
+		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+		{
+			if (f.GetValue(script) != null || f.IsInitOnly)
+				continue;
+			if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D))
+				f.SetValue(script, new Texture2D(0, 0));
+			else if (f.FieldType == typeof(GUISkin))
+				f.SetValue(script, new GUISkin());
+			else if (f.FieldType == typeof(string))
+				f.SetValue(script, string.Empty);
+			else if (f.FieldType == typeof(Texture[]))
+			{
+				Texture[] frames = new Texture[10];
+				for (int i = 0; i < frames.Length; i++)
+					frames[i] = new Texture2D(0, 0);
+				f.SetValue(script, frames);
+			}
+			else if (f.FieldType.IsArray)
+				f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
+		}
+		return script;
+	}
+}
