@@ -1,6 +1,8 @@
 // The start: plays the Unity host's part for the game. It sets the engine stand-in going, creates the
 // script objects of each scene the code loads (only the game's own scripts, under the names and tags the
-// code looks them up by; no art, no prefabs), then runs frames while reading commands from standard input.
+// code looks them up by; no art), then runs frames while reading commands from standard input. The prefabs the
+// code loads are the host's too: the login panels rebuilt from the game's own scripts, blank placeholders for
+// the models.
 //
 //   dotnet run --project example [-- persistentDataFolder]
 //
@@ -16,6 +18,9 @@ static class Program
 	// The scene being built: its objects stay inactive until all exist, then awake in this order, as the
 	// scripts of a loaded Unity scene only awake once the whole scene is there.
 	static List<GameObject> s_vBuilding = new List<GameObject>();
+	// The object NGUI has selected (the last one pressed); it gets the typed text, as NGUI's camera sends it.
+	static GameObject s_selected;
+	static bool s_bModels;
 
 	static void Main(string[] args)
 	{
@@ -23,6 +28,7 @@ static class Program
 			: Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "GameExample");
 		EngineHost.Init(Path.Combine(AppContext.BaseDirectory, "Resources"), sDataPath, 1024, 768);
 		EngineHost.SceneCreator = CreateScene;
+		LoginPrefabs();
 
 		// The first scene: OBBLoader (expansion check) and PredloadPage (table patch) both go on to it, and
 		// LogoPage loads the tables itself on first use.
@@ -69,17 +75,28 @@ static class Program
 			EngineHost.RunFrames(2);
 			break;
 		case "nclick":
-			// NGUI's OnClick to the object. A second word names another message, as the scene's button
-			// message components send to their target ("nclick LoginPage OnStartGame"); a third names the
-			// button they send it from ("nclick MainMenu OnClick Shop").
-			GameObject go = GameObject.Find(args[0]);
-			GameObject sender = args.Length > 2 ? GameObject.Find(args[2]) : null;
+			// NGUI's OnClick to the object (pressing it selects it, as NGUI does). A second word names another
+			// message, as the scene's button message components send to their target ("nclick LoginPage
+			// OnStartGame"); a third names the button they send it from ("nclick MainMenu OnClick Shop").
+			GameObject go = Find(args[0]);
+			GameObject sender = args.Length > 2 ? Find(args[2]) : null;
 			if (go == null)
 				Console.WriteLine("no live object " + args[0]);
 			else if (sender != null)
 				go.SendMessage(args[1], sender, SendMessageOptions.DontRequireReceiver);
+			else if (args.Length > 1)
+				go.SendMessage(args[1], SendMessageOptions.DontRequireReceiver);
 			else
-				go.SendMessage(args.Length > 1 ? args[1] : "OnClick", SendMessageOptions.DontRequireReceiver);
+			{
+				if (s_selected != go)
+				{
+					if (s_selected != null)
+						s_selected.SendMessage("OnSelect", false, SendMessageOptions.DontRequireReceiver);
+					s_selected = go;
+					go.SendMessage("OnSelect", true, SendMessageOptions.DontRequireReceiver);
+				}
+				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+			}
 			EngineHost.RunFrame();
 			break;
 		case "key":
@@ -90,11 +107,15 @@ static class Program
 			EngineHost.RunFrame();
 			break;
 		case "type":
+			// To the focused IMGUI text field and to the selected NGUI input; "\n" is Enter (submits the input).
+			sArg = sArg.Replace("\\n", "\n");
 			Input.QueueText(sArg);
+			if (s_selected != null)
+				s_selected.SendMessage("OnInput", sArg, SendMessageOptions.DontRequireReceiver);
 			EngineHost.RunFrame();
 			break;
 		case "ls":
-			foreach (GameObject obj in EngineHost.LiveObjects)
+			foreach (GameObject obj in SceneObjects())
 				PrintObject(obj);
 			break;
 		case "scene":
@@ -114,6 +135,23 @@ static class Program
 	{
 		// OnApplicationQuit to every script, then PlayerPrefs are saved.
 		EngineHost.Quit();
+	}
+
+	// The live objects of the scene, without the parts of the prefabs the host built.
+	static List<GameObject> SceneObjects()
+	{
+		List<GameObject> live = new List<GameObject>(EngineHost.LiveObjects);
+		HashSet<GameObject> roots = new HashSet<GameObject>(live);
+		return live.FindAll(go => roots.Contains(go.transform.root.gameObject));
+	}
+
+	// The newest active scene object of the name (a panel's copy rather than one left from before), or
+	// the object at a path ("Login(Clone)/3Account").
+	static GameObject Find(string name)
+	{
+		if (name.Contains('/'))
+			return GameObject.Find(name);
+		return SceneObjects().FindLast(go => go.name == name && go.active);
 	}
 
 	static void PrintObject(GameObject go)
@@ -212,6 +250,11 @@ static class Program
 
 	static void CreateScene(string name)
 	{
+		if (!s_bModels && CommonData.m_pItemTable.m_mapEntry.Count > 0)
+		{
+			ModelPrefabs();
+			s_bModels = true;
+		}
 		if (name == "LogoPage")
 			LogoScene();
 		else if (name == "LoginPage")
@@ -379,7 +422,8 @@ static class Program
 		Obj("PauseController", typeof(PauseController));
 		Obj("Controller", typeof(HUDController));
 		Obj("HUDTip", typeof(HUDTip));
-		Obj("HUDWaveClear", typeof(HUDWaveClear));
+		// The wave-clear banner draws its two digits in two rects.
+		Obj("HUDWaveClear", typeof(HUDWaveClear)).GetComponent<HUDWaveClear>().waveNumberRect = new Rect[2];
 		GameObject hud = Obj("HUD", typeof(UIRoot), typeof(NGUIControlRoot), typeof(K2HUD_Main));
 		Obj("ShopPanel", hud);
 		// The HUD's parts, inspector references of K2HUD_Main: the top-right stage and reward texts (used
@@ -484,5 +528,124 @@ static class Program
 		Obj("AchievementPushToast", typeof(AchievementPushToast));
 		// AchievementView uses the scroll points, tool bar and info panel on its own object.
 		Page(typeof(ScrollPoints), typeof(KUIToolBar), typeof(UIAchevementInfo), typeof(AchievementView));
+	}
+
+	// ---- the prefabs ----
+
+	// A panel prefab of the login scene: NGUI texts with the game's label control under the names its
+	// controller finds them by.
+	static GameObject Panel(string path, params string[] labels)
+	{
+		GameObject panel = EngineHost.Prefab(path);
+		foreach (string sLabel in labels)
+			Part(panel, sLabel, typeof(UILabel), typeof(NGUIControlLabel)).GetComponent<NGUIControlLabel>().LabelReference = panel.transform.Find(sLabel).GetComponent<UILabel>();
+		return panel;
+	}
+
+	static GameObject Part(GameObject parent, string name, params Type[] scripts)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		foreach (Type t in scripts)
+			go.AddComponent(t);
+		return go;
+	}
+
+	// An NGUI input (with its text, label control and frame sprite) telling the panel of each submit.
+	static void Field(GameObject panel, string name, string sSubmit)
+	{
+		GameObject go = Part(panel, name, typeof(UILabel), typeof(NGUIControlLabel), typeof(UIInput));
+		go.GetComponent<NGUIControlLabel>().LabelReference = go.GetComponent<UILabel>();
+		go.GetComponent<UIInput>().eventReceiver = panel;
+		go.GetComponent<UIInput>().functionName = sSubmit;
+		Part(go, "Background", typeof(UISlicedSprite));
+	}
+
+	// A checkbox on the panel's text, telling the panel of each change.
+	static void Checkbox(GameObject panel, string name, string sMessage)
+	{
+		UICheckbox box = panel.transform.Find(name).gameObject.AddComponent<UICheckbox>();
+		box.eventReceiver = panel;
+		box.functionName = sMessage;
+		box.startsChecked = false;
+	}
+
+	// The title page's login menu ("nclick LoginMain(Clone) OnLogin" or OnFastCreate), its login dialog
+	// (type into 3Account and 5Password, then "nclick Login(Clone) OnLogin") and its sign-up form
+	// (3Account, 5Password, 7ConfirmPasswd, 9Nickname, each typed with \n at the end; then
+	// "nclick FastCreateAccount(Clone) OnOK"), with the form's check marks.
+	static void LoginPrefabs()
+	{
+		GameObject menu = Panel("NGUI/Prefabs/LoginMain", "1TitleText", "2DescText", "3Login", "4FastCreate");
+		Part(menu, "6DialogNode");
+		menu.AddComponent<CLoginMainUIController>();
+
+		GameObject login = Panel("NGUI/Prefabs/Login", "1TitleText", "2AccountText", "4PasswordText", "6AutoLogin", "7ForgetPW", "8ChangePW", "9Login");
+		Field(login, "3Account", "OnAccountInputSubmit");
+		Field(login, "5Password", "OnPasswdInputSubmit");
+		Checkbox(login, "6AutoLogin", "OnAutoLoginActivate");
+		login.AddComponent<CLoginUIController>();
+
+		GameObject form = Panel("NGUI/Prefabs/FastCreateAccount", "1TitleText", "2AccountText", "4PasswordText", "6ConfirmPasswdText", "8NicknameText",
+			"10AgreeRule", "11OK", "13GameContract", "14MemberContract");
+		form.transform.Find("11OK").gameObject.AddComponent<UIImageButton>();
+		Checkbox(form, "10AgreeRule", "OnAgreeRuleActivate");
+		foreach (string sMark in new string[] { "15CheckAccount", "16CheckPasswd", "17CheckConfirmPasswd", "18CheckNickname" })
+			Part(form, sMark);
+		Field(form, "3Account", "OnAccountInputSubmit");
+		Field(form, "5Password", "OnPasswdInputSubmit");
+		Field(form, "7ConfirmPasswd", "OnConfirmPasswdInputSubmit");
+		Field(form, "9Nickname", "OnNicknameInputSubmit");
+		form.AddComponent<CFastCreateAccountUIController>();
+		EngineHost.Prefab("NGUI/Prefabs/CheckOK");
+		EngineHost.Prefab("NGUI/Prefabs/CheckFail");
+	}
+
+	// The models (art that isn't here) as blank placeholders, once the tables are loaded: the player's base
+	// models with the scripts the code finds on them (the fight's also move), the parts CPlayer builds from
+	// the item table, in each folder it picks by slot and weapon, the monsters (which take their attributes
+	// from the monster table) and the items and gears dropped in a fight.
+	static void ModelPrefabs()
+	{
+		foreach (string sBase in new string[] { "human_base_shop", "robot_base_shop" })
+			EngineHost.Prefab("PC/Base/" + sBase).AddComponent<CCharacterAttr>();
+		foreach (string sBase in new string[] { "human_base", "human_base_skean", "human_base_hammer", "human_base_bow", "robot_base", "robot_base_sword", "robot_base_knife", "robot_base_gun" })
+		{
+			GameObject model = EngineHost.Prefab("PC/Base/" + sBase);
+			model.AddComponent<CCharacterAttr>();
+			model.AddComponent<SuperCharController>();
+		}
+		foreach (ItemTableEntry item in CommonData.m_pItemTable.m_mapEntry.Values)
+		{
+			foreach (string sName in new string[] { item.m_sModelName, item.m_sFemaleModelName })
+			{
+				if (sName.Length < 7)
+					continue;
+				foreach (string sFolder in new string[] { sName.Substring(0, 7), sName.Substring(0, 4), "weapon/skean", "weapon/hammer", "weapon/bow", "weapon/sword", "weapon/knife", "weapon/gun" })
+					EngineHost.Prefab("PC/" + sFolder + "/" + sName);
+			}
+			EngineHost.Prefab("SceneObject/" + item.m_sModelName);
+		}
+		// A monster: its attributes, AI, movement and animation scripts; the animation plays its sounds on a
+		// copy of a sound-player prefab.
+		GameObject sound = EngineHost.Prefab("blank_sound");
+		sound.AddComponent<PlaySound>().audioSource = sound.AddComponent<AudioSource>();
+		Assembly game = typeof(MainController).Assembly;
+		foreach (CMonsterEntry monster in CommonData.m_pMonsterTable.m_mapEntry.Values)
+		{
+			if (Resources.Load(monster.m_sModel) != null)
+				continue;
+			GameObject model = EngineHost.Prefab(monster.m_sModel);
+			model.AddComponent<Animation>();
+			Part(model, "APControl");
+			model.AddComponent<CCharacterAttr>();
+			model.AddComponent<NPCController>();
+			model.AddComponent(game.GetType("NPCWalkAround"));
+			if (monster.m_sModel.StartsWith("Monster/"))
+				model.AddComponent<NPCAI>();     // a monster thinks; a scene object (a barrel) doesn't
+			((AnimationHandler)model.AddComponent(game.GetType("NPCAnimation"))).audioSource = sound.GetComponent<AudioSource>();
+		}
+		foreach (CGearEntry gear in CommonData.m_pGearTable.m_mapEntry.Values)
+			EngineHost.Prefab(gear.m_sModelName);
 	}
 }

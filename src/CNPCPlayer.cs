@@ -198,7 +198,10 @@ public class CNPCPlayer : CPlayer
         {
             InitAI((int)AI_LABEL.NPCDEFAULT_ROBOT);
         }
-        InitAI((int)AI_LABEL.NPCDEFAULT);
+        else
+        {
+            InitAI((int)AI_LABEL.NPCDEFAULT);
+        }
     }
 
     public void InitAI(int ai_id)

@@ -84,7 +84,7 @@ public class OptionUI : MonoBehaviour
 		m_uiAboutContent.bNoPeposition = true;
 		m_uiAboutContent.bAlwaysDraggableY = true;
 		
-		m_tForeground = Resources.Load(m_sForeground) as Texture;
+		m_tForeground = Resources.Load(m_sForeground, typeof(Texture)) as Texture;
 		
 		// Init CDaemon
 		CDaemon<MProfile>.Create();

@@ -81,6 +81,7 @@ namespace UnityEngine
 		internal Animation m_pOwner;
 		internal bool m_bQueued;		// a clone made by CrossFadeQueued; removed when it ends
 		internal bool m_bWaiting;		// a queued clone waiting for the other states to end
+		internal bool m_bRemoved;		// taken out of its Animation
 		private bool m_bEnabled;
 		private float m_fTime;
 		private float m_fSpeed = 1f;
@@ -123,9 +124,30 @@ namespace UnityEngine
 
 		public float length { get { return clip != null ? clip.length : 0f; } }
 
+		// As a TrackedReference: a state taken out of its Animation (a queued clone that ended) is false and == null.
 		public static implicit operator bool(AnimationState state)
 		{
-			return state != null;
+			return !ReferenceEquals(state, null) && !state.m_bRemoved;
+		}
+
+		public static bool operator ==(AnimationState a, AnimationState b)
+		{
+			return (a || b) ? ReferenceEquals(a, b) : true;
+		}
+
+		public static bool operator !=(AnimationState a, AnimationState b)
+		{
+			return !(a == b);
+		}
+
+		public override bool Equals(object o)
+		{
+			return ReferenceEquals(this, o);
+		}
+
+		public override int GetHashCode()
+		{
+			return base.GetHashCode();
 		}
 
 		internal bool Playing { get { return m_bEnabled; } }
@@ -209,7 +231,7 @@ namespace UnityEngine
 		public void AddClip(AnimationClip clip, string newName)
 		{
 			Sync();
-			m_vStates.RemoveAll(s => s.name == newName);
+			Remove(s => s.name == newName);
 			m_vStates.Add(new AnimationState(this, clip, newName));
 		}
 
@@ -285,7 +307,7 @@ namespace UnityEngine
 			Sync();
 			foreach (AnimationState state in m_vStates)
 				state.Halt();
-			m_vStates.RemoveAll(s => s.m_bQueued);
+			Remove(s => s.m_bQueued);
 		}
 
 		public IEnumerator GetEnumerator()
@@ -358,7 +380,7 @@ namespace UnityEngine
 				state.Advance(fDelta, vFired);
 			foreach (KeyValuePair<float, AnimationEvent> fired in System.Linq.Enumerable.OrderBy(vFired, f => f.Key))
 				m_vPendingEvents.Add(fired.Value);
-			m_vStates.RemoveAll(s => s.m_bQueued && !s.Playing && !s.m_bWaiting);
+			Remove(s => s.m_bQueued && !s.Playing && !s.m_bWaiting);
 			foreach (AnimationState state in m_vStates)
 			{
 				if (state.m_bWaiting && !AnyOtherPlaying(state))
@@ -367,6 +389,13 @@ namespace UnityEngine
 					break;
 				}
 			}
+		}
+
+		private void Remove(Predicate<AnimationState> match)
+		{
+			foreach (AnimationState state in m_vStates.FindAll(match))
+				state.m_bRemoved = true;
+			m_vStates.RemoveAll(match);
 		}
 
 		private AnimationState Find(string name)

@@ -1,5 +1,5 @@
 // Part of the stand-in for the Unity engine: colliders and the CharacterController. Only box colliders can be
-// hit by a ray; the character controller moves its transform without meeting anything.
+// hit by a ray; the character controller moves its transform without meeting anything but the ground plane y = 0.
 using System;
 
 namespace UnityEngine
@@ -145,10 +145,17 @@ namespace UnityEngine
 		public float height { get; set; } = 2f;
 		public float slopeLimit { get; set; } = 45f;
 
+		// The only ground is the plane y = 0: a move that would go below it stops on it and collides below.
 		public CollisionFlags Move(Vector3 motion)
 		{
-			transform.position += motion;
-			return CollisionFlags.None;
+			Vector3 vPosition = transform.position + motion;
+			if (vPosition.y >= 0f)
+			{
+				transform.position = vPosition;
+				return CollisionFlags.None;
+			}
+			transform.position = new Vector3(vPosition.x, 0f, vPosition.z);
+			return CollisionFlags.CollidedBelow;
 		}
 	}
 }

@@ -101,6 +101,7 @@ namespace UnityEngine
 			s_guiDepths.Clear();
 			s_destroyQueue.Clear();
 			CoroutineScheduler.Clear();
+			Input.Reset();
 			s_sPendingLevel = null;
 			s_pendingLoad = null;
 			s_sceneBehaviours = null;

@@ -14,7 +14,9 @@
 //   no text field leaves it to the focused field in the next frame). While no field has the focus, or the
 //   focused field is not drawn, the text waits.
 // Windows run their function at once, inside the window's rect as a group. Layout (GUILayout) is not
-// computed. GUI.matrix/color/skin/depth are kept until set again (Unity resets them for each OnGUI call).
+// computed. GUI.matrix/color/skin are kept until set again (Unity resets them for each OnGUI call); GUI.depth is
+// 0 when each behaviour's OnGUI begins, and the frame driver calls OnGUI in the order of the depths last set
+// (lowest first), so the GUI on top takes a click first.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -51,6 +53,18 @@ namespace UnityEngine
 		}
 
 		// ---- frame hooks (called by the frame driver around the OnGUI phase) ----
+
+		// Forgets what the last session left (EngineHost.Reset): the text, the focus and the settings.
+		internal static void Reset()
+		{
+			s_bHasClick = false;
+			s_sTypedText = null;
+			s_bHasFocus = false;
+			s_pSkin = null;
+			matrix = Matrix4x4.identity;
+			color = Color.white;
+			depth = 0;
+		}
 
 		internal static void BeginOnGUIFrame()
 		{

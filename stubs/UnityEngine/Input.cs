@@ -58,7 +58,23 @@ namespace UnityEngine
 			s_aPendingTouches = touches;
 		}
 
-		// ---- frame hook (called by the frame driver) ----
+		// ---- frame hooks (called by the frame driver) ----
+
+		// Forgets every queued and held input (EngineHost.Reset).
+		internal static void Reset()
+		{
+			s_queClicks.Clear();
+			s_mapPendingKeys.Clear();
+			s_aPendingTouches = null;
+			s_sPendingText = null;
+			s_setHeld.Clear();
+			s_setDown.Clear();
+			s_setUp.Clear();
+			s_vMousePosition = Vector3.zero;
+			s_bReleaseMouse = false;
+			s_aTouches = new Touch[0];
+			GUI.Reset();
+		}
 
 		internal static void BeginFrame()
 		{

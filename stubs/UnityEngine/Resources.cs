@@ -68,7 +68,7 @@ namespace UnityEngine
 			}
 		}
 
-		// A prefab the host built (EngineHost.Prefab), loaded untyped or as a GameObject.
+		// A prefab the host built (EngineHost.Prefab), loaded untyped or as a GameObject (or as a component of its root).
 		internal static void AddPrefab(string path, GameObject prefab)
 		{
 			string key = path.Replace('\\', '/').ToLowerInvariant();
@@ -93,6 +93,8 @@ namespace UnityEngine
 			string file;
 			if (systemTypeInstance.IsAssignableFrom(typeof(TextAsset)) && s_files.TryGetValue(key, out file))
 				asset = new TextAsset(Path.GetFileNameWithoutExtension(file), File.ReadAllBytes(file));
+			else if (typeof(Component).IsAssignableFrom(systemTypeInstance) && s_loaded.TryGetValue((key, typeof(GameObject)), out asset))
+				asset = ((GameObject)asset).GetComponent(systemTypeInstance);     // a host prefab, as a component of its root
 			else
 				asset = Placeholder(Path.GetFileName(path), systemTypeInstance);
 

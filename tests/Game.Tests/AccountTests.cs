@@ -14,7 +14,7 @@ public class AccountTests
 		Assert.True(CUILogin.Popup());
 		EngineHost.RunFrames(2);
 
-		// Group offset (107,-33): "create account", then the five fields and the confirm button.
+		// Group offset (107,-33): "create account", the account (an e-mail), password, again, nickname, confirm.
 		Acct.Click(400, 400);
 		Acct.ClickType(440, 130, a.Name);
 		Acct.ClickType(440, 170, a.Password);
@@ -25,6 +25,36 @@ public class AccountTests
 		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn));
 		Assert.Equal(a.Nick, CAccount.characterName);
 		Assert.Equal(a.Name, CAccount.account);
+		Acct.LogOut();
+	}
+
+	// The title page's login button, "fast create" on the login menu, the form filled in field by field.
+	[Fact]
+	public void FastCreateFromTheTitlePageRegistersAndLogsIn()
+	{
+		Acct.Start();
+		var a = Acct.New();
+		Acct.LoginPrefabs();
+		GameObject page = Acct.TitlePage();
+		EngineHost.RunFrames(2);
+
+		page.SendMessage("OnLogin");
+		GameObject menu = page.transform.Find("12LoginNode").GetChild(0).gameObject;
+		menu.SendMessage("OnFastCreate");
+		GameObject form = menu.transform.Find("6DialogNode").GetChild(0).gameObject;
+		EngineHost.RunFrame();
+		form.SendMessage("OnAgreeRuleActivate", true);
+		Acct.Type(form, "3Account", a.Name + "\n");
+		Acct.Type(form, "5Password", a.Password + "\n");
+		Acct.Type(form, "7ConfirmPasswd", a.Password + "\n");
+		Acct.Type(form, "9Nickname", a.Nick + "\n");
+		form.SendMessage("OnOK");
+
+		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn));
+		Assert.Equal(a.Nick, CAccount.characterName);
+		EngineHost.RunFrame();
+		Assert.False(form);
+		Assert.Equal(a.Nick, page.transform.Find("5Login").GetComponent<UILabel>().text);
 		Acct.LogOut();
 	}
 
@@ -191,8 +221,6 @@ public class AccountTests
 		var pc = new GameObject("MainPlayer").AddComponent<CMainPlayer>();
 		pc.LoadData();
 		int iSilver = pc.Silver;
-		CUICheckDialog.Close();
-		Assert.True(TestHost.RunUntil(() => !CUICheckDialog.IsPoping()));
 
 		// Day 1 is the first row of the reward list (frame 140,160): 100 silver.
 		CUILoginReward.PopUp(pc, null);
@@ -213,10 +241,9 @@ public class AccountTests
 	public void NewsPopsUpAsABulletinAndTheAnnouncementComesAsOneRow()
 	{
 		Acct.Start();
+		string sOld = TestHost.Server.Announcement;
 		TestHost.Server.Announcement = "News " + Guid.NewGuid().ToString("N");
 		CommonData.DownloadBulletin = true;
-		CUICheckDialog.Close();
-		Assert.True(TestHost.RunUntil(() => !CUICheckDialog.IsPoping()));
 		CBulltinSystem.Instance.News();
 		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsPoping()));
 		Assert.False(CommonData.DownloadBulletin);
@@ -227,6 +254,7 @@ public class AccountTests
 		Assert.Equal(2, rs.RowCount());
 		Assert.True(rs.FetchRow());
 		Assert.Equal(TestHost.Server.Announcement, rs.GetField<string>(1));
+		TestHost.Server.Announcement = sOld;
 	}
 
 	// Job 27: a web service call syncs the server time and its answer is read set by set, row by row.
@@ -334,6 +362,13 @@ static class Acct
 		{
 			LogOut();
 		}
+		// As on a fresh device: no earlier player (logging in as another one asks for a restart).
+		MPlayerPrefab.SetStringUnique("CurrentPlayer", string.Empty);
+		if (CUICheckDialog.IsPoping())
+		{
+			CUICheckDialog.Close();
+			Assert.True(TestHost.RunUntil(() => !CUICheckDialog.IsPoping()));
+		}
 	}
 
 	public static Info New()
@@ -353,8 +388,6 @@ static class Acct
 	// Registers (which logs in with the new account).
 	public static void Register(Info a)
 	{
-		// As on a fresh device: no earlier player (logging in as another one asks for a restart).
-		MPlayerPrefab.SetStringUnique("CurrentPlayer", string.Empty);
 		CWebAPI.Register(a.Name, a.Nick, a.Password, a.Password, a.Name);
 		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn), "register " + a.Name);
 	}
@@ -457,6 +490,37 @@ static class Acct
 		form.GetComponent<CChangePWUIController>().init(new GameObject("LoginMain"), form);
 		EngineHost.RunFrame();
 		return form;
+	}
+
+	// The prefabs of the login menu and its "fast create" form (the form's inputs tell it of each submit).
+	public static void LoginPrefabs()
+	{
+		EngineHost.Prefab("NGUI/Prefabs/CheckOK");
+		EngineHost.Prefab("NGUI/Prefabs/CheckFail");
+		GameObject menu = EngineHost.Prefab("NGUI/Prefabs/LoginMain");
+		foreach (string s in new[] { "1TitleText", "2DescText", "3Login", "4FastCreate" }) { Child(menu, s, false); }
+		new GameObject("6DialogNode").transform.parent = menu.transform;
+		menu.AddComponent<CLoginMainUIController>();
+
+		GameObject form = EngineHost.Prefab("NGUI/Prefabs/FastCreateAccount");
+		foreach (string s in new[] { "1TitleText", "2AccountText", "4PasswordText", "6ConfirmPasswdText", "8NicknameText", "10AgreeRule", "11OK", "13GameContract", "14MemberContract" })
+		{
+			Child(form, s, false);
+		}
+		form.transform.Find("11OK").gameObject.AddComponent<UIImageButton>();
+		foreach (string s in new[] { "15CheckAccount", "16CheckPasswd", "17CheckConfirmPasswd", "18CheckNickname" })
+		{
+			new GameObject(s).transform.parent = form.transform;
+		}
+		string[] inputs = { "3Account", "5Password", "7ConfirmPasswd", "9Nickname" };
+		string[] submits = { "OnAccountInputSubmit", "OnPasswdInputSubmit", "OnConfirmPasswdInputSubmit", "OnNicknameInputSubmit" };
+		for (int i = 0; i < inputs.Length; i++)
+		{
+			UIInput input = Child(form, inputs[i], true).GetComponent<UIInput>();
+			input.eventReceiver = form;
+			input.functionName = submits[i];
+		}
+		form.AddComponent<CFastCreateAccountUIController>();
 	}
 
 	// The title page (LoginPage scene): the page controller and the labels it finds by name.

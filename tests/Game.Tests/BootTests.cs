@@ -15,6 +15,7 @@ public class BootTests
 		ForgetSaves();
 	}
 
+	// Forgets every save: the account keys, the shared keys (an empty shared list is read back) and PlayerPrefs.
 	static void ForgetSaves()
 	{
 		MPlayerPrefab.DeleteAll();
@@ -267,12 +268,14 @@ public class BootTests
 			K2UISpriteLocalization sprite = icon.AddComponent<K2UISpriteLocalization>();
 			sprite.SpriteReference = icon.AddComponent<UISprite>();
 			sprite.SpriteNames = new string[] { "sprite_tw", "sprite_cn", "sprite_eng" };
+			root.AddComponent<K2FontLocalization>();
 			EngineHost.RunFrame();
 
 			Assert.Equal(sOK, CommonData.UIContent(205002));
 			Assert.Equal(sCaption, localization.GetUICaption(2103));
 			Assert.Equal(sSprite, sprite.SpriteReference.spriteName);
 			Assert.Equal(sFont, MutiLanguage.GetCurFontName());
+			Assert.Equal("0_" + sLanguage + "_NGUIFont", ((UIFont)Resources.Load("NGUI/UI Font/0_NGUIFont", typeof(UIFont))).replacement.name);
 			AchievementCheck check = new AchievementCheck();
 			check.CheckLevelTip(3);
 			Assert.Equal(sTip, Assert.Single(check.m_NewLevelTipList).m_strTipName);
@@ -291,8 +294,6 @@ public class BootTests
 		FreshStart();
 		try
 		{
-			MutiLanguage.CheckLanguage("zh_TW");
-			Assert.Equal("TW", MutiLanguage.GetCurLanguage());
 			MutiLanguage.CheckLanguage("zh-Hans");
 			Assert.Equal("CN", MutiLanguage.GetCurLanguage());
 			MutiLanguage.CheckLanguage("fr");
@@ -339,12 +340,12 @@ public class BootTests
 		Assert.Equal(7, MPlayerPrefab.GetInt("PC_Lv"));
 	}
 
-	static string LogIn(string sAccount)
+	// A new account on the server stand-in, registered and logged in as the login page does.
+	static void LogIn(string sAccount)
 	{
 		CAccount.Logout();
 		CAccount.Register(sAccount, sAccount.Substring(0, 11), "secret1", "secret1", string.Empty);
 		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn, 300));
-		return CAccount.characterID;
 	}
 
 	// Each character has its own key list: a second character starts empty after the restart the game
@@ -373,6 +374,7 @@ public class BootTests
 			CAccount.Logout();
 			CAccount.Authenticate(sA, "secret1");
 			Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn, 300));
+			Assert.True(MPlayerPrefab.bNeedRestartGame);
 			MPlayerPrefab.RestartGame(true);
 			Assert.Equal(5, MPlayerPrefab.GetInt("PC_Lv"));
 

@@ -1,3 +1,6 @@
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Xml;
 using GLib;
@@ -118,7 +121,7 @@ public class DialogAndToolTests
 		try
 		{
 			bool bClosed = false;
-			CUIPrompt.Popup("<font color='#FFFFFF'>Silver %SILVER Friendship %HONOR</font>", () => bClosed = true, new System.Collections.ArrayList { 250, 3 });
+			CUIPrompt.Popup("<font color='#FFFFFF'>Silver %SILVER Friendship %HONOR</font>", () => bClosed = true, new ArrayList { 250, 3 });
 			Assert.True(TestHost.RunUntil(() => Field<int>(typeof(CUIPrompt), "m_iScoreRollingIndex") == -1, 10000));
 			Assert.Equal("<font color='#FFFFFF'>Silver 250 Friendship 3</font>", Field<string>(typeof(CUIPrompt), "m_sHTML"));
 
@@ -154,6 +157,9 @@ public class DialogAndToolTests
 	{
 		TestHost.Start();
 		Assert.True(CommonData.ReadyToUse);
+		// A notice of an earlier test may still be up (the state is static): let it run out first.
+		Assert.NotNull(CUISystemMsg.Instance);
+		Assert.True(TestHost.RunUntil(() => !Field<bool>(typeof(CUISystemMsg), "m_bActive"), 10000));
 		CUISystemMsg.Popup("first");
 		for (int i = 2; i <= 7; i++)
 			CUISystemMsg.Popup("msg " + i);
@@ -162,8 +168,8 @@ public class DialogAndToolTests
 
 		// Each notice stays 3 s (real time); the ring holds five waiting ones, so "msg 7" is dropped.
 		Assert.True(TestHost.RunUntil(() => Field<string>(typeof(CUISystemMsg), "m_sMsg") == "msg 2", 5000));
-		var waiting = Field<System.Collections.Generic.Dictionary<int, CSystemMsg>>(typeof(CUISystemMsg), "m_mapMsg");
-		Assert.Equal(new[] { "msg 3", "msg 4", "msg 5", "msg 6" }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.OrderBy(System.Linq.Enumerable.Select(waiting.Values, m => m.m_sMsg), m => m)));
+		var waiting = Field<Dictionary<int, CSystemMsg>>(typeof(CUISystemMsg), "m_mapMsg");
+		Assert.Equal(new[] { "msg 3", "msg 4", "msg 5", "msg 6" }, waiting.Values.Select(m => m.m_sMsg).OrderBy(m => m));
 	}
 
 	[Fact]
@@ -194,7 +200,7 @@ public class DialogAndToolTests
 		systemUI.MessageBox = box;
 		EngineHost.RunFrame();
 
-		var events = new System.Collections.Generic.List<NGUICommonSystemUI.EMessageBoxButtonEvent>();
+		var events = new List<NGUICommonSystemUI.EMessageBoxButtonEvent>();
 		systemUI.ShowMessageBox("Not enough coins", "Shop", NGUIMessageBox.EButtonsType.OKCancel, (id, e) => events.Add(e));
 		Assert.Equal("Not enough coins", box.DescriptionLabel.text);
 		Assert.Equal(2, menu.Items.Count);

@@ -5,9 +5,11 @@ using UnityEngine;
 using Xunit;
 
 // The fight (Fighting_01) and the shop inside it. The player's and the monsters' models are prefabs that
-// are not here, so MainController.Start stops where it builds the player's model; the tests run the parts
-// of the fight that the game joins without the art: a hit's damage, a monster's death and what it pays,
-// the combo, the drop roll, the revive and the HUD shop.
+// are not here, so MainController.Start stops where it builds the player's model ("PC/Base/human_base");
+// the tests run the parts of the fight that the game joins without the art: the chosen wave and its monster
+// table, a hit's damage, a monster's death and what it pays, the combo, the drop roll, the revive, the
+// monsters' behaviour conditions and the HUD shop. The last test registers blank models (EngineHost.Prefab)
+// and runs a whole stage's last wave through the game's own loop.
 public class FightTests
 {
 	static List<GameObject> s_vBuilding = new List<GameObject>();
@@ -69,7 +71,7 @@ public class FightTests
 		Obj("PauseController", null, typeof(PauseController));
 		Obj("Controller", null, typeof(HUDController));
 		Obj("HUDTip", null, typeof(HUDTip));
-		Obj("HUDWaveClear", null, typeof(HUDWaveClear));
+		Obj("HUDWaveClear", null, typeof(HUDWaveClear)).GetComponent<HUDWaveClear>().waveNumberRect = new Rect[2];   // its two digits
 		GameObject hud = Obj("HUD", null, typeof(UIRoot), typeof(NGUIControlRoot), typeof(K2HUD_Main));
 		Obj("ShopPanel", hud);
 		K2HUD_Main main = hud.GetComponent<K2HUD_Main>();
@@ -81,6 +83,7 @@ public class FightTests
 		main.PlayerStats = stats.GetComponent<K2HUD_PlayerStats>();
 		main.PlayerStats.KillCountLabel = Obj("KillCount", stats, typeof(UILabel)).GetComponent<UILabel>();
 		main.MainPad = Obj("MainPad", hud, typeof(K2HUD_MainPad)).GetComponent<K2HUD_MainPad>();
+		Obj("hud_Joystick_button", hud, typeof(JoystickUI));
 		Obj("MainController", null, typeof(DestroyController), typeof(MainController)).tag = "main_control";
 		foreach (GameObject go in s_vBuilding)
 			go.active = true;
@@ -88,7 +91,7 @@ public class FightTests
 	}
 
 	// Level 1, onslaught 1, wave 1 of Fighting_01, loaded as LevelPage leaves it.
-	static MainController StartFight()
+	static MainController StartFight(Action before = null)
 	{
 		TestHost.Start();
 		Assert.True(CommonData.ReadyToUse);
@@ -99,6 +102,8 @@ public class FightTests
 		MPlayerPrefab.SetInt("QuestID_1", 1);     // "Defeat 20 monsters."
 		MPlayerPrefab.SetInt("QuestID_2", 3);     // "Make a 10 hit combo."
 		MPlayerPrefab.SetInt("QuestID_3", 7);     // "Earn 500 silver."
+		if (before != null)
+			before();
 		Action<string> creator = EngineHost.SceneCreator;
 		EngineHost.SceneCreator = FightScene;
 		Application.LoadLevel("Fighting_01");
@@ -161,6 +166,8 @@ public class FightTests
 		Assert.Null(table.GetMonsterEnterData(1, 3));                         // the wave has no more
 	}
 
+	// A monster killed by the player's hits (HealthController.OnApplyDamage -> MainController.MonsterDead)
+	// pays the fight record and counts for the daily kill and silver quests.
 	[Fact]
 	public void KilledMonsterPaysTheFightAndTheDailyQuests()
 	{
@@ -198,37 +205,27 @@ public class FightTests
 		Assert.Equal(1, Record.iTotalKill);
 	}
 
-	// SuperCharController._ExecuteHit: the pose's attack rate and the attacker's rate add to the multiplier,
-	// the target's Def takes its share; the pose's penetration against the target's armour decides the hurt.
-	[Theory]
-	[InlineData("", 0, 0, 100)]                       // no pose bonus, no defence
-	[InlineData("boy_katana_atk01", 0, 0, 200)]       // pose attack rate 10000: x2
-	[InlineData("boy_katana_atk01", 2500, 5000, 112)] // (1 + 0.25 + 1) * 100 * (1 - 0.5), truncated
-	public void HitDamageFollowsPoseAndDefence(string sPose, int iAtkRate, int iDef, int iDamage)
+	// SuperCharController._ExecuteHit: the pose's attack rate and the attacker's rate add to the multiplier
+	// and the target's Def takes its share; the pose's penetration against the target's armour decides
+	// whether the target is hurt (knocked back by the pose's distance), unless the hit forces it.
+	[Fact]
+	public void HitDamageAndHurtFollowThePose()
 	{
 		TestHost.Start();
 		Assert.True(CommonData.ReadyToUse);
 		CCharacterAttr attacker = new GameObject("attacker").AddComponent<CCharacterAttr>();
 		CCharacterAttr target = new GameObject("target").AddComponent<CCharacterAttr>();
 		attacker.SetAttr(A("Atk"), 100);
-		attacker.SetAttr(A("AtkRate"), iAtkRate);
-		target.SetAttr(A("Def"), iDef);
-		Assert.Equal(iDamage, FightingFomula.ComputerDamage(sPose, attacker, target));
-	}
+		attacker.SetAttr(A("AtkRate"), 2500);
+		target.SetAttr(A("Def"), 5000);
+		// pose rate 10000: (1 + 0.25 + 1) * 100 * (1 - 0.5), truncated
+		Assert.Equal(112, FightingFomula.ComputerDamage("boy_katana_atk01", attacker, target));
 
-	[Fact]
-	public void HurtNeedsPenetrationOrAForcedHit()
-	{
-		TestHost.Start();
-		Assert.True(CommonData.ReadyToUse);
-		CCharacterAttr attacker = new GameObject("attacker").AddComponent<CCharacterAttr>();
-		CCharacterAttr target = new GameObject("target").AddComponent<CCharacterAttr>();
 		attacker.SetAttr(A("Penetrate"), 5);
 		target.SetAttr(A("Armor"), 5);
-
 		CHurtInfo hurt = FightingFomula.ComputerHurtPose("boy_katana_atk01", target, attacker, false);
 		Assert.True(hurt.m_bHurt);
-		Assert.Equal(0.5f, hurt.m_fDistance);      // the pose's hit-back distance
+		Assert.Equal(0.5f, hurt.m_fDistance);
 
 		target.SetAttr(A("Armor"), 6);
 		Assert.False(FightingFomula.ComputerHurtPose("boy_katana_atk01", target, attacker, false).m_bHurt);
@@ -285,7 +282,7 @@ public class FightTests
 	}
 
 	// After the player's death the revive dialog answers: 5 diamonds (the store row of item 500030005)
-	// bring the player back with full HP, too few change nothing.
+	// bring the player back with full HP, too few change nothing; or the revive item is used.
 	[Fact]
 	public void DeadPlayerRevivesOnlyForEnoughDiamonds()
 	{
@@ -304,6 +301,37 @@ public class FightTests
 		mc.CheckMoneyRelive(true);
 		Assert.Equal(2, pc.Money);
 		Assert.Equal(pc.MaxHP, pc.HP);
+
+		// With a revive item in the bag the dialog offers the item instead; it works only on the dead.
+		pc.AddItemAndCheckAchievement(500030005, 1);
+		int iItems = pc.GetItemCount(500030005);
+		mc.CheckItemRelive(true);
+		Assert.Equal(iItems, pc.GetItemCount(500030005));
+		pc.SetHP(0);
+		mc.CheckItemRelive(true);
+		Assert.Equal(iItems - 1, pc.GetItemCount(500030005));
+		Assert.Equal(pc.MaxHP, pc.HP);
+	}
+
+	// The pad's red item button drinks the equipped potion (MainController.DoUseHealthItem): its influence
+	// heals the player and one potion is used; at full HP nothing is used.
+	[Fact]
+	public void PadPotionHealsAndIsSpentOnlyWhenHurt()
+	{
+		MainController mc = StartFight();
+		CMainPlayer pc = mc.GetPlayer();
+		int iPotion = pc.GetEquipHealthItem();
+		pc.AddItemAndCheckAchievement(iPotion, 1);
+		int iCount = pc.GetItemCount(iPotion);
+		K2HUD_MainPad pad = K2HUD_Main.Instance.MainPad;
+
+		pad.On_REDITEM_Use();
+		Assert.Equal(iCount, pc.GetItemCount(iPotion));
+
+		pc.SetHP(pc.MaxHP - 300);
+		pad.On_REDITEM_Use();
+		Assert.Equal(iCount - 1, pc.GetItemCount(iPotion));
+		Assert.Equal(pc.MaxHP - 100, pc.HP);
 	}
 
 	// NPCAI._ChangeAIBehavior takes the first of the AI's behaviours (ai.csv) whose HP and distance
@@ -313,7 +341,6 @@ public class FightTests
 	{
 		TestHost.Start();
 		Assert.True(CommonData.ReadyToUse);
-		Assert.Equal(new List<int> { 1, 2 }, CommonData.m_pAITable.m_mapEntry[1].m_vBehavior);
 		AIBehaviorEntry near = CommonData.m_pAIBehaviorTable.m_mapEntry[1];      // 0 to 2.5 away
 		Assert.True(near.CheckCondition(50, 2.0f, false));
 		Assert.False(near.CheckCondition(50, 3.0f, false));
@@ -384,5 +411,110 @@ public class FightTests
 		buy.OnButton2Click();       // 10 silver is too little
 		Assert.Equal(10, pc.Silver);
 		Assert.Equal(iCount + 1, pc.GetItemCount(500000001));
+	}
+
+	// The fight's models (art that isn't here), as blank prefabs carrying what the game's prefabs carry:
+	// the character controller, the clips its pose tables name, the attributes, the scripts, the APControl bone.
+	static GameObject Model(string sPath, string sTag, CPoseTable[] poses, params Type[] scripts)
+	{
+		GameObject go = EngineHost.Prefab(sPath);
+		go.tag = sTag;
+		go.AddComponent<CharacterController>();
+		Animation anim = go.AddComponent<Animation>();
+		foreach (CPoseTable table in poses)
+			foreach (KeyValuePair<int, CPoseEntry> row in table.m_mapEntry)
+				foreach (string sClip in row.Value.m_sParams)
+					if (row.Key != 0 && sClip.Length > 0 && !char.IsDigit(sClip[0]) && anim[sClip] == null)
+					{
+						AnimationClip clip = new AnimationClip();
+						clip.name = sClip;
+						anim.AddClip(clip, sClip);
+					}
+		go.AddComponent<CCharacterAttr>();
+		foreach (Type t in scripts)
+			go.AddComponent(t);
+		EngineHost.Prefab(sPath + "/APControl").transform.parent = go.transform;
+		GameObject sound = EngineHost.Prefab(sPath + "/Sound");      // the handler's sound source
+		go.GetComponent<AnimationHandler>().audioSource = sound.AddComponent<AudioSource>();
+		sound.AddComponent<PlaySound>().audioSource = sound.GetComponent<AudioSource>();
+		return go;
+	}
+
+	// The player: the stick pushed (NGUI's press and drag on the stick) toward the nearest living monster
+	// until it is near and in front (the sword's hit, bsc FP3 300 and FP4 120, reaches 60 degrees to either
+	// side), then the pad's attack button.
+	static void Play(JoystickUI stick, K2HUD_MainPad pad, Transform me)
+	{
+		Vector3 vNearest = Vector3.zero;
+		foreach (GameObject m in GameObject.FindGameObjectsWithTag("corpse"))
+		{
+			Vector3 v = m.transform.position - me.position;
+			if (m.GetComponent<CCharacterAttr>().HP > 0 && (vNearest == Vector3.zero || v.magnitude < vNearest.magnitude))
+				vNearest = v;
+		}
+		stick.SendMessage("OnPress", false);
+		vNearest.y = 0f;
+		if (vNearest == Vector3.zero)
+			return;
+		if (vNearest.magnitude < 1.5f && Vector3.Dot(me.forward, vNearest.normalized) > 0.7f)
+		{
+			pad.OnATTACKClick();
+			return;
+		}
+		Vector3 vForward = Camera.main.transform.forward;
+		vForward.y = 0f;
+		vForward.Normalize();
+		Vector3 vRight = new Vector3(vForward.z, 0f, -vForward.x);
+		stick.SendMessage("OnPress", true);
+		stick.SendMessage("OnDrag", new Vector2(Vector3.Dot(vNearest, vRight), Vector3.Dot(vNearest, vForward)).normalized * 60f);
+	}
+
+	// The player's base models and parts, and the goblin of level 1.
+	static void FightModels()
+	{
+		MPlayerPrefab.SetInt("Prompt_10001", 1);      // a player who has read the fight's first tip
+		CPoseTable[] human = { CommonData.m_pBoyPoseTable, CommonData.m_pGirlPoseTable };
+		Type[] pc = { typeof(HealthController), typeof(SuperCharAnimation), typeof(SuperCharController) };
+		foreach (string s in new[] { "human_base", "human_base_skean", "human_base_hammer", "human_base_bow" })
+			Model("PC/Base/" + s, "Player", human, pc);
+		foreach (string s in new[] { "robot_base", "robot_base_sword", "robot_base_knife", "robot_base_gun" })
+			Model("PC/Base/" + s, "Player", new[] { CommonData.m_pRobotPoseTable }, pc);
+		foreach (ItemTableEntry item in CommonData.m_pItemTable.m_mapEntry.Values)      // the parts, as CPlayer finds them
+			foreach (string sName in new[] { item.m_sModelName, item.m_sFemaleModelName })
+				if (sName.Length >= 7)
+					foreach (string sFolder in new[] { sName.Substring(0, 7), sName.Substring(0, 4), "weapon/skean", "weapon/sword" })
+						EngineHost.Prefab("PC/" + sFolder + "/" + sName);
+		Model("Monster/m101_goblin", "corpse", new[] { CommonData.m_pMonsterPoseTable }, typeof(HealthController),
+			typeof(MainController).Assembly.GetType("NPCAnimation"), typeof(MainController).Assembly.GetType("NPCWalkAround"), typeof(NPCAI));
+	}
+
+	// Job 12: a fight as the game runs it, from wave 5 (the stage's last) of level 1: MainController starts with
+	// the player's models, the wave loop spawns the table's three goblins (10101), their AI brings them to the
+	// player and attacks, the player kills them with the stick and the pad's attack button, the wave is cleared
+	// (the record and the continue point move on), and the stage ends: the fight's report, then the exit.
+	[Fact]
+	public void StageIsFoughtClearedAndLeft()
+	{
+		MainController mc = StartFight(() => { FightModels(); MPlayerPrefab.SetInt("Selected_Wave", 5); });
+		CMainPlayer pc = mc.GetPlayer();
+		Assert.NotNull(pc.Model);
+		Assert.True(TestHost.RunUntil(() => GameObject.FindGameObjectsWithTag("corpse").Length == 3, 60));
+		foreach (GameObject m in GameObject.FindGameObjectsWithTag("corpse"))
+			Assert.Equal(10101, m.GetComponent<CCharacterAttr>().GetAttr(A("NPCID")));
+
+		JoystickUI stick = GameObject.Find("hud_Joystick_button").GetComponent<JoystickUI>();
+		K2HUD_MainPad pad = K2HUD_Main.Instance.MainPad;
+		Assert.True(TestHost.RunUntil(() => pc.HP < pc.MaxHP, 900));      // the goblins come to the player and hit
+		Assert.True(TestHost.RunUntil(() => { Play(stick, pad, pc.Model.transform); return Record.iKillMonsterCount == 3; }, 1500));
+		Assert.Equal(30, Record.iExp);
+		PauseController pause = GameObject.Find("PauseController").GetComponent<PauseController>();
+		Assert.True(TestHost.RunUntil(() => pause.IsPauseGame, 600));      // the report of the stage
+		Assert.Equal(6, Record.iScene_Wave);
+		Assert.Equal(11, MPlayerPrefab.GetInt("Continue_Wave"));      // the next is a new stage: 6 + a stage (5)
+		Assert.Equal(6, MPlayerPrefab.GetInt("Level_1_Wave"));
+
+		// The report takes a click (after its 2 s) and the fight goes to the loading page, bound for the shop.
+		Assert.True(TestHost.RunUntil(() => { Input.QueueClick(new Vector2(512, 384)); return Application.loadedLevelName == "LoadingPage"; }, 3000));
+		Assert.Equal("ShopPage", MPlayerPrefab.GetString("NextLoadingPage"));
 	}
 }

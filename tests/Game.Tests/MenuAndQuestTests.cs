@@ -51,10 +51,17 @@ class MenuScene
 		}
 	}
 
-	// A fresh engine and save (no account keys), then the scene loaded as the game loads scenes.
+	// A fresh engine and save (logged out, no account keys), then the scene loaded as the game loads scenes.
 	public static void Load(string scene, Action build)
 	{
 		TestHost.Start();
+		CAccount.Logout();
+		// The check dialog's state is static: one left open by an earlier test would block the page.
+		if (CUICheckDialog.IsVisible())
+		{
+			CUICheckDialog.Close();
+			TestHost.RunUntil(() => !CUICheckDialog.IsVisible(), 1000);
+		}
 		MPlayerPrefab.CheckInit();
 		MPlayerPrefab.DeleteAll();
 		EngineHost.SceneCreator = name =>
@@ -191,6 +198,34 @@ class MenuScene
 		challenge.DifficultyMenu = difficulty;
 	}
 
+	// The old orbit main page ("TheMain"): the stations (tappable icons) found by name, ringed on numbered
+	// control points with "1" in front of the camera, the pop-up menu's marker objects, the level menu.
+	public static void MainPage()
+	{
+		GameObject cam = Obj("Main Camera", null, typeof(Camera));
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0, 0, -3);
+		Obj("mainpage_fire", null);
+		GameObject[] stations = new GameObject[3];
+		string[] names = { "2.1_LevelPage_01", "2.2_ArenaPage_01", "2.5_Continue" };
+		for (int i = 0; i < 3; i++)
+			stations[i] = Obj(names[i], null, typeof(BoxCollider));
+		GameObject points = Obj("ControlPoints", null);
+		Vector3[] at = { Vector3.zero, new Vector3(3, 0, 3), new Vector3(-3, 0, 3) };
+		for (int i = 0; i < 3; i++)
+			Obj((i + 1).ToString(), points).transform.position = at[i];
+		GameObject levelMenu = Obj("LevelMenu", null, typeof(CUIScrollMenu), typeof(LevelMenu));
+		GameObject go = Obj("TheMain", null, typeof(CUIOrbitMenu), typeof(MainPage), typeof(MainPageMenu));
+		MainPage page = go.GetComponent<MainPage>();
+		page.m_objCurrentPos = Obj("CurrentPos", go);
+		page.m_objHidePos = Obj("HidePos", go);
+		page.m_objShowPos = Obj("ShowPos", go);
+		CUIOrbitMenu orbit = go.GetComponent<CUIOrbitMenu>();
+		orbit.ControlPoints = points;
+		orbit.Station = stations;
+		orbit.StationToCP = new int[] { 1, 2, 3 };
+	}
+
 	// The arena page (IMGUI): its GUITextures found by name, the viewer cameras, the player's bar.
 	public static void ArenaPage()
 	{
@@ -298,15 +333,41 @@ public class MenuAndQuestTests
 		Assert.Equal("LoadingPage", Application.loadedLevelName);
 	}
 
-	// Job 9: the friend page needs a logged-in account; logged out, the page stays and login is asked.
+	// Job 9: the friend page needs a logged-in account; logged out, the page stays and asks to log in
+	// first; agreeing goes to the login page.
 	[Fact]
-	public void MainMenuFriendWhileLoggedOutStaysOnMainPage()
+	public void MainMenuFriendWhileLoggedOutAsksToLogIn()
 	{
 		OpenLobby();
 		Assert.False(CAccount.isLoggedIn);
 		ClickItem("MainMenu", "Friend");
-		Assert.Equal("FriendPage", MPlayerPrefab.GetString("NextLoadingPage"));
 		Assert.Equal("NGUIMain", Application.loadedLevelName);
+		Assert.True(CUICheckDialog.IsPoping());
+
+		CUICheckDialog.Close();
+		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoadingPage", 1000));
+		Assert.Equal("LoginPage", MPlayerPrefab.GetString("NextLoadingPage"));
+	}
+
+	// A tap (touch down and up at one screen point, bottom-left origin).
+	static void Tap(Vector2 p)
+	{
+		Input.SetTouches(new Touch[] { new Touch { position = p, phase = TouchPhase.Began } });
+		EngineHost.RunFrame();
+		Input.SetTouches(new Touch[] { new Touch { position = p, phase = TouchPhase.Ended } });
+		TestHost.RunUntil(() => false, 2);
+	}
+
+	// Job 9: on the old orbit main page a tap on the icon in front opens its page: "Continue" goes
+	// back to the fight saved last.
+	[Fact]
+	public void OrbitMainPageTapOnFrontIconContinuesTheFight()
+	{
+		MenuScene.Load("MainPage", MenuScene.MainPage);
+		Tap(new Vector2(512, 384));
+		Assert.Equal(1, MPlayerPrefab.GetInt("Selected_Continue"));
+		Assert.Equal("Fighting_01", MPlayerPrefab.GetString("NextLoadingPage"));
+		Assert.Equal("LoadingPage", Application.loadedLevelName);
 	}
 
 	// Job 10: play -> normal -> chapter 1 -> map 1 starts that fight (logged out: straight to it).

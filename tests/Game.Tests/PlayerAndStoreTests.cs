@@ -6,18 +6,24 @@ using Xunit;
 
 public class PlayerAndStoreTests
 {
-	// The shop scene's script objects, as the example builds them (no art): the page and showcase on
-	// "TheMain", the player's bar, the viewer cameras and the boards it finds by name.
+	// The shop scene's script objects, as the example builds them: the page and showcase on "TheMain",
+	// the player's bar, the viewer cameras and the boards it finds by name; and the player's models,
+	// which the page builds from prefabs (art that isn't here).
 	static StorePage OpenShop()
 	{
 		Fresh();
-		// The player's display models (art): the two shop bases hold the attributes; the parts are blank.
+		// The two shop bases hold the attributes; the parts (in the folders CPlayer reads them from) are blank.
 		foreach (string sBase in new[] { "PC/Base/human_base_shop", "PC/Base/robot_base_shop" })
 			EngineHost.Prefab(sBase).AddComponent<CCharacterAttr>();
 		foreach (ItemTableEntry item in CommonData.m_pItemTable.m_mapEntry.Values)
 		{
-			foreach (string sPart in new[] { "PC/PC/Huma/", "PC/PC/R/", "PC/weapon/skean/", "PC/weapon/sword/" })
-				EngineHost.Prefab(sPart + item.m_sModelName);
+			foreach (string sName in new[] { item.m_sModelName, item.m_sFemaleModelName })
+			{
+				if (sName.Length < 7)
+					continue;
+				foreach (string sFolder in new[] { sName.Substring(0, 7), sName.Substring(0, 4), "weapon/skean", "weapon/sword" })
+					EngineHost.Prefab("PC/" + sFolder + "/" + sName);
+			}
 		}
 		List<GameObject> scene = new List<GameObject>();
 		Func<string, Type[], GameObject> obj = (name, scripts) =>
@@ -92,8 +98,8 @@ public class PlayerAndStoreTests
 		return pc;
 	}
 
-	// Job 17: experience rolls over into levels (HP refilled to the new maximum), and the level,
-	// experience, money and bag come back from the save.
+	// Job 17: experience rolls over into levels (HP refilled), and the level with its maximum HP, the
+	// experience, money and bag come back from the save, with the friend bonus of the friends kept.
 	[Fact]
 	public void PlayerLevelsUpAndComesBackFromTheSave()
 	{
@@ -109,8 +115,11 @@ public class PlayerAndStoreTests
 		Assert.Equal(2, pc.LV);
 		Assert.Equal(50, pc.lExp);
 		Assert.Equal(pc.MaxHP, pc.HP);
+		Assert.False(pc.HaveFriendBonus);
 
+		MPlayerPrefab.SetInt("Friend_Count", 7);        // as the friend page keeps it
 		CMainPlayer loaded = LoadPlayer();
+		Assert.True(loaded.HaveFriendBonus);
 		Assert.Equal(2, loaded.LV);
 		Assert.Equal(550, loaded.MaxHP);
 		Assert.Equal(50, loaded.lExp);

@@ -403,8 +403,7 @@ static class Social
 		EngineHost.RunFrames(2);
 	}
 
-	// ---- the scenes' script objects, as the example program makes them, with the inspector values the
-	// clicks above rely on ----
+	// ---- the scenes' script objects, as the example program makes them ----
 
 	static List<GameObject> s_vBuilding = new List<GameObject>();
 
@@ -413,13 +412,8 @@ static class Social
 		if (sName == "FriendPage" || sName == "HelpPage")
 		{
 			Obj("ScrollPoint", typeof(ScrollPoints));
-			CUIScrollMenu list = Obj("FriendScrollMenu", typeof(CUIScrollMenu)).GetComponent<CUIScrollMenu>();
-			list.m_rFrameRect = new Rect(450, 250, 440, 400);
-			list.m_fGridWidth = 420;
-			list.m_fGridHeight = 100;
-			CUIScrollMenu tabs = Obj("TypeScrollMenu", typeof(CUIScrollMenu)).GetComponent<CUIScrollMenu>();
-			tabs.m_rFrameRect = new Rect(20, 130, 320, 60);
-			tabs.m_iColCount = 4;
+			Obj("FriendScrollMenu", typeof(CUIScrollMenu));
+			Obj("TypeScrollMenu", typeof(CUIScrollMenu));
 			Obj("PCViewerCamera", typeof(Camera), typeof(MPlayerViewer));
 			Obj("PCSFXViewerCamera", typeof(Camera), typeof(MPlayerViewer));
 			Obj("PlayerHUD", typeof(MPlayerHUD));
