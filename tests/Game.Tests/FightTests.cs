@@ -21,37 +21,11 @@ public class FightTests
 		if (parent != null)
 			go.transform.parent = parent.transform;
 		foreach (Type t in scripts)
-			Inspector(go.AddComponent(t));
+			TestHost.Inspector(go.AddComponent(t));
 		s_vBuilding.Add(go);
 		return go;
 	}
 
-	// What a scene's saved script fields hold: empty lists and texts, blank textures and skins.
-	static void Inspector(Component c)
-	{
-		if (!(c is MonoBehaviour))
-			return;
-		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-		{
-			if (f.GetValue(c) != null || f.IsInitOnly || f.IsNotSerialized)
-				continue;
-			if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D))
-				f.SetValue(c, new Texture2D(0, 0));
-			else if (f.FieldType == typeof(GUISkin))
-				f.SetValue(c, new GUISkin());
-			else if (f.FieldType == typeof(string))
-				f.SetValue(c, string.Empty);
-			else if (f.FieldType == typeof(Texture[]))
-			{
-				Texture[] frames = new Texture[10];
-				for (int i = 0; i < frames.Length; i++)
-					frames[i] = new Texture2D(0, 0);
-				f.SetValue(c, frames);
-			}
-			else if (f.FieldType.IsArray)
-				f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-		}
-	}
 
 	static NGUIControlLabel Label(string name, GameObject parent)
 	{

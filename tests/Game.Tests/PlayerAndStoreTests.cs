@@ -31,7 +31,7 @@ public class PlayerAndStoreTests
 			GameObject go = new GameObject(name);
 			go.active = false;
 			foreach (Type t in scripts)
-				Inspector(go.AddComponent(t));
+				TestHost.Inspector(go.AddComponent(t));
 			scene.Add(go);
 			return go;
 		};
@@ -55,32 +55,6 @@ public class PlayerAndStoreTests
 		return page;
 	}
 
-	// What a scene's saved script fields hold: empty lists and texts, blank textures.
-	static void Inspector(Component c)
-	{
-		if (!(c is MonoBehaviour))
-			return;
-		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-		{
-			if (f.GetValue(c) != null || f.IsInitOnly || f.IsNotSerialized)
-				continue;
-			if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D))
-				f.SetValue(c, new Texture2D(0, 0));
-			else if (f.FieldType == typeof(GUISkin))
-				f.SetValue(c, new GUISkin());
-			else if (f.FieldType == typeof(string))
-				f.SetValue(c, string.Empty);
-			else if (f.FieldType == typeof(Texture[]))
-			{
-				Texture[] frames = new Texture[10];
-				for (int i = 0; i < frames.Length; i++)
-					frames[i] = new Texture2D(0, 0);
-				f.SetValue(c, frames);
-			}
-			else if (f.FieldType.IsArray)
-				f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-		}
-	}
 
 	// A fresh engine and an empty save (the save system keeps its keys in memory too), tables loaded.
 	static void Fresh()

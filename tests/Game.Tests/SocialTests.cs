@@ -424,9 +424,9 @@ static class Social
 			Obj("Background", typeof(GUITexture));
 			Obj("Gear", typeof(GUITexture));
 			GameObject go = Obj("TheMain");
-			Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "Options";
-			Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "About";
-			Inspector(go.AddComponent<OptionUI>());
+			TestHost.Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "Options";
+			TestHost.Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "About";
+			TestHost.Inspector(go.AddComponent<OptionUI>());
 		}
 		foreach (GameObject go in s_vBuilding.ToArray())
 			go.active = true;
@@ -441,35 +441,10 @@ static class Social
 		{
 			Component c = go.AddComponent(t);
 			if (c is MonoBehaviour)
-				Inspector(c);
+				TestHost.Inspector(c);
 		}
 		s_vBuilding.Add(go);
 		return go;
 	}
 
-	// The saved fields of a scene's script: blank art where the inspector points at art, empty texts and lists.
-	static T Inspector<T>(T script) where T : Component
-	{
-		foreach (FieldInfo f in script.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-		{
-			if (f.GetValue(script) != null || f.IsInitOnly)
-				continue;
-			if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D))
-				f.SetValue(script, new Texture2D(0, 0));
-			else if (f.FieldType == typeof(GUISkin))
-				f.SetValue(script, new GUISkin());
-			else if (f.FieldType == typeof(string))
-				f.SetValue(script, string.Empty);
-			else if (f.FieldType == typeof(Texture[]))
-			{
-				Texture[] frames = new Texture[10];
-				for (int i = 0; i < frames.Length; i++)
-					frames[i] = new Texture2D(0, 0);
-				f.SetValue(script, frames);
-			}
-			else if (f.FieldType.IsArray)
-				f.SetValue(script, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-		}
-		return script;
-	}
 }
