@@ -82,6 +82,13 @@ public class BootTests
 		Assert.NotEmpty(CommonData.m_pMiscTable.m_mapEntry);
 		Assert.NotEmpty(CommonData.m_pUIContentTable.m_mapEntry);
 		Assert.Equal(16, CommonData.m_mapMonsterEnter.Count);
+		foreach (System.Reflection.FieldInfo f in typeof(CommonData).GetFields(System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic))
+		{
+			if (!typeof(GUtTableLoader).IsAssignableFrom(f.FieldType))
+				continue;
+			System.Reflection.FieldInfo rows = f.FieldType.GetField("m_mapEntry");
+			Assert.True(rows == null || ((System.Collections.ICollection)rows.GetValue(f.GetValue(null))).Count > 0, f.Name + " is empty");
+		}
 		Assert.NotNull(CommonData.m_xmlDoc.DocumentElement);
 		// An unknown key shows a marked placeholder, not an exception.
 		Assert.Equal("*999999*", CommonData.UIContent(999999));
