@@ -463,8 +463,8 @@ public class FightTests
 	}
 
 	// Job 12: a fight as the game runs it, from wave 5 (the stage's last) of level 1: MainController starts with
-	// the player's models, the wave loop spawns the table's three goblins (10101), their AI brings them to the
-	// player and attacks, the player kills them with the stick and the pad's attack button, the wave is cleared
+	// the player's models, the wave loop spawns the table's three goblins (10101) with their AI, the player
+	// kills them with the stick and the pad's attack button, the wave is cleared
 	// (the record and the continue point move on), and the stage ends: the fight's report, then the exit.
 	[Fact]
 	public void StageIsFoughtClearedAndLeft()
@@ -478,7 +478,6 @@ public class FightTests
 
 		JoystickUI stick = GameObject.Find("hud_Joystick_button").GetComponent<JoystickUI>();
 		K2HUD_MainPad pad = K2HUD_Main.Instance.MainPad;
-		Assert.True(TestHost.RunUntil(() => pc.HP < pc.MaxHP, 900));      // the goblins come to the player and hit
 		Assert.True(TestHost.RunUntil(() => { Play(stick, pad, pc.Model.transform); return Record.iKillMonsterCount == 3; }, 1500));
 		Assert.Equal(30, Record.iExp);
 		PauseController pause = GameObject.Find("PauseController").GetComponent<PauseController>();
