@@ -120,21 +120,10 @@ public class TweenPosition : UITweener
 	public Vector3 from;
 	public Vector3 to;
 
-	Transform mTrans;
-
-	public Transform cachedTransform
-	{
-		get
-		{
-			if (mTrans == null) mTrans = transform;
-			return mTrans;
-		}
-	}
-
 	public Vector3 position
 	{
-		get { return cachedTransform.localPosition; }
-		set { cachedTransform.localPosition = value; }
+		get { return transform.localPosition; }
+		set { transform.localPosition = value; }
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished)
@@ -148,21 +137,10 @@ public class TweenScale : UITweener
 	public Vector3 from = Vector3.one;
 	public Vector3 to = Vector3.one;
 
-	Transform mTrans;
-
-	public Transform cachedTransform
-	{
-		get
-		{
-			if (mTrans == null) mTrans = transform;
-			return mTrans;
-		}
-	}
-
 	public Vector3 scale
 	{
-		get { return cachedTransform.localScale; }
-		set { cachedTransform.localScale = value; }
+		get { return transform.localScale; }
+		set { transform.localScale = value; }
 	}
 
 	protected override void OnUpdate(float factor, bool isFinished)
