@@ -21,7 +21,7 @@ public class FightTests
 		if (parent != null)
 			go.transform.parent = parent.transform;
 		foreach (Type t in scripts)
-			TestHost.Inspector(go.AddComponent(t));
+			Program.Inspector(go.AddComponent(t));
 		s_vBuilding.Add(go);
 		return go;
 	}

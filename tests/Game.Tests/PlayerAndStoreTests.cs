@@ -31,7 +31,7 @@ public class PlayerAndStoreTests
 			GameObject go = new GameObject(name);
 			go.active = false;
 			foreach (Type t in scripts)
-				TestHost.Inspector(go.AddComponent(t));
+				Program.Inspector(go.AddComponent(t));
 			scene.Add(go);
 			return go;
 		};

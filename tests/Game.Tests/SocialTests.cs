@@ -424,9 +424,9 @@ static class Social
 			Obj("Background", typeof(GUITexture));
 			Obj("Gear", typeof(GUITexture));
 			GameObject go = Obj("TheMain");
-			TestHost.Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "Options";
-			TestHost.Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "About";
-			TestHost.Inspector(go.AddComponent<OptionUI>());
+			Program.Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "Options";
+			Program.Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "About";
+			Program.Inspector(go.AddComponent<OptionUI>());
 		}
 		foreach (GameObject go in s_vBuilding.ToArray())
 			go.active = true;
@@ -441,7 +441,7 @@ static class Social
 		{
 			Component c = go.AddComponent(t);
 			if (c is MonoBehaviour)
-				TestHost.Inspector(c);
+				Program.Inspector(c);
 		}
 		s_vBuilding.Add(go);
 		return go;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Net;
 using System.Net.Sockets;
 using UnityEngine;
@@ -42,6 +41,7 @@ public static class TestHost
 		string data = Path.Combine(Path.GetTempPath(), "game-tests-data-" + Guid.NewGuid().ToString("N"));
 		EngineHost.Init(s_sResources, data, 1024, 768);
 		PlayerPrefs.DeleteAll();
+		Program.Setup();
 	}
 
 	// Runs frames until the condition holds, giving the web requests real time to come back.
@@ -54,37 +54,6 @@ public static class TestHost
 			System.Threading.Thread.Sleep(2);
 		}
 		return condition();
-	}
-
-	// What a scene's saved script fields hold (the scene builders of the tests fill them): empty lists and texts,
-	// blank textures, skins and styles where the inspector points at art.
-	public static T Inspector<T>(T c) where T : Component
-	{
-		if (!(c is MonoBehaviour))
-			return c;
-		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
-		{
-			if (f.GetValue(c) != null || f.IsInitOnly || f.IsNotSerialized)
-				continue;
-			if (f.FieldType == typeof(Texture) || f.FieldType == typeof(Texture2D))
-				f.SetValue(c, new Texture2D(0, 0));
-			else if (f.FieldType == typeof(GUISkin))
-				f.SetValue(c, new GUISkin());
-			else if (f.FieldType == typeof(GUIStyle))
-				f.SetValue(c, new GUIStyle());
-			else if (f.FieldType == typeof(string))
-				f.SetValue(c, string.Empty);
-			else if (f.FieldType == typeof(Texture[]))
-			{
-				Texture[] frames = new Texture[10];
-				for (int i = 0; i < frames.Length; i++)
-					frames[i] = new Texture2D(0, 0);
-				f.SetValue(c, frames);
-			}
-			else if (f.FieldType.IsArray)
-				f.SetValue(c, Array.CreateInstance(f.FieldType.GetElementType(), 0));
-		}
-		return c;
 	}
 
 	static void CopyFolder(string from, string to)
