@@ -46,8 +46,6 @@ public static partial class Program
 	// from the monster table) and the items and gears dropped in a fight.
 	static void ModelPrefabs()
 	{
-		foreach (string sBase in new string[] { "human_base_shop", "robot_base_shop" })
-			EngineHost.Prefab("PC/Base/" + sBase).AddComponent<CCharacterAttr>();
 		foreach (string sBase in new string[] { "human_base", "human_base_skean", "human_base_hammer", "human_base_bow", "robot_base", "robot_base_sword", "robot_base_knife", "robot_base_gun" })
 		{
 			GameObject model = EngineHost.Prefab("PC/Base/" + sBase);

@@ -50,4 +50,12 @@ public static partial class Program
 		// AchievementView uses the scroll points, tool bar and info panel on its own object.
 		Page(typeof(ScrollPoints), typeof(KUIToolBar), typeof(UIAchevementInfo), typeof(AchievementView));
 	}
+
+	// The base models the store and friend pages show the player on (art that isn't here), once the tables
+	// are loaded.
+	static void ShopModelPrefabs()
+	{
+		foreach (string sBase in new string[] { "human_base_shop", "robot_base_shop" })
+			EngineHost.Prefab("PC/Base/" + sBase).AddComponent<CCharacterAttr>();
+	}
 }

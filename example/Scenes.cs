@@ -106,6 +106,7 @@ public static partial class Program
 		if (!s_bModels && CommonData.m_pItemTable.m_mapEntry.Count > 0)
 		{
 			ModelPrefabs();
+			ShopModelPrefabs();
 			s_bModels = true;
 		}
 		if (name == "LogoPage")
