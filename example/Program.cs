@@ -6,7 +6,7 @@
 //
 //   dotnet run --project example [-- persistentDataFolder]
 //
-// Commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | ls | scene | quit
+// Commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | stick X Y [FRAMES] | ls | scene | quit
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -109,6 +109,21 @@ public static partial class Program
 				s_selected.SendMessage("OnInput", sArg, SendMessageOptions.DontRequireReceiver);
 			EngineHost.RunFrame();
 			break;
+		case "stick":
+			// The fight's stick as a touch works it: pressed, dragged X right and Y up (in pixels, as far as its
+			// radius), held for FRAMES frames (default 30), then let go.
+			GameObject stick = Find("hud_Joystick_button");
+			if (stick == null)
+			{
+				Console.WriteLine("no live object hud_Joystick_button");
+				break;
+			}
+			stick.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			stick.SendMessage("OnDrag", new Vector2(float.Parse(args[0]), float.Parse(args[1])), SendMessageOptions.DontRequireReceiver);
+			RunFrames(args.Length > 2 ? int.Parse(args[2]) : 30);
+			stick.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			EngineHost.RunFrame();
+			break;
 		case "ls":
 			foreach (GameObject obj in SceneObjects())
 				PrintObject(obj);
@@ -120,7 +135,7 @@ public static partial class Program
 			Quit();
 			return false;
 		default:
-			Console.WriteLine("commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | ls | scene | quit");
+			Console.WriteLine("commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | stick X Y [FRAMES] | ls | scene | quit");
 			break;
 		}
 		return true;

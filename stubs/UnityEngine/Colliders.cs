@@ -1,5 +1,6 @@
 // Part of the stand-in for the Unity engine: colliders and the CharacterController. Only box colliders can be
-// hit by a ray; the character controller moves its transform without meeting anything but the ground plane y = 0.
+// hit by a ray; the character controller moves its transform without meeting anything but the ground plane y = 0,
+// and tells a trigger box it walks into (OnTriggerEnter).
 using System;
 
 namespace UnityEngine
@@ -22,6 +23,7 @@ namespace UnityEngine
 		}
 
 		public bool enabled { get; set; } = true;
+		public bool isTrigger { get; set; }
 
 		// Hit with this collider alone.
 		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
@@ -60,6 +62,15 @@ namespace UnityEngine
 		{
 			get { return size * 0.5f; }
 			set { size = value * 2f; }
+		}
+
+		// The point taken into the box's own space lies inside it.
+		internal bool Contains(Vector3 vPoint)
+		{
+			Vector3 vScale = WorldScale();
+			Vector3 v = Quaternion.Inverse(transform.rotation) * (vPoint - transform.position);
+			v = new Vector3(v.x / vScale.x, v.y / vScale.y, v.z / vScale.z) - center;
+			return Math.Abs(v.x) <= Math.Abs(extents.x) && Math.Abs(v.y) <= Math.Abs(extents.y) && Math.Abs(v.z) <= Math.Abs(extents.z);
 		}
 
 		// The ray is taken into the box's own space (slab test), so a rotated or scaled box is hit where it is.
@@ -148,14 +159,21 @@ namespace UnityEngine
 		// The only ground is the plane y = 0: a move that would go below it stops on it and collides below.
 		public CollisionFlags Move(Vector3 motion)
 		{
-			Vector3 vPosition = transform.position + motion;
-			if (vPosition.y >= 0f)
+			Vector3 vFrom = transform.position;
+			Vector3 vPosition = vFrom + motion;
+			CollisionFlags flags = CollisionFlags.None;
+			if (vPosition.y < 0f)
 			{
-				transform.position = vPosition;
-				return CollisionFlags.None;
+				vPosition.y = 0f;
+				flags = CollisionFlags.CollidedBelow;
 			}
-			transform.position = new Vector3(vPosition.x, 0f, vPosition.z);
-			return CollisionFlags.CollidedBelow;
+			transform.position = vPosition;
+			foreach (BoxCollider box in FindObjectsOfType(typeof(BoxCollider)))
+			{
+				if (box.isTrigger && box.enabled && box.Contains(vPosition) && !box.Contains(vFrom))
+					box.gameObject.SendMessage("OnTriggerEnter", this, SendMessageOptions.DontRequireReceiver);
+			}
+			return flags;
 		}
 	}
 }

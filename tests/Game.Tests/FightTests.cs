@@ -4,68 +4,15 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The fight (Fighting_01) and the shop inside it. The player's and the monsters' models are prefabs that
-// are not here, so MainController.Start stops where it builds the player's model ("PC/Base/human_base");
-// the tests run the parts of the fight that the game joins without the art: the chosen wave and its monster
-// table, a hit's damage, a monster's death and what it pays, the combo, the drop roll, the revive, the
-// monsters' behaviour conditions and the HUD shop. The last test registers blank models (EngineHost.Prefab)
-// and runs a whole stage's last wave through the game's own loop.
+// The fight (Fighting_01) and the shop inside it, on the example's fight scene and model prefabs: the chosen
+// wave and its monster table, a hit's damage, a monster's death and what it pays, the combo, the drop roll,
+// the revive, the monsters' behaviour conditions and the HUD shop; the last test runs a whole stage's last
+// wave through the game's own loop.
 public class FightTests
 {
-	static List<GameObject> s_vBuilding = new List<GameObject>();
-
-	static GameObject Obj(string name, GameObject parent, params Type[] scripts)
-	{
-		GameObject go = new GameObject(name);
-		go.active = false;
-		if (parent != null)
-			go.transform.parent = parent.transform;
-		foreach (Type t in scripts)
-			Program.Inspector(go.AddComponent(t));
-		s_vBuilding.Add(go);
-		return go;
-	}
-
-
-	static NGUIControlLabel Label(string name, GameObject parent)
-	{
-		NGUIControlLabel label = Obj(name, parent, typeof(UILabel), typeof(NGUIControlLabel)).GetComponent<NGUIControlLabel>();
-		label.LabelReference = label.GetComponent<UILabel>();
-		return label;
-	}
-
-	// The fight scene's script objects, as the example program builds them.
-	static void FightScene(string scene)
-	{
-		Obj("Main Camera", null, typeof(Camera), typeof(MainController).Assembly.GetType("SmoothFollow")).tag = "MainCamera";
-		if (GameObject.Find("FightingRecord") == null)
-			Obj("FightingRecord", null, typeof(FightingRecord));
-		Obj("PathFind", null, typeof(PathFinder));
-		Obj("FlyPathFind", null, typeof(PathFinder));
-		Obj("PauseController", null, typeof(PauseController));
-		Obj("Controller", null, typeof(HUDController));
-		Obj("HUDTip", null, typeof(HUDTip));
-		Obj("HUDWaveClear", null, typeof(HUDWaveClear)).GetComponent<HUDWaveClear>().waveNumberRect = new Rect[2];   // its two digits
-		GameObject hud = Obj("HUD", null, typeof(UIRoot), typeof(NGUIControlRoot), typeof(K2HUD_Main));
-		Obj("ShopPanel", hud);
-		K2HUD_Main main = hud.GetComponent<K2HUD_Main>();
-		GameObject tr = Obj("HUD_TR", hud, typeof(K2HUD_TR));
-		main.HUD_TR = tr.GetComponent<K2HUD_TR>();
-		main.HUD_TR.StageInfoLabel = Label("StageInfo", tr);
-		main.HUD_TR.CoinBonusLabel = Label("CoinBonus", tr);
-		GameObject stats = Obj("PlayerStats", hud, typeof(K2HUD_PlayerStats));
-		main.PlayerStats = stats.GetComponent<K2HUD_PlayerStats>();
-		main.PlayerStats.KillCountLabel = Obj("KillCount", stats, typeof(UILabel)).GetComponent<UILabel>();
-		main.MainPad = Obj("MainPad", hud, typeof(K2HUD_MainPad)).GetComponent<K2HUD_MainPad>();
-		Obj("hud_Joystick_button", hud, typeof(JoystickUI));
-		Obj("MainController", null, typeof(DestroyController), typeof(MainController)).tag = "main_control";
-		foreach (GameObject go in s_vBuilding)
-			go.active = true;
-		s_vBuilding.Clear();
-	}
-
-	// Level 1, onslaught 1, wave 1 of Fighting_01, loaded as LevelPage leaves it.
-	static MainController StartFight(Action before = null)
+	// Level 1, onslaught 1, wave 1 of Fighting_01, loaded as LevelPage leaves it, by a player who has read
+	// the fight's first tip.
+	internal static MainController StartFight(Action before = null)
 	{
 		TestHost.Start();
 		Assert.True(CommonData.ReadyToUse);
@@ -76,33 +23,12 @@ public class FightTests
 		MPlayerPrefab.SetInt("QuestID_1", 1);     // "Defeat 20 monsters."
 		MPlayerPrefab.SetInt("QuestID_2", 3);     // "Make a 10 hit combo."
 		MPlayerPrefab.SetInt("QuestID_3", 7);     // "Earn 500 silver."
+		MPlayerPrefab.SetInt("Prompt_10001", 1);
 		if (before != null)
 			before();
-		Action<string> creator = EngineHost.SceneCreator;
-		EngineHost.SceneCreator = FightScene;
 		Application.LoadLevel("Fighting_01");
-		EngineHost.SceneCreator = creator;
 		TestHost.RunUntil(() => false, 5);
 		return GameObject.FindWithTag("main_control").GetComponent<MainController>();
-	}
-
-	// A monster as MainController._CreateMonsterAfterLoad sets up the prefab it instantiates.
-	static CCharacterAttr Monster(int iMonsterID)
-	{
-		CMonsterEntry entry = CommonData.m_pMonsterTable.m_mapEntry[iMonsterID];
-		GameObject go = new GameObject(entry.m_sModel);
-		go.tag = "corpse";
-		CCharacterAttr attr = go.AddComponent<CCharacterAttr>();
-		go.AddComponent<HealthController>();
-		attr.SetAttr(A("NPCID"), iMonsterID);
-		attr.SetAttr(A("CharType"), 2);
-		attr.SetAttr(A("MaxHP"), entry.m_iMaxHP);
-		attr.SetAttr(A("HP"), entry.m_iMaxHP);
-		attr.SetAttr(A("Atk"), entry.m_iAtk);
-		attr.SetAttr(A("Def"), entry.m_iDef);
-		attr.SetAttr(A("Armor"), entry.m_iArmor);
-		TestHost.RunUntil(() => false, 1);
-		return attr;
 	}
 
 	// An attribute's index (the game's CHAR_ATTR is internal), by its name in CCharacterAttr.m_AttrString.
@@ -147,22 +73,15 @@ public class FightTests
 	{
 		MainController mc = StartFight();
 		CMainPlayer pc = mc.GetPlayer();
-		Assert.Null(pc.Model);       // the "PC/Base/human_base" prefab isn't here
 		int iSilver = pc.Silver;
 
-		// The player's hits (SuperCharController._ExecuteHit) until the goblin (10101: 100 HP, 5 silver,
-		// 10 exp) dies.
-		CCharacterAttr goblin = Monster(10101);
-		GameObject hero = new GameObject("hero");
-		CCharacterAttr attacker = hero.AddComponent<CCharacterAttr>();
-		attacker.SetAttr(A("Atk"), 40);
-		int iHits = 0;
+		// The player's hits (SuperCharController._ExecuteHit) until a goblin of the wave (10101: 100 HP,
+		// 5 silver, 10 exp) dies.
+		Assert.True(TestHost.RunUntil(() => GameObject.FindGameObjectsWithTag("corpse").Length > 0, 60));
+		CCharacterAttr goblin = GameObject.FindGameObjectsWithTag("corpse")[0].GetComponent<CCharacterAttr>();
+		CCharacterAttr attacker = pc.Model.GetComponent<CCharacterAttr>();
 		while (goblin.HP > 0)
-		{
 			goblin.SendMessage("OnApplyDamage", FightingFomula.ComputerDamage("", attacker, goblin));
-			iHits++;
-		}
-		Assert.Equal(3, iHits);
 
 		int iPaid = Mathf.RoundToInt(5 * Record.fRewardRate);
 		Assert.Equal(1, Record.iKillMonsterCount);
@@ -330,47 +249,17 @@ public class FightTests
 		Assert.Equal(new List<int> { 301, 302 }, low.m_vAction);
 	}
 
-	// The shop inside the fight: K2HUD_Main.OpenShop instantiates the "NGUI/Prefabs/HUD/SHOP" prefab under
-	// "ShopPanel" and starts it (K2HUD_Shop.Init); that prefab isn't here, so the test builds its objects
-	// as the prefab holds them, starts it the same way and hands it to K2HUD_Main.
-	static K2HUD_ShopMenu BuildShop()
-	{
-		K2HUD_Main main = K2HUD_Main.Instance;
-		GameObject shop = Obj("SHOP", GameObject.Find("ShopPanel"), typeof(K2HUD_Shop));
-		K2HUD_Shop hudShop = shop.GetComponent<K2HUD_Shop>();
-		hudShop.ReturnButton = Obj("Return", shop, typeof(UISprite), typeof(UIImageButton)).GetComponent<UIImageButton>();
-		hudShop.ReturnButton.target = hudShop.ReturnButton.GetComponent<UISprite>();
-		hudShop.HomeButton = Obj("Home", shop, typeof(UISprite), typeof(UIImageButton)).GetComponent<UIImageButton>();
-		hudShop.HomeButton.target = hudShop.HomeButton.GetComponent<UISprite>();
-		hudShop.CoinLabel = Obj("Coin", shop, typeof(UILabel)).GetComponent<UILabel>();
-		GameObject menuObj = Obj("ShopMenu", shop, typeof(UIGrid), typeof(K2HUD_ShopMenuBase), typeof(K2HUD_ShopMenu));
-		K2HUD_ShopMenu menu = menuObj.GetComponent<K2HUD_ShopMenu>();
-		menu.DynamicMenu = menuObj.GetComponent<K2HUD_ShopMenuBase>();
-		hudShop.HUD_ShopMenu = menu;
-		foreach (GameObject go in s_vBuilding)
-			go.active = true;
-		s_vBuilding.Clear();
-		// The row prefab, kept out of the scene.
-		GameObject row = new GameObject("ShopItem");
-		row.active = false;
-		row.AddComponent<K2HUD_ShopMenuItem>();
-		menu.DynamicMenu.MenuItemReference = row;
-		main.HUD_Shop = hudShop;
-		hudShop.Init(main);
-		hudShop.ControlUpdateEnabled = true;
-		TestHost.RunUntil(() => false, 2);
-		return menu;
-	}
-
-	// The HUD shop's potion row (store 10: item 500000001, 50 silver) bought with its row's buy button.
+	// The HUD's pause button opens the shop (the "NGUI/Prefabs/HUD/SHOP" prefab under "ShopPanel") and
+	// pauses; its potion row (store 10: item 500000001, 50 silver) is bought with its row's buy button.
 	[Fact]
 	public void HudShopSellsForSilverOnlyWhenThereIsEnough()
 	{
 		MainController mc = StartFight();
 		CMainPlayer pc = mc.GetPlayer();
-		K2HUD_ShopMenu menu = BuildShop();
 		K2HUD_Main.Instance.HUD_TR.OnPAUSEClick();
 		Assert.True(GameObject.Find("PauseController").GetComponent<PauseController>().IsPauseGame);
+		K2HUD_ShopMenu menu = K2HUD_Shop.Instance.HUD_ShopMenu;
+		Assert.Equal("ShopPanel", menu.transform.parent.parent.name);
 		Assert.Equal(CommonData.m_pStoreTable.m_vHUDShop.Count, menu.MenuItemCount);
 
 		int iRow = CommonData.m_pStoreTable.m_vHUDShop.FindIndex(e => e.m_iID == 10);
@@ -385,33 +274,6 @@ public class FightTests
 		buy.OnButton2Click();       // 10 silver is too little
 		Assert.Equal(10, pc.Silver);
 		Assert.Equal(iCount + 1, pc.GetItemCount(500000001));
-	}
-
-	// The fight's models (art that isn't here), as blank prefabs carrying what the game's prefabs carry:
-	// the character controller, the clips its pose tables name, the attributes, the scripts, the APControl bone.
-	static GameObject Model(string sPath, string sTag, CPoseTable[] poses, params Type[] scripts)
-	{
-		GameObject go = EngineHost.Prefab(sPath);
-		go.tag = sTag;
-		go.AddComponent<CharacterController>();
-		Animation anim = go.AddComponent<Animation>();
-		foreach (CPoseTable table in poses)
-			foreach (KeyValuePair<int, CPoseEntry> row in table.m_mapEntry)
-				foreach (string sClip in row.Value.m_sParams)
-					if (row.Key != 0 && sClip.Length > 0 && !char.IsDigit(sClip[0]) && anim[sClip] == null)
-					{
-						AnimationClip clip = new AnimationClip();
-						clip.name = sClip;
-						anim.AddClip(clip, sClip);
-					}
-		go.AddComponent<CCharacterAttr>();
-		foreach (Type t in scripts)
-			go.AddComponent(t);
-		EngineHost.Prefab(sPath + "/APControl").transform.parent = go.transform;
-		GameObject sound = EngineHost.Prefab(sPath + "/Sound");      // the handler's sound source
-		go.GetComponent<AnimationHandler>().audioSource = sound.AddComponent<AudioSource>();
-		sound.AddComponent<PlaySound>().audioSource = sound.GetComponent<AudioSource>();
-		return go;
 	}
 
 	// The player: the stick pushed (NGUI's press and drag on the stick) toward the nearest living monster
@@ -443,25 +305,6 @@ public class FightTests
 		stick.SendMessage("OnDrag", new Vector2(Vector3.Dot(vNearest, vRight), Vector3.Dot(vNearest, vForward)).normalized * 60f);
 	}
 
-	// The player's base models and parts, and the goblin of level 1.
-	static void FightModels()
-	{
-		MPlayerPrefab.SetInt("Prompt_10001", 1);      // a player who has read the fight's first tip
-		CPoseTable[] human = { CommonData.m_pBoyPoseTable, CommonData.m_pGirlPoseTable };
-		Type[] pc = { typeof(HealthController), typeof(SuperCharAnimation), typeof(SuperCharController) };
-		foreach (string s in new[] { "human_base", "human_base_skean", "human_base_hammer", "human_base_bow" })
-			Model("PC/Base/" + s, "Player", human, pc);
-		foreach (string s in new[] { "robot_base", "robot_base_sword", "robot_base_knife", "robot_base_gun" })
-			Model("PC/Base/" + s, "Player", new[] { CommonData.m_pRobotPoseTable }, pc);
-		foreach (ItemTableEntry item in CommonData.m_pItemTable.m_mapEntry.Values)      // the parts, as CPlayer finds them
-			foreach (string sName in new[] { item.m_sModelName, item.m_sFemaleModelName })
-				if (sName.Length >= 7)
-					foreach (string sFolder in new[] { sName.Substring(0, 7), sName.Substring(0, 4), "weapon/skean", "weapon/sword" })
-						EngineHost.Prefab("PC/" + sFolder + "/" + sName);
-		Model("Monster/m101_goblin", "corpse", new[] { CommonData.m_pMonsterPoseTable }, typeof(HealthController),
-			typeof(MainController).Assembly.GetType("NPCAnimation"), typeof(MainController).Assembly.GetType("NPCWalkAround"), typeof(NPCAI));
-	}
-
 	// Job 12: a fight as the game runs it, from wave 5 (the stage's last) of level 1: MainController starts with
 	// the player's models, the wave loop spawns the table's three goblins (10101) with their AI, the player
 	// kills them with the stick and the pad's attack button, the wave is cleared
@@ -469,7 +312,7 @@ public class FightTests
 	[Fact]
 	public void StageIsFoughtClearedAndLeft()
 	{
-		MainController mc = StartFight(() => { FightModels(); MPlayerPrefab.SetInt("Selected_Wave", 5); });
+		MainController mc = StartFight(() => MPlayerPrefab.SetInt("Selected_Wave", 5));
 		CMainPlayer pc = mc.GetPlayer();
 		Assert.NotNull(pc.Model);
 		Assert.True(TestHost.RunUntil(() => GameObject.FindGameObjectsWithTag("corpse").Length == 3, 60));

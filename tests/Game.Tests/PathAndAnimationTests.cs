@@ -25,73 +25,34 @@ public class HandlerMessageRecorder : MonoBehaviour
 
 public class PathAndAnimationTests
 {
-	static Type GameType(string name)
+	// The example's fight scene (Fighting_01, see FightTests) and its path finder, whose grid holds the scene's
+	// obstacles: a wall from (3, -1.5) to (3, 1.5), a closed well around (-5, 5) and the crate at (-3, -3).
+	static PathFinder FightScene()
 	{
-		return typeof(MainController).Assembly.GetType(name);
+		FightTests.StartFight();
+		return GameObject.Find("PathFind").GetComponent<PathFinder>();
 	}
 
-	static void SetField(Component c, string field, object value)
+	// A goblin of the fight's first wave (the m17 clips, the APControl bone, the sound source, the attributes
+	// MainController gives it), moved to the position, its own AI off so that only the test tells it what to do.
+	static GameObject Monster(Vector3 pos)
 	{
-		c.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).SetValue(c, value);
-	}
-
-	// The fight's "PathFind" scene object, its "Obstacles" child holding box colliders (centre x, z; size x, z).
-	static PathFinder PathFindScene(params float[] boxes)
-	{
-		GameObject pathFind = new GameObject("PathFind");
-		PathFinder finder = pathFind.AddComponent<PathFinder>();
-		GameObject obstacles = new GameObject("Obstacles");
-		obstacles.transform.parent = pathFind.transform;
-		for (int i = 0; i < boxes.Length; i += 4)
-		{
-			GameObject box = new GameObject("Box" + i);
-			box.transform.parent = obstacles.transform;
-			box.transform.localPosition = new Vector3(boxes[i], 0f, boxes[i + 1]);
-			box.transform.localScale = new Vector3(boxes[i + 2], 1f, boxes[i + 3]);
-			box.AddComponent<BoxCollider>();
-		}
-		return finder;
-	}
-
-	// A monster as its prefab holds it (the art: an Animation with the m17 clips, the APControl bone, the sound
-	// source), with the scripts the fight puts on it; Awake runs as it is made, as in Instantiate.
-	static GameObject Monster(Vector3 pos, float fSpeed)
-	{
-		GameObject monster = new GameObject("m17");
+		Assert.True(TestHost.RunUntil(() => GameObject.FindGameObjectsWithTag("corpse").Length > 0, 60));
+		GameObject monster = GameObject.FindGameObjectsWithTag("corpse")[0];
+		monster.GetComponent<NPCAI>().enabled = false;
 		monster.transform.position = pos;
-		GameObject ap = new GameObject("APControl");
-		ap.transform.parent = monster.transform;
-		ap.transform.localPosition = Vector3.zero;
-		monster.AddComponent<CharacterController>();
-		Animation anim = monster.AddComponent<Animation>();
-		foreach (string take in new[] { "m17_wait", "m17_move", "m17_hit", "m17_dead", "m17_atk01", "m17_atk02" })
-		{
-			AnimationClip clip = new AnimationClip();
-			clip.name = take;
-			anim.AddClip(clip, take);
-		}
-		CCharacterAttr attr = monster.AddComponent<CCharacterAttr>();
-		attr.SetAttr((int)Enum.Parse(GameType("CHAR_ATTR"), "eNPCMoveScale"), 10000);
-		AnimationHandler handler = (AnimationHandler)monster.AddComponent(GameType("NPCAnimation"));
-		GameObject sound = new GameObject("Sound");
-		handler.audioSource = sound.AddComponent<AudioSource>();
-		sound.AddComponent<PlaySound>().audioSource = handler.audioSource;
-		Component walk = monster.AddComponent(GameType("NPCWalkAround"));
-		SetField(walk, "fCurrentSpeed", fSpeed);     // MainController sets it from the monster art table
 		monster.AddComponent<HandlerMessageRecorder>();
 		return monster;
 	}
 
-	// Job 13: a monster told of its target (as NPCAI does) walks around the wall between them and reaches it.
+	// Job 13: a monster told of its target (as NPCAI does), the player's model, walks around the wall between
+	// them and reaches its attack range (2, its m17_atk01) of it.
 	[Fact]
 	public void MonsterWalksAroundAWallToItsTarget()
 	{
-		TestHost.Start();
-		Assert.True(CommonData.ReadyToUse);
-		PathFinder finder = PathFindScene(0f, 0f, 0.6f, 3f);
-		GameObject target = new GameObject("Target");
-		target.transform.position = new Vector3(1.2f, 0f, 0f);
-		GameObject monster = Monster(new Vector3(-1.2f, 0f, 0f), 0.3f);     // the goblin's speed (monster_art)
+		PathFinder finder = FightScene();
+		GameObject target = GameObject.FindWithTag("main_control").GetComponent<MainController>().GetPlayer().Model;
+		GameObject monster = Monster(new Vector3(4.5f, 0f, 0f));
 		EngineHost.RunFrame();
 		monster.SendMessage("ChangeTarget", target);
 
@@ -102,8 +63,8 @@ public class PathAndAnimationTests
 			Vector3 p = monster.transform.position;
 			fMaxZ = Mathf.Max(fMaxZ, Mathf.Abs(p.z));
 			bInWall |= finder.CheckObstacle(p);
-			return (target.transform.position - p).magnitude < 0.4f;
-		}, 600);
+			return (target.transform.position - p).magnitude < 2.1f;
+		}, 900);
 
 		Assert.True(bReached);
 		Assert.False(bInWall);
@@ -115,9 +76,8 @@ public class PathAndAnimationTests
 	[Fact]
 	public void MonsterAttackClipSendsItsHitDataToTheHandler()
 	{
-		TestHost.Start();
-		Assert.True(CommonData.ReadyToUse);
-		GameObject monster = Monster(Vector3.zero, 0.3f);
+		FightScene();
+		GameObject monster = Monster(new Vector3(0f, 0f, -6f));
 		HandlerMessageRecorder rec = monster.GetComponent<HandlerMessageRecorder>();
 		EngineHost.RunFrame();
 		float fStart = Time.time;
@@ -141,46 +101,39 @@ public class PathAndAnimationTests
 	[Fact]
 	public void FindPathAnswersEachCaseWithItsState()
 	{
-		TestHost.Start();
-		// a wall at x 0, and a closed ring of walls around (5, 5)
-		PathFinder finder = PathFindScene(0f, 0f, 0.6f, 3f, 5f, 6f, 2.4f, 0.6f, 5f, 4f, 2.4f, 0.6f, 4f, 5f, 0.6f, 2.4f, 6f, 5f, 0.6f, 2.4f);
+		PathFinder finder = FightScene();
 		PathFindMachine machine = new PathFindMachine();
 		Assert.Equal(PathFindState.NoInit, machine.FindPath(Vector3.zero, Vector3.one));
 		finder.InitPathFindMachine(machine);
-		Vector3 start = new Vector3(-1.2f, 0f, 0f);
+		Vector3 start = new Vector3(1.8f, 0f, 0f);
 
-		Assert.Equal(PathFindState.OK, machine.FindPath(start, new Vector3(1.2f, 0f, 0f)));
+		Assert.Equal(PathFindState.OK, machine.FindPath(start, new Vector3(4.2f, 0f, 0f)));
 		Assert.Equal(start, machine.m_ResList[0]);
-		Assert.Equal(new Vector3(1.2f, 0f, 0f), machine.m_ResList[machine.m_ResList.Count - 1]);
+		Assert.Equal(new Vector3(4.2f, 0f, 0f), machine.m_ResList[machine.m_ResList.Count - 1]);
 		Assert.True(machine.m_ResList.Count > 2);     // turns at the wall's end
 
 		Assert.Equal(PathFindState.NotInBound, machine.FindPath(start, new Vector3(12f, 0f, 0f)));
-		Assert.Equal(PathFindState.HaveObstacle, machine.FindPath(start, new Vector3(0f, 0f, 0.5f)));
-		Assert.Equal(PathFindState.PathNotExist, machine.FindPath(new Vector3(5f, 0f, 5f), start));
-		Assert.Equal(PathFindState.ExpandTooMuch, machine.FindPath(start, new Vector3(5f, 0f, 5f)));
+		Assert.Equal(PathFindState.HaveObstacle, machine.FindPath(start, new Vector3(3f, 0f, 0.5f)));
+		Assert.Equal(PathFindState.PathNotExist, machine.FindPath(new Vector3(-5f, 0f, 5f), start));
+		Assert.Equal(PathFindState.ExpandTooMuch, machine.FindPath(start, new Vector3(-5f, 0f, 5f)));
 		Assert.Empty(machine.m_ResList);
 	}
 
-	// Job 13 rules: a box of the scene's "Collider" object blocks the cells it covers, and no others, until it
-	// is removed (as SuperCharController does when a breakable object is broken).
+	// Job 13 rules: the crate of the scene's "Collider" object (a box at (-3, -3)) blocks the cells it covers,
+	// and no others, until it is removed (as SuperCharController does when the robot breaks it).
 	[Fact]
 	public void ColliderBoxBlocksItsCellsUntilRemoved()
 	{
-		TestHost.Start();
-		GameObject colliders = new GameObject("Collider");
-		GameObject box = new GameObject("Crate");
-		box.transform.parent = colliders.transform;
-		box.transform.position = new Vector3(1f, 0f, 1f);
-		box.AddComponent<BoxCollider>();
-		PathFinder finder = PathFindScene();
+		PathFinder finder = FightScene();
+		GameObject box = GameObject.Find("Collider/Crate");
 
-		Assert.True(finder.CheckObstacle(new Vector3(1f, 0f, 0.55f)));     // inside, near the -z side
-		Assert.True(finder.CheckObstacle(new Vector3(1f, 0f, 1.45f)));     // inside, near the +z side
-		Assert.False(finder.CheckObstacle(new Vector3(1f, 0f, 1.75f)));    // a cell beyond the +z side
-		Assert.False(finder.CheckObstacle(new Vector3(1f, 0f, 0.25f)));    // a cell beyond the -z side
+		Assert.True(finder.CheckObstacle(new Vector3(-3f, 0f, -3.45f)));     // inside, near the -z side
+		Assert.True(finder.CheckObstacle(new Vector3(-3f, 0f, -2.55f)));     // inside, near the +z side
+		Assert.False(finder.CheckObstacle(new Vector3(-3f, 0f, -2.25f)));    // a cell beyond the +z side
+		Assert.False(finder.CheckObstacle(new Vector3(-3f, 0f, -3.75f)));    // a cell beyond the -z side
 
 		finder.RemoveObstacle(box);
-		Assert.False(finder.CheckObstacle(new Vector3(1f, 0f, 1f)));
+		Assert.False(finder.CheckObstacle(new Vector3(-3f, 0f, -3f)));
 	}
 
 	// Job 14 rules: which takes get events, no event is added twice to a clip, and the end of an attack (hold
@@ -188,11 +141,10 @@ public class PathAndAnimationTests
 	[Fact]
 	public void CombatDataEventsFollowTheirRules()
 	{
-		TestHost.Start();
-		Assert.True(CommonData.ReadyToUse);
-		GameObject monster = Monster(Vector3.zero, 0.3f);
+		MainController mc = FightTests.StartFight();
+		GameObject monster = Monster(new Vector3(0f, 0f, -6f));
 		HandlerMessageRecorder rec = monster.GetComponent<HandlerMessageRecorder>();
-		Assert.False(AnimationManager.InitAnimationEvent("m17_skill01", monster.animation));   // no such clip
+		Assert.False(AnimationManager.InitAnimationEvent("ms_sword_atk01", monster.animation));   // no such clip
 		Assert.False(AnimationManager.InitAnimationEvent("m17_move", monster.animation));      // no combat data
 		Assert.True(AnimationManager.InitAnimationEvent("m17_atk01", monster.animation));      // again, after Awake
 		Assert.Equal(2f, AnimationManager.GetPoseAttackRange("m17_atk01"));
@@ -204,16 +156,14 @@ public class PathAndAnimationTests
 		TestHost.RunUntil(() => false, 45);
 		Assert.Single(rec.m_vNames, n => n == "OnAttackFlush");
 
-		GameObject robot = new GameObject("robot");
-		AnimationClip clip = new AnimationClip();
-		clip.name = "ms_sword_atk01";
-		robot.AddComponent<Animation>().AddClip(clip, clip.name);
-		HandlerMessageRecorder robotRec = robot.AddComponent<HandlerMessageRecorder>();
-		Assert.True(AnimationManager.InitAnimationEvent("ms_sword_atk01", robot.animation));
-		Assert.Equal(6, AnimationManager.GetAnimationEvent("ms_sword_atk01", 0.8f, (int)BscDataType.Hold).IP1);
-		robot.animation.Play("ms_sword_atk01");
-		Assert.True(TestHost.RunUntil(() => robotRec.m_vNames.Contains("OnEventAttackEnd"), 45));
-		Assert.Equal(robot.animation["ms_sword_atk01"].length, robotRec.m_vEvents[0].time);
+		// The player's first swing from the pad (its hold ends at 0.8 in the data).
+		GameObject pc = mc.GetPlayer().Model;
+		HandlerMessageRecorder pcRec = pc.AddComponent<HandlerMessageRecorder>();
+		K2HUD_Main.Instance.MainPad.OnATTACKClick();
+		Assert.True(TestHost.RunUntil(() => pcRec.m_vNames.Contains("OnEventAttackEnd"), 45));
+		AnimationEvent end = pcRec.m_vEvents[pcRec.m_vNames.IndexOf("OnEventAttackEnd")];
+		Assert.Equal(6, AnimationManager.GetAnimationEvent(end.stringParameter, 0.8f, (int)BscDataType.Hold).IP1);
+		Assert.Equal(pc.animation[end.stringParameter].length, end.time);
 	}
 
 	// Job 14 rules: the combat data format: a frame that does not parse is dropped, an unknown track stops the
