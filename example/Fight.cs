@@ -40,8 +40,8 @@ public static partial class Program
 		// The stick the player moves with ("stick X Y FRAMES").
 		Obj("hud_Joystick_button", hud, typeof(JoystickUI));
 		Tagged("main_control", Obj("MainController", typeof(DestroyController), typeof(MainController)));
-		// The ground's obstacles, which the path finder scans under "PathFind/Obstacles": a wall to the
-		// player's right and a fenced well (its inside can't be reached) to the left.
+		// The ground's obstacles, which the path finder scans under "PathFind/Obstacles": a wall 3 units to the
+		// side of the player's start, and a fenced well (its inside can't be reached) on the other side.
 		GameObject obstacles = Obj("Obstacles", pathFind);
 		foreach (float[] box in new float[][] { new float[] { 3f, 0f, 0.6f, 3f }, new float[] { -5f, 6f, 2.4f, 0.6f }, new float[] { -5f, 4f, 2.4f, 0.6f },
 			new float[] { -6f, 5f, 0.6f, 2.4f }, new float[] { -4f, 5f, 0.6f, 2.4f } })
@@ -87,9 +87,9 @@ public static partial class Program
 
 	// The models, once the tables are loaded: the player's base models (human and robot, with the poses of
 	// their tables), the parts CPlayer builds from the item table, in each folder it picks by slot and
-	// weapon, the monsters of the monster table (which take their attributes from it; a monster thinks, a
-	// scene object such as the wave's barrel doesn't), the breakable objects DestroyController puts in the
-	// scene by name, and the items and gears dropped in a fight.
+	// weapon, the monsters of the monster table (which take their attributes from it), the breakable scene
+	// objects (the wave's barrel, and those DestroyController puts in the scene by name), which a hit breaks
+	// but a wave doesn't wait for, and the items and gears dropped in a fight.
 	static void ModelPrefabs()
 	{
 		GameObject sound = EngineHost.Prefab("blank_sound");
@@ -121,12 +121,12 @@ public static partial class Program
 			if (monster.m_sModel.StartsWith("Monster/"))
 				Model(monster.m_sModel, "corpse", monsters, typeof(HealthController), typeof(NPCController), game.GetType("NPCWalkAround"), typeof(NPCAI), game.GetType("NPCAnimation"));
 			else
-				Model(monster.m_sModel, "corpse", monsters, typeof(HealthController), typeof(NPCController), game.GetType("NPCWalkAround"), game.GetType("NPCAnimation"));
+				Model(monster.m_sModel, "Untagged", monsters, typeof(DestroyModule));     // tagged "seobj" at its start
 		}
 		foreach (Dictionary<int, CDestroyObjectEntry> scene in CommonData.m_pDestroyObjectTable.m_mapEntry.Values)
 			foreach (CDestroyObjectEntry entry in scene.Values)
 				if (Resources.Load(entry.m_sObjectName) == null)
-					Model(entry.m_sObjectName, "Untagged", monsters, typeof(HealthController), typeof(SObjAnimation));
+					Model(entry.m_sObjectName, "Untagged", monsters, typeof(DestroyModule));
 		foreach (CGearEntry gear in CommonData.m_pGearTable.m_mapEntry.Values)
 			EngineHost.Prefab(gear.m_sModelName);
 		ShopPrefab();
