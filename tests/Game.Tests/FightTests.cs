@@ -333,4 +333,43 @@ public class FightTests
 		Assert.True(TestHost.RunUntil(() => { Input.QueueClick(new Vector2(512, 384)); return Application.loadedLevelName == "LoadingPage"; }, 3000));
 		Assert.Equal("ShopPage", MPlayerPrefab.GetString("NextLoadingPage"));
 	}
+
+	// Job 12: the tutorial's exit. Its door (tag "teleport") is hidden at the start and shown once the last
+	// wave (5) is cleared; the player walks into it with the stick and the fight goes to the loading page,
+	// bound for the shop.
+	[Fact]
+	public void TutorialDoorShowsAfterTheLastWaveAndLeadsOut()
+	{
+		TestHost.Start();
+		Assert.True(CommonData.ReadyToUse);
+		MPlayerPrefab.DeleteAll();
+		Application.LoadLevel("Tutorial");
+		GameObject door = GameObject.FindWithTag("teleport");
+		TestHost.RunUntil(() => false, 5);
+		Assert.False(door.active);
+
+		// Its wave 1 fought as the fifth; every monster dies as it comes; a click closes each tip.
+		Record.iScene_Wave = 5;
+		int iFrame = 0;
+		Assert.True(TestHost.RunUntil(() =>
+		{
+			foreach (GameObject m in GameObject.FindGameObjectsWithTag("corpse"))
+				m.SendMessage("OnApplyDamage", 1000);
+			if (++iFrame % 10 == 0)
+				Input.QueueClick(new Vector2(512, 384));
+			return door.active;
+		}, 3000));
+		Assert.Equal(3, Record.iTotalKill);
+
+		JoystickUI stick = GameObject.Find("hud_Joystick_button").GetComponent<JoystickUI>();
+		Assert.True(TestHost.RunUntil(() =>
+		{
+			if (++iFrame % 10 == 0)
+				Input.QueueClick(new Vector2(512, 384));
+			stick.SendMessage("OnPress", true);
+			stick.SendMessage("OnDrag", new Vector2(0f, 60f));
+			return Application.loadedLevelName == "LoadingPage";
+		}, 3000));
+		Assert.Equal("ShopPage", MPlayerPrefab.GetString("NextLoadingPage"));
+	}
 }
