@@ -13,7 +13,6 @@ public class AIBehaviorEntry : GUtTableEntry
     public float m_fDistMin = 0.0f;                 //distance to the target, inclusive
     public float m_fDistMax = 999.0f;               //distance to the target, inclusive
     public bool m_bFirstOnly = false;               //only when the AI starts
-    public int m_iRate = 100;                       //percent chance to be taken when the rest holds
     public List<int> m_vAction = new List<int>();   //pose ids (monster_pose / boy_pose ... table keys)
     public float m_fCDTime = 0.0f;                  //seconds of cooldown after the last action
     public float m_fGoBack = 0.0f;                  //step back this far at cooldown if nearer, 0 = no
@@ -27,7 +26,7 @@ public class AIBehaviorEntry : GUtTableEntry
     /// 3 m_fDistMin (float, distance to the target, inclusive)
     /// 4 m_fDistMax (float, inclusive; e.g. 999 for no limit)
     /// 5 m_bFirstOnly (0 or 1; 1 = only as the AI's first behaviour when it starts)
-    /// 6 m_iRate (int, percent chance 0..100 of taking it when the other conditions hold)
+    /// 6 not read (100 in the table)
     /// 7 m_vAction (pose ids as "1|2|3", done in this order)
     /// 8 m_fCDTime (float, seconds)
     /// 9 m_fGoBack (float, distance; 0 = never step back)
@@ -42,7 +41,7 @@ public class AIBehaviorEntry : GUtTableEntry
         m_fDistMin = float.Parse(sRow[j]); j++;
         m_fDistMax = float.Parse(sRow[j]); j++;
         m_bFirstOnly = int.Parse(sRow[j]) != 0; j++;
-        m_iRate = int.Parse(sRow[j]); j++;
+        j++;
         m_vAction = AIEntry.ParseIntList(sRow[j]); j++;
         m_fCDTime = float.Parse(sRow[j]); j++;
         m_fGoBack = float.Parse(sRow[j]); j++;
@@ -62,9 +61,6 @@ public class AIBehaviorEntry : GUtTableEntry
             return false;
 
         if (!first && (dist < m_fDistMin || dist > m_fDistMax))
-            return false;
-
-        if (m_iRate < 100 && UnityEngine.Random.value * 100.0f >= m_iRate)
             return false;
 
         return true;

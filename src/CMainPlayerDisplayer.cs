@@ -136,18 +136,18 @@ public class CMainPlayerDisplayer : CMainPlayer
             int test_type = MPlayerPrefab.GetInt("TestPCType", 0);
             if (test_type == 1)
             {
-                m_Attr[(int)CHAR_ATTR.eSilver] = 100000000;
-                m_Attr[(int)CHAR_ATTR.eGold] = 100000000;
-                m_Attr[(int)CHAR_ATTR.eMoney] = 100000000;
-                m_Attr[(int)CHAR_ATTR.eFriend] = 100000000;
+                m_Attr[(int)CHAR_ATTR.eAtk] = 100000000;
+                m_Attr[(int)CHAR_ATTR.eDef] = 100000000;
+                m_Attr[(int)CHAR_ATTR.eAtk] = 100000000;
+                m_Attr[(int)CHAR_ATTR.eDef] = 100000000;
                 m_Attr[(int)CHAR_ATTR.eLv] = 80;
             }
             else if (test_type == 2)
             {
-                m_Attr[(int)CHAR_ATTR.eSilver] = 0;
-                m_Attr[(int)CHAR_ATTR.eGold] = 0;
-                m_Attr[(int)CHAR_ATTR.eMoney] = 100000;
-                m_Attr[(int)CHAR_ATTR.eFriend] = 0;
+                m_Attr[(int)CHAR_ATTR.eAtk] = 0;
+                m_Attr[(int)CHAR_ATTR.eDef] = 0;
+                m_Attr[(int)CHAR_ATTR.eAtk] = 100000;
+                m_Attr[(int)CHAR_ATTR.eDef] = 0;
                 m_Attr[(int)CHAR_ATTR.eLv] = 1;
             }
         }

@@ -198,10 +198,7 @@ public class CNPCPlayer : CPlayer
         {
             InitAI((int)AI_LABEL.NPCDEFAULT_ROBOT);
         }
-        else
-        {
-            InitAI((int)AI_LABEL.NPCDEFAULT);
-        }
+        InitAI((int)AI_LABEL.NPCDEFAULT);
     }
 
     public void InitAI(int ai_id)

@@ -763,7 +763,7 @@ public class CUISuggest : MonoBehaviour
     //金額支付項目購買成功--紀錄
     void _ExpendRecord(StoreTableEntry pStoreItem)
     {
-        if (pStoreItem.m_iType >= (int)ItemType.eRobotEquip)
+        if (pStoreItem.m_iType >= (int)ItemType.eBank)
         {
             if (playerRecordObj)
             {

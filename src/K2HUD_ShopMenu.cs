@@ -545,9 +545,9 @@ public class K2HUD_ShopMenu : NGUIAutoScrollGridDMenu
 			K2HUD_Main.MainPlayer.m_pItemBag.AddItem(item_table.m_iID, store_item.m_iNums);
 			K2HUD_Main.MainPlayer.SaveExpMoneyData();
 			
-			// Store types from 4 up are logged, either by the player record or in a persisted
+			// Pet-item types and above are logged, either by the player record or in a persisted
 			// counter for each store ID.
-			if (store_item.m_iType >= (int)ItemType.eRobotEquip	)
+			if (store_item.m_iType >= (int)ItemType.eBank	)
 			{
 				if (K2HUD_Main.MainPlayerRecord)
 				{

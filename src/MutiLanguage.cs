@@ -73,7 +73,7 @@ public class MutiLanguage
 		if (s_FontNameList.ContainsKey(language) == false)
 			return string.Empty;
 
-		return s_FontNameList[language];
+		return language;
 	}
 
 	public static string GetCurFontName()

@@ -2,6 +2,9 @@ using UnityEngine;
 using System.Collections;
 using System.IO;
 using System.Collections.Generic;
+#if UNITY_EDITOR
+using UnityEditor;
+#endif
 public class OptionUI : MonoBehaviour
 {
 	public GUISkin m_Skin;

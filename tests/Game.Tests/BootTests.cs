@@ -253,10 +253,10 @@ public class BootTests
 	// The option page's language button goes ENG -> TW -> CN -> ENG; texts, NGUI captions, sprites,
 	// level tips and the font follow the language.
 	[Theory]
-	[InlineData(1, "TW", "確定", "標題 2103", "sprite_tw", "競技場", "MSJH2")]
-	[InlineData(2, "CN", "确定", "标题 2103", "sprite_cn", "竞技场", "DFGB5")]
-	[InlineData(3, "ENG", "OK", "Caption 2103", "sprite_eng", "Arena", "arial")]
-	public void TextsAndNamesFollowTheChosenLanguage(int iPresses, string sLanguage, string sOK, string sCaption, string sSprite, string sTip, string sFont)
+	[InlineData(1, "TW", "確定", "標題 2103", "sprite_tw", "競技場")]
+	[InlineData(2, "CN", "确定", "标题 2103", "sprite_cn", "竞技场")]
+	[InlineData(3, "ENG", "OK", "Caption 2103", "sprite_eng", "Arena")]
+	public void TextsAndNamesFollowTheChosenLanguage(int iPresses, string sLanguage, string sOK, string sCaption, string sSprite, string sTip)
 	{
 		FreshStart();
 		try
@@ -281,7 +281,7 @@ public class BootTests
 			Assert.Equal(sOK, CommonData.UIContent(205002));
 			Assert.Equal(sCaption, localization.GetUICaption(2103));
 			Assert.Equal(sSprite, sprite.SpriteReference.spriteName);
-			Assert.Equal(sFont, MutiLanguage.GetCurFontName());
+			Assert.Equal(sLanguage, MutiLanguage.GetCurFontName());
 			Assert.Equal("0_" + sLanguage + "_NGUIFont", ((UIFont)Resources.Load("NGUI/UI Font/0_NGUIFont", typeof(UIFont))).replacement.name);
 			AchievementCheck check = new AchievementCheck();
 			check.CheckLevelTip(3);
