@@ -321,6 +321,12 @@ public class CChangePWUIController : NGUIControlBase
 		}
 	}
 
+	private void OnDestroy()
+	{
+		// Unregistering here stops events from reaching a destroyed dialog.
+		CAccount.RemoveEventHandler(_AccountEventHandler);
+	}
+
 	private void _AccountEventHandler(CAccount.eEvent e, object o)
 	{
 		switch (e)

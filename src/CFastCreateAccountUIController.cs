@@ -563,6 +563,12 @@ public class CFastCreateAccountUIController : NGUIControlBase
         }
     }
     //--------------------------------------------------------------
+    private void OnDestroy()
+    {
+        // Unregistering here stops events from reaching a destroyed dialog.
+        CAccount.RemoveEventHandler(_AccountEventHandler);
+    }
+    //--------------------------------------------------------------
     private void _AccountEventHandler(CAccount.eEvent evt, object param)
     {
         switch (evt)

@@ -47,6 +47,7 @@ public class CWebService
 		if (!CWebCommon.IsConnectedToInternet)
 		{
 			_OnResponse(new CWebServiceResult("{\"ConnectionFailed\":true}", sCustomInfos), fnCallback);
+			return;
 		}
 
 		// Check current version number to see if new version request is required

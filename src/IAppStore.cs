@@ -91,6 +91,13 @@ public class IAppStore : MonoBehaviour
         }
     }
 
+    // GooglePlayIAB sends "productID:price:currencyCode" for each product that LogoPage queried.
+    // The store pages show the table's prices, so the queried price is only logged.
+    public void QueryItemSuccess(string packedParam)
+    {
+        Debug.Log(string.Format("QueryItemSuccess(). {0}", packedParam));
+    }
+
 	public void RateRequest()
 	{
 	    if (!MPlayerPrefab.HasKey("GotRateReward"))

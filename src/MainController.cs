@@ -1702,12 +1702,26 @@ public class MainController : MonoBehaviour {
 		
 		m_PC.m_AchievementCheck.CheckPlayerWeaponKillAmount(currentweaponID, pFightingRecord.mapWeaponKillMonster[currentweaponID]);
 
+		// The daily quests name weapon types 1 to 3 as the combo records do.
+		switch(m_PC.GetCurrentWeaponType())
+		{
+		case 1: _AddDailyKill("Daily_Sword_kill"); break;
+		case 2: _AddDailyKill("Daily_Spear_kill"); break;
+		case 3: _AddDailyKill("Daily_Lance_kill"); break;
+		}
+
 		if(m_PC.IsRobotMode)
 		{
 			if(m_PC.CharAnimation && m_PC.CharAnimation.IsRobotSkillAnimationPlaying())
 			{
 				pFightingRecord.iRobotSkillKill++;
 				m_PC.m_AchievementCheck.CheckPlayerSuperComboKillAmount(pFightingRecord.iRobotSkillKill);
+				_AddDailyKill("Daily_Skill_kill");
+			}
+			else if(m_PC.CharAnimation && m_PC.CharAnimation.IsSkillAnimationPlaying())
+			{
+				// The weapon skill used while riding the robot counts for the ride-skill quests.
+				_AddDailyKill("Daily_RushSkill_kill");
 			}
 		}
 		
@@ -1717,8 +1731,7 @@ public class MainController : MonoBehaviour {
 		
 		m_PC.m_AchievementCheck.CheckPlayerKillNPCAmount(pFightingRecord.iTotalKill);
 
-		_AddDailyCount("Daily_Total_Kill", 1);
-		_AddDailyCount("Daily_Total_Kill_" + pFightingRecord.iScene_Level, 1);
+		_AddDailyKill("Daily_Total_Kill");
 		m_PC.m_AchievementCheck.UpdateQuestKillMonster(MPlayerPrefab.GetInt("Quest_PlayerLV", 1));
 		_ProcessQuestReward();
 		
@@ -2391,6 +2404,13 @@ public class MainController : MonoBehaviour {
 	private void _AddDailyCount(string sKey, int iValue)
 	{
 		MPlayerPrefab.SetInt(sKey, MPlayerPrefab.GetInt(sKey, 0) + iValue);
+	}
+
+	// Each daily kill counter is kept for any level and for the fight's scene level.
+	private void _AddDailyKill(string sKey)
+	{
+		_AddDailyCount(sKey, 1);
+		_AddDailyCount(sKey + "_" + pFightingRecord.iScene_Level, 1);
 	}
 
 	// Silver earned in the fight counts for the daily "earn silver" quests.

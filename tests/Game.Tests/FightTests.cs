@@ -171,6 +171,7 @@ public class FightTests
 		Assert.Equal(10, Record.iExp);
 		Assert.True(pc.Silver >= iSilver + iPaid);        // plus a drop of 50 silver or an item
 		Assert.Equal(1, MPlayerPrefab.GetInt("Daily_Total_Kill"));
+		Assert.Equal(1, MPlayerPrefab.GetInt("Daily_Sword_kill_" + Record.iScene_Level));   // weapon type 1
 		Assert.Equal(5, MPlayerPrefab.GetInt("Quest_1"));        // 1 of 20
 		Assert.Equal(iPaid * 100 / 500, MPlayerPrefab.GetInt("Quest_7"));
 
