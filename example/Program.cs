@@ -72,7 +72,15 @@ public static partial class Program
 		case "nclick":
 			// NGUI's OnClick to the object (pressing it selects it, as NGUI does). A second word names another
 			// message, as the scene's button message components send to their target ("nclick LoginPage
-			// OnStartGame"); a third names the button they send it from ("nclick MainMenu OnClick Shop").
+			// OnStartGame"); a third names the button they send it from ("nclick MainMenu OnClick Shop"). A name
+			// with a space, plain or in quotes ("nclick "UI Root" TakeScreenShot"), takes words until it names an object.
+			List<string> parts = new List<string>(args);
+			while (parts.Count > 1 && Find(parts[0].Trim('"')) == null)
+			{
+				parts[0] += " " + parts[1];
+				parts.RemoveAt(1);
+			}
+			args = parts.ConvertAll(sPart => sPart.Trim('"')).ToArray();
 			GameObject go = Find(args[0]);
 			GameObject sender = args.Length > 2 ? Find(args[2]) : null;
 			if (go == null)
@@ -92,6 +100,12 @@ public static partial class Program
 				}
 				go.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 			}
+			EngineHost.RunFrame();
+			break;
+		case "dialog":
+			// The positive button of the native dialog on screen (the Java plug-in answers CBPositiveClick).
+			if (!AndroidJavaObject.AnswerDialog())
+				Console.WriteLine("no native dialog");
 			EngineHost.RunFrame();
 			break;
 		case "key":

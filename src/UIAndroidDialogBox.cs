@@ -2,8 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// Native Android dialog box. The dialog is shown by the Android plug-in, which answers by
-/// sending CBPositiveClick to this object; OnPositiveClick then runs. Where no plug-in runs, no
-/// dialog is shown and nothing answers.
+/// sending CBPositiveClick to this object; OnPositiveClick then runs.
 /// </summary>
 public class UIAndroidDialogBox : MonoBehaviour
 {

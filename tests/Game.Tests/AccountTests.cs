@@ -58,6 +58,31 @@ public class AccountTests
 		Acct.LogOut();
 	}
 
+	// A sign-up or password form that closes stops hearing the account, as the login dialog does; else every
+	// later account message shows once more for each form closed before.
+	[Fact]
+	public void ClosedAccountFormsStopHearingTheAccount()
+	{
+		Acct.Start();
+		var handlers = (System.Collections.IList)typeof(CAccount).GetField("m_fnEventHandlerList",
+			System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		Application.LoadLevel("LoginPage");
+		EngineHost.RunFrames(3);
+		GameObject.Find("LoginPage").SendMessage("OnLogin");
+		GameObject.Find("LoginMain(Clone)").SendMessage("OnFastCreate");
+		EngineHost.RunFrame();
+		int iOpen = handlers.Count;
+		GameObject.Find("FastCreateAccount(Clone)").SendMessage("OnCancel");
+		EngineHost.RunFrame();
+		Assert.Equal(iOpen - 1, handlers.Count);
+
+		GameObject form = Acct.ChangePasswordForm();
+		Assert.Equal(iOpen, handlers.Count);
+		form.SendMessage("OnCancel");
+		EngineHost.RunFrame();
+		Assert.Equal(iOpen - 1, handlers.Count);
+	}
+
 	[Fact]
 	public void RegisterIsRefusedForABadAccountAMismatchOrATakenName()
 	{

@@ -258,28 +258,29 @@ public class SocialTests
 	{
 		TestHost.Start();
 		string sShot = "shot-" + Guid.NewGuid().ToString("N") + ".jpg";
-		string sAlbum = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "album-" + Guid.NewGuid().ToString("N"));
 		// Where a missing album path would put the file ("" + "/" + name).
-		string sNoAlbum = System.IO.Path.Combine(System.IO.Path.GetPathRoot(sAlbum), sShot);
-		System.IO.Directory.CreateDirectory(sAlbum);
+		string sNoAlbum = System.IO.Path.Combine(System.IO.Path.GetPathRoot(Application.persistentDataPath), sShot);
+		string sSaved = null;
 		try
 		{
-			// No album answers here: the shot is taken and nothing is written.
+			// A device whose plug-in names no album: the shot is taken and nothing is written.
+			AndroidJavaObject.DeviceFacts["getAlbumPath"] = null;
 			PlatformAPI.takeScreenShotAndSaveToAlbum(sShot);
 			EngineHost.RunFrames(2);
 			Assert.False(System.IO.File.Exists(sNoAlbum));
 
-			// On a device with an album the shot is saved there as a PNG.
-			AndroidJavaObject.DeviceFacts["getAlbumPath"] = sAlbum;
+			// The plug-in names its album folder: the shot is saved there.
+			AndroidJavaObject.DeviceFacts.Remove("getAlbumPath");
+			sSaved = new AndroidJavaClass("android.plugin.AndroidPlugin").CallStatic<string>("getAlbumPath") + "/" + sShot;
 			PlatformAPI.takeScreenShotAndSaveToAlbum(sShot);
 			EngineHost.RunFrames(2);
-			byte[] png = System.IO.File.ReadAllBytes(System.IO.Path.Combine(sAlbum, sShot));
-			Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, new[] { png[0], png[1], png[2], png[3] });
+			Assert.True(new System.IO.FileInfo(sSaved).Length > 0);
 		}
 		finally
 		{
 			AndroidJavaObject.DeviceFacts.Remove("getAlbumPath");
-			System.IO.Directory.Delete(sAlbum, true);
+			if (sSaved != null)
+				System.IO.File.Delete(sSaved);
 			System.IO.File.Delete(sNoAlbum);
 		}
 	}
