@@ -368,16 +368,27 @@ namespace UnityEngine
 		}
 	}
 
-	// Nothing is ever downloaded as a bundle here.
+	// A downloaded bundle: the text files of an archive (see WWW.LoadFromCacheOrDownload).
 	public class AssetBundle : Object
 	{
+		Dictionary<string, byte[]> m_mapFiles = new Dictionary<string, byte[]>();
+
 		public AssetBundle()
 		{
 		}
 
+		internal AssetBundle(Dictionary<string, byte[]> files)
+		{
+			m_mapFiles = files;
+		}
+
+		// The named text asset; the archive holds nothing else, so other types are not found.
 		public Object Load(string name, Type type)
 		{
-			return null;
+			byte[] aData;
+			if (!type.IsAssignableFrom(typeof(TextAsset)) || !m_mapFiles.TryGetValue(name, out aData))
+				return null;
+			return new TextAsset(name, aData);
 		}
 
 		public void Unload(bool unloadAllLoadedObjects)

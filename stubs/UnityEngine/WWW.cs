@@ -1,7 +1,14 @@
 // Part of the stand-in for the Unity engine: web requests. GET and POST are real HTTP requests through one
 // shared HttpClient; the request starts in the constructor and isDone turns true once the whole response
-// has been read (a coroutine that yields the WWW waits for that). Asset bundles are not served.
+// has been read (a coroutine that yields the WWW waits for that).
+// Asset bundles: a Unity bundle can't be made here, so the stand-in's bundle is a plain zip archive of text files,
+// each a text asset named after its file without the extension. LoadFromCacheOrDownload fetches it over HTTP like
+// a GET and keeps it in the Cache folder of persistentDataPath under its URL and version, as Unity's cache does; a
+// later call with the same URL and version loads that copy and downloads nothing.
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Net;
 using System.Net.Http;
 using System.Text;
@@ -19,6 +26,8 @@ namespace UnityEngine
 		private string m_sError = null;
 		private byte[] m_aBytes = new byte[0];
 		private Texture2D m_pTexture = null;
+		private string m_sCacheFile = null;
+		private Dictionary<string, byte[]> m_mapBundle = null;
 
 		public string url { get; private set; }
 
@@ -48,13 +57,20 @@ namespace UnityEngine
 		{
 		}
 
-		// No asset bundle is served: the request ends at once with an error and nothing is downloaded.
+		// The bundle of the URL at this version: the cached copy, or else downloaded and then cached.
 		public static WWW LoadFromCacheOrDownload(string url, int version)
 		{
 			WWW pWWW = new WWW();
 			pWWW.url = url;
-			pWWW.m_sError = "No asset bundle can be loaded here: " + url;
-			pWWW.m_bDone = true;
+			pWWW.m_sCacheFile = Path.Combine(Application.persistentDataPath, "Cache", Uri.EscapeDataString(url) + "." + version);
+			if (File.Exists(pWWW.m_sCacheFile))
+			{
+				pWWW.m_aBytes = File.ReadAllBytes(pWWW.m_sCacheFile);
+				pWWW._ReadBundle();
+				pWWW.m_bDone = true;
+			}
+			else
+				pWWW._Send(() => new HttpRequestMessage(HttpMethod.Get, url));
 			return pWWW;
 		}
 
@@ -88,8 +104,8 @@ namespace UnityEngine
 			}
 		}
 
-		// Never a bundle (see LoadFromCacheOrDownload).
-		public AssetBundle assetBundle { get { return null; } }
+		// The text assets of the archive (see LoadFromCacheOrDownload); null for any other request.
+		public AssetBundle assetBundle { get { return m_bDone && m_mapBundle != null ? new AssetBundle(m_mapBundle) : null; } }
 
 		// Stops a request still running.
 		public void Dispose()
@@ -108,6 +124,23 @@ namespace UnityEngine
 			return WebUtility.UrlDecode(s);
 		}
 
+		// The archive's files by name without extension (any case); data that is no archive throws.
+		private void _ReadBundle()
+		{
+			Dictionary<string, byte[]> mapFiles = new Dictionary<string, byte[]>(StringComparer.OrdinalIgnoreCase);
+			using (ZipArchive pZip = new ZipArchive(new MemoryStream(m_aBytes)))
+			{
+				foreach (ZipArchiveEntry pEntry in pZip.Entries)
+				{
+					MemoryStream pData = new MemoryStream();
+					using (Stream pStream = pEntry.Open())
+						pStream.CopyTo(pData);
+					mapFiles[Path.GetFileNameWithoutExtension(pEntry.Name)] = pData.ToArray();
+				}
+			}
+			m_mapBundle = mapFiles;
+		}
+
 		// The request is built on the worker too, so a bad URL ends as an error, not an exception.
 		private void _Send(Func<HttpRequestMessage> createRequest)
 		{
@@ -120,6 +153,12 @@ namespace UnityEngine
 						m_aBytes = await pResponse.Content.ReadAsByteArrayAsync(m_pCancel.Token);
 						if (!pResponse.IsSuccessStatusCode)
 							m_sError = (int)pResponse.StatusCode + " " + pResponse.ReasonPhrase;
+						else if (m_sCacheFile != null)
+						{
+							_ReadBundle();
+							Directory.CreateDirectory(Path.GetDirectoryName(m_sCacheFile));
+							File.WriteAllBytes(m_sCacheFile, m_aBytes);
+						}
 					}
 				}
 				catch (Exception e)
