@@ -3,10 +3,13 @@
 // and answers the calls of CAccount, CWebAPI and VersionCheck in the shapes they parse:
 // the portal answers {"valid":..,"msgId":..}, the web service answers JSON whose "DataSet" is a list
 // of result sets, each a list whose first row holds the column names (see DBResultSet).
-// It makes no payment, serves no table bundle and refuses every promo code.
+// It makes no payment and refuses every promo code. The table patch: it answers the patch request with its
+// table version and the URL of its table bundle, a zip archive of the files of the table folder it is given
+// (a Unity bundle can't be made here; see WWW.LoadFromCacheOrDownload), or an empty one when it has none.
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
@@ -42,6 +45,10 @@ namespace GameServer
 		public string Announcement = "Welcome back!";
 		// When set, a web service call from an older client version is answered with this required version.
 		public string RequiredVersion = null;
+		// The folder of patched tables (files named as the game's tables, e.g. loading_tip_table.txt) and
+		// their version; the game downloads the bundle again only for another version.
+		public string TableFolder = null;
+		public int TableVersion = 0;
 
 		public Server(int port)
 		{
@@ -63,6 +70,11 @@ namespace GameServer
 		public static void Main(string[] args)
 		{
 			var server = new Server(args.Length > 0 ? int.Parse(args[0]) : DefaultPort);
+			if (args.Length > 2)
+			{
+				server.TableFolder = args[1];
+				server.TableVersion = int.Parse(args[2]);
+			}
 			server.Start();
 			Console.WriteLine("Game server stand-in on http://127.0.0.1:" + server.Port + "/ (Enter or end of input stops it)");
 			if (Console.In.ReadLine() == null)
@@ -94,13 +106,16 @@ namespace GameServer
 			}
 			var sid = ctx.Request.Cookies["sid"];
 			string answer;
+			string path = ctx.Request.Url.AbsolutePath.TrimStart('/');
+			// The table bundle is the one answer that is not text.
+			byte[] bundle = path.StartsWith("tables/") && path.EndsWith(".unity3d") ? TableBundle() : null;
 			lock (m_lock)
 			{
-				answer = Handle(ctx.Request.Url.AbsolutePath.TrimStart('/'), form, sid != null ? sid.Value : null, ctx.Response);
+				answer = bundle != null ? string.Empty : Handle(path, form, sid != null ? sid.Value : null, ctx.Response);
 			}
-			var bytes = Encoding.UTF8.GetBytes(answer);
+			var bytes = bundle ?? Encoding.UTF8.GetBytes(answer);
 			ctx.Response.StatusCode = answer == null ? 404 : 200;
-			ctx.Response.ContentType = "application/json; charset=utf-8";
+			ctx.Response.ContentType = bundle != null ? "application/zip" : "application/json; charset=utf-8";
 			ctx.Response.ContentLength64 = answer == null ? 0 : bytes.Length;
 			if (answer != null)
 			{
@@ -186,7 +201,8 @@ namespace GameServer
 			}
 			if (path.StartsWith("Patch_"))
 			{
-				return Result(Set(new[] { "version", "url" }));
+				string url = "http://127.0.0.1:" + Port + "/tables/" + (args.Length > 0 ? args[0] : string.Empty) + "/table.unity3d";
+				return Result(Set(new[] { "version", "url" }, new object[] { TableVersion, url }));
 			}
 			if (sid == null || !m_sessions.TryGetValue(sid, out me))
 			{
@@ -337,6 +353,22 @@ namespace GameServer
 				}
 			}
 			return Result();
+		}
+
+		// The table bundle: the table folder's files in a zip archive.
+		byte[] TableBundle()
+		{
+			var files = TableFolder != null ? Directory.GetFiles(TableFolder) : new string[0];
+			var data = new MemoryStream();
+			using (var zip = new ZipArchive(data, ZipArchiveMode.Create, true))
+			{
+				foreach (var file in files)
+				{
+					zip.CreateEntryFromFile(file, Path.GetFileName(file));
+				}
+			}
+			Console.WriteLine("table bundle, version " + TableVersion + ": " + files.Length + " tables sent");
+			return data.ToArray();
 		}
 
 		List<object> Contacts(IEnumerable<string> ids, Character hirer = null)
