@@ -25,9 +25,9 @@ public static partial class Program
 		EngineHost.Init(Path.Combine(AppContext.BaseDirectory, "Resources"), sDataPath, 1024, 768);
 		Setup();
 
-		// The first scene: OBBLoader (expansion check) and PredloadPage (table patch) both go on to it, and
-		// LogoPage loads the tables itself on first use.
-		Application.LoadLevel("LogoPage");
+		// The first scene, as the game starts: OBBLoader (expansion check), then PredloadPage (table patch and
+		// version check), then LogoPage.
+		Application.LoadLevel("OBBLoader");
 
 		string sLine;
 		while ((sLine = Console.ReadLine()) != null)

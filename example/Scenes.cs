@@ -109,7 +109,11 @@ public static partial class Program
 			ShopModelPrefabs();
 			s_bModels = true;
 		}
-		if (name == "LogoPage")
+		if (name == "OBBLoader")
+			Obj("OBBLoader", typeof(OBBLoader)).GetComponent<OBBLoader>().NextScene = "PredloadPage";
+		else if (name == "PredloadPage")
+			PredloadScene();
+		else if (name == "LogoPage")
 			LogoScene();
 		else if (name == "LoginPage")
 			LoginScene();
@@ -159,6 +163,15 @@ public static partial class Program
 		if (GameObject.Find("AppStore") == null)
 			Obj("AppStore", typeof(IAppStore));
 		Obj("Logo", typeof(LogoPage), typeof(MovieLogoPage));
+	}
+
+	// The table patch and version check page. Its Start, as LogoPage's, instantiates the "AppStore" prefab
+	// when no such object lives, and makes "GameCenter" itself.
+	static void PredloadScene()
+	{
+		if (GameObject.Find("AppStore") == null)
+			Obj("AppStore", typeof(IAppStore));
+		Obj("TheMain", typeof(PredloadPage));
 	}
 
 	// The loading screen with tips; LoadingPage.Start plays its sound at the "Camera" object.
