@@ -24,37 +24,14 @@ public class BootTests
 		PlayerPrefs.DeleteAll();
 	}
 
-	// The script objects of the boot and loading scenes, with blank art in their inspector fields.
-	static void CreateScene(string name)
+	// Starts the game as the example does, from its first scene, until the title page; the scenes loaded.
+	static string Boot()
 	{
-		if (name == "OBBLoader")
-			new GameObject("OBBLoader").AddComponent<OBBLoader>().Background = new Texture2D(0, 0);
-		else if (name == "LogoPage")
-		{
-			if (GameObject.Find("AppStore") == null)
-				new GameObject("AppStore").AddComponent<IAppStore>();
-			GameObject logo = new GameObject("Logo");
-			logo.active = false;
-			logo.AddComponent<LogoPage>();
-			MovieLogoPage movie = logo.AddComponent<MovieLogoPage>();
-			movie.m_Skin = new GUISkin();
-			movie.m_BackTexture = new Texture2D(0, 0);
-			movie.m_TestLogo = new Texture2D(0, 0);
-			movie.m_TestGameStartBtn = new Texture2D(0, 0);
-			movie.m_tISLogo = new Texture[] { new Texture2D(0, 0), new Texture2D(0, 0) };
-			logo.active = true;
-		}
-		else if (name == "LoadingPage")
-		{
-			new GameObject("Camera").AddComponent<Camera>();
-			GameObject main = new GameObject("TheMain");
-			main.active = false;
-			LoadingPage page = main.AddComponent<LoadingPage>();
-			page.m_Skin = new GUISkin();
-			page.m_vLoadingAnime = new Texture[] { new Texture2D(0, 0) };
-			page.m_tLogo = new Texture[] { new Texture2D(0, 0) };
-			main.active = true;
-		}
+		string sScenes = string.Empty;
+		EngineHost.SceneCreator = name => { sScenes += name + " "; Program.CreateScene(name); };
+		Application.LoadLevel("OBBLoader");
+		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoginPage", 600));
+		return sScenes;
 	}
 
 	// Closes a check dialog left up (its state is shared by the whole game) and waits until it is gone.
@@ -95,24 +72,93 @@ public class BootTests
 		Assert.Equal("*ITEM*-1*", CommonData.ItemName(-1));
 	}
 
-	// The expansion check finds the content here, the logo scene sets up the save system, the language
-	// and the player record, plays the opening once and goes on to the login page.
+	// The expansion check finds the content here; the patch page sets up the save system and the language,
+	// loads the tables (the server's bundle is empty, so the local ones stay) and checks the version; the
+	// logo scene sets up the player record, plays the opening once and goes on to the login page.
 	[Fact]
-	public void BootGoesFromTheExpansionCheckThroughTheLogoToLogin()
+	public void BootGoesFromTheExpansionCheckThroughTheTablePatchAndTheLogoToLogin()
 	{
 		FreshStart();
-		string sScenes = string.Empty;
-		EngineHost.SceneCreator = name => { sScenes += name + " "; CreateScene(name); };
-		Application.LoadLevel("OBBLoader");
-
-		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoginPage", 300));
-		Assert.Equal("OBBLoader LogoPage LoginPage ", sScenes);
+		Assert.Equal("OBBLoader PredloadPage LogoPage LoginPage ", Boot());
+		Assert.True(VersionCheck.Instance.m_bCheckSuccessed);
+		Assert.Equal("Tap the skill button when the gauge is full.", CommonData.m_pLoadingTipTable.m_mapEntry[1].m_sTip);
 		Assert.Equal("Done", MPlayerPrefab.GetString("FirstTime"));
 		Assert.Equal("ENG", MutiLanguage.GetCurLanguage());
 		Assert.Equal("Played", MPlayerPrefab.GetStringUnique("PlayVideo"));
 		Assert.NotNull(GameObject.Find("PlayerRecord"));
 		Assert.NotNull(GameObject.Find("AppStore"));
-		EngineHost.SceneCreator = null;
+	}
+
+	// Tables given to the server at a higher version reach the game; the bundle is kept by its version, so
+	// the next start with the same version downloads nothing (a change on the server at that version does
+	// not arrive), and a higher version is downloaded again.
+	[Fact]
+	public void ATablePatchOfAHigherVersionIsDownloadedOnceAndKept()
+	{
+		FreshStart();
+		string sTables = Path.Combine(Application.persistentDataPath, "..", "patch-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(sTables);
+		string sTip = Path.Combine(sTables, "loading_tip_table.csv");
+		File.WriteAllText(sTip, "Table:loading_tip_table.csv\r\n1,Patched tip.\r\n");
+		TestHost.Server.TableFolder = sTables;
+		TestHost.Server.TableVersion = 3;
+		try
+		{
+			Boot();
+			Assert.Equal("Patched tip.", CommonData.m_pLoadingTipTable.m_mapEntry[1].m_sTip);
+			Assert.Equal(3, MPlayerPrefab.GetIntUnique("LastPatchVersion"));
+
+			File.WriteAllText(sTip, "Table:loading_tip_table.csv\r\n1,Tip of version 4.\r\n");
+			TestHost.Restart();
+			Boot();
+			Assert.Equal("Patched tip.", CommonData.m_pLoadingTipTable.m_mapEntry[1].m_sTip);
+
+			TestHost.Server.TableVersion = 4;
+			TestHost.Restart();
+			Boot();
+			Assert.Equal("Tip of version 4.", CommonData.m_pLoadingTipTable.m_mapEntry[1].m_sTip);
+			Assert.Equal(4, MPlayerPrefab.GetIntUnique("LastPatchVersion"));
+		}
+		finally
+		{
+			TestHost.Server.TableFolder = null;
+			TestHost.Server.TableVersion = 0;
+			TestHost.Start();                   // a new device: the local tables again
+			CommonData.ForceDownload();
+		}
+	}
+
+	// With the web service down the tables can't be fetched: the patch page shows its retry dialog and stays;
+	// its button asks again, and with the service back the start goes on.
+	[Fact]
+	public void WithTheServerDownThePatchPageOffersARetry()
+	{
+		FreshStart();
+		CloseDialog();
+		string sURL = CWebService.m_sBaseURL;
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		CWebService.m_sBaseURL = "http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port + "/";
+		listener.Stop();
+		TableUpdater.URL(string.Empty);         // as in a new process: the bundle's address follows the service's
+		try
+		{
+			Application.LoadLevel("OBBLoader");
+			Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsDisplay() && CUICheckDialog.DialogID == 2, 600));
+			// Its button takes a press after 2 s (real time); the page stays meanwhile.
+			float fShown = Time.realtimeSinceStartup;
+			TestHost.RunUntil(() => Time.realtimeSinceStartup > fShown + 2f, 3000);
+			Assert.Equal("PredloadPage", Application.loadedLevelName);
+
+			CWebService.m_sBaseURL = sURL;
+			Input.QueueClick(new Vector2(400, 280));    // the dialog's button
+			Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LogoPage", 600));
+		}
+		finally
+		{
+			CWebService.m_sBaseURL = sURL;
+			CloseDialog();
+		}
 	}
 
 	// The first start takes the device's language (Chinese shows the class rating for 3 s more); a later
@@ -121,14 +167,13 @@ public class BootTests
 	public void FirstStartTakesTheDeviceLanguageAndLaterStartsKeepIt()
 	{
 		FreshStart();
-		EngineHost.SceneCreator = CreateScene;
 		AndroidJavaObject.DeviceFacts["getDeviceLanguage"] = "zh_TW";
 		try
 		{
 			Application.LoadLevel("LogoPage");
 			Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoginPage", 300));
 			Assert.Equal("TW", MutiLanguage.GetCurLanguage());
-			Assert.InRange(Time.time, 4f, 4.5f);
+			Assert.InRange(Time.time, 8f, 8.5f);
 
 			AndroidJavaObject.DeviceFacts["getDeviceLanguage"] = "en";
 			Application.LoadLevel("LogoPage");
@@ -139,7 +184,6 @@ public class BootTests
 		{
 			AndroidJavaObject.DeviceFacts["getDeviceLanguage"] = "en";
 			MutiLanguage.SetCurLanguage("ENG");
-			EngineHost.SceneCreator = null;
 		}
 	}
 
@@ -198,7 +242,6 @@ public class BootTests
 	public void LoadingPageShowsATipThenOpensTheNextPage()
 	{
 		FreshStart();
-		EngineHost.SceneCreator = CreateScene;
 		MPlayerPrefab.SetString("NextLoadingPage", "OptionPage");
 		CommonData.LoadScene("LoadingPage");
 		TestHost.RunUntil(() => Application.loadedLevelName == "LoadingPage", 5);
@@ -209,7 +252,6 @@ public class BootTests
 		Assert.InRange(Time.time - fStart, 3f, 3.5f);
 		Assert.Contains(LoadingTipIndex(page), CommonData.m_pLoadingTipTable.m_mapEntry.Keys);
 		Assert.False(MPlayerPrefab.HasKey("NextLoadingPage"));
-		EngineHost.SceneCreator = null;
 	}
 
 	// No page named: the main menu; the fights (and the shop and a named main menu) wait a second longer.
@@ -219,7 +261,6 @@ public class BootTests
 	public void LoadingPageDefaultsToTheMainMenuAndWaitsLongerForHeavyScenes(string sNext, string sExpected, float fWait)
 	{
 		FreshStart();
-		EngineHost.SceneCreator = CreateScene;
 		MPlayerPrefab.SetString("NextLoadingPage", sNext);
 		CommonData.LoadScene("LoadingPage");
 		TestHost.RunUntil(() => Application.loadedLevelName == "LoadingPage", 5);
@@ -228,7 +269,6 @@ public class BootTests
 		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName != "LoadingPage", 300));
 		Assert.Equal(sExpected, Application.loadedLevelName);
 		Assert.InRange(Time.time - fStart, fWait, fWait + 0.5f);
-		EngineHost.SceneCreator = null;
 	}
 
 	// Every tip of the table can come up, the last one too.
@@ -236,7 +276,6 @@ public class BootTests
 	public void EveryLoadingTipCanBeShown()
 	{
 		FreshStart();
-		EngineHost.SceneCreator = CreateScene;
 		bool bLastShown = false;
 		for (int i = 0; i < 60 && !bLastShown; i++)
 		{
@@ -245,7 +284,6 @@ public class BootTests
 			bLastShown = LoadingTipIndex(GameObject.Find("TheMain").GetComponent<LoadingPage>()) == CommonData.m_pLoadingTipTable.m_mapEntry.Count;
 		}
 		Assert.True(bLastShown);
-		EngineHost.SceneCreator = null;
 	}
 
 	// ---- 3 Languages ----

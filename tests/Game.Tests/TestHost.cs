@@ -44,6 +44,15 @@ public static class TestHost
 		Program.Setup();
 	}
 
+	// The game quit and started again on the same device: PlayerPrefs and the saved files are kept.
+	public static void Restart()
+	{
+		EngineHost.Quit();
+		EngineHost.Reset();
+		EngineHost.Init(s_sResources, Application.persistentDataPath, 1024, 768);
+		Program.Setup();
+	}
+
 	// Runs frames until the condition holds, giving the web requests real time to come back.
 	public static bool RunUntil(Func<bool> condition, int maxFrames = 600)
 	{
