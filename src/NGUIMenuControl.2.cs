@@ -940,8 +940,7 @@ public class iOSUIPlayerStatic : NGUIVisibleControlBase
         {
             K2MainUIManager.CurrentToParent();
         }
-        // This check runs even when K2MainUIManager is null.
-        if (K2MainUIManager.LoginRewardMode == true)
+        if (K2MainUIManager && K2MainUIManager.LoginRewardMode == true)
         {
             CUILoginReward.Close();
             _CloseLoginReward();
