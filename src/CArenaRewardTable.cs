@@ -16,8 +16,7 @@ public class CArenaRewardEntry : GUtTableEntry
     {
         m_iArenaID = Int32.Parse(sRow[1]);
         m_iDifficulty = Int32.Parse(sRow[2]);
-        // The table holds whole percents, so 150 gives 1.5.
-        m_fGoldPercentage = Single.Parse(sRow[3]) / 100;
+        m_fGoldPercentage = Single.Parse(sRow[3]);
 
         // m_fnCallback is set by the table when the entry is made; without it this call throws.
         m_fnCallback(this);
