@@ -155,6 +155,7 @@ public static partial class Program
 		GameObject buttonsObj = Obj("MessageButtons", boxObj, typeof(UIGrid), typeof(NGUIDynamicMenuBase), typeof(NGUIMessageBoxButtons));
 		box.MessageButtons = buttonsObj.GetComponent<NGUIMessageBoxButtons>();
 		box.MessageButtons.ParentControl = box;
+		box.MessageButtons.DynamicMenu = buttonsObj.GetComponent<NGUIDynamicMenuBase>();
 		GameObject button = EngineHost.Prefab("NGUI/Prefabs/MessageBoxButton");
 		button.AddComponent<UILabel>();
 		button.AddComponent<NGUIMessageBoxButton>().Label = button.GetComponent<UILabel>();
