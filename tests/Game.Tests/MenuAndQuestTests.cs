@@ -6,6 +6,7 @@ using Xunit;
 
 // The menu scenes' script objects, built the way a loaded scene holds them (no art): each object stays
 // inactive until the whole scene exists, the inspector references are set, then all wake in order.
+// (The lobby, NGUIMain, is the start's own: Program.NGUIMainScene.)
 class MenuScene
 {
 	static List<GameObject> s_vBuilding = new List<GameObject>();
@@ -52,122 +53,6 @@ class MenuScene
 	public static T Get<T>(string name) where T : Component
 	{
 		return GameObject.Find(name).GetComponent<T>();
-	}
-
-	static GameObject[] Items(GameObject menu, params string[] names)
-	{
-		GameObject[] items = new GameObject[names.Length];
-		for (int i = 0; i < names.Length; i++)
-			items[i] = Obj(names[i], menu, typeof(UILabel), typeof(NGUIControlLabel));
-		return items;
-	}
-
-	// The NGUI main page: root with K2UIMain, lobby viewers, gender select with the two model stands,
-	// page manager, player's money, main menu, play-mode menu, chapter/map menus and the challenge page
-	// (the tablet variants, as K2UIMain picks the tablet layout at 1024x768).
-	public static void NGUIMain()
-	{
-		Obj("UILocalizer", null, typeof(K2UIControlLocalization), typeof(NGUIControlLocalizer));
-		GameObject root = Obj("UI Root", null, typeof(UIRoot), typeof(NGUIControlRoot), typeof(K2UIMain));
-		GameObject viewersObj = Obj("PCViewers", root, typeof(K2UIPCViewers));
-		K2UIPCViewers viewers = viewersObj.GetComponent<K2UIPCViewers>();
-		viewers.HumanModel = Obj("HumanModel", viewersObj, typeof(K2UIPCTransformControl)).GetComponent<K2UIPCTransformControl>();
-		viewers.RobotModel = Obj("RobotModel", viewersObj, typeof(K2UIPCTransformControl)).GetComponent<K2UIPCTransformControl>();
-		iOSUIK2MainPageUIManager manager = Obj("iPadMainManager", root, typeof(iOSUIK2MainPageUIManager)).GetComponent<iOSUIK2MainPageUIManager>();
-		manager.SystemUI = Obj("SystemUI", root, typeof(NGUICommonSystemUI)).GetComponent<NGUICommonSystemUI>();
-
-		GameObject genderObj = Obj("GenderSelect", root, typeof(K2UIGenderSelectManager));
-		K2UIGenderSelectManager gender = genderObj.GetComponent<K2UIGenderSelectManager>();
-		K2UIGenderSelect genders = Obj("Genders", genderObj, typeof(K2UIGenderSelect)).GetComponent<K2UIGenderSelect>();
-		gender.GenderSelect = genders;
-		gender.PCViewers = viewers;
-		foreach (CMainPlayerLoader.DisplaySexType sex in new[] { CMainPlayerLoader.DisplaySexType.eMale, CMainPlayerLoader.DisplaySexType.eFemale })
-		{
-			GameObject stand = Obj(sex == CMainPlayerLoader.DisplaySexType.eMale ? "MaleStand" : "FemaleStand", genderObj,
-				typeof(K2UIPCTransformControl), typeof(K2UIGenderSelectMessage));
-			K2UIGenderSelectMessage msg = stand.GetComponent<K2UIGenderSelectMessage>();
-			msg.GenderSelectManager = gender;
-			msg.m_DisplaySexType = sex;
-			if (sex == CMainPlayerLoader.DisplaySexType.eMale)
-				genders.MaleModel = stand.GetComponent<K2UIPCTransformControl>();
-			else
-				genders.FemaleModel = stand.GetComponent<K2UIPCTransformControl>();
-		}
-
-		GameObject statics = Obj("PlayerStatic", root, typeof(iOSUIPlayerStatic));
-		iOSUIPlayerStatic stats = statics.GetComponent<iOSUIPlayerStatic>();
-		stats.ParentControl = manager;
-		stats.CoinLabel = Obj("CoinLabel", statics, typeof(UILabel)).GetComponent<UILabel>();
-
-		GameObject menuObj = Obj("MainMenu", root, typeof(iOSUIMainMenu));
-		iOSUIMainMenu menu = menuObj.GetComponent<iOSUIMainMenu>();
-		menu.Menu = menuObj.GetComponent<NGUIMenuBase>();
-		menu.Menu.Items = Items(menuObj, "Play", "Shop", "Friend", "Achievement", "Option");
-
-		GameObject playObj = Obj("PlayModeMenu", root, typeof(iPadUIPlayModeMenu));
-		iOSUIPlayModeMenu play = playObj.GetComponent<iOSUIPlayModeMenu>();
-		play.Menu = playObj.GetComponent<NGUIMenuBase>();
-		play.Menu.Items = Items(playObj, "Continue", "Normal", "Hero", "Challenge");
-
-		iOSUILevelMenuManager level = Obj("LevelMenu", root, typeof(iPadUILevelMenuManager)).GetComponent<iOSUILevelMenuManager>();
-		iOSUIChapterMenuManager chapters = Obj("ChapterMenuManager", level.gameObject, typeof(iOSUIChapterMenuManager)).GetComponent<iOSUIChapterMenuManager>();
-		GameObject chapterObj = Obj("ChapterMenu", chapters.gameObject, typeof(iOSUIChapterMenu));
-		iOSUIChapterMenu chapter = chapterObj.GetComponent<iOSUIChapterMenu>();
-		chapter.ReferenceDragPanel = Obj("ChapterPanel", chapterObj, typeof(UIDraggablePanel), typeof(TweenPosition)).GetComponent<UIDraggablePanel>();
-		chapter.SelectedID = -1;
-		chapter.Menu = chapterObj.GetComponent<NGUIMenuBase>();
-		chapter.Menu.Items = new GameObject[3];
-		for (int i = 0; i < 3; i++)
-			chapter.Menu.Items[i] = Obj("Chapter" + (i + 1), chapter.ReferenceDragPanel.gameObject, typeof(NGUIButtonLock), typeof(UICheckbox));
-		GameObject mapObj = Obj("MapMenu", level.gameObject, typeof(iOSUIMapMenu), typeof(BoxCollider));
-		iOSUIMapMenu map = mapObj.GetComponent<iOSUIMapMenu>();
-		map.m_Blocker = mapObj.GetComponent<BoxCollider>();
-		map.Menu = mapObj.GetComponent<NGUIMenuBase>();
-		map.Menu.Items = new GameObject[3];
-		for (int i = 0; i < 3; i++)
-			map.Menu.Items[i] = Obj("Map" + (i + 1), mapObj, typeof(NGUIButtonLock), typeof(UICheckbox), typeof(K2UIMapInfo));
-
-		GameObject challengeObj = Obj("ChallengeMode", root, typeof(iOSUIChallengeModeManager));
-		iOSUIChallengeModeManager challenge = challengeObj.GetComponent<iOSUIChallengeModeManager>();
-		GameObject difficultyObj = Obj("DifficultyMenu", challengeObj, typeof(K2UIDifficultyMenu));
-		K2UIDifficultyMenu difficulty = difficultyObj.GetComponent<K2UIDifficultyMenu>();
-		difficulty.EnableClickAndScroll = true;
-		difficulty.Menu = difficultyObj.GetComponent<NGUIMenuBase>();
-		difficulty.Menu.Items = new GameObject[5];
-		for (int i = 0; i < 5; i++)
-		{
-			GameObject item = Obj("Difficulty" + (i + 1), difficultyObj, typeof(UISprite), typeof(UIImageButton), typeof(NGUIButtonLock));
-			item.GetComponent<UIImageButton>().target = item.GetComponent<UISprite>();
-			difficulty.Menu.Items[i] = item;
-		}
-
-		// Inspector references between the page's parts.
-		K2UIMain main = root.GetComponent<K2UIMain>();
-		main.attachedRoot = root.GetComponent<UIRoot>();
-		main.iPadMainManager = manager;
-		main.GenderSelectManager = gender;
-		main.PCViewers = viewers;
-		manager.PCViewers = viewers;
-		manager.PlayerStatic = stats;
-		manager.MainMenu = menu;
-		manager.PlayModeMenu = play;
-		manager.LevelMenuManager = level;
-		manager.ChallengeModeManager = challenge;
-		menu.K2MainUIManager = manager;
-		menu.PlayModeMenu = play;
-		play.K2MainUIManager = manager;
-		play.LevelMenuManager = level;
-		play.ChallengeModeManager = challenge;
-		level.K2MainUIManager = manager;
-		level.ChapterMenuManager = chapters;
-		level.MapMenu = map;
-		chapters.ParentControl = level;
-		chapters.ChapterMenu = chapter;
-		chapter.ParentControl = chapters;
-		map.ParentControl = level;
-		challenge.K2MainUIManager = manager;
-		challenge.LevelMenuManager = level;
-		challenge.DifficultyMenu = difficulty;
 	}
 
 	// The old orbit main page ("TheMain"): the stations (tappable icons) found by name, ringed on numbered
@@ -252,7 +137,7 @@ public class MenuAndQuestTests
 	[Fact]
 	public void FirstRunDoubleTapOnMaleSavesGenderAndStartsTutorial()
 	{
-		MenuScene.Load("NGUIMain", MenuScene.NGUIMain);
+		LoadLobby(-1);
 		Assert.Equal("NGUIMain", Application.loadedLevelName);
 		Assert.False(iOSUIK2MainPageUIManager.bShow);
 
@@ -273,7 +158,7 @@ public class MenuAndQuestTests
 	[Fact]
 	public void SavedGenderGoesStraightToLobby()
 	{
-		MenuScene.Load("NGUIMain", () => { MPlayerPrefab.SetInt("PC_Gender", 1); MenuScene.NGUIMain(); });
+		LoadLobby(1);
 
 		Assert.True(iOSUIK2MainPageUIManager.bShow);
 		Assert.Same(Manager.MainMenu, Manager.ActiveControl);
@@ -289,9 +174,29 @@ public class MenuAndQuestTests
 		Assert.Equal("NGUIMain", Application.loadedLevelName);
 	}
 
+	// The lobby as the start loads it (Program.NGUIMainScene), on a fresh engine and save, logged out, with
+	// the saved gender (-1: none, the gender select shows).
+	static void LoadLobby(int iGender)
+	{
+		TestHost.Start();
+		CAccount.Logout();
+		// The check dialog's state is static: one left open by an earlier test would block the page.
+		if (CUICheckDialog.IsVisible())
+		{
+			CUICheckDialog.Close();
+			TestHost.RunUntil(() => !CUICheckDialog.IsVisible(), 1000);
+		}
+		MPlayerPrefab.CheckInit();
+		MPlayerPrefab.DeleteAll();
+		if (iGender >= 0)
+			MPlayerPrefab.SetInt("PC_Gender", iGender);
+		Application.LoadLevel("NGUIMain");
+		TestHost.RunUntil(() => false, 3);
+	}
+
 	static void OpenLobby()
 	{
-		MenuScene.Load("NGUIMain", () => { MPlayerPrefab.SetInt("PC_Gender", 0); MenuScene.NGUIMain(); });
+		LoadLobby(0);
 		Assert.True(iOSUIK2MainPageUIManager.bShow);
 	}
 
@@ -379,6 +284,56 @@ public class MenuAndQuestTests
 		Assert.False(MPlayerPrefab.HasKey("Selected_Wave"));
 	}
 
+	// Job 10: the play menu's Continue opens the window on the fight saved last (level 1, wave 3); its
+	// Continue button goes back to that wave.
+	[Fact]
+	public void ContinueWindowContinuesTheSavedWave()
+	{
+		OpenLobby();
+		MPlayerPrefab.SetInt("Continue_Level", 1);
+		MPlayerPrefab.SetInt("Continue_Onslaught", 1);
+		MPlayerPrefab.SetInt("Continue_Wave", 3);
+		ClickItem("MainMenu", "Play");
+		ClickItem("PlayModeMenu", "Continue");
+		Assert.Same(Manager.ContinueGameWindow, Manager.ActiveControl);
+		GameObject.Find("ContinueGameWindow").SendMessage("Continue");
+		TestHost.RunUntil(() => false, 2);
+
+		Assert.Equal(1, MPlayerPrefab.GetInt("Selected_Continue"));
+		Assert.Equal(CommonData.FightingScene(1, 3), MPlayerPrefab.GetString("NextLoadingPage"));
+		Assert.Contains(Application.loadedLevelName, new[] { "LoadingPage", "SuggestPage" });
+	}
+
+	// Job 19: after a death, a stage whose suggested weapons (the table's human or robot one, picked at
+	// random) the player lacks opens the suggestion page instead of the fight; with them in the bag the
+	// fight loads.
+	[Theory]
+	[InlineData(false, "SuggestPage")]
+	[InlineData(true, "LoadingPage")]
+	public void StartGameAfterADeathSuggestsAMissingWeapon(bool bHasThem, string sScene)
+	{
+		OpenLobby();
+		MPlayerPrefab.SetInt("Player_Dead_Before", 1);
+		CSuggestEntry row = null;
+		foreach (CSuggestEntry e in CommonData.m_pSuggestTable.m_mapEntry.Values)
+			if (row == null && e.m_iDifficult == 1 && e.m_iFightingIndex == CommonData.FightingIndex(1, 1))
+				row = e;
+		CItemBag bag = Manager.m_PC.m_pItemBag;
+		foreach (int iWeapon in new[] { row.m_iHumanWeapon, row.m_iRobotWeapon })
+			if (bHasThem)
+				bag.AddItem(iWeapon, 1);
+			else if (bag.HaveItem(iWeapon))
+				bag.RemoveItem(iWeapon, bag.GetItem(iWeapon).m_iCount);
+		ClickItem("MainMenu", "Play");
+		ClickItem("PlayModeMenu", "Normal");
+		ClickItem("ChapterMenu", "Chapter1");
+		TestHost.RunUntil(() => false, 30);
+		ClickItem("MapMenu", "Map1");
+
+		Assert.Contains(MPlayerPrefab.GetInt("SuggestItem"), new[] { row.m_iHumanWeapon, row.m_iRobotWeapon });
+		Assert.Equal(sScene, Application.loadedLevelName);
+	}
+
 	static CMainPlayer SetSilver(CMainPlayer pc, int silver)
 	{
 		pc.ExpendSilver(pc.Silver);
@@ -386,7 +341,8 @@ public class MenuAndQuestTests
 		return pc;
 	}
 
-	// Job 10: challenge mode charges the difficulty's entry fee and starts the challenge fight.
+	// Job 10: challenge mode shows the difficulty's gold bonus (the reward table's whole percent, 100 for
+	// difficulty 1), charges its entry fee and starts the challenge fight with that bonus.
 	[Fact]
 	public void ChallengeModeChargesFeeAndStartsChallenge()
 	{
@@ -395,22 +351,24 @@ public class MenuAndQuestTests
 		ClickItem("MainMenu", "Play");
 		ClickItem("PlayModeMenu", "Challenge");
 		ClickItem("DifficultyMenu", "Difficulty1");
+		Assert.Equal("100%", MenuScene.Get<UILabel>("RewardedFameLabel").text);
 		GameObject.Find("ChallengeMode").SendMessage("ActivateChallengeMode");
 		TestHost.RunUntil(() => false, 2);
 
 		int fee = CommonData.ArenaConditionTable.m_mapEntry[1].m_iSilver;
 		Assert.Equal(1000 - fee, MPlayerPrefab.GetInt("PC_Silver"));
 		Assert.Equal(1, MPlayerPrefab.GetInt("Selected_Difficulty"));
+		Assert.Equal(100f, MPlayerPrefab.GetFloat("Arena_Bonus"));
 		Assert.Equal("Fighting_07", MPlayerPrefab.GetString("NextLoadingPage"));
 		Assert.Contains(Application.loadedLevelName, new[] { "LoadingPage", "SuggestPage" });
 	}
 
 	// Job 10: too little silver, or a level below the difficulty's, charges nothing and starts nothing;
-	// the player can then pick what they can afford and enter.
+	// the page's message box says why; the player can then pick what they can afford and enter.
 	[Theory]
-	[InlineData("Difficulty1", 50)]
-	[InlineData("Difficulty2", 100000)]
-	public void ChallengeModeRefusedKeepsSilver(string difficulty, int silver)
+	[InlineData("Difficulty1", 50, 1000106)]
+	[InlineData("Difficulty2", 100000, 1000105)]
+	public void ChallengeModeRefusedKeepsSilver(string difficulty, int silver, int iMessage)
 	{
 		OpenLobby();
 		CMainPlayer pc = SetSilver(Manager.m_PC, silver);
@@ -421,6 +379,9 @@ public class MenuAndQuestTests
 		TestHost.RunUntil(() => false, 2);
 		Assert.Equal(silver, pc.Silver);
 		Assert.Equal("NGUIMain", Application.loadedLevelName);
+		string sMessage = MenuScene.Get<K2UIControlLocalization>("UILocalizer").GetUICaption(iMessage);
+		Assert.Equal(sMessage.Replace("%NUMBER%", CommonData.ArenaConditionTable.m_mapEntry[2].m_iLevel.ToString()), MenuScene.Get<UILabel>("DescriptionLabel").text);
+		GameObject.Find("MessageButtons/0").SendMessage("OnClick");
 
 		SetSilver(pc, 1000);
 		ClickItem("DifficultyMenu", "Difficulty1");
