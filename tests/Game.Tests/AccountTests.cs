@@ -211,19 +211,22 @@ public class AccountTests
 		Acct.LogOut();
 	}
 
-	// Job 23: today's login day (from the server) makes the day-1 reward claimable once.
+	// Job 23: in the lobby, the player bar's reward button opens the login reward; today's login day
+	// (from the server) makes the day-1 reward claimable once, and the bar shows the new silver.
 	[Fact]
 	public void DailyLoginRewardIsClaimedOnceForTheLoginDay()
 	{
 		Acct.Start();
 		var a = Acct.New();
 		Acct.Register(a);
-		var pc = new GameObject("MainPlayer").AddComponent<CMainPlayer>();
-		pc.LoadData();
+		MPlayerPrefab.SetInt("PC_Gender", 1);
+		Application.LoadLevel("NGUIMain");
+		TestHost.RunUntil(() => false, 3);
+		CMainPlayer pc = GameObject.Find("iPadMainManager").GetComponent<iOSUIK2MainPageUIManager>().m_PC;
 		int iSilver = pc.Silver;
 
 		// Day 1 is the first row of the reward list (frame 140,160): 100 silver.
-		CUILoginReward.PopUp(pc, null);
+		GameObject.Find("PlayerStatic").SendMessage("OpenLoginReward");
 		Assert.True(Acct.ClickUntil(150, 170, () => pc.Silver != iSilver));
 		Assert.Equal(iSilver + 100, pc.Silver);
 		Assert.Equal(1, MPlayerPrefab.GetInt("LoginRewardReceived1", 0));
@@ -232,7 +235,8 @@ public class AccountTests
 		Assert.True(Acct.ClickUntil(512, 700, () => !CUIPrompt.IsActive, 400));
 		Acct.ClickUntil(150, 170, () => false, 3);
 		Assert.Equal(iSilver + 100, pc.Silver);
-		CUILoginReward.Close();
+		GameObject.Find("PlayerStatic").SendMessage("OnBackButtonClick");
+		Assert.Equal((iSilver + 100).ToString(), GameObject.Find("CoinLabel").GetComponent<UILabel>().text);
 		Acct.LogOut();
 	}
 
