@@ -79,15 +79,6 @@ public class QuestTable : GUtTableLoader
         return pEntry;
     }
 
-    /// <summary>
-    /// m_iNum is the number of quests loaded (AchievementCheck needs at least six), so it does not
-    /// depend on a Dimension line in the file.
-    /// </summary>
-    protected override void AfterLoad()
-    {
-        m_iNum = m_mapEntry.Count;
-    }
-
     public QuestTableEntry FindEntryByID(int id)
     {
         if (m_mapEntry.ContainsKey(id) == true)

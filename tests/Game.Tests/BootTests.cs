@@ -65,7 +65,11 @@ public class BootTests
 				continue;
 			System.Reflection.FieldInfo rows = f.FieldType.GetField("m_mapEntry");
 			Assert.True(rows == null || ((System.Collections.ICollection)rows.GetValue(f.GetValue(null))).Count > 0, f.Name + " is empty");
+			// Each file's Dimension line gives the table its size.
+			Assert.True(((GUtTableLoader)f.GetValue(null)).m_iNum > 0, f.Name + " has no Dimension line");
 		}
+		// The daily quests are dealt only when the quest table's size (from its file) counts six or more.
+		Assert.Equal(CommonData.m_pQuestTable.m_mapEntry.Count, CommonData.m_pQuestTable.m_iNum);
 		Assert.NotNull(CommonData.m_xmlDoc.DocumentElement);
 		// An unknown key shows a marked placeholder, not an exception.
 		Assert.Equal("*999999*", CommonData.UIContent(999999));
