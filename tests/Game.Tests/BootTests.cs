@@ -76,6 +76,34 @@ public class BootTests
 		Assert.Equal("*ITEM*-1*", CommonData.ItemName(-1));
 	}
 
+	// The texts that the code fills in carry the field it fills, in every language, and the prompts and
+	// rows that the code looks up by number are there.
+	[Fact]
+	public void TextsCarryTheFieldsTheCodeFillsAndLookedUpRowsAreThere()
+	{
+		TestHost.Start();
+		var fields = new System.Collections.Generic.Dictionary<int, string> { { 1214, "%LOCKEDCOLORCOUNT" }, { 2210, "%NAME" },
+			{ 2211, "%NAME" }, { 2212, "%NAME" }, { 2225, "%NAME" }, { 2232, "%DAY" }, { 2235, "{0}" }, { 3002, "%d" }, { 4033, "%silver" },
+			{ 4035, "%friend" }, { 4036, "%friend" }, { 5001, "%ITEMNAME" }, { 5002, "%COST" }, { 5003, "%COST" }, { 13003, "%TIME" },
+			{ 203005, "{0}" }, { 206001, "%ITEM" }, { 207001, "%ACHIEVEMENT" }, { 220001, "%d" } };
+		foreach (CUIContentTable table in new[] { CommonData.m_pUIContentTableENG, CommonData.m_pUIContentTableTW, CommonData.m_pUIContentTableCN })
+		{
+			foreach (var kv in fields)
+				Assert.Contains(kv.Value, table.m_mapEntry[kv.Key].m_Text);
+			Assert.True(table.m_mapEntry.ContainsKey(100002));
+		}
+		Assert.NotEmpty(CUIPrompt.GetHTML((int)CUIPrompt.EType.LevelHint));
+		Assert.NotEmpty(CUIPrompt.GetHTML((int)CommonData.PROMPT_ID.LEVEL_SELECT));
+		foreach (string sField in new[] { "%FRIEND_COUNT", "%STRANGER_COUNT", "%HONOR" })
+			Assert.Contains(sField, CUIPrompt.GetHTML(20001));
+		Assert.Contains("%CONTENT", CUIPrompt.GetHTML(4100));
+		for (int id = 100000; id < 100024; id++)
+			Assert.True(CommonData.m_pColorTicketTable.m_mapEntry.ContainsKey(id), "colour ticket " + id);
+		for (int id = 30000; id <= 30005; id++)
+			Assert.True(CommonData.m_pStoreTable.m_mapEntry.ContainsKey(id), "store row " + id);
+		Assert.Equal("voice_female_09", CommonData.m_pVoiceTable.GetFemaleVoice("voice_male_09"));
+	}
+
 	// The expansion check finds the content here; the patch page sets up the save system and the language,
 	// loads the tables (the server's bundle is empty, so the local ones stay) and checks the version; the
 	// logo scene sets up the player record, plays the opening once and goes on to the login page.
