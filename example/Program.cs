@@ -6,7 +6,7 @@
 //
 //   dotnet run --project example [-- persistentDataFolder]
 //
-// Commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | ls | scene | quit
+// Commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | ls | scene | load SCENE | quit
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -65,9 +65,15 @@ public static partial class Program
 			RunFrames(args.Length > 0 ? int.Parse(args[0]) : 1);
 			break;
 		case "click":
-			// Pressed in the next frame, released in the one after.
-			Input.QueueClick(new Vector2(float.Parse(args[0]), float.Parse(args[1])));
-			EngineHost.RunFrames(2);
+			// Pressed in the next frame, released in the one after. A tap on this Android build reaches the
+			// game as a mouse click and as a touch (bottom-left origin) in the same two frames.
+			Vector2 vTap = new Vector2(float.Parse(args[0]), float.Parse(args[1]));
+			Vector2 vTouch = new Vector2(vTap.x, Screen.height - vTap.y);
+			Input.QueueClick(vTap);
+			Input.SetTouches(new Touch[] { new Touch { position = vTouch, phase = TouchPhase.Began } });
+			EngineHost.RunFrame();
+			Input.SetTouches(new Touch[] { new Touch { position = vTouch, phase = TouchPhase.Ended } });
+			EngineHost.RunFrame();
 			break;
 		case "nclick":
 			// NGUI's OnClick to the object (pressing it selects it, as NGUI does). A second word names another
@@ -116,11 +122,16 @@ public static partial class Program
 		case "scene":
 			Console.WriteLine(Application.loadedLevelName);
 			break;
+		case "load":
+			// A scene opened directly, as the engine opens the scene it is started on (no loading page).
+			Application.LoadLevel(args[0]);
+			EngineHost.RunFrame();
+			break;
 		case "quit":
 			Quit();
 			return false;
 		default:
-			Console.WriteLine("commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | ls | scene | quit");
+			Console.WriteLine("commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | ls | scene | load SCENE | quit");
 			break;
 		}
 		return true;
@@ -164,6 +175,9 @@ public static partial class Program
 			UILabel label = c as UILabel;
 			if (label != null)
 				sLine += "=\"" + label.text + "\"";
+			KUILabel kuiLabel = c as KUILabel;
+			if (kuiLabel != null)
+				sLine += "=\"" + kuiLabel.m_strCaption + "\"";
 		}
 		Console.WriteLine(sLine);
 	}

@@ -123,7 +123,7 @@ public static partial class Program
 			FightScene();
 		else if (name == "ShopPage")
 			ShopScene();
-		else if (name == "ArenaPage")
+		else if (name == "ArenaPage_01")
 			ArenaScene();
 		else if (name == "LevelPage")
 			LevelScene();
@@ -136,15 +136,17 @@ public static partial class Program
 		else if (name == "QuestPage")
 			QuestScene();
 		else if (name == "NewsPage")
-			Page(typeof(NewsPage));
+			NewsScene();
 		else if (name == "OptionPage")
 			OptionScene();
 		else if (name == "AchievementViewPage")
 			AchievementScene();
 		else if (name == "SuggestPage")
 			Obj("TheMain", typeof(SuggestPage));
+		else if (name == "Test")
+			TestScene();
 		else
-			Console.WriteLine("(scene " + name + " holds no scripts)");    // "empty", and the debug "Test"
+			Console.WriteLine("(scene " + name + " holds no scripts)");    // "empty"
 
 		foreach (GameObject go in s_vBuilding.ToArray())
 			go.active = true;
@@ -240,7 +242,9 @@ public static partial class Program
 	}
 
 	// The title page's login menu ("nclick LoginMain(Clone) OnLogin" or OnFastCreate), its login dialog
-	// (type into 3Account and 5Password, then "nclick Login(Clone) OnLogin") and its sign-up form
+	// (type into 3Account and 5Password, then "nclick Login(Clone) OnLogin"), the dialog's change-password
+	// form ("nclick Login(Clone) OnChangePW", then ChangePW(Clone)/3Account, 5Password, 7NewPasswd,
+	// 9ConfirmNewPasswd, 11Email and "nclick ChangePW(Clone) OnOK") and its sign-up form
 	// (3Account, 5Password, 7ConfirmPasswd, 9Nickname, each typed with \n at the end; then
 	// "nclick FastCreateAccount(Clone) OnOK"), with the form's check marks.
 	static void LoginPrefabs()
@@ -254,6 +258,15 @@ public static partial class Program
 		Field(login, "5Password", "OnPasswdInputSubmit");
 		Checkbox(login, "6AutoLogin", "OnAutoLoginActivate");
 		login.AddComponent<CLoginUIController>();
+
+		GameObject change = Panel("NGUI/Prefabs/ChangePW", "1TitleText", "2AccountText", "4PasswordText", "6NewPasswdText", "8ConfirmNewPasswdText",
+			"10EmailText", "12OK", "13Cancel");
+		Field(change, "3Account", "OnAccountInputSubmit");
+		Field(change, "5Password", "OnPasswdInputSubmit");
+		Field(change, "7NewPasswd", "OnNewPasswdInputSubmit");
+		Field(change, "9ConfirmNewPasswd", "OnConfirmNewPasswdInputSubmit");
+		Field(change, "11Email", "OnEmailInputSubmit");
+		change.AddComponent<CChangePWUIController>();
 
 		GameObject form = Panel("NGUI/Prefabs/FastCreateAccount", "1TitleText", "2AccountText", "4PasswordText", "6ConfirmPasswdText", "8NicknameText",
 			"10AgreeRule", "11OK", "13GameContract", "14MemberContract");

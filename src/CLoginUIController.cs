@@ -241,7 +241,12 @@ public class CLoginUIController : NGUIControlBase
     // 变更密码
     private void OnChangePW()
     {
-        ServerInterface.OpenURL("https://www.account-portal.example/#forgot_password");
+        Transform tf = UnityEngine.Object.Instantiate(Resources.Load("NGUI/Prefabs/ChangePW", typeof(Transform))) as Transform;
+        tf.parent = m_instance.transform.parent;
+        tf.localPosition = new Vector3(0.0f, 0.0f, m_instance.transform.localPosition.z - 12.0f);
+        tf.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+
+        tf.GetComponent<CChangePWUIController>().init(gameObject, tf.gameObject);
     }
 
     //---------------------------------------------------------------
