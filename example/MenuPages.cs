@@ -94,7 +94,8 @@ public static partial class Program
 	// The fight's record is kept from the fight; ScorePage instantiates its prefab when there is none. The
 	// page fills the KUI tree under it, found by name: the place and waves cleared, a title and a value for
 	// silver, exp, perfects, kills, max combo, friend exp and friend points (labels whose style carries the
-	// font the page swaps for the language's), the monster list copied from its bar template, the player's
+	// font the page swaps for the language's), the monster list copied from its bar template (an icon: the
+	// page fills a bar's name and count only once its icon art loads, which it doesn't here), the player's
 	// bar and the button back to the shop (460, 700).
 	static void ScoreScene()
 	{
@@ -112,8 +113,6 @@ public static partial class Program
 		GameObject list = PagePart<KUIBase>("NPCInfoBarList", drag, new Rect(0, 0, 300, 400));
 		GameObject bar = PagePart<KUIBase>("TemplateNPCInfoBar", list, new Rect(0, 0, 300, 80));
 		PagePart<KUITexture>("NPCIcon", bar, new Rect(0, 0, 80, 80));
-		PageLabel("NPCName", bar, new Rect(90, 0, 200, 40));
-		PageLabel("KillAmount", bar, new Rect(90, 40, 200, 40));
 		PagePart<KUIWrap>("PlayerHUDWrap", page, new Rect(0, 0, 1024, 768));
 		PagePart<KUITextureButton>("ReturnSceneBtn", page, new Rect(400, 670, 120, 60));
 	}

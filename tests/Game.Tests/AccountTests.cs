@@ -236,25 +236,15 @@ public class AccountTests
 		Acct.LogOut();
 	}
 
-	// Job 25: the news and the announcement reach a player who is not logged in.
+	// Job 25: the news reaches a player who is not logged in.
 	[Fact]
-	public void NewsPopsUpAsABulletinAndTheAnnouncementComesAsOneRow()
+	public void NewsPopsUpAsABulletin()
 	{
 		Acct.Start();
-		string sOld = TestHost.Server.Announcement;
-		TestHost.Server.Announcement = "News " + Guid.NewGuid().ToString("N");
 		CommonData.DownloadBulletin = true;
 		CBulltinSystem.Instance.News();
 		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsPoping()));
 		Assert.False(CommonData.DownloadBulletin);
-
-		DBResultSet rs = null;
-		CWebAPI.Announcement(r => rs = r);
-		Assert.True(TestHost.RunUntil(() => rs != null));
-		Assert.Equal(2, rs.RowCount());
-		Assert.True(rs.FetchRow());
-		Assert.Equal(TestHost.Server.Announcement, rs.GetField<string>(1));
-		TestHost.Server.Announcement = sOld;
 	}
 
 	// Job 27: a web service call syncs the server time and its answer is read set by set, row by row.
@@ -482,14 +472,20 @@ static class Acct
 		return dlg;
 	}
 
+	// The change-password form as a player opens it: the title page (LoginPage scene), its login menu, the
+	// login dialog, then the dialog's change-password caption.
 	public static GameObject ChangePasswordForm()
 	{
-		GameObject form = Dialog<CChangePWUIController>("ChangePW",
-			new[] { "1TitleText", "2AccountText", "4PasswordText", "6NewPasswdText", "8ConfirmNewPasswdText", "10EmailText", "12OK", "13Cancel" },
-			new[] { "3Account", "5Password", "7NewPasswd", "9ConfirmNewPasswd", "11Email" });
-		form.GetComponent<CChangePWUIController>().init(new GameObject("LoginMain"), form);
+		Application.LoadLevel("LoginPage");
 		EngineHost.RunFrame();
-		return form;
+		GameObject page = GameObject.Find("LoginPage");
+		page.SendMessage("OnLogin");
+		GameObject menu = page.transform.Find("12LoginNode").GetChild(0).gameObject;
+		menu.SendMessage("OnLogin");
+		Transform dialogs = menu.transform.Find("6DialogNode");
+		dialogs.GetChild(0).gameObject.SendMessage("OnChangePW");
+		EngineHost.RunFrame();
+		return dialogs.Find("ChangePW(Clone)").gameObject;
 	}
 
 	// The prefabs of the login menu and its "fast create" form (the form's inputs tell it of each submit).

@@ -266,39 +266,36 @@ public class DialogAndToolTests
 		Assert.False(b);
 	}
 
+	// The debug scene "Test" (LoadingPage opens it on F12), as the start builds it. Its MDetected turns the
+	// profiler's overlay on for the rest of the run, so each test turns it off at its end.
+	static void OpenTestScene()
+	{
+		TestHost.Start();
+		Application.LoadLevel("Test");
+		EngineHost.RunFrame();
+	}
+
 	[Fact]
 	public void DetectedF12KeyGoesBackToTheLogoPage()
 	{
-		TestHost.Start();
-		System.Action<string> oldCreator = EngineHost.SceneCreator;
-		EngineHost.SceneCreator = null;
-		try
-		{
-			new GameObject("Detected").AddComponent<MDetected>();
-			EngineHost.RunFrame();
-			Assert.NotNull(GameObject.Find("#Daemon").GetComponent<MProfile>());
+		OpenTestScene();
+		Assert.NotNull(GameObject.Find("#Daemon").GetComponent<MProfile>());
 
-			Input.SetKey(KeyCode.F12, true);
-			EngineHost.RunFrame();
-			Assert.NotEqual("LogoPage", Application.loadedLevelName);
-			Input.SetKey(KeyCode.F12, false);
-			EngineHost.RunFrame();
-			Assert.Equal("LogoPage", Application.loadedLevelName);
-			Assert.Null(GameObject.Find("Detected"));
-		}
-		finally
-		{
-			EngineHost.SceneCreator = oldCreator;
-		}
+		Input.SetKey(KeyCode.F12, true);
+		EngineHost.RunFrame();
+		Assert.Equal("Test", Application.loadedLevelName);
+		Input.SetKey(KeyCode.F12, false);
+		EngineHost.RunFrame();
+		Assert.Equal("LogoPage", Application.loadedLevelName);
+		Assert.Null(GameObject.Find("Detected"));
+		MProfile.Active(false);
 	}
 
 	[Fact]
 	public void ProfilerOverlayTextureButtonListsTheLoadedTextures()
 	{
-		TestHost.Start();
+		OpenTestScene();
 		Resources.Load("Common/alpha_50", typeof(Texture));
-		new GameObject("Detected").AddComponent<MDetected>();
-		EngineHost.RunFrame();
 		MProfile profile = GameObject.Find("#Daemon").GetComponent<MProfile>();
 		Rect rWindow = Field<Rect>(typeof(MProfile), "m_rWindowRect", profile);
 
@@ -317,26 +314,22 @@ public class DialogAndToolTests
 		}
 		Assert.Contains("Textures(", output.ToString());
 		Assert.Matches(@"new\s+alpha_50", output.ToString());
+		MProfile.Active(false);
 	}
 
 	[Fact]
 	public void AchievementTesterToastButtonQueuesAToast()
 	{
-		TestHost.Start();
-		GameObject tester = new GameObject("AchievementTester");
-		GameObject toastButton = new GameObject("TestTostBtn");
-		toastButton.transform.parent = tester.transform;
-		KUITextureButton btn = toastButton.AddComponent<KUITextureButton>();
-		btn.m_bVisible = true;
-		btn.m_Rect = new Rect(100f, 100f, 80f, 40f);
-		AchievementTester script = tester.AddComponent<AchievementTester>();
-		EngineHost.RunFrame();
+		OpenTestScene();
+		AchievementTester script = GameObject.Find("AchievementTester").GetComponent<AchievementTester>();
 		Assert.NotNull(script.PC);
 		int iBefore = script.PC.NewAchievementList.Count;
 
-		Input.QueueClick(new Vector2(140f, 120f));
+		// The tester's "test toast" button.
+		Input.QueueClick(new Vector2(400f, 700f));
 		EngineHost.RunFrames(2);
 		Assert.Equal(iBefore + 1, script.PC.NewAchievementList.Count);
 		Assert.Same(CommonData.m_pAchievementTable.m_mapEntry[3], script.PC.NewAchievementList[iBefore]);
+		MProfile.Active(false);
 	}
 }

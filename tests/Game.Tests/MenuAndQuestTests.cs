@@ -49,6 +49,12 @@ class MenuScene
 		TestHost.RunUntil(() => false, 3);
 	}
 
+	// Load with the start's own scene code.
+	public static void Open(string scene)
+	{
+		Load(scene, () => Program.CreateScene(scene));
+	}
+
 	public static T Get<T>(string name) where T : Component
 	{
 		return GameObject.Find(name).GetComponent<T>();
@@ -170,53 +176,6 @@ class MenuScene
 		challenge.DifficultyMenu = difficulty;
 	}
 
-	// The old orbit main page ("TheMain"): the stations (tappable icons) found by name, ringed on numbered
-	// control points with "1" in front of the camera, the pop-up menu's marker objects, the level menu.
-	public static void MainPage()
-	{
-		GameObject cam = Obj("Main Camera", null, typeof(Camera));
-		cam.tag = "MainCamera";
-		cam.transform.position = new Vector3(0, 0, -3);
-		Obj("mainpage_fire", null);
-		GameObject[] stations = new GameObject[3];
-		string[] names = { "2.1_LevelPage_01", "2.2_ArenaPage_01", "2.5_Continue" };
-		for (int i = 0; i < 3; i++)
-			stations[i] = Obj(names[i], null, typeof(BoxCollider));
-		GameObject points = Obj("ControlPoints", null);
-		Vector3[] at = { Vector3.zero, new Vector3(3, 0, 3), new Vector3(-3, 0, 3) };
-		for (int i = 0; i < 3; i++)
-			Obj((i + 1).ToString(), points).transform.position = at[i];
-		GameObject levelMenu = Obj("LevelMenu", null, typeof(CUIScrollMenu), typeof(LevelMenu));
-		GameObject go = Obj("TheMain", null, typeof(CUIOrbitMenu), typeof(MainPage), typeof(MainPageMenu));
-		MainPage page = go.GetComponent<MainPage>();
-		page.m_objCurrentPos = Obj("CurrentPos", go);
-		page.m_objHidePos = Obj("HidePos", go);
-		page.m_objShowPos = Obj("ShowPos", go);
-		CUIOrbitMenu orbit = go.GetComponent<CUIOrbitMenu>();
-		orbit.ControlPoints = points;
-		orbit.Station = stations;
-		orbit.StationToCP = new int[] { 1, 2, 3 };
-	}
-
-	// The arena page (IMGUI): its GUITextures found by name, the viewer cameras, the player's bar.
-	public static void ArenaPage()
-	{
-		foreach (string sName in new string[] { "_BG", "_Stela", "k10_p07", "k10_p08" })
-			Obj(sName, null, typeof(GUITexture));
-		Obj("PCViewerCamera", null, typeof(Camera), typeof(MPlayerViewer));
-		Obj("PCSFXViewerCamera", null, typeof(Camera), typeof(MPlayerViewer));
-		Obj("PlayerHUD", null, typeof(MPlayerHUD));
-		Obj("TheMain", null, typeof(ArenaPage), typeof(ArenaShowcase));
-	}
-
-	public static void QuestPage()
-	{
-		foreach (string sName in new string[] { "QuestInfo", "RewardInfo", "TitleBox" })
-			Obj(sName, null);
-		Obj("PlayerHUD", null, typeof(MPlayerHUD));
-		Obj("TheMain", null, typeof(QuestPage));
-	}
-
 	// The achievement list; the toast holds the KUI parts it finds by name.
 	public static void AchievementViewPage()
 	{
@@ -335,7 +294,7 @@ public class MenuAndQuestTests
 	[Fact]
 	public void OrbitMainPageTapOnFrontIconContinuesTheFight()
 	{
-		MenuScene.Load("MainPage", MenuScene.MainPage);
+		MenuScene.Open("MainPage");
 		Tap(new Vector2(512, 384));
 		Assert.Equal(1, MPlayerPrefab.GetInt("Selected_Continue"));
 		Assert.Equal("Fighting_01", MPlayerPrefab.GetString("NextLoadingPage"));
@@ -441,6 +400,23 @@ public class MenuAndQuestTests
 		TestHost.RunUntil(() => false, 3);
 	}
 
+	// Job 10: on the level page an unlocked stage starts its fight; a new player's second stage is locked
+	// and starts nothing.
+	[Fact]
+	public void LevelPageStartsAnUnlockedStageOnly()
+	{
+		MenuScene.Open("LevelPage");
+		ClickGUI(new Rect(145, 415, 100, 100));
+		Assert.Equal("LevelPage", Application.loadedLevelName);
+		Assert.False(MPlayerPrefab.HasKey("Selected_Wave"));
+
+		ClickGUI(new Rect(35, 415, 100, 100));
+		Assert.Equal(1, MPlayerPrefab.GetInt("Selected_Onslaught"));
+		Assert.Equal(1, MPlayerPrefab.GetInt("Selected_Wave"));
+		Assert.Equal("Fighting_01", MPlayerPrefab.GetString("NextLoadingPage"));
+		Assert.Equal("LoadingPage", Application.loadedLevelName);
+	}
+
 	static readonly Rect ArenaEntry = new Rect(105, 590, 291, 60);
 	static readonly Rect ArenaRight = new Rect(437, 274, 30, 30);
 
@@ -448,7 +424,7 @@ public class MenuAndQuestTests
 	[Fact]
 	public void ArenaEntryPaysSilverAndEnters()
 	{
-		MenuScene.Load("ArenaPage", MenuScene.ArenaPage);
+		MenuScene.Open("ArenaPage_01");
 		CMainPlayer pc = SetSilver(MenuScene.Get<ArenaPage>("TheMain").m_PC, 150);
 		ClickGUI(ArenaEntry);
 
@@ -465,21 +441,21 @@ public class MenuAndQuestTests
 	[InlineData(1, 100000)]
 	public void ArenaEntryRefused(int rightClicks, int silver)
 	{
-		MenuScene.Load("ArenaPage", MenuScene.ArenaPage);
+		MenuScene.Open("ArenaPage_01");
 		CMainPlayer pc = SetSilver(MenuScene.Get<ArenaPage>("TheMain").m_PC, silver);
 		for (int i = 0; i < rightClicks; i++)
 			ClickGUI(ArenaRight);
 		ClickGUI(ArenaEntry);
 
 		Assert.Equal(silver, pc.Silver);
-		Assert.Equal("ArenaPage", Application.loadedLevelName);
+		Assert.Equal("ArenaPage_01", Application.loadedLevelName);
 	}
 
 	// Job 21: the quest page assigns six different daily quests on the first visit and lists them.
 	[Fact]
 	public void QuestPageAssignsSixDailyQuests()
 	{
-		MenuScene.Load("QuestPage", MenuScene.QuestPage);
+		MenuScene.Open("QuestPage");
 		HashSet<int> ids = new HashSet<int>();
 		for (int i = 1; i <= 6; i++)
 			ids.Add(MPlayerPrefab.GetInt("QuestID_" + i, -1));
@@ -492,6 +468,19 @@ public class MenuAndQuestTests
 		QuestTableEntry first = CommonData.m_pQuestTable.FindEntryByID(MPlayerPrefab.GetInt("QuestID_1"));
 		Assert.Equal(CommonData.m_pQuestTextTable.FindEntryByID(first.m_iQuestTextID).m_strQuestName, list[0].m_strName);
 		Assert.Equal(CommonData.m_pQuestRewardTable.FindEntryByLV(1, first.m_iQuestLV).m_iRewardValue, list[0].m_iRewardValue1);
+	}
+
+	// Job 25: the news page shows the five days' rewards from the misc table; its button goes back to the
+	// orbit main page.
+	[Fact]
+	public void NewsPageShowsTheDailyRewardsAndReturnsToTheMainPage()
+	{
+		MenuScene.Open("NewsPage");
+		KUILabel day1 = GameObject.Find("DailyReward1").transform.Find("RewardLabel").GetComponent<KUILabel>();
+		Assert.Equal("X" + CommonData.m_pMiscTable.m_mapEntry[10012].m_Params[1], day1.m_strCaption);
+
+		ClickGUI(new Rect(400, 670, 120, 60));
+		Assert.Equal("MainPage", Application.loadedLevelName);
 	}
 
 	// Job 21: quests are reassigned once a 04:00 boundary has passed since the last assignment.

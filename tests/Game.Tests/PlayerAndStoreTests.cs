@@ -300,36 +300,12 @@ public class PlayerAndStoreTests
 		Assert.Equal(0, page.m_PC.Silver);
 	}
 
-	// The score scene's script objects: the page with the labels it fills by name (each with the font
-	// style the scene saves), the NPC list with its bar template, and the fight's record.
-	static ScorePage OpenScorePage(FightingRecord record)
+	// The score scene opened after a fight: the fight's record is kept across the load, as the fight keeps it.
+	static void OpenScorePage(FightingRecord record)
 	{
-		GameObject main = new GameObject("TheMain");
-		main.active = false;
-		ScorePage page = main.AddComponent<ScorePage>();
-		foreach (string sName in new[] { "ClearInfo_Wave", "ClearInfo_ClearAmount", "ScoreValue1", "ScoreValue2", "ScoreValue4" })
-			ScoreLabel(sName, main);
-		GameObject drag = new GameObject("NPCInfoDragPoint");
-		drag.transform.parent = main.transform;
-		drag.AddComponent<KUIDragPoint>();
-		GameObject list = new GameObject("NPCInfoBarList");
-		list.transform.parent = drag.transform;
-		list.AddComponent<KUIBase>();
-		GameObject bar = new GameObject("TemplateNPCInfoBar");
-		bar.transform.parent = list.transform;
-		bar.AddComponent<KUIBase>();
-		main.active = true;
+		UnityEngine.Object.DontDestroyOnLoad(record.gameObject);
+		Application.LoadLevel("ScorePage");
 		TestHost.RunUntil(() => false, 2);
-		return page;
-	}
-
-	static void ScoreLabel(string sName, GameObject parent)
-	{
-		GameObject go = new GameObject(sName);
-		go.transform.parent = parent.transform;
-		KUILabel label = go.AddComponent<KUILabel>();
-		label.m_CustomStyle = new GUIStyle();
-		label.m_CustomStyle.font = (Font)Resources.Load("Font/0_ENG", typeof(Font));
 	}
 
 	static FightingRecord Record(int iType, int iOnslaught, int iWave)
@@ -348,7 +324,7 @@ public class PlayerAndStoreTests
 	}
 
 	// Job 16: the score page shows what the fight's record holds (waves cleared, silver, experience,
-	// kills, a bar for each kind of monster) and then lets the record go.
+	// kills, max combo, a bar for each kind of monster) and then lets the record go.
 	[Fact]
 	public void ScorePageShowsTheFightsRecord()
 	{
@@ -357,6 +333,7 @@ public class PlayerAndStoreTests
 		record.iSilver = 350;
 		record.iExp = 120;
 		record.iKillMonsterCount = 7;
+		record.iMaxComboValue = 9;
 		record.mapKillMonster[101] = 5;
 		record.mapKillMonster[102] = 2;
 		OpenScorePage(record);
@@ -366,6 +343,7 @@ public class PlayerAndStoreTests
 		Assert.Equal("350", Caption("ScoreValue1"));
 		Assert.Equal("120", Caption("ScoreValue2"));
 		Assert.Equal("7", Caption("ScoreValue4"));
+		Assert.Equal("9", Caption("ScoreValue5"));
 		Assert.NotNull(GameObject.Find("NPCInfoBar1"));
 		Assert.Equal(1, GameObject.Find("NPCInfoDragPoint").GetComponent<KUIDragPoint>().m_iDragHMaxMoveIndex);
 		Assert.Null(GameObject.Find("FightingRecord"));
