@@ -58,6 +58,31 @@ public class AccountTests
 		Acct.LogOut();
 	}
 
+	// A sign-up or password form that closes stops hearing the account, as the login dialog does; else every
+	// later account message shows once more for each form closed before.
+	[Fact]
+	public void ClosedAccountFormsStopHearingTheAccount()
+	{
+		Acct.Start();
+		var handlers = (System.Collections.IList)typeof(CAccount).GetField("m_fnEventHandlerList",
+			System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		Application.LoadLevel("LoginPage");
+		EngineHost.RunFrames(3);
+		GameObject.Find("LoginPage").SendMessage("OnLogin");
+		GameObject.Find("LoginMain(Clone)").SendMessage("OnFastCreate");
+		EngineHost.RunFrame();
+		int iOpen = handlers.Count;
+		GameObject.Find("FastCreateAccount(Clone)").SendMessage("OnCancel");
+		EngineHost.RunFrame();
+		Assert.Equal(iOpen - 1, handlers.Count);
+
+		GameObject form = Acct.ChangePasswordForm();
+		int iWithForm = handlers.Count;
+		form.SendMessage("OnCancel");
+		EngineHost.RunFrame();
+		Assert.Equal(iWithForm - 1, handlers.Count);
+	}
+
 	[Fact]
 	public void RegisterIsRefusedForABadAccountAMismatchOrATakenName()
 	{
@@ -211,19 +236,22 @@ public class AccountTests
 		Acct.LogOut();
 	}
 
-	// Job 23: today's login day (from the server) makes the day-1 reward claimable once.
+	// Job 23: in the lobby, the player bar's reward button opens the login reward; today's login day
+	// (from the server) makes the day-1 reward claimable once, and the bar shows the new silver.
 	[Fact]
 	public void DailyLoginRewardIsClaimedOnceForTheLoginDay()
 	{
 		Acct.Start();
 		var a = Acct.New();
 		Acct.Register(a);
-		var pc = new GameObject("MainPlayer").AddComponent<CMainPlayer>();
-		pc.LoadData();
+		MPlayerPrefab.SetInt("PC_Gender", 1);
+		Application.LoadLevel("NGUIMain");
+		TestHost.RunUntil(() => false, 3);
+		CMainPlayer pc = GameObject.Find("iPadMainManager").GetComponent<iOSUIK2MainPageUIManager>().m_PC;
 		int iSilver = pc.Silver;
 
 		// Day 1 is the first row of the reward list (frame 140,160): 100 silver.
-		CUILoginReward.PopUp(pc, null);
+		GameObject.Find("PlayerStatic").SendMessage("OpenLoginReward");
 		Assert.True(Acct.ClickUntil(150, 170, () => pc.Silver != iSilver));
 		Assert.Equal(iSilver + 100, pc.Silver);
 		Assert.Equal(1, MPlayerPrefab.GetInt("LoginRewardReceived1", 0));
@@ -232,7 +260,8 @@ public class AccountTests
 		Assert.True(Acct.ClickUntil(512, 700, () => !CUIPrompt.IsActive, 400));
 		Acct.ClickUntil(150, 170, () => false, 3);
 		Assert.Equal(iSilver + 100, pc.Silver);
-		CUILoginReward.Close();
+		GameObject.Find("PlayerStatic").SendMessage("OnBackButtonClick");
+		Assert.Equal((iSilver + 100).ToString(), GameObject.Find("CoinLabel").GetComponent<UILabel>().text);
 		Acct.LogOut();
 	}
 

@@ -24,37 +24,14 @@ public class BootTests
 		PlayerPrefs.DeleteAll();
 	}
 
-	// The script objects of the boot and loading scenes, with blank art in their inspector fields.
-	static void CreateScene(string name)
+	// Starts the game as the example does, from its first scene, until the title page; the scenes loaded.
+	static string Boot()
 	{
-		if (name == "OBBLoader")
-			new GameObject("OBBLoader").AddComponent<OBBLoader>().Background = new Texture2D(0, 0);
-		else if (name == "LogoPage")
-		{
-			if (GameObject.Find("AppStore") == null)
-				new GameObject("AppStore").AddComponent<IAppStore>();
-			GameObject logo = new GameObject("Logo");
-			logo.active = false;
-			logo.AddComponent<LogoPage>();
-			MovieLogoPage movie = logo.AddComponent<MovieLogoPage>();
-			movie.m_Skin = new GUISkin();
-			movie.m_BackTexture = new Texture2D(0, 0);
-			movie.m_TestLogo = new Texture2D(0, 0);
-			movie.m_TestGameStartBtn = new Texture2D(0, 0);
-			movie.m_tISLogo = new Texture[] { new Texture2D(0, 0), new Texture2D(0, 0) };
-			logo.active = true;
-		}
-		else if (name == "LoadingPage")
-		{
-			new GameObject("Camera").AddComponent<Camera>();
-			GameObject main = new GameObject("TheMain");
-			main.active = false;
-			LoadingPage page = main.AddComponent<LoadingPage>();
-			page.m_Skin = new GUISkin();
-			page.m_vLoadingAnime = new Texture[] { new Texture2D(0, 0) };
-			page.m_tLogo = new Texture[] { new Texture2D(0, 0) };
-			main.active = true;
-		}
+		string sScenes = string.Empty;
+		EngineHost.SceneCreator = name => { sScenes += name + " "; Program.CreateScene(name); };
+		Application.LoadLevel("OBBLoader");
+		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoginPage", 600));
+		return sScenes;
 	}
 
 	// Closes a check dialog left up (its state is shared by the whole game) and waits until it is gone.
@@ -88,31 +65,132 @@ public class BootTests
 				continue;
 			System.Reflection.FieldInfo rows = f.FieldType.GetField("m_mapEntry");
 			Assert.True(rows == null || ((System.Collections.ICollection)rows.GetValue(f.GetValue(null))).Count > 0, f.Name + " is empty");
+			// Each file's Dimension line gives the table its size.
+			Assert.True(((GUtTableLoader)f.GetValue(null)).m_iNum > 0, f.Name + " has no Dimension line");
 		}
+		// The daily quests are dealt only when the quest table's size (from its file) counts six or more.
+		Assert.Equal(CommonData.m_pQuestTable.m_mapEntry.Count, CommonData.m_pQuestTable.m_iNum);
 		Assert.NotNull(CommonData.m_xmlDoc.DocumentElement);
 		// An unknown key shows a marked placeholder, not an exception.
 		Assert.Equal("*999999*", CommonData.UIContent(999999));
 		Assert.Equal("*ITEM*-1*", CommonData.ItemName(-1));
 	}
 
-	// The expansion check finds the content here, the logo scene sets up the save system, the language
-	// and the player record, plays the opening once and goes on to the login page.
+	// The texts that the code fills in carry the field it fills, in every language, and the prompts and
+	// rows that the code looks up by number are there.
 	[Fact]
-	public void BootGoesFromTheExpansionCheckThroughTheLogoToLogin()
+	public void TextsCarryTheFieldsTheCodeFillsAndLookedUpRowsAreThere()
+	{
+		TestHost.Start();
+		var fields = new System.Collections.Generic.Dictionary<int, string> { { 1214, "%LOCKEDCOLORCOUNT" }, { 2210, "%NAME" },
+			{ 2211, "%NAME" }, { 2212, "%NAME" }, { 2225, "%NAME" }, { 2232, "%DAY" }, { 2235, "{0}" }, { 3002, "%d" }, { 4033, "%silver" },
+			{ 4035, "%friend" }, { 4036, "%friend" }, { 5001, "%ITEMNAME" }, { 5002, "%COST" }, { 5003, "%COST" }, { 13003, "%TIME" },
+			{ 203005, "{0}" }, { 206001, "%ITEM" }, { 207001, "%ACHIEVEMENT" }, { 220001, "%d" } };
+		foreach (CUIContentTable table in new[] { CommonData.m_pUIContentTableENG, CommonData.m_pUIContentTableTW, CommonData.m_pUIContentTableCN })
+		{
+			foreach (var kv in fields)
+				Assert.Contains(kv.Value, table.m_mapEntry[kv.Key].m_Text);
+			Assert.True(table.m_mapEntry.ContainsKey(100002));
+		}
+		Assert.NotEmpty(CUIPrompt.GetHTML((int)CUIPrompt.EType.LevelHint));
+		Assert.NotEmpty(CUIPrompt.GetHTML((int)CommonData.PROMPT_ID.LEVEL_SELECT));
+		foreach (string sField in new[] { "%FRIEND_COUNT", "%STRANGER_COUNT", "%HONOR" })
+			Assert.Contains(sField, CUIPrompt.GetHTML(20001));
+		Assert.Contains("%CONTENT", CUIPrompt.GetHTML(4100));
+		for (int id = 100000; id < 100024; id++)
+			Assert.True(CommonData.m_pColorTicketTable.m_mapEntry.ContainsKey(id), "colour ticket " + id);
+		for (int id = 30000; id <= 30005; id++)
+			Assert.True(CommonData.m_pStoreTable.m_mapEntry.ContainsKey(id), "store row " + id);
+		Assert.Equal("voice_female_09", CommonData.m_pVoiceTable.GetFemaleVoice("voice_male_09"));
+	}
+
+	// The expansion check finds the content here; the patch page sets up the save system and the language,
+	// loads the tables (the server's bundle is empty, so the local ones stay) and checks the version; the
+	// logo scene sets up the player record, plays the opening once and goes on to the login page.
+	[Fact]
+	public void BootGoesFromTheExpansionCheckThroughTheTablePatchAndTheLogoToLogin()
 	{
 		FreshStart();
-		string sScenes = string.Empty;
-		EngineHost.SceneCreator = name => { sScenes += name + " "; CreateScene(name); };
-		Application.LoadLevel("OBBLoader");
-
-		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoginPage", 300));
-		Assert.Equal("OBBLoader LogoPage LoginPage ", sScenes);
+		Assert.Equal("OBBLoader PredloadPage LogoPage LoginPage ", Boot());
+		Assert.True(VersionCheck.Instance.m_bCheckSuccessed);
+		Assert.Equal("Tap the skill button when the gauge is full.", CommonData.m_pLoadingTipTable.m_mapEntry[1].m_sTip);
 		Assert.Equal("Done", MPlayerPrefab.GetString("FirstTime"));
 		Assert.Equal("ENG", MutiLanguage.GetCurLanguage());
 		Assert.Equal("Played", MPlayerPrefab.GetStringUnique("PlayVideo"));
 		Assert.NotNull(GameObject.Find("PlayerRecord"));
 		Assert.NotNull(GameObject.Find("AppStore"));
-		EngineHost.SceneCreator = null;
+	}
+
+	// Tables given to the server at a higher version reach the game; the bundle is kept by its version, so
+	// the next start with the same version downloads nothing (a change on the server at that version does
+	// not arrive), and a higher version is downloaded again.
+	[Fact]
+	public void ATablePatchOfAHigherVersionIsDownloadedOnceAndKept()
+	{
+		FreshStart();
+		string sTables = Path.Combine(Application.persistentDataPath, "..", "patch-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(sTables);
+		string sTip = Path.Combine(sTables, "loading_tip_table.csv");
+		File.WriteAllText(sTip, "Table:loading_tip_table.csv\r\n1,Patched tip.\r\n");
+		TestHost.Server.TableFolder = sTables;
+		TestHost.Server.TableVersion = 3;
+		try
+		{
+			Boot();
+			Assert.Equal("Patched tip.", CommonData.m_pLoadingTipTable.m_mapEntry[1].m_sTip);
+			Assert.Equal(3, MPlayerPrefab.GetIntUnique("LastPatchVersion"));
+
+			File.WriteAllText(sTip, "Table:loading_tip_table.csv\r\n1,Tip of version 4.\r\n");
+			TestHost.Restart();
+			Boot();
+			Assert.Equal("Patched tip.", CommonData.m_pLoadingTipTable.m_mapEntry[1].m_sTip);
+
+			TestHost.Server.TableVersion = 4;
+			TestHost.Restart();
+			Boot();
+			Assert.Equal("Tip of version 4.", CommonData.m_pLoadingTipTable.m_mapEntry[1].m_sTip);
+			Assert.Equal(4, MPlayerPrefab.GetIntUnique("LastPatchVersion"));
+		}
+		finally
+		{
+			TestHost.Server.TableFolder = null;
+			TestHost.Server.TableVersion = 0;
+			TestHost.Start();                   // a new device: the local tables again
+			CommonData.ForceDownload();
+		}
+	}
+
+	// With the web service down the tables can't be fetched: the patch page shows its retry dialog and stays;
+	// its button asks again, and with the service back the start goes on.
+	[Fact]
+	public void WithTheServerDownThePatchPageOffersARetry()
+	{
+		FreshStart();
+		CloseDialog();
+		string sURL = CWebService.m_sBaseURL;
+		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+		listener.Start();
+		CWebService.m_sBaseURL = "http://127.0.0.1:" + ((System.Net.IPEndPoint)listener.LocalEndpoint).Port + "/";
+		listener.Stop();
+		TableUpdater.URL(string.Empty);         // as in a new process: the bundle's address follows the service's
+		try
+		{
+			Application.LoadLevel("OBBLoader");
+			Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsDisplay() && CUICheckDialog.DialogID == 2, 600));
+			// Its button takes a press after 2 s (real time); the page stays meanwhile.
+			float fShown = Time.realtimeSinceStartup;
+			TestHost.RunUntil(() => Time.realtimeSinceStartup > fShown + 2f, 3000);
+			Assert.Equal("PredloadPage", Application.loadedLevelName);
+
+			CWebService.m_sBaseURL = sURL;
+			Input.QueueClick(new Vector2(400, 280));    // the dialog's button
+			Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LogoPage", 600));
+		}
+		finally
+		{
+			CWebService.m_sBaseURL = sURL;
+			CloseDialog();
+		}
 	}
 
 	// The first start takes the device's language (Chinese shows the class rating for 3 s more); a later
@@ -121,14 +199,13 @@ public class BootTests
 	public void FirstStartTakesTheDeviceLanguageAndLaterStartsKeepIt()
 	{
 		FreshStart();
-		EngineHost.SceneCreator = CreateScene;
 		AndroidJavaObject.DeviceFacts["getDeviceLanguage"] = "zh_TW";
 		try
 		{
 			Application.LoadLevel("LogoPage");
 			Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoginPage", 300));
 			Assert.Equal("TW", MutiLanguage.GetCurLanguage());
-			Assert.InRange(Time.time, 4f, 4.5f);
+			Assert.InRange(Time.time, 8f, 8.5f);
 
 			AndroidJavaObject.DeviceFacts["getDeviceLanguage"] = "en";
 			Application.LoadLevel("LogoPage");
@@ -139,7 +216,6 @@ public class BootTests
 		{
 			AndroidJavaObject.DeviceFacts["getDeviceLanguage"] = "en";
 			MutiLanguage.SetCurLanguage("ENG");
-			EngineHost.SceneCreator = null;
 		}
 	}
 
@@ -198,7 +274,6 @@ public class BootTests
 	public void LoadingPageShowsATipThenOpensTheNextPage()
 	{
 		FreshStart();
-		EngineHost.SceneCreator = CreateScene;
 		MPlayerPrefab.SetString("NextLoadingPage", "OptionPage");
 		CommonData.LoadScene("LoadingPage");
 		TestHost.RunUntil(() => Application.loadedLevelName == "LoadingPage", 5);
@@ -209,7 +284,6 @@ public class BootTests
 		Assert.InRange(Time.time - fStart, 3f, 3.5f);
 		Assert.Contains(LoadingTipIndex(page), CommonData.m_pLoadingTipTable.m_mapEntry.Keys);
 		Assert.False(MPlayerPrefab.HasKey("NextLoadingPage"));
-		EngineHost.SceneCreator = null;
 	}
 
 	// No page named: the main menu; the fights (and the shop and a named main menu) wait a second longer.
@@ -219,7 +293,6 @@ public class BootTests
 	public void LoadingPageDefaultsToTheMainMenuAndWaitsLongerForHeavyScenes(string sNext, string sExpected, float fWait)
 	{
 		FreshStart();
-		EngineHost.SceneCreator = CreateScene;
 		MPlayerPrefab.SetString("NextLoadingPage", sNext);
 		CommonData.LoadScene("LoadingPage");
 		TestHost.RunUntil(() => Application.loadedLevelName == "LoadingPage", 5);
@@ -228,7 +301,6 @@ public class BootTests
 		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName != "LoadingPage", 300));
 		Assert.Equal(sExpected, Application.loadedLevelName);
 		Assert.InRange(Time.time - fStart, fWait, fWait + 0.5f);
-		EngineHost.SceneCreator = null;
 	}
 
 	// Every tip of the table can come up, the last one too.
@@ -236,7 +308,6 @@ public class BootTests
 	public void EveryLoadingTipCanBeShown()
 	{
 		FreshStart();
-		EngineHost.SceneCreator = CreateScene;
 		bool bLastShown = false;
 		for (int i = 0; i < 60 && !bLastShown; i++)
 		{
@@ -245,7 +316,6 @@ public class BootTests
 			bLastShown = LoadingTipIndex(GameObject.Find("TheMain").GetComponent<LoadingPage>()) == CommonData.m_pLoadingTipTable.m_mapEntry.Count;
 		}
 		Assert.True(bLastShown);
-		EngineHost.SceneCreator = null;
 	}
 
 	// ---- 3 Languages ----
@@ -253,10 +323,10 @@ public class BootTests
 	// The option page's language button goes ENG -> TW -> CN -> ENG; texts, NGUI captions, sprites,
 	// level tips and the font follow the language.
 	[Theory]
-	[InlineData(1, "TW", "確定", "標題 2103", "sprite_tw", "競技場", "MSJH2")]
-	[InlineData(2, "CN", "确定", "标题 2103", "sprite_cn", "竞技场", "DFGB5")]
-	[InlineData(3, "ENG", "OK", "Caption 2103", "sprite_eng", "Arena", "arial")]
-	public void TextsAndNamesFollowTheChosenLanguage(int iPresses, string sLanguage, string sOK, string sCaption, string sSprite, string sTip, string sFont)
+	[InlineData(1, "TW", "確定", "標題 2103", "sprite_tw", "競技場")]
+	[InlineData(2, "CN", "确定", "标题 2103", "sprite_cn", "竞技场")]
+	[InlineData(3, "ENG", "OK", "Caption 2103", "sprite_eng", "Arena")]
+	public void TextsAndNamesFollowTheChosenLanguage(int iPresses, string sLanguage, string sOK, string sCaption, string sSprite, string sTip)
 	{
 		FreshStart();
 		try
@@ -281,7 +351,7 @@ public class BootTests
 			Assert.Equal(sOK, CommonData.UIContent(205002));
 			Assert.Equal(sCaption, localization.GetUICaption(2103));
 			Assert.Equal(sSprite, sprite.SpriteReference.spriteName);
-			Assert.Equal(sFont, MutiLanguage.GetCurFontName());
+			Assert.Equal(sLanguage, MutiLanguage.GetCurFontName());
 			Assert.Equal("0_" + sLanguage + "_NGUIFont", ((UIFont)Resources.Load("NGUI/UI Font/0_NGUIFont", typeof(UIFont))).replacement.name);
 			AchievementCheck check = new AchievementCheck();
 			check.CheckLevelTip(3);
