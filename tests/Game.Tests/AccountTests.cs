@@ -34,7 +34,6 @@ public class AccountTests
 	{
 		Acct.Start();
 		var a = Acct.New();
-		Acct.LoginPrefabs();
 		GameObject page = Acct.TitlePage();
 		EngineHost.RunFrames(2);
 
@@ -343,8 +342,8 @@ public class AccountTests
 	}
 }
 
-// Accounts for the tests and the login panels built as their prefabs hold them: the controller on the
-// dialog's root, a label (or an input) child for each name the controller looks up.
+// Accounts for the tests, and the title page and its login panels opened through the example's scene and
+// prefabs as a player opens them.
 static class Acct
 {
 	public class Info
@@ -454,115 +453,33 @@ static class Acct
 		field.SendMessage("OnInput", text);
 	}
 
-	static GameObject Child(GameObject parent, string name, bool bInput)
+	// The title page as the game loads it (the LoginPage scene).
+	public static GameObject TitlePage()
 	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		go.AddComponent<UILabel>();
-		go.AddComponent<NGUIControlLabel>();
-		if (bInput)
-		{
-			go.AddComponent<UIInput>();
-			var frame = new GameObject("Background");
-			frame.transform.parent = go.transform;
-			frame.AddComponent<UISlicedSprite>();
-		}
-		return go;
+		Application.LoadLevel("LoginPage");
+		EngineHost.RunFrame();
+		return GameObject.Find("LoginPage");
 	}
 
-	// The object the login dialogs find by name at Start.
-	static void Localizer()
-	{
-		if (GameObject.Find("UILocalizer") == null)
-		{
-			var loc = new GameObject("UILocalizer");
-			loc.AddComponent<K2UIControlLocalization>();
-			loc.AddComponent<NGUIControlLocalizer>();
-		}
-	}
-
-	static GameObject Dialog<T>(string name, string[] labels, string[] inputs) where T : Component
-	{
-		Localizer();
-		var dlg = new GameObject(name);
-		foreach (string s in labels) { Child(dlg, s, false); }
-		foreach (string s in inputs) { Child(dlg, s, true); }
-		dlg.AddComponent<T>();
-		return dlg;
-	}
-
+	// The login dialog as a player opens it: the title page, its login menu, then the menu's login caption.
 	public static GameObject LoginDialog()
 	{
-		GameObject dlg = Dialog<CLoginUIController>("Login",
-			new[] { "1TitleText", "2AccountText", "4PasswordText", "6AutoLogin", "7ForgetPW", "8ChangePW", "9Login" },
-			new[] { "3Account", "5Password" });
-		dlg.GetComponent<CLoginUIController>().init(new GameObject("LoginMain"), dlg);
+		GameObject page = TitlePage();
+		page.SendMessage("OnLogin");
+		GameObject menu = page.transform.Find("12LoginNode").GetChild(0).gameObject;
+		menu.SendMessage("OnLogin");
 		EngineHost.RunFrame();
-		return dlg;
+		return menu.transform.Find("6DialogNode").GetChild(0).gameObject;
 	}
 
 	// The change-password form as a player opens it: the title page (LoginPage scene), its login menu, the
 	// login dialog, then the dialog's change-password caption.
 	public static GameObject ChangePasswordForm()
 	{
-		Application.LoadLevel("LoginPage");
-		EngineHost.RunFrame();
-		GameObject page = GameObject.Find("LoginPage");
-		page.SendMessage("OnLogin");
-		GameObject menu = page.transform.Find("12LoginNode").GetChild(0).gameObject;
-		menu.SendMessage("OnLogin");
-		Transform dialogs = menu.transform.Find("6DialogNode");
-		dialogs.GetChild(0).gameObject.SendMessage("OnChangePW");
+		GameObject login = LoginDialog();
+		Transform dialogs = login.transform.parent;
+		login.SendMessage("OnChangePW");
 		EngineHost.RunFrame();
 		return dialogs.Find("ChangePW(Clone)").gameObject;
-	}
-
-	// The prefabs of the login menu and its "fast create" form (the form's inputs tell it of each submit).
-	public static void LoginPrefabs()
-	{
-		EngineHost.Prefab("NGUI/Prefabs/CheckOK");
-		EngineHost.Prefab("NGUI/Prefabs/CheckFail");
-		GameObject menu = EngineHost.Prefab("NGUI/Prefabs/LoginMain");
-		foreach (string s in new[] { "1TitleText", "2DescText", "3Login", "4FastCreate" }) { Child(menu, s, false); }
-		new GameObject("6DialogNode").transform.parent = menu.transform;
-		menu.AddComponent<CLoginMainUIController>();
-
-		GameObject form = EngineHost.Prefab("NGUI/Prefabs/FastCreateAccount");
-		foreach (string s in new[] { "1TitleText", "2AccountText", "4PasswordText", "6ConfirmPasswdText", "8NicknameText", "10AgreeRule", "11OK", "13GameContract", "14MemberContract" })
-		{
-			Child(form, s, false);
-		}
-		form.transform.Find("11OK").gameObject.AddComponent<UIImageButton>();
-		foreach (string s in new[] { "15CheckAccount", "16CheckPasswd", "17CheckConfirmPasswd", "18CheckNickname" })
-		{
-			new GameObject(s).transform.parent = form.transform;
-		}
-		string[] inputs = { "3Account", "5Password", "7ConfirmPasswd", "9Nickname" };
-		string[] submits = { "OnAccountInputSubmit", "OnPasswdInputSubmit", "OnConfirmPasswdInputSubmit", "OnNicknameInputSubmit" };
-		for (int i = 0; i < inputs.Length; i++)
-		{
-			UIInput input = Child(form, inputs[i], true).GetComponent<UIInput>();
-			input.eventReceiver = form;
-			input.functionName = submits[i];
-		}
-		form.AddComponent<CFastCreateAccountUIController>();
-	}
-
-	// The title page (LoginPage scene): the page controller and the labels it finds by name.
-	public static GameObject TitlePage()
-	{
-		var root = new GameObject("UI Root");
-		var page = new GameObject("LoginPage");
-		page.transform.parent = root.transform;
-		foreach (string s in new[] { "3Start", "5Login", "6MoreGame", "13Report", "7BlackWarning", "8Warning" })
-		{
-			Child(page, s, false);
-		}
-		Child(page.transform.Find("6MoreGame").gameObject, "BlackText", false);
-		new GameObject("3Text").transform.parent = page.transform.Find("5Login");
-		new GameObject("12LoginNode").transform.parent = page.transform;
-		Localizer();
-		page.AddComponent<CLoginPageUIController>();
-		return page;
 	}
 }
