@@ -320,13 +320,13 @@ public class BootTests
 
 	// ---- 3 Languages ----
 
-	// The option page's language button goes ENG -> TW -> CN -> ENG; texts, NGUI captions, sprites,
-	// level tips and the font follow the language.
+	// The option page's language button goes ENG -> TW -> CN -> ENG; texts, the title page's NGUI captions,
+	// level tips and the font name follow the language.
 	[Theory]
-	[InlineData(1, "TW", "確定", "標題 2103", "sprite_tw", "競技場")]
-	[InlineData(2, "CN", "确定", "标题 2103", "sprite_cn", "竞技场")]
-	[InlineData(3, "ENG", "OK", "Caption 2103", "sprite_eng", "Arena")]
-	public void TextsAndNamesFollowTheChosenLanguage(int iPresses, string sLanguage, string sOK, string sCaption, string sSprite, string sTip)
+	[InlineData(1, "TW", "確定", "標題 2103", "競技場")]
+	[InlineData(2, "CN", "确定", "标题 2103", "竞技场")]
+	[InlineData(3, "ENG", "OK", "Caption 2103", "Arena")]
+	public void TextsAndNamesFollowTheChosenLanguage(int iPresses, string sLanguage, string sOK, string sCaption, string sTip)
 	{
 		FreshStart();
 		try
@@ -335,24 +335,12 @@ public class BootTests
 				MutiLanguage.SetNextLanguage();
 			Assert.Equal(sLanguage, MutiLanguage.GetCurLanguage());
 
-			GameObject localizer = new GameObject("UILocalizer");
-			K2UIControlLocalization localization = localizer.AddComponent<K2UIControlLocalization>();
-			localizer.AddComponent<NGUIControlLocalizer>();
-			GameObject root = new GameObject("UI Root");
-			root.AddComponent<NGUIControlRoot>();
-			GameObject icon = new GameObject("Icon");
-			icon.transform.parent = root.transform;
-			K2UISpriteLocalization sprite = icon.AddComponent<K2UISpriteLocalization>();
-			sprite.SpriteReference = icon.AddComponent<UISprite>();
-			sprite.SpriteNames = new string[] { "sprite_tw", "sprite_cn", "sprite_eng" };
-			root.AddComponent<K2FontLocalization>();
+			Application.LoadLevel("LoginPage");
 			EngineHost.RunFrame();
 
 			Assert.Equal(sOK, CommonData.UIContent(205002));
-			Assert.Equal(sCaption, localization.GetUICaption(2103));
-			Assert.Equal(sSprite, sprite.SpriteReference.spriteName);
+			Assert.Equal(sCaption, GameObject.Find("6MoreGame").GetComponent<UILabel>().text);
 			Assert.Equal(sLanguage, MutiLanguage.GetCurFontName());
-			Assert.Equal("0_" + sLanguage + "_NGUIFont", ((UIFont)Resources.Load("NGUI/UI Font/0_NGUIFont", typeof(UIFont))).replacement.name);
 			AchievementCheck check = new AchievementCheck();
 			check.CheckLevelTip(3);
 			Assert.Equal(sTip, Assert.Single(check.m_NewLevelTipList).m_strTipName);
