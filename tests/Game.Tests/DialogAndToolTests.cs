@@ -176,29 +176,11 @@ public class DialogAndToolTests
 	public void NGUIMessageBoxReportsTheClickedButtonAndThenShowsTheQueuedBox()
 	{
 		TestHost.Start();
-		GameObject root = new GameObject("SystemUI");
-		NGUICommonSystemUI systemUI = root.AddComponent<NGUICommonSystemUI>();
-		GameObject boxGO = new GameObject("MessageBox");
-		boxGO.transform.parent = root.transform;
-		NGUIMessageBox box = boxGO.AddComponent<NGUIMessageBox>();
-		GameObject labelGO = new GameObject("Description");
-		labelGO.transform.parent = boxGO.transform;
-		box.DescriptionLabel = labelGO.AddComponent<UILabel>();
-		GameObject buttonsGO = new GameObject("Buttons");
-		buttonsGO.transform.parent = boxGO.transform;
-		buttonsGO.AddComponent<UIGrid>();
-		NGUIMessageBoxButtons buttons = buttonsGO.AddComponent<NGUIMessageBoxButtons>();
-		NGUIDynamicMenuBase menu = buttonsGO.AddComponent<NGUIDynamicMenuBase>();
-		// What the scene sets in the inspector: the button prefab and the links between the parts.
-		GameObject buttonPrefab = new GameObject("ButtonPrefab");
-		NGUIMessageBoxButton prefabButton = buttonPrefab.AddComponent<NGUIMessageBoxButton>();
-		prefabButton.Label = buttonPrefab.AddComponent<UILabel>();
-		menu.MenuItemReference = buttonPrefab;
-		buttons.DynamicMenu = menu;
-		buttons.ParentControl = box;
-		box.MessageButtons = buttons;
-		systemUI.MessageBox = box;
-		EngineHost.RunFrame();
+		Application.LoadLevel("NGUIMain");
+		EngineHost.RunFrames(3);
+		NGUICommonSystemUI systemUI = GameObject.Find("SystemUI").GetComponent<NGUICommonSystemUI>();
+		NGUIMessageBox box = systemUI.MessageBox;
+		NGUIDynamicMenuBase menu = box.MessageButtons.DynamicMenu;
 
 		var events = new List<NGUICommonSystemUI.EMessageBoxButtonEvent>();
 		systemUI.ShowMessageBox("Not enough coins", "Shop", NGUIMessageBox.EButtonsType.OKCancel, (id, e) => events.Add(e));
