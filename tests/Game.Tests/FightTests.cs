@@ -105,10 +105,10 @@ public class FightTests
 	[Fact]
 	public void HitDamageAndHurtFollowThePose()
 	{
-		TestHost.Start();
-		Assert.True(CommonData.ReadyToUse);
-		CCharacterAttr attacker = new GameObject("attacker").AddComponent<CCharacterAttr>();
-		CCharacterAttr target = new GameObject("target").AddComponent<CCharacterAttr>();
+		// The player hits a goblin of the wave, their attributes set for the sums.
+		CCharacterAttr attacker = StartFight().GetPlayer().Model.GetComponent<CCharacterAttr>();
+		Assert.True(TestHost.RunUntil(() => GameObject.FindGameObjectsWithTag("corpse").Length > 0, 60));
+		CCharacterAttr target = GameObject.FindGameObjectsWithTag("corpse")[0].GetComponent<CCharacterAttr>();
 		attacker.SetAttr(A("Atk"), 100);
 		attacker.SetAttr(A("AtkRate"), 2500);
 		target.SetAttr(A("Def"), 5000);
@@ -116,6 +116,7 @@ public class FightTests
 		Assert.Equal(112, FightingFomula.ComputerDamage("boy_katana_atk01", attacker, target));
 
 		attacker.SetAttr(A("Penetrate"), 5);
+		attacker.SetAttr(A("PenetrateRate"), 0);
 		target.SetAttr(A("Armor"), 5);
 		CHurtInfo hurt = FightingFomula.ComputerHurtPose("boy_katana_atk01", target, attacker, false);
 		Assert.True(hurt.m_bHurt);
