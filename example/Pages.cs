@@ -7,27 +7,70 @@ using UnityEngine;
 
 public static partial class Program
 {
+	// The store (1024x768): the Shop, Bag and Colour buttons and the six category toggles are placed by
+	// StorePage itself. Under the toggles, the strip of sub-tabs (the chosen one centred, its neighbours
+	// beside it); under that, the two lists of goods side by side, one entry a row: the shop's (silver,
+	// gold, friend points, real money) on the left, the diamond market's on the right. An entry's board
+	// opens over the other list (StoreShowcase's m_rShowcasePos and m_rShowcasePosMarket). On the Colour
+	// page the Revert and buy-colour buttons sit under the grid of colour tickets.
 	static void ShopScene()
 	{
 		Obj("ScrollPoint", typeof(ScrollPoints));
 		Obj("ScrollPointMarket", typeof(ScrollPoints));
-		Obj("TypeScrollMenu", typeof(CUIScrollMenu));
-		Obj("ShopScrollMenu", typeof(CUIScrollMenu));
-		Obj("ShopScrollMenuMarket", typeof(CUIScrollMenu));
+		ScrollMenu("TypeScrollMenu", new Rect(60, 190, 360, 40), 90, 40).m_bAlignCenterX = true;
+		ScrollMenu("ShopScrollMenu", new Rect(28, 240, 305, 440), 305, 110);
+		ScrollMenu("ShopScrollMenuMarket", new Rect(338, 240, 305, 440), 305, 110);
 		Obj("ShowcaseBoard", typeof(StoreShowcaseBoard));
 		Obj("ShowcaseBoardMarket", typeof(StoreShowcaseBoard));
 		Obj("ShowcaseBuyItem", typeof(StoreShowcaseBoard));
 		Obj("ShowcaseBuyItemMarket", typeof(StoreShowcaseBoard));
-		Obj("AchievementPushToast", typeof(AchievementPushToast));
-		Inspector(PageWithViewers(typeof(StorePage)).AddComponent<StoreShowcase>());
+		AchievementToast();
+		StoreShowcase showcase = Inspector(PageWithViewers(typeof(StorePage)).AddComponent<StoreShowcase>());
+
+		// The sub-tabs of each category, as the ui_content ids of their names: "All" before the parts of
+		// the gear categories (three for weapons and human armour, five for robot armour); the items and
+		// the bank have a tab per part id of their store rows.
+		showcase.m_iTypeAll = new int[] { 1300 };
+		showcase.m_iTypeHumanWeapons = new int[] { 1301, 1302, 1303 };
+		showcase.m_iTypeHumanEquips = new int[] { 1304, 1305, 1306 };
+		showcase.m_iTypeRobotWeapons = new int[] { 1307, 1308, 1309 };
+		showcase.m_iTypeRobotEquips = new int[] { 1310, 1311, 1312, 1313, 1314 };
+		showcase.m_iTypeItems = new int[] { 1315, 1316, 1317, 1318, 1319 };
+		showcase.m_iTypeBanks = new int[] { 1320, 1321, 1322, 1323 };
+		showcase.m_rShopEntryBtnRect = new Rect(0, 0, 305, 110);
+		// The strip's left, right, up and down arrows are sized by their pictures.
+		showcase.m_Arrow = new Texture[] { Blank(28, 36), Blank(28, 36), Blank(36, 28), Blank(36, 28) };
+
+		StorePage page = showcase.GetComponent<StorePage>();
+		page.m_rRevertEquipBtn = new Rect(700, 640, 180, 40);
+		page.m_rRevertColorBtn = new Rect(225, 580, 180, 40);
+		page.BuyLockedColorBtn = new Rect(425, 580, 120, 40);
+		page.ConfirmBuySingleColorConfirmBtn = new Rect(225, 630, 120, 40);
+		page.ConfirmBuySingleColorCancelBtn = new Rect(365, 630, 120, 40);
 	}
 
+	// The friend page: its four tabs (friends, invited, inviters, search) over the list of contacts, an
+	// entry a row with its action button (m_rFriendBtnRect) inside; the search box's text field between
+	// its mode buttons and its search and cancel buttons. The help page shows its helpers in the same list.
 	static void FriendScene(Type page)
 	{
 		Obj("ScrollPoint", typeof(ScrollPoints));
-		Obj("FriendScrollMenu", typeof(CUIScrollMenu));
-		Obj("TypeScrollMenu", typeof(CUIScrollMenu));
-		PageWithViewers(page);
+		ScrollMenu("FriendScrollMenu", new Rect(29, 270, 440, 390), 440, 110);
+		ScrollMenu("TypeScrollMenu", new Rect(29, 80, 440, 80), 110, 80).m_iColCount = 4;
+		GameObject main = PageWithViewers(page);
+		// The entry button is as big as the entry's picture.
+		FriendPage friends = main.GetComponent<FriendPage>();
+		if (friends != null)
+		{
+			friends.m_tFriendEntry = Blank(420, 100);
+			friends.m_rModelChangeBtnRect = new Rect(700, 620, 160, 50);
+			friends.m_rTextFieldRect = new Rect(150, 350, 600, 60);
+			friends.m_rFriendSearchCancelBtn = new Rect(550, 500, 200, 100);
+			return;
+		}
+		HelpPage help = main.GetComponent<HelpPage>();
+		help.m_tFriendEntry = Blank(420, 100);
+		help.m_rModelChangeBtnRect = new Rect(700, 620, 160, 50);
 	}
 
 	// OptionUI scales the "Background" and "Gear" GUITextures and tells its scroll menus apart by name.
@@ -41,21 +84,63 @@ public static partial class Program
 		Inspector(go.AddComponent<OptionUI>());
 	}
 
+	// The achievement list on the left, under the tool bar (AchievementView sets the list's frame from
+	// m_rLeftRect), the detail panel on the right.
 	static void AchievementScene()
 	{
 		Obj("Background", typeof(GUITexture));
 		Obj("Gear", typeof(GUITexture));
-		Obj("LeftScrollMenu", typeof(CUIScrollMenu));
-		Obj("AchievementPushToast", typeof(AchievementPushToast));
+		Obj("LeftScrollMenu", typeof(CUIScrollMenu)).GetComponent<CUIScrollMenu>().m_bAlignCenterY = false;
+		AchievementToast();
 		// AchievementView uses the scroll points, tool bar and info panel on its own object.
-		Page(typeof(ScrollPoints), typeof(KUIToolBar), typeof(UIAchevementInfo), typeof(AchievementView));
+		GameObject go = Page(typeof(ScrollPoints), typeof(KUIToolBar), typeof(UIAchevementInfo), typeof(AchievementView));
+		go.GetComponent<AchievementView>().m_rLeftRect = new Rect(10, 200, 438, 480);
+	}
+
+	// The toast that shows a new achievement or quest: the KUI parts it finds by name.
+	static void AchievementToast()
+	{
+		GameObject toast = Obj("AchievementPushToast", typeof(AchievementPushToast));
+		foreach (string sBack in new string[] { "AchiBackend", "Backend" })
+		{
+			GameObject back = Obj(sBack, toast, typeof(KUIBase));
+			Obj("Icon", back, typeof(KUITexture));
+			Obj("Name", back, typeof(KUILabel));
+			Obj("Comment", back, typeof(KUILabel));
+		}
+	}
+
+	// A scroll menu of the scene on its own object: its frame and cells, the first cell at the frame's
+	// top left.
+	static CUIScrollMenu ScrollMenu(string name, Rect frame, float fCellWidth, float fCellHeight)
+	{
+		CUIScrollMenu menu = Obj(name, typeof(CUIScrollMenu)).GetComponent<CUIScrollMenu>();
+		menu.m_rFrameRect = frame;
+		menu.m_fGridWidth = fCellWidth;
+		menu.m_fGridHeight = fCellHeight;
+		menu.m_bAlignCenterX = false;
+		menu.m_bAlignCenterY = false;
+		return menu;
+	}
+
+	// A blank placeholder for a picture the code sizes a button or a rect by.
+	static Texture2D Blank(int width, int height)
+	{
+		return new Texture2D(width, height);
 	}
 
 	// The base models the store and friend pages show the player on (art that isn't here), once the tables
-	// are loaded.
+	// are loaded: the attributes and the animation CPlayer changes the weapon on, with its sound player.
 	static void ShopModelPrefabs()
 	{
+		AudioSource sound = ((GameObject)Resources.Load("blank_sound")).GetComponent<AudioSource>();
 		foreach (string sBase in new string[] { "human_base_shop", "robot_base_shop" })
-			EngineHost.Prefab("PC/Base/" + sBase).AddComponent<CCharacterAttr>();
+		{
+			GameObject model = EngineHost.Prefab("PC/Base/" + sBase);
+			model.AddComponent<Animation>();
+			Part(model, "APControl");
+			model.AddComponent<CCharacterAttr>();
+			model.AddComponent<SuperCharAnimation>().audioSource = sound;
+		}
 	}
 }

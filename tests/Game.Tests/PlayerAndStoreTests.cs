@@ -6,55 +6,26 @@ using Xunit;
 
 public class PlayerAndStoreTests
 {
-	// The shop scene's script objects, as the example builds them: the page and showcase on "TheMain",
-	// the player's bar, the viewer cameras and the boards it finds by name; and the player's models,
-	// which the page builds from prefabs (art that isn't here).
+	// The shop as the game opens it, through the example's scene: the billing object that the logo scene
+	// keeps first, then the shop page, which builds the player's models from the shop's base models.
 	static StorePage OpenShop()
 	{
 		Fresh();
-		// The two shop bases hold the attributes; the parts (in the folders CPlayer reads them from) are blank.
-		foreach (string sBase in new[] { "PC/Base/human_base_shop", "PC/Base/robot_base_shop" })
-			EngineHost.Prefab(sBase).AddComponent<CCharacterAttr>();
-		foreach (ItemTableEntry item in CommonData.m_pItemTable.m_mapEntry.Values)
-		{
-			foreach (string sName in new[] { item.m_sModelName, item.m_sFemaleModelName })
-			{
-				if (sName.Length < 7)
-					continue;
-				foreach (string sFolder in new[] { sName.Substring(0, 7), sName.Substring(0, 4), "weapon/skean", "weapon/sword" })
-					EngineHost.Prefab("PC/" + sFolder + "/" + sName);
-			}
-		}
-		List<GameObject> scene = new List<GameObject>();
-		Func<string, Type[], GameObject> obj = (name, scripts) =>
-		{
-			GameObject go = new GameObject(name);
-			go.active = false;
-			foreach (Type t in scripts)
-				Program.Inspector(go.AddComponent(t));
-			scene.Add(go);
-			return go;
-		};
-		if (GameObject.Find("AppStore") == null)
-			obj("AppStore", new[] { typeof(IAppStore) });
-		foreach (string s in new[] { "ScrollPoint", "ScrollPointMarket" })
-			obj(s, new[] { typeof(ScrollPoints) });
-		foreach (string s in new[] { "TypeScrollMenu", "ShopScrollMenu", "ShopScrollMenuMarket" })
-			obj(s, new[] { typeof(CUIScrollMenu) });
-		foreach (string s in new[] { "ShowcaseBoard", "ShowcaseBoardMarket", "ShowcaseBuyItem", "ShowcaseBuyItemMarket" })
-			obj(s, new[] { typeof(StoreShowcaseBoard) });
-		obj("AchievementPushToast", new[] { typeof(AchievementPushToast) });
-		obj("PCViewerCamera", new[] { typeof(Camera), typeof(MPlayerViewer) });
-		obj("PCSFXViewerCamera", new[] { typeof(Camera), typeof(MPlayerViewer) });
-		obj("PlayerHUD", new[] { typeof(MPlayerHUD) });
-		GameObject main = obj("TheMain", new[] { typeof(StorePage), typeof(StoreShowcase) });
-		foreach (GameObject go in scene)
-			go.active = true;
-		StorePage page = main.GetComponent<StorePage>();
+		KeepBilling();
+		Application.LoadLevel("ShopPage");
 		TestHost.RunUntil(() => false, 5);
-		return page;
+		return GameObject.Find("TheMain").GetComponent<StorePage>();
 	}
 
+	// The logo scene makes the "AppStore" object that the billing plug-in answers to, and keeps it once
+	// it has started.
+	static void KeepBilling()
+	{
+		if (GameObject.Find("AppStore") != null)
+			return;
+		Application.LoadLevel("LogoPage");
+		EngineHost.RunFrames(2);
+	}
 
 	// A fresh engine and an empty save (the save system keeps its keys in memory too), tables loaded.
 	static void Fresh()
@@ -168,6 +139,28 @@ public class PlayerAndStoreTests
 		Assert.Equal(iPotions + 3, LoadPlayer().GetItemCount(500000001));   // saved
 	}
 
+	// Job 18: on the page, a category lists its rows (the items: a column a part, the health potion
+	// first), and the Buy button of the entry's board buys it.
+	[Fact]
+	public void ShopBuysFromTheListOfACategory()
+	{
+		StorePage page = OpenShop();
+		page.m_PC.AddGameMoney(10);
+		int iPotions = page.m_PC.GetItemCount(500000001);
+
+		Click(487, 140);     // the items' toggle
+		Click(178, 295);     // the shop list's first entry
+		Click(498, 610);     // Buy, on the board over the market list
+		Assert.Equal(0, page.m_PC.Silver);
+		Assert.Equal(iPotions + 1, page.m_PC.GetItemCount(500000001));
+	}
+
+	static void Click(float x, float y)
+	{
+		Input.QueueClick(new Vector2(x, y));
+		TestHost.RunUntil(() => false, 5);
+	}
+
 	// Job 18: too little money or too low a level refuses and changes nothing; short silver offers
 	// the real-money bank item instead; a full potion stack offers to raise the cap.
 	[Fact]
@@ -219,12 +212,14 @@ public class PlayerAndStoreTests
 		return (string)typeof(CUICheckDialog).GetField("m_sContent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
 	}
 
-	// The suggestion pop-up as SuggestPage opens it for a weapon, and a click on its "buy" button.
+	// The suggestion page, as the main page loads it before a fight with a weapon to offer, and a click on
+	// its pop-up's "buy" button.
 	static void SuggestAndBuy(int iItemID)
 	{
-		if (GameObject.Find("AppStore") == null)
-			new GameObject("AppStore").AddComponent<IAppStore>();
-		CUISuggest.PopUp(iItemID, "Fighting_1_01");
+		KeepBilling();
+		MPlayerPrefab.SetInt("SuggestItem", iItemID);
+		MPlayerPrefab.SetString("NextLoadingPage", "Fighting_1_01");
+		Application.LoadLevel("SuggestPage");
 		TestHost.RunUntil(() => false, 5);
 		Vector3 v = CUICommon.GUIMatrix.MultiplyPoint3x4(new Vector3(518 + 58 + 90, 168 + 362 + 20, 0));
 		Input.QueueClick(new Vector2(v.x, v.y));
@@ -276,7 +271,6 @@ public class PlayerAndStoreTests
 		page.GetComponent<StoreShowcase>().BuyItem(8, "Silver", false);   // 1000 silver for real money
 		TestHost.RunUntil(() => false, 30);
 		Assert.Equal(0, page.m_PC.Silver);
-
 		GameObject.Find("AppStore").GetComponent<IAppStore>().PurchaseSuccessful("m2i8");
 		Assert.Equal(1000, page.m_PC.Silver);
 		Assert.Equal(1000, LoadPlayer().Silver);
