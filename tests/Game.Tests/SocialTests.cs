@@ -9,6 +9,13 @@ using Xunit;
 // platform services around the game (IGameCenter, PlatformAPI), against the game server stand-in.
 public class SocialTests
 {
+	// Where the friend page's parts are on the screen (the example's scene): the tabs (friends, invited,
+	// inviters, search), the first entry's action button, the confirm box's Yes, the search box's text
+	// field and Search button.
+	static readonly Vector2 InvitersTab = new Vector2(304, 120), SearchTab = new Vector2(414, 120);
+	static readonly Vector2 FirstEntryButton = new Vector2(389, 335), Yes = new Vector2(200, 480);
+	static readonly Vector2 SearchField = new Vector2(450, 380), SearchButton = new Vector2(400, 550);
+
 	[Fact]
 	public void InvitedFriendAcceptedOnFriendPageShowsInBothLists()
 	{
@@ -16,17 +23,33 @@ public class SocialTests
 		Social.Account a = Social.Register("inv");
 		Social.Account b = Social.Register("acc");
 
-		// A invites B (the search tab's invite button ends in this call).
+		// A finds B by name in the search tab and invites B from the result.
 		Social.LogIn(a);
-		Assert.True(CContactSystem.InviteFriend(b.ID));
+		Social.LoadScene("FriendPage");
+		Social.ClosePrompt();
+		bool bFound = false;
+		Action<CContactSystem.eEvent, object> handler = (e, o) => { if (e == CContactSystem.eEvent.SearchResult) bFound = true; };
+		CContactSystem.AddEventHandler(handler);
+		Social.Click(SearchTab);
+		Social.Click(SearchField);
+		Input.QueueText(b.Name);
+		EngineHost.RunFrames(2);
+		Social.Click(SearchButton);
+		Assert.True(TestHost.RunUntil(() => bFound));
+		CContactSystem.RemoveEventHandler(handler);
+		Social.Click(FirstEntryButton);
+		Social.Click(Yes);
 		Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.FriendInvitee).ContainsKey(b.ID)));
 
-		// B opens the friend page, which fetches B's lists: A is an inviter. B accepts (what the inviters
-		// tab's confirm button calls; the button itself first shows the inviter's model, whose art isn't here).
+		// B opens the friend page, which fetches B's lists: A is an inviter, whom B accepts in the
+		// inviters tab (the entry shows A's model).
 		Social.LogIn(b);
 		Social.LoadScene("FriendPage");
 		Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.FriendInviter).ContainsKey(a.ID)));
-		Assert.True(CContactSystem.ReplyFriendInvitation(a.ID, true));
+		Social.ClosePrompt();
+		Social.Click(InvitersTab);
+		Social.Click(FirstEntryButton);
+		Social.Click(Yes);
 		Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.Friend).ContainsKey(a.ID)));
 		Assert.Equal(a.Name, Social.List(eContactListType.Friend)[a.ID].name);
 		Assert.Empty(Social.List(eContactListType.FriendInviter));
@@ -116,8 +139,12 @@ public class SocialTests
 			CContactSystem.RemoveEventHandler(handler);
 		}
 
+		// Remove on B's entry in the friends tab, and Yes.
 		Assert.True(Social.List(eContactListType.Friend).ContainsKey(b.ID));
-		CContactSystem.RemoveContact(eContactListType.Friend, b.ID);
+		Social.LoadScene("FriendPage");
+		Social.ClosePrompt();
+		Social.Click(FirstEntryButton);
+		Social.Click(Yes);
 		Assert.True(TestHost.RunUntil(() => !Social.List(eContactListType.Friend).ContainsKey(b.ID)));
 		Social.LogIn(b);
 		Assert.Empty(Social.List(eContactListType.Friend));
@@ -150,6 +177,16 @@ public class SocialTests
 		{
 			CContactSystem.RemoveEventHandler(handler);
 		}
+		// The friend hires the helper for the next fight: Hire on the helper's entry (listed after the
+		// strangers) and Yes.
+		Social.ClosePrompt();
+		CUIScrollMenu list = GameObject.Find("FriendScrollMenu").GetComponent<CUIScrollMenu>();
+		int iRow = helpers[1].Count;
+		list.GotoRow(iRow);
+		Assert.True(TestHost.RunUntil(() => list.fOffsetY == -iRow * list.m_fGridHeight, 3000));
+		Social.Click(FirstEntryButton);
+		Social.Click(Yes);
+		Assert.Equal(helper.ID, MPlayerPrefab.GetString("Friend_ID"));
 		CContactSystem.HireFriend(helper.ID);
 		CContactSystem.UpdateHiredCount(helper.ID);
 		TestHost.RunUntil(() => false, 20);
@@ -203,9 +240,17 @@ public class SocialTests
 		Social.ClickRow("Options", 3);
 		Social.DialogClick(380, 367);
 		Assert.True(TestHost.RunUntil(() => CUIiCloudDialog.IsVisible()));
+		// The game restarts from the logo scene with the loaded keys (what the restarted scenes go on to
+		// do with the device's account is not this job).
+		int iLvAtRestart = 0;
+		EngineHost.SceneCreator = name =>
+		{
+			if (name == "LogoPage" && iLvAtRestart == 0)
+				iLvAtRestart = MPlayerPrefab.GetInt("PC_Lv");
+			Program.CreateScene(name);
+		};
 		Social.DialogClick(130, 367);
-		Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LogoPage"));
-		Assert.Equal(7, MPlayerPrefab.GetInt("PC_Lv"));
+		Assert.Equal(7, iLvAtRestart);
 		Social.LogOut();
 	}
 
@@ -285,7 +330,7 @@ public class SocialTests
 	}
 }
 
-// Accounts on the server stand-in, logins through CAccount, the scenes' script objects and clicks.
+// Accounts on the server stand-in, logins through CAccount, the scenes and clicks.
 static class Social
 {
 	public class Account
@@ -364,11 +409,19 @@ static class Social
 		return CContactSystem.contactListManager.GetContactList(e);
 	}
 
-	// A click at a point of the 1024x768 screen: pressed in the next frame, then a frame more.
+	// A click at a point of the 1024x768 screen: pressed in the next frame, then a frame more. Clicks are
+	// apart, as a user's are: a list gliding into place (in real time) has settled.
 	public static void Click(float x, float y)
 	{
+		float fUntil = Time.realtimeSinceStartup + 0.2f;
+		TestHost.RunUntil(() => Time.realtimeSinceStartup > fUntil, 1000);
 		Input.QueueClick(new Vector2(x, y));
 		EngineHost.RunFrames(2);
+	}
+
+	public static void Click(Vector2 p)
+	{
+		Click(p.x, p.y);
 	}
 
 	// A click on the middle of a row of the scene's scroll menu of that inspector name, where it is now.
@@ -396,55 +449,20 @@ static class Social
 		TestHost.RunUntil(() => Time.realtimeSinceStartup > fUntil, 5000);
 	}
 
+	// The scene as the game loads it, built by the example.
 	public static void LoadScene(string sName)
 	{
-		EngineHost.SceneCreator = CreateScene;
 		Application.LoadLevel(sName);
 		EngineHost.RunFrames(2);
 	}
 
-	// ---- the scenes' script objects, as the example program makes them ----
-
-	static List<GameObject> s_vBuilding = new List<GameObject>();
-
-	static void CreateScene(string sName)
+	// The page's hint, shown on a first visit, takes every click until a click closes it.
+	public static void ClosePrompt()
 	{
-		if (sName == "FriendPage" || sName == "HelpPage")
-		{
-			Obj("ScrollPoint", typeof(ScrollPoints));
-			Obj("FriendScrollMenu", typeof(CUIScrollMenu));
-			Obj("TypeScrollMenu", typeof(CUIScrollMenu));
-			Obj("PCViewerCamera", typeof(Camera), typeof(MPlayerViewer));
-			Obj("PCSFXViewerCamera", typeof(Camera), typeof(MPlayerViewer));
-			Obj("PlayerHUD", typeof(MPlayerHUD));
-			Obj("TheMain", sName == "FriendPage" ? typeof(FriendPage) : typeof(HelpPage));
-		}
-		else if (sName == "OptionPage")
-		{
-			Obj("Background", typeof(GUITexture));
-			Obj("Gear", typeof(GUITexture));
-			GameObject go = Obj("TheMain");
-			Program.Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "Options";
-			Program.Inspector(go.AddComponent<CUIScrollMenu>()).m_sName = "About";
-			Program.Inspector(go.AddComponent<OptionUI>());
-		}
-		foreach (GameObject go in s_vBuilding.ToArray())
-			go.active = true;
-		s_vBuilding.Clear();
+		if (!TestHost.RunUntil(() => CUIPrompt.IsActive, 10))
+			return;
+		for (int i = 0; i < 3 && CUIPrompt.IsActive; i++)
+			DialogClick(512, 700);
+		Assert.False(CUIPrompt.IsActive);
 	}
-
-	static GameObject Obj(string sName, params Type[] scripts)
-	{
-		GameObject go = new GameObject(sName);
-		go.active = false;
-		foreach (Type t in scripts)
-		{
-			Component c = go.AddComponent(t);
-			if (c is MonoBehaviour)
-				Program.Inspector(c);
-		}
-		s_vBuilding.Add(go);
-		return go;
-	}
-
 }
