@@ -216,24 +216,6 @@ class MenuScene
 		Obj("PlayerHUD", null, typeof(MPlayerHUD));
 		Obj("TheMain", null, typeof(QuestPage));
 	}
-
-	// The achievement list; the toast holds the KUI parts it finds by name.
-	public static void AchievementViewPage()
-	{
-		Obj("Background", null, typeof(GUITexture));
-		Obj("Gear", null, typeof(GUITexture));
-		Obj("LeftScrollMenu", null, typeof(CUIScrollMenu));
-		GameObject toast = Obj("AchievementPushToast", null, typeof(AchievementPushToast));
-		foreach (string sBack in new string[] { "AchiBackend", "Backend" })
-		{
-			GameObject back = Obj(sBack, toast, typeof(KUIBase));
-			Obj("Icon", back, typeof(KUITexture));
-			Obj("Name", back, typeof(KUILabel));
-			Obj("Comment", back, typeof(KUILabel));
-		}
-		Obj("PlayerHUD", null, typeof(MPlayerHUD));
-		Obj("TheMain", null, typeof(ScrollPoints), typeof(KUIToolBar), typeof(UIAchevementInfo), typeof(AchievementView));
-	}
 }
 
 public class MenuAndQuestTests
@@ -534,27 +516,59 @@ public class MenuAndQuestTests
 	}
 
 	static readonly Rect ReceiveAll = new Rect(230f, 686f, 165f, 37f);
+	// The second row of the list and the claim button of the detail panel, where the example's scene puts them.
+	static readonly Rect SecondRow = new Rect(10f, 343f, 438f, 143f);
+	static readonly Rect Claim = new Rect(584f, 235f, 100f, 100f);
 
-	// Job 22: a finished achievement's reward is claimed with "receive all", once.
+	// The achievement page as the game loads it, through the example's scene, with achievements finished.
+	static CMainPlayer OpenAchievements(params int[] finished)
+	{
+		MenuScene.Load("AchievementViewPage", () =>
+		{
+			foreach (int iID in finished)
+				MPlayerPrefab.SetInt("Achievement" + iID, 100);
+			Program.CreateScene("AchievementViewPage");
+		});
+		return MenuScene.Get<CMainPlayer>("MainPlayer");
+	}
+
+	// Job 22: "receive all" pays each finished achievement's reward, once.
 	[Fact]
 	public void AchievementRewardIsClaimedOnce()
 	{
-		MenuScene.Load("AchievementViewPage", () => { MPlayerPrefab.SetInt("Achievement1", 100); MenuScene.AchievementViewPage(); });
-		CMainPlayer pc = MenuScene.Get<CMainPlayer>("MainPlayer");
+		CMainPlayer pc = OpenAchievements(1, 2);
 		int silver = pc.Silver;
+		int diamonds = pc.Money;
 		ClickGUI(ReceiveAll);
 		Assert.Equal(silver + CommonData.m_pAchievementTable.FindEntryByID(1).m_iRewardValue, pc.Silver);
+		Assert.Equal(diamonds + CommonData.m_pAchievementTable.FindEntryByID(2).m_iRewardValue, pc.Money);
 		Assert.True(CommonData.m_pAchievementTable.IsAchievementReceived(1));
+		Social.ClosePrompt();      // the rewards shown
 		ClickGUI(ReceiveAll);
 		Assert.Equal(silver + CommonData.m_pAchievementTable.FindEntryByID(1).m_iRewardValue, pc.Silver);
+		Assert.Equal(diamonds + CommonData.m_pAchievementTable.FindEntryByID(2).m_iRewardValue, pc.Money);
+		Social.ClosePrompt();
+	}
+
+	// Job 22: a finished achievement picked in the list is claimed from its panel, once.
+	[Fact]
+	public void AchievementPickedInTheListIsClaimedOnce()
+	{
+		CMainPlayer pc = OpenAchievements(2);
+		int diamonds = pc.Money;
+		ClickGUI(SecondRow);
+		ClickGUI(Claim);
+		Assert.Equal(diamonds + CommonData.m_pAchievementTable.FindEntryByID(2).m_iRewardValue, pc.Money);
+		Social.ClosePrompt();      // the reward shown
+		ClickGUI(Claim);
+		Assert.Equal(diamonds + CommonData.m_pAchievementTable.FindEntryByID(2).m_iRewardValue, pc.Money);
 	}
 
 	// Job 22: reaching level 5 completes "Growing Up" once; the toast shows it, then drops it.
 	[Fact]
 	public void LevelAchievementCompletesAndToastShowsIt()
 	{
-		MenuScene.Load("AchievementViewPage", MenuScene.AchievementViewPage);
-		CMainPlayer pc = MenuScene.Get<CMainPlayer>("MainPlayer");
+		CMainPlayer pc = OpenAchievements();
 		pc.m_AchievementCheck.CheckPlayerLevel(4);
 		Assert.Empty(pc.NewAchievementList);
 		pc.m_AchievementCheck.CheckPlayerLevel(5);

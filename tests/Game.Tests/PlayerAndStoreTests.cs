@@ -14,6 +14,7 @@ public class PlayerAndStoreTests
 		KeepBilling();
 		Application.LoadLevel("ShopPage");
 		TestHost.RunUntil(() => false, 5);
+		Social.ClosePrompt();
 		return GameObject.Find("TheMain").GetComponent<StorePage>();
 	}
 
@@ -137,6 +138,7 @@ public class PlayerAndStoreTests
 		Assert.Equal(iPotions + 3, pc.GetItemCount(500000001));
 		Assert.True(pc.HaveItem(100000002));
 		Assert.Equal(iPotions + 3, LoadPlayer().GetItemCount(500000001));   // saved
+		Social.ClosePrompt();                          // the list of what the box held
 	}
 
 	// Job 18: on the page, a category lists its rows (the items: a column a part, the health potion
