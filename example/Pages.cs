@@ -38,6 +38,10 @@ public static partial class Program
 		showcase.m_iTypeItems = new int[] { 1315, 1316, 1317, 1318, 1319 };
 		showcase.m_iTypeBanks = new int[] { 1320, 1321, 1322, 1323 };
 		showcase.m_rShopEntryBtnRect = new Rect(0, 0, 305, 110);
+		// A market item's Buy asks first, in a box over its board, above the Buy button.
+		showcase.m_rShowcaseBuyItemPosMarket = new Rect(28, 400, 305, 170);
+		showcase.m_rBuyItemConfirmBtnMarket = new Rect(40, 110, 90, 40);
+		showcase.m_rBuyItemCancelBtnMarket = new Rect(175, 110, 90, 40);
 		// The strip's left, right, up and down arrows are sized by their pictures.
 		showcase.m_Arrow = new Texture[] { Blank(28, 36), Blank(28, 36), Blank(36, 28), Blank(36, 28) };
 
