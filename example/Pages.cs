@@ -9,10 +9,10 @@ public static partial class Program
 {
 	// The store (1024x768): the Shop, Bag and Colour buttons and the six category toggles are placed by
 	// StorePage itself. Under the toggles, the strip of sub-tabs (the chosen one centred, its neighbours
-	// beside it); under that, the two lists of goods side by side, one entry a row: the shop's (silver,
-	// gold, friend points, real money) on the left, the diamond market's on the right. An entry's board
-	// opens over the other list (StoreShowcase's m_rShowcasePos and m_rShowcasePosMarket). On the Colour
-	// page the Revert and buy-colour buttons sit under the grid of colour tickets.
+	// beside it); under that, the two lists of goods side by side, one entry a row: the shop's on the
+	// left, the diamond market's on the right. An entry's board opens over the other list (StoreShowcase's
+	// m_rShowcasePos and m_rShowcasePosMarket). On the Colour page the Revert and buy-colour buttons sit
+	// under the grid of colour tickets.
 	static void ShopScene()
 	{
 		Obj("ScrollPoint", typeof(ScrollPoints));
