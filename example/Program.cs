@@ -6,7 +6,7 @@
 //
 //   dotnet run --project example [-- persistentDataFolder]
 //
-// Commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | ls | scene | quit
+// Commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | stick X Y [FRAMES] | ls | scene | load SCENE | dialog | quit
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -25,9 +25,9 @@ public static partial class Program
 		EngineHost.Init(Path.Combine(AppContext.BaseDirectory, "Resources"), sDataPath, 1024, 768);
 		Setup();
 
-		// The first scene: OBBLoader (expansion check) and PredloadPage (table patch) both go on to it, and
-		// LogoPage loads the tables itself on first use.
-		Application.LoadLevel("LogoPage");
+		// The first scene, as the game starts: OBBLoader (expansion check), then PredloadPage (table patch and
+		// version check), then LogoPage.
+		Application.LoadLevel("OBBLoader");
 
 		string sLine;
 		while ((sLine = Console.ReadLine()) != null)
@@ -65,14 +65,28 @@ public static partial class Program
 			RunFrames(args.Length > 0 ? int.Parse(args[0]) : 1);
 			break;
 		case "click":
-			// Pressed in the next frame, released in the one after.
-			Input.QueueClick(new Vector2(float.Parse(args[0]), float.Parse(args[1])));
-			EngineHost.RunFrames(2);
+			// Pressed in the next frame, released in the one after. A tap on this Android build reaches the
+			// game as a mouse click and as a touch (bottom-left origin) in the same two frames.
+			Vector2 vTap = new Vector2(float.Parse(args[0]), float.Parse(args[1]));
+			Vector2 vTouch = new Vector2(vTap.x, Screen.height - vTap.y);
+			Input.QueueClick(vTap);
+			Input.SetTouches(new Touch[] { new Touch { position = vTouch, phase = TouchPhase.Began } });
+			EngineHost.RunFrame();
+			Input.SetTouches(new Touch[] { new Touch { position = vTouch, phase = TouchPhase.Ended } });
+			EngineHost.RunFrame();
 			break;
 		case "nclick":
 			// NGUI's OnClick to the object (pressing it selects it, as NGUI does). A second word names another
 			// message, as the scene's button message components send to their target ("nclick LoginPage
-			// OnStartGame"); a third names the button they send it from ("nclick MainMenu OnClick Shop").
+			// OnStartGame"); a third names the button they send it from ("nclick MainMenu OnClick Shop"). A name
+			// with a space, plain or in quotes ("nclick "UI Root" TakeScreenShot"), takes words until it names an object.
+			List<string> parts = new List<string>(args);
+			while (parts.Count > 1 && Find(parts[0].Trim('"')) == null)
+			{
+				parts[0] += " " + parts[1];
+				parts.RemoveAt(1);
+			}
+			args = parts.ConvertAll(sPart => sPart.Trim('"')).ToArray();
 			GameObject go = Find(args[0]);
 			GameObject sender = args.Length > 2 ? Find(args[2]) : null;
 			if (go == null)
@@ -94,6 +108,12 @@ public static partial class Program
 			}
 			EngineHost.RunFrame();
 			break;
+		case "dialog":
+			// The positive button of the native dialog on screen (the Java plug-in answers CBPositiveClick).
+			if (!AndroidJavaObject.AnswerDialog())
+				Console.WriteLine("no native dialog");
+			EngineHost.RunFrame();
+			break;
 		case "key":
 			KeyCode key = (KeyCode)Enum.Parse(typeof(KeyCode), args[0], true);
 			Input.SetKey(key, true);
@@ -109,6 +129,21 @@ public static partial class Program
 				s_selected.SendMessage("OnInput", sArg, SendMessageOptions.DontRequireReceiver);
 			EngineHost.RunFrame();
 			break;
+		case "stick":
+			// The fight's stick as a touch works it: pressed, dragged X right and Y up (in pixels, as far as its
+			// radius), held for FRAMES frames (default 30), then let go.
+			GameObject stick = Find("hud_Joystick_button");
+			if (stick == null)
+			{
+				Console.WriteLine("no live object hud_Joystick_button");
+				break;
+			}
+			stick.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+			stick.SendMessage("OnDrag", new Vector2(float.Parse(args[0]), float.Parse(args[1])), SendMessageOptions.DontRequireReceiver);
+			RunFrames(args.Length > 2 ? int.Parse(args[2]) : 30);
+			stick.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+			EngineHost.RunFrame();
+			break;
 		case "ls":
 			foreach (GameObject obj in SceneObjects())
 				PrintObject(obj);
@@ -116,11 +151,16 @@ public static partial class Program
 		case "scene":
 			Console.WriteLine(Application.loadedLevelName);
 			break;
+		case "load":
+			// A scene opened directly, as the engine opens the scene it is started on (no loading page).
+			Application.LoadLevel(args[0]);
+			EngineHost.RunFrame();
+			break;
 		case "quit":
 			Quit();
 			return false;
 		default:
-			Console.WriteLine("commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | ls | scene | quit");
+			Console.WriteLine("commands: frames N | click X Y | nclick NAME [MESSAGE [SENDER]] | key KEYCODE | type TEXT | stick X Y [FRAMES] | ls | scene | load SCENE | dialog | quit");
 			break;
 		}
 		return true;
@@ -164,6 +204,9 @@ public static partial class Program
 			UILabel label = c as UILabel;
 			if (label != null)
 				sLine += "=\"" + label.text + "\"";
+			KUILabel kuiLabel = c as KUILabel;
+			if (kuiLabel != null)
+				sLine += "=\"" + kuiLabel.m_strCaption + "\"";
 		}
 		Console.WriteLine(sLine);
 	}

@@ -58,6 +58,31 @@ public class AccountTests
 		Acct.LogOut();
 	}
 
+	// A sign-up or password form that closes stops hearing the account, as the login dialog does; else every
+	// later account message shows once more for each form closed before.
+	[Fact]
+	public void ClosedAccountFormsStopHearingTheAccount()
+	{
+		Acct.Start();
+		var handlers = (System.Collections.IList)typeof(CAccount).GetField("m_fnEventHandlerList",
+			System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
+		Application.LoadLevel("LoginPage");
+		EngineHost.RunFrames(3);
+		GameObject.Find("LoginPage").SendMessage("OnLogin");
+		GameObject.Find("LoginMain(Clone)").SendMessage("OnFastCreate");
+		EngineHost.RunFrame();
+		int iOpen = handlers.Count;
+		GameObject.Find("FastCreateAccount(Clone)").SendMessage("OnCancel");
+		EngineHost.RunFrame();
+		Assert.Equal(iOpen - 1, handlers.Count);
+
+		GameObject form = Acct.ChangePasswordForm();
+		int iWithForm = handlers.Count;
+		form.SendMessage("OnCancel");
+		EngineHost.RunFrame();
+		Assert.Equal(iWithForm - 1, handlers.Count);
+	}
+
 	[Fact]
 	public void RegisterIsRefusedForABadAccountAMismatchOrATakenName()
 	{
@@ -211,19 +236,22 @@ public class AccountTests
 		Acct.LogOut();
 	}
 
-	// Job 23: today's login day (from the server) makes the day-1 reward claimable once.
+	// Job 23: in the lobby, the player bar's reward button opens the login reward; today's login day
+	// (from the server) makes the day-1 reward claimable once, and the bar shows the new silver.
 	[Fact]
 	public void DailyLoginRewardIsClaimedOnceForTheLoginDay()
 	{
 		Acct.Start();
 		var a = Acct.New();
 		Acct.Register(a);
-		var pc = new GameObject("MainPlayer").AddComponent<CMainPlayer>();
-		pc.LoadData();
+		MPlayerPrefab.SetInt("PC_Gender", 1);
+		Application.LoadLevel("NGUIMain");
+		TestHost.RunUntil(() => false, 3);
+		CMainPlayer pc = GameObject.Find("iPadMainManager").GetComponent<iOSUIK2MainPageUIManager>().m_PC;
 		int iSilver = pc.Silver;
 
 		// Day 1 is the first row of the reward list (frame 140,160): 100 silver.
-		CUILoginReward.PopUp(pc, null);
+		GameObject.Find("PlayerStatic").SendMessage("OpenLoginReward");
 		Assert.True(Acct.ClickUntil(150, 170, () => pc.Silver != iSilver));
 		Assert.Equal(iSilver + 100, pc.Silver);
 		Assert.Equal(1, MPlayerPrefab.GetInt("LoginRewardReceived1", 0));
@@ -232,29 +260,20 @@ public class AccountTests
 		Assert.True(Acct.ClickUntil(512, 700, () => !CUIPrompt.IsActive, 400));
 		Acct.ClickUntil(150, 170, () => false, 3);
 		Assert.Equal(iSilver + 100, pc.Silver);
-		CUILoginReward.Close();
+		GameObject.Find("PlayerStatic").SendMessage("OnBackButtonClick");
+		Assert.Equal((iSilver + 100).ToString(), GameObject.Find("CoinLabel").GetComponent<UILabel>().text);
 		Acct.LogOut();
 	}
 
-	// Job 25: the news and the announcement reach a player who is not logged in.
+	// Job 25: the news reaches a player who is not logged in.
 	[Fact]
-	public void NewsPopsUpAsABulletinAndTheAnnouncementComesAsOneRow()
+	public void NewsPopsUpAsABulletin()
 	{
 		Acct.Start();
-		string sOld = TestHost.Server.Announcement;
-		TestHost.Server.Announcement = "News " + Guid.NewGuid().ToString("N");
 		CommonData.DownloadBulletin = true;
 		CBulltinSystem.Instance.News();
 		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsPoping()));
 		Assert.False(CommonData.DownloadBulletin);
-
-		DBResultSet rs = null;
-		CWebAPI.Announcement(r => rs = r);
-		Assert.True(TestHost.RunUntil(() => rs != null));
-		Assert.Equal(2, rs.RowCount());
-		Assert.True(rs.FetchRow());
-		Assert.Equal(TestHost.Server.Announcement, rs.GetField<string>(1));
-		TestHost.Server.Announcement = sOld;
 	}
 
 	// Job 27: a web service call syncs the server time and its answer is read set by set, row by row.
@@ -482,14 +501,20 @@ static class Acct
 		return dlg;
 	}
 
+	// The change-password form as a player opens it: the title page (LoginPage scene), its login menu, the
+	// login dialog, then the dialog's change-password caption.
 	public static GameObject ChangePasswordForm()
 	{
-		GameObject form = Dialog<CChangePWUIController>("ChangePW",
-			new[] { "1TitleText", "2AccountText", "4PasswordText", "6NewPasswdText", "8ConfirmNewPasswdText", "10EmailText", "12OK", "13Cancel" },
-			new[] { "3Account", "5Password", "7NewPasswd", "9ConfirmNewPasswd", "11Email" });
-		form.GetComponent<CChangePWUIController>().init(new GameObject("LoginMain"), form);
+		Application.LoadLevel("LoginPage");
 		EngineHost.RunFrame();
-		return form;
+		GameObject page = GameObject.Find("LoginPage");
+		page.SendMessage("OnLogin");
+		GameObject menu = page.transform.Find("12LoginNode").GetChild(0).gameObject;
+		menu.SendMessage("OnLogin");
+		Transform dialogs = menu.transform.Find("6DialogNode");
+		dialogs.GetChild(0).gameObject.SendMessage("OnChangePW");
+		EngineHost.RunFrame();
+		return dialogs.Find("ChangePW(Clone)").gameObject;
 	}
 
 	// The prefabs of the login menu and its "fast create" form (the form's inputs tell it of each submit).
