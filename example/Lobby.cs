@@ -36,10 +36,19 @@ public static partial class Program
 			GameObject stand = Obj(bMale ? "MaleStand" : "FemaleStand", genderObj, typeof(K2UIPCTransformControl), typeof(K2UIGenderSelectMessage));
 			stand.GetComponent<K2UIGenderSelectMessage>().GenderSelectManager = gender;
 			stand.GetComponent<K2UIGenderSelectMessage>().m_DisplaySexType = sex;
+			// The stand's displayer loads the player model of its sex.
+			CMainPlayerLoader loader = Inspector(stand.AddComponent<CMainPlayerLoader>());
+			loader.m_DisplaySexType = sex;
 			if (bMale)
+			{
 				genders.MaleModel = stand.GetComponent<K2UIPCTransformControl>();
+				gender.PCMale = loader;
+			}
 			else
+			{
 				genders.FemaleModel = stand.GetComponent<K2UIPCTransformControl>();
+				gender.PCFemale = loader;
+			}
 		}
 
 		GameObject statics = Obj("PlayerStatic", root, typeof(iOSUIPlayerStatic));
