@@ -97,6 +97,25 @@ public class PathAndAnimationTests
 		Assert.Single(rec.m_vNames, n => n == "OnAttackFlush");
 	}
 
+	// Job 14 rules: the goblin's claw (bsc_m17 m17_atk01: 2 units, 120 degrees) hurts the player standing 30
+	// degrees to either side of the way the goblin faces, as the player's sword cone reaches both sides.
+	[Fact]
+	public void MonsterClawHitsOnBothSidesOfItsFacing()
+	{
+		CMainPlayer pc = FightTests.StartFight().GetPlayer();
+		GameObject monster = Monster(new Vector3(0f, 0f, -6f));
+		((Behaviour)monster.GetComponent("NPCWalkAround")).enabled = false;
+		foreach (float fSide in new float[] { -1f, 1f })
+		{
+			monster.transform.position = pc.Model.transform.position + new Vector3(-fSide * 0.75f, 0f, -1.3f);
+			monster.transform.forward = Vector3.forward;
+			int iHP = pc.HP;
+			monster.SendMessage("OnAttack", 301);
+			Assert.True(TestHost.RunUntil(() => pc.HP < iHP, 30));
+			TestHost.RunUntil(() => false, 30);
+		}
+	}
+
 	// Job 13 rules: FindPath, on the grid the PathFinder gives the walker, answers each case by its state.
 	[Fact]
 	public void FindPathAnswersEachCaseWithItsState()
