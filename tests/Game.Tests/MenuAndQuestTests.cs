@@ -4,26 +4,9 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// The menu scenes' script objects, built the way a loaded scene holds them (no art): each object stays
-// inactive until the whole scene exists, the inspector references are set, then all wake in order.
-// (The lobby, NGUIMain, is the start's own: Program.NGUIMainScene.)
+// The menu scenes, loaded through the start's own scene code (Program.CreateScene).
 class MenuScene
 {
-	static List<GameObject> s_vBuilding = new List<GameObject>();
-
-	public static GameObject Obj(string name, GameObject parent, params Type[] scripts)
-	{
-		GameObject go = new GameObject(name);
-		go.active = false;
-		if (parent != null)
-			go.transform.parent = parent.transform;
-		foreach (Type t in scripts)
-			Program.Inspector(go.AddComponent(t));
-		s_vBuilding.Add(go);
-		return go;
-	}
-
-
 	// A fresh engine and save (logged out, no account keys), then the scene loaded as the game loads scenes.
 	public static void Load(string scene, Action build)
 	{
@@ -39,12 +22,8 @@ class MenuScene
 		MPlayerPrefab.DeleteAll();
 		EngineHost.SceneCreator = name =>
 		{
-			if (name != scene)
-				return;
-			build();
-			foreach (GameObject go in s_vBuilding.ToArray())
-				go.active = true;
-			s_vBuilding.Clear();
+			if (name == scene)
+				build();
 		};
 		Application.LoadLevel(scene);
 		TestHost.RunUntil(() => false, 3);
