@@ -36,7 +36,8 @@ public class PlayerAndStoreTests
 		Assert.True(CommonData.ReadyToUse);
 	}
 
-	// A player as the pages make one: on its own object, loaded from the save (a new player without one).
+	// A player as the pages make one: on its own object, loaded from the save (a new player without one). No
+	// scene holds it; the game's scripts make it with these same lines (CWebAPI.UpdatePlayerData).
 	static CMainPlayer LoadPlayer()
 	{
 		CMainPlayer pc = new GameObject("MainPlayer").AddComponent<CMainPlayer>();
@@ -296,22 +297,24 @@ public class PlayerAndStoreTests
 		Assert.Equal(0, page.m_PC.Silver);
 	}
 
-	// The score scene opened after a fight: the fight's record is kept across the load, as the fight keeps it.
-	static void OpenScorePage(FightingRecord record)
+	// The score scene opened after a fight, through the start's scene, which makes the record when none is
+	// kept; the record is filled as the fight leaves it before the page reads it (in its Start).
+	static void OpenScorePage(int iType, int iOnslaught, int iWave, Action<FightingRecord> fill)
 	{
-		UnityEngine.Object.DontDestroyOnLoad(record.gameObject);
+		EngineHost.SceneCreator = name =>
+		{
+			Program.CreateScene(name);
+			if (name != "ScorePage")
+				return;
+			FightingRecord record = GameObject.Find("FightingRecord").GetComponent<FightingRecord>();
+			record.iType = iType;
+			record.iScene_Onslaught = iOnslaught;
+			record.iScene_StartWave = 1;
+			record.iScene_Wave = iWave;
+			fill(record);
+		};
 		Application.LoadLevel("ScorePage");
 		TestHost.RunUntil(() => false, 2);
-	}
-
-	static FightingRecord Record(int iType, int iOnslaught, int iWave)
-	{
-		FightingRecord record = new GameObject("FightingRecord").AddComponent<FightingRecord>();
-		record.iType = iType;
-		record.iScene_Onslaught = iOnslaught;
-		record.iScene_StartWave = 1;
-		record.iScene_Wave = iWave;
-		return record;
 	}
 
 	static string Caption(string sName)
@@ -325,14 +328,15 @@ public class PlayerAndStoreTests
 	public void ScorePageShowsTheFightsRecord()
 	{
 		Fresh();
-		FightingRecord record = Record(0, 2, 12);
-		record.iSilver = 350;
-		record.iExp = 120;
-		record.iKillMonsterCount = 7;
-		record.iMaxComboValue = 9;
-		record.mapKillMonster[101] = 5;
-		record.mapKillMonster[102] = 2;
-		OpenScorePage(record);
+		OpenScorePage(0, 2, 12, record =>
+		{
+			record.iSilver = 350;
+			record.iExp = 120;
+			record.iKillMonsterCount = 7;
+			record.iMaxComboValue = 9;
+			record.mapKillMonster[101] = 5;
+			record.mapKillMonster[102] = 2;
+		});
 
 		Assert.Equal(CommonData.UIContent(4008) + " 2 " + CommonData.UIContent(4010) + " 12", Caption("ClearInfo_Wave"));
 		Assert.Equal("11 " + CommonData.UIContent(4011), Caption("ClearInfo_ClearAmount"));
@@ -350,7 +354,7 @@ public class PlayerAndStoreTests
 	public void ScorePageNamesTheArenaAndCapsTheWave()
 	{
 		Fresh();
-		OpenScorePage(Record(1, 3, 75));
+		OpenScorePage(1, 3, 75, record => { });
 		Assert.Equal(CommonData.UIContent(4009) + " " + CommonData.UIContent(4023) + " " + CommonData.UIContent(4010) + " 60", Caption("ClearInfo_Wave"));
 	}
 }

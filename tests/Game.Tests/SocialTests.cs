@@ -395,7 +395,7 @@ static class Social
 		LogOut();
 	}
 
-	// The honour (friend points) in the player's save.
+	// The honour (friend points) in the player's save, read as the hire reward does (CContactSystem).
 	public static int FriendPoint()
 	{
 		CMainPlayer player = new GameObject("MainPlayer").AddComponent<CMainPlayer>();
