@@ -144,7 +144,10 @@ public static partial class Program
 			model.AddComponent<Animation>();
 			Part(model, "APControl");
 			model.AddComponent<CCharacterAttr>();
-			model.AddComponent<SuperCharAnimation>().audioSource = sound;
+			// The display models' fight animation is switched off: the page's displayer poses them.
+			SuperCharAnimation animation = model.AddComponent<SuperCharAnimation>();
+			animation.audioSource = sound;
+			animation.enabled = false;
 		}
 	}
 }
