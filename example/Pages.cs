@@ -15,7 +15,13 @@ public static partial class Program
 	// under the grid of colour tickets.
 	static void ShopScene()
 	{
-		Obj("ScrollPoint", typeof(ScrollPoints));
+		// The shop list's scroll dots, left of it, with their up and down arrows (a row a tap).
+		ScrollPoints points = Obj("ScrollPoint", typeof(ScrollPoints)).GetComponent<ScrollPoints>();
+		points.m_Position = new Vector2(10, 270);
+		points.m_iLength = 380;
+		points.m_bShowButton = true;
+		points.m_rUpRect = new Rect(0, 0, 24, 24);
+		points.m_rDownRect = new Rect(0, 0, 24, 24);
 		Obj("ScrollPointMarket", typeof(ScrollPoints));
 		ScrollMenu("TypeScrollMenu", new Rect(60, 190, 360, 40), 90, 40).m_bAlignCenterX = true;
 		ScrollMenu("ShopScrollMenu", new Rect(28, 240, 305, 440), 305, 110);
@@ -38,10 +44,11 @@ public static partial class Program
 		showcase.m_iTypeItems = new int[] { 1315, 1316, 1317, 1318, 1319 };
 		showcase.m_iTypeBanks = new int[] { 1320, 1321, 1322, 1323 };
 		showcase.m_rShopEntryBtnRect = new Rect(0, 0, 305, 110);
-		// A market item's Buy asks first, in a box over its board, above the Buy button.
-		showcase.m_rShowcaseBuyItemPosMarket = new Rect(28, 400, 305, 170);
-		showcase.m_rBuyItemConfirmBtnMarket = new Rect(40, 110, 90, 40);
-		showcase.m_rBuyItemCancelBtnMarket = new Rect(175, 110, 90, 40);
+		// A market item's Buy asks first, in a box under its board: a touch on the board outside its Buy
+		// and Equip buttons closes the board (StoreShowcase._CheckClosePopShowcase).
+		showcase.m_rShowcaseBuyItemPosMarket = new Rect(28, 640, 305, 100);
+		showcase.m_rBuyItemConfirmBtnMarket = new Rect(40, 10, 90, 40);
+		showcase.m_rBuyItemCancelBtnMarket = new Rect(175, 10, 90, 40);
 		// The strip's left, right, up and down arrows are sized by their pictures.
 		showcase.m_Arrow = new Texture[] { Blank(28, 36), Blank(28, 36), Blank(36, 28), Blank(36, 28) };
 
