@@ -7,8 +7,8 @@ using Xunit;
 // The menu scenes, loaded through the start's own scene code (Program.CreateScene).
 class MenuScene
 {
-	// A fresh engine and save (logged out, no account keys), then the scene loaded as the game loads scenes.
-	public static void Load(string scene, Action build)
+	// A fresh engine and save (logged out, no account keys).
+	public static void Fresh()
 	{
 		TestHost.Start();
 		CAccount.Logout();
@@ -20,6 +20,12 @@ class MenuScene
 		}
 		MPlayerPrefab.CheckInit();
 		MPlayerPrefab.DeleteAll();
+	}
+
+	// A fresh engine and save, then the scene loaded as the game loads scenes.
+	public static void Load(string scene, Action build)
+	{
+		Fresh();
 		EngineHost.SceneCreator = name =>
 		{
 			if (name == scene)
@@ -100,16 +106,7 @@ public class MenuAndQuestTests
 	// the saved gender (-1: none, the gender select shows).
 	static void LoadLobby(int iGender)
 	{
-		TestHost.Start();
-		CAccount.Logout();
-		// The check dialog's state is static: one left open by an earlier test would block the page.
-		if (CUICheckDialog.IsVisible())
-		{
-			CUICheckDialog.Close();
-			TestHost.RunUntil(() => !CUICheckDialog.IsVisible(), 1000);
-		}
-		MPlayerPrefab.CheckInit();
-		MPlayerPrefab.DeleteAll();
+		MenuScene.Fresh();
 		if (iGender >= 0)
 			MPlayerPrefab.SetInt("PC_Gender", iGender);
 		Application.LoadLevel("NGUIMain");
