@@ -113,7 +113,7 @@ namespace GameServer
 			{
 				answer = bundle != null ? string.Empty : Handle(path, form, sid != null ? sid.Value : null, ctx.Response);
 			}
-			var bytes = bundle ?? Encoding.UTF8.GetBytes(answer);
+			var bytes = bundle ?? Encoding.UTF8.GetBytes(answer ?? string.Empty);
 			ctx.Response.StatusCode = answer == null ? 404 : 200;
 			ctx.Response.ContentType = bundle != null ? "application/zip" : "application/json; charset=utf-8";
 			ctx.Response.ContentLength64 = answer == null ? 0 : bytes.Length;
