@@ -50,7 +50,7 @@ public static partial class Program
 		showcase.m_rBuyItemConfirmBtnMarket = new Rect(40, 10, 90, 40);
 		showcase.m_rBuyItemCancelBtnMarket = new Rect(175, 10, 90, 40);
 		// The strip's left, right, up and down arrows are sized by their pictures.
-		showcase.m_Arrow = new Texture[] { Blank(28, 36), Blank(28, 36), Blank(36, 28), Blank(36, 28) };
+		showcase.m_Arrow = new Texture[] { new Texture2D(28, 36), new Texture2D(28, 36), new Texture2D(36, 28), new Texture2D(36, 28) };
 
 		StorePage page = showcase.GetComponent<StorePage>();
 		page.m_rRevertEquipBtn = new Rect(700, 640, 180, 40);
@@ -73,14 +73,14 @@ public static partial class Program
 		FriendPage friends = main.GetComponent<FriendPage>();
 		if (friends != null)
 		{
-			friends.m_tFriendEntry = Blank(420, 100);
+			friends.m_tFriendEntry = new Texture2D(420, 100);
 			friends.m_rModelChangeBtnRect = new Rect(700, 620, 160, 50);
 			friends.m_rTextFieldRect = new Rect(150, 350, 600, 60);
 			friends.m_rFriendSearchCancelBtn = new Rect(550, 500, 200, 100);
 			return;
 		}
 		HelpPage help = main.GetComponent<HelpPage>();
-		help.m_tFriendEntry = Blank(420, 100);
+		help.m_tFriendEntry = new Texture2D(420, 100);
 		help.m_rModelChangeBtnRect = new Rect(700, 620, 160, 50);
 	}
 
@@ -132,12 +132,6 @@ public static partial class Program
 		menu.m_bAlignCenterX = false;
 		menu.m_bAlignCenterY = false;
 		return menu;
-	}
-
-	// A blank placeholder for a picture the code sizes a button or a rect by.
-	static Texture2D Blank(int width, int height)
-	{
-		return new Texture2D(width, height);
 	}
 
 	// The base models the store and friend pages show the player on (art that isn't here), once the tables
