@@ -136,16 +136,13 @@ public class CMainPlayerDisplayer : CMainPlayer
             int test_type = MPlayerPrefab.GetInt("TestPCType", 0);
             if (test_type == 1)
             {
-                m_Attr[(int)CHAR_ATTR.eAtk] = 100000000;
-                m_Attr[(int)CHAR_ATTR.eDef] = 100000000;
+                // One attack and one defence stand for both the human's and the robot's.
                 m_Attr[(int)CHAR_ATTR.eAtk] = 100000000;
                 m_Attr[(int)CHAR_ATTR.eDef] = 100000000;
                 m_Attr[(int)CHAR_ATTR.eLv] = 80;
             }
             else if (test_type == 2)
             {
-                m_Attr[(int)CHAR_ATTR.eAtk] = 0;
-                m_Attr[(int)CHAR_ATTR.eDef] = 0;
                 m_Attr[(int)CHAR_ATTR.eAtk] = 100000;
                 m_Attr[(int)CHAR_ATTR.eDef] = 0;
                 m_Attr[(int)CHAR_ATTR.eLv] = 1;
