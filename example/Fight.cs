@@ -25,10 +25,12 @@ public static partial class Program
 		// The wave-clear banner draws its two digits in two rects.
 		Obj("HUDWaveClear", typeof(HUDWaveClear)).GetComponent<HUDWaveClear>().waveNumberRect = new Rect[2];
 		GameObject hud = Obj("HUD", typeof(UIRoot), typeof(NGUIControlRoot), typeof(K2HUD_Main));
-		Obj("ShopPanel", hud);
-		// The HUD's parts, inspector references of K2HUD_Main: the top-right stage and reward texts (used
-		// without a check), the player's stats with the kill count, the pad of attack and item buttons.
 		K2HUD_Main main = hud.GetComponent<K2HUD_Main>();
+		Obj("ShopPanel", hud);
+		main.HUD_HPBar_Panel = Obj("HPBars", hud, typeof(UIPanel)).GetComponent<UIPanel>();
+		main.m_HPBarRef = ((GameObject)Resources.Load("NGUI/Prefabs/HUD/HPBar")).GetComponent<K2HUD_HPBar>();
+		// The HUD's parts, inspector references of K2HUD_Main: the top-right stage and reward texts (used
+		// without a check), the player's stats with the kill count and HP, the pad of attack and item buttons.
 		GameObject tr = Obj("HUD_TR", hud, typeof(K2HUD_TR));
 		main.HUD_TR = tr.GetComponent<K2HUD_TR>();
 		main.HUD_TR.StageInfoLabel = Label("StageInfo", tr);
@@ -36,7 +38,11 @@ public static partial class Program
 		GameObject stats = Obj("PlayerStats", hud, typeof(K2HUD_PlayerStats));
 		main.PlayerStats = stats.GetComponent<K2HUD_PlayerStats>();
 		main.PlayerStats.KillCountLabel = Obj("KillCount", stats, typeof(UILabel)).GetComponent<UILabel>();
+		main.PlayerStats.HPPercentLabel = Obj("HPPercent", stats, typeof(UILabel)).GetComponent<UILabel>();
 		main.MainPad = Obj("MainPad", hud, typeof(K2HUD_MainPad)).GetComponent<K2HUD_MainPad>();
+		// The skill button with its gauge.
+		main.MainPad.BluePadButton = Obj("BlueButton", main.MainPad.gameObject, typeof(K2HUD_MainPadButton)).GetComponent<K2HUD_MainPadButton>();
+		main.MainPad.BluePadButton.EnergySprite = Obj("Energy", main.MainPad.BluePadButton.gameObject, typeof(UIFilledSprite)).GetComponent<UIFilledSprite>();
 		// The stick the player moves with ("stick X Y FRAMES").
 		Obj("hud_Joystick_button", hud, typeof(JoystickUI));
 		Tagged("main_control", Obj("MainController", typeof(DestroyController), typeof(MainController)));
@@ -130,6 +136,9 @@ public static partial class Program
 		foreach (CGearEntry gear in CommonData.m_pGearTable.m_mapEntry.Values)
 			EngineHost.Prefab(gear.m_sModelName);
 		ShopPrefab();
+		// The HP bar over a monster, which K2HUD_Main.CreateHUDHPBar copies into the HUD's bar panel.
+		GameObject bar = EngineHost.Prefab("NGUI/Prefabs/HUD/HPBar");
+		bar.AddComponent<K2HUD_HPBar>().HPSprite = PrefabPart("NGUI/Prefabs/HUD/HPBar", "HP", typeof(UIFilledSprite)).GetComponent<UIFilledSprite>();
 	}
 
 	// The shop inside the fight (K2HUD_Main.OpenShop puts a copy under "ShopPanel"): K2HUD_Shop with its

@@ -204,10 +204,15 @@ public static partial class Program
 			UILabel label = c as UILabel;
 			if (label != null)
 				sLine += "=\"" + label.text + "\"";
+			UIFilledSprite gauge = c as UIFilledSprite;
+			if (gauge != null)
+				sLine += " fill " + gauge.fillAmount;
 			KUILabel kuiLabel = c as KUILabel;
 			if (kuiLabel != null)
 				sLine += "=\"" + kuiLabel.m_strCaption + "\"";
 		}
+		if (go.GetComponent<CharacterController>() != null)
+			sLine += string.Format(" at ({0:0.0}, {1:0.0})", go.transform.position.x, go.transform.position.z);
 		Console.WriteLine(sLine);
 	}
 }

@@ -229,6 +229,33 @@ public class FightTests
 		Assert.Equal(pc.MaxHP - 100, pc.HP);
 	}
 
+	// K2HUD_MainPad.OnBLUEClick → MainController.DoSkill: a full gauge is spent on the weapon's skill, whose
+	// pose's hits land on the goblin in front of the player; with the gauge spent, the button plays nothing.
+	[Fact]
+	public void SkillSpendsAFullGaugeOnHitsAndIsRefusedWhenEmpty()
+	{
+		CMainPlayer pc = StartFight().GetPlayer();
+		Assert.True(TestHost.RunUntil(() => GameObject.FindGameObjectsWithTag("corpse").Length > 1, 60));
+		GameObject[] goblins = GameObject.FindGameObjectsWithTag("corpse");
+		Transform me = pc.Model.transform;
+		goblins[0].transform.position = me.position + me.forward;
+		goblins[1].transform.position = me.position - me.forward * 3f;
+		K2HUD_MainPad pad = K2HUD_Main.Instance.MainPad;
+		pc.AddSkillGauge(pc.SkillGaugeMax);
+		TestHost.RunUntil(() => false, 2);
+		pad.OnBLUEClick();
+		CCharacterAttr first = goblins[0].GetComponent<CCharacterAttr>();
+		Assert.True(TestHost.RunUntil(() => first.HP < first.MaxHP, 60));
+		Assert.True(pc.SkillGauge < pc.SkillGaugeMax);
+
+		TestHost.RunUntil(() => false, 60);
+		goblins[1].transform.position = me.position + me.forward;
+		CCharacterAttr second = goblins[1].GetComponent<CCharacterAttr>();
+		pad.OnBLUEClick();
+		TestHost.RunUntil(() => false, 60);
+		Assert.Equal(second.MaxHP, second.HP);
+	}
+
 	// NPCAI._ChangeAIBehavior takes the first of the AI's behaviours (ai.csv) whose HP and distance
 	// condition holds; a first-only behaviour holds only when the AI starts, when distance isn't tested.
 	[Fact]
