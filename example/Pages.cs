@@ -12,7 +12,7 @@ public static partial class Program
 	// beside it); under that, the two lists of goods side by side, one entry a row: the shop's on the
 	// left, the diamond market's on the right. An entry's board opens over the other list (StoreShowcase's
 	// m_rShowcasePos and m_rShowcasePosMarket). On the Colour page the Revert and buy-colour buttons sit
-	// under the grid of colour tickets.
+	// under the grid of colour tickets, the Confirm button under the part toggles.
 	static void ShopScene()
 	{
 		// The shop list's scroll dots, left of it, with their up and down arrows (a row a tap).
@@ -55,6 +55,11 @@ public static partial class Program
 		StorePage page = showcase.GetComponent<StorePage>();
 		page.m_rRevertEquipBtn = new Rect(700, 640, 180, 40);
 		page.m_rRevertColorBtn = new Rect(225, 580, 180, 40);
+		// The Confirm button under the five part toggles (the last one ends at y 598); a locked colour marks
+		// its part's toggle in the corner, and the bill of all locked colours shows a cost a money type.
+		page.m_rConfirmColorChangeBtn = new Rect(15, 620, 180, 40);
+		page.ColorChangeUnableRect = new Rect[] { new Rect(60, 0, 24, 24), new Rect(60, 0, 24, 24), new Rect(60, 0, 24, 24), new Rect(60, 0, 24, 24), new Rect(60, 0, 24, 24) };
+		page.CostIconRect = new Rect[] { new Rect(565, 630, 24, 24), new Rect(565, 660, 24, 24), new Rect(565, 690, 24, 24), new Rect(565, 720, 24, 24) };
 		page.BuyLockedColorBtn = new Rect(425, 580, 120, 40);
 		page.ConfirmBuySingleColorConfirmBtn = new Rect(225, 630, 120, 40);
 		page.ConfirmBuySingleColorCancelBtn = new Rect(365, 630, 120, 40);

@@ -158,6 +158,22 @@ public class PlayerAndStoreTests
 		Assert.Equal(iPotions + 1, page.m_PC.GetItemCount(500000001));
 	}
 
+	// Job 18: on the Colour page a ticket recolours the robot's head (the part chosen first) and Confirm
+	// saves it; another ticket is only tried on until Revert puts the saved colour back.
+	[Fact]
+	public void ShopRecoloursAPartAndRevertUndoesIt()
+	{
+		OpenShop();
+		Click(532, 54);      // Colour
+		Click(338, 155);     // white
+		Click(105, 640);     // Confirm
+		Assert.Equal(255, MPlayerPrefab.GetInt("EquipColorG400010001", -1));
+		Click(259, 230);     // red
+		Click(315, 600);     // Revert
+		Click(105, 640);
+		Assert.Equal(255, MPlayerPrefab.GetInt("EquipColorG400010001", -1));
+	}
+
 	static void Click(float x, float y)
 	{
 		Input.QueueClick(new Vector2(x, y));
