@@ -15,14 +15,17 @@ public static partial class Program
 	// under the grid of colour tickets, the Confirm button under the part toggles.
 	static void ShopScene()
 	{
-		// The shop list's scroll dots, left of it, with their up and down arrows (a row a tap).
-		ScrollPoints points = Obj("ScrollPoint", typeof(ScrollPoints)).GetComponent<ScrollPoints>();
-		points.m_Position = new Vector2(10, 270);
-		points.m_iLength = 380;
-		points.m_bShowButton = true;
-		points.m_rUpRect = new Rect(0, 0, 24, 24);
-		points.m_rDownRect = new Rect(0, 0, 24, 24);
-		Obj("ScrollPointMarket", typeof(ScrollPoints));
+		// Each list's scroll dots, left of the shop's and right of the market's, with their up and down arrows
+		// (a row a tap).
+		foreach (string name in new string[] { "ScrollPoint", "ScrollPointMarket" })
+		{
+			ScrollPoints points = Obj(name, typeof(ScrollPoints)).GetComponent<ScrollPoints>();
+			points.m_Position = new Vector2(name == "ScrollPoint" ? 10 : 648, 270);
+			points.m_iLength = 380;
+			points.m_bShowButton = true;
+			points.m_rUpRect = new Rect(0, 0, 24, 24);
+			points.m_rDownRect = new Rect(0, 0, 24, 24);
+		}
 		ScrollMenu("TypeScrollMenu", new Rect(60, 190, 360, 40), 90, 40).m_bAlignCenterX = true;
 		ScrollMenu("ShopScrollMenu", new Rect(28, 240, 305, 440), 305, 110);
 		ScrollMenu("ShopScrollMenuMarket", new Rect(338, 240, 305, 440), 305, 110);

@@ -147,6 +147,8 @@ public static partial class Program
 		case "ls":
 			foreach (GameObject obj in SceneObjects())
 				PrintObject(obj);
+			foreach (string sText in EngineHost.GUITexts)
+				Console.WriteLine("GUI \"" + sText + "\"");
 			break;
 		case "scene":
 			Console.WriteLine(Application.loadedLevelName);

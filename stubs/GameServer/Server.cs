@@ -227,7 +227,7 @@ namespace GameServer
 					return me.Backup == null ? Result(Set(new[] { "CharacterID", "KeyList", "SavedAt" }))
 						: Result(Set(new[] { "CharacterID", "KeyList", "SavedAt" }, new object[] { me.ID, me.Backup, string.Empty }));
 				case "RedeemPromoCode.php":
-					return Result(Set(new[] { "action", "type", "value" }));
+					return Result();     // no set: the code is refused (a set, even with no rows, is a reward)
 				case "QUASANIAIapLog_Record.php":
 					return Result();
 			}

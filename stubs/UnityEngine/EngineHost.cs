@@ -56,6 +56,12 @@ namespace UnityEngine
 			get { return s_gameObjects.ToArray(); }
 		}
 
+		// The texts that the last OnGUI pass drew in labels, boxes and buttons.
+		public static IEnumerable<string> GUITexts
+		{
+			get { return GUI.s_lstTexts.ToArray(); }
+		}
+
 		public static void RunFrames(int n)
 		{
 			for (int i = 0; i < n; i++)

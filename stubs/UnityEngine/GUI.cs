@@ -16,7 +16,8 @@
 // Windows run their function at once, inside the window's rect as a group. Layout (GUILayout) is not
 // computed. GUI.matrix/color/skin are kept until set again (Unity resets them for each OnGUI call); GUI.depth is
 // 0 when each behaviour's OnGUI begins, and the frame driver calls OnGUI in the order of the depths last set
-// (lowest first), so the GUI on top takes a click first.
+// (lowest first), so the GUI on top takes a click first. The texts of the labels, boxes and buttons that the
+// last pass drew are kept for the host to print (EngineHost.GUITexts).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -35,6 +36,7 @@ namespace UnityEngine
 		// The groups open now, as rects in GUI space (outermost first).
 		private static readonly List<Rect> s_lstGroups = new List<Rect>();
 		private static GUISkin s_pSkin = null;
+		internal static readonly List<string> s_lstTexts = new List<string>();
 
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 		public static Color color { get; set; } = Color.white;
@@ -69,6 +71,7 @@ namespace UnityEngine
 		internal static void BeginOnGUIFrame()
 		{
 			s_lstGroups.Clear();
+			s_lstTexts.Clear();
 			Event pEvent = new Event();
 			pEvent.type = s_bHasClick ? EventType.MouseDown : EventType.Repaint;
 			Vector3 vMouse = Input.mousePosition;
@@ -85,8 +88,8 @@ namespace UnityEngine
 
 		// ---- controls ----
 
-		public static bool Button(Rect position, string text) { return _Press(position); }
-		public static bool Button(Rect position, string text, GUIStyle style) { return _Press(position); }
+		public static bool Button(Rect position, string text) { _Drawn(text); return _Press(position); }
+		public static bool Button(Rect position, string text, GUIStyle style) { _Drawn(text); return _Press(position); }
 		public static bool Button(Rect position, Texture image, GUIStyle style) { return _Press(position); }
 
 		public static bool Toggle(Rect position, bool value, string text) { return _Press(position) ? !value : value; }
@@ -99,12 +102,18 @@ namespace UnityEngine
 		public static string PasswordField(Rect position, string password, char maskChar, int maxLength) { return _Text(position, password, maxLength); }
 		public static string TextArea(Rect position, string text) { return _Text(position, text, -1); }
 
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
+		public static void Label(Rect position, string text) { _Drawn(text); }
+		public static void Label(Rect position, string text, GUIStyle style) { _Drawn(text); }
 		public static void Label(Rect position, Texture image, GUIStyle style) { }
 
-		public static void Box(Rect position, string text) { }
-		public static void Box(Rect position, string text, GUIStyle style) { }
+		public static void Box(Rect position, string text) { _Drawn(text); }
+		public static void Box(Rect position, string text, GUIStyle style) { _Drawn(text); }
+
+		static void _Drawn(string text)
+		{
+			if (!string.IsNullOrEmpty(text))
+				s_lstTexts.Add(text);
+		}
 
 		public static void DrawTexture(Rect position, Texture image) { }
 

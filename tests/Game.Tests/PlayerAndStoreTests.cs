@@ -295,12 +295,13 @@ public class PlayerAndStoreTests
 		Assert.Equal(1000, LoadPlayer().Silver);
 	}
 
-	// Job 20: a promo code typed in the store's dialog goes to the server, which refuses every code: the
-	// game says so and grants nothing.
+	// Job 20: a promo code typed in the store's dialog by a player logged in goes to the server, which
+	// refuses every code: the game says so and grants nothing.
 	[Fact]
 	public void PromoCodeIsRefused()
 	{
 		StorePage page = OpenShop();
+		Social.LogIn(Social.Register("promo"));
 		float fPopupTime = Time.realtimeSinceStartup;
 		page.GetComponent<StoreShowcase>().SerialNumberAction();
 		Input.QueueClick(DialogButton("m_vTextFieldPos", fPopupTime));
