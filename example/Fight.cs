@@ -21,6 +21,8 @@ public static partial class Program
 		Obj("FlyPathFind", typeof(PathFinder));
 		Obj("PauseController", typeof(PauseController));
 		Obj("Controller", typeof(HUDController));
+		// The toast of a new achievement or quest, which the HUD controller hands the player.
+		AchievementToast();
 		Obj("HUDTip", typeof(HUDTip));
 		// The wave-clear banner draws its two digits in two rects.
 		Obj("HUDWaveClear", typeof(HUDWaveClear)).GetComponent<HUDWaveClear>().waveNumberRect = new Rect[2];
@@ -39,7 +41,8 @@ public static partial class Program
 		main.MainPad = Obj("MainPad", hud, typeof(K2HUD_MainPad)).GetComponent<K2HUD_MainPad>();
 		// The stick the player moves with ("stick X Y FRAMES").
 		Obj("hud_Joystick_button", hud, typeof(JoystickUI));
-		Tagged("main_control", Obj("MainController", typeof(DestroyController), typeof(MainController)));
+		// The scene a stage starts on: with it, a cleared stage opens the exit door rather than ending the fight.
+		Tagged("main_control", Obj("MainController", typeof(DestroyController), typeof(MainController))).GetComponent<MainController>().StartSceneName = Application.loadedLevelName;
 		// The ground's obstacles, which the path finder scans under "PathFind/Obstacles": a wall 3 units to the
 		// side of the player's start, and a fenced well (its inside can't be reached) on the other side.
 		GameObject obstacles = Obj("Obstacles", pathFind);

@@ -203,6 +203,7 @@ public class MainController : MonoBehaviour {
 		{
 			GameObject pFriendPC = new GameObject("NPCPlayer");
 			m_FriendPC = pFriendPC.AddComponent<CNPCPlayer>();
+			m_FriendPC.SetCharacterType((int)CHAR_TYPE.eFriend);	// its AI and the hits tell it from the player
 			m_FriendPC.LoadData();		// 載入角色部件設定值
 			m_FriendPC.SetEnterFightState();
 

@@ -310,7 +310,7 @@ public class FightTests
 	// Job 12: a fight as the game runs it, from wave 5 (the stage's last) of level 1: MainController starts with
 	// the player's models, the wave loop spawns the table's three goblins (10101) with their AI, the player
 	// kills them with the stick and the pad's attack button, the wave is cleared
-	// (the record and the continue point move on), and the stage ends: the fight's report, then the exit.
+	// (the record and the continue point move on), and the stage ends: its door shows and leads out.
 	[Fact]
 	public void StageIsFoughtClearedAndLeft()
 	{
@@ -325,14 +325,29 @@ public class FightTests
 		K2HUD_MainPad pad = K2HUD_Main.Instance.MainPad;
 		Assert.True(TestHost.RunUntil(() => { Play(stick, pad, pc.Model.transform); return Record.iKillMonsterCount == 3; }, 1500));
 		Assert.Equal(30, Record.iExp);
-		PauseController pause = GameObject.Find("PauseController").GetComponent<PauseController>();
-		Assert.True(TestHost.RunUntil(() => pause.IsPauseGame, 600));      // the report of the stage
+		GameObject door = new List<GameObject>(EngineHost.LiveObjects).Find(go => go.tag == "teleport");     // hidden
+		Assert.True(TestHost.RunUntil(() => door.active, 600));
 		Assert.Equal(6, Record.iScene_Wave);
 		Assert.Equal(11, MPlayerPrefab.GetInt("Continue_Wave"));      // the next is a new stage: 6 + a stage (5)
 		Assert.Equal(6, MPlayerPrefab.GetInt("Level_1_Wave"));
 
-		// The report takes a click (after its 2 s) and the fight goes to the loading page, bound for the shop.
-		Assert.True(TestHost.RunUntil(() => { Input.QueueClick(new Vector2(512, 384)); return Application.loadedLevelName == "LoadingPage"; }, 3000));
+		// The player walks into the door (a click closes its tip) and the fight goes to the loading page,
+		// bound for the shop.
+		int iFrame = 0;
+		Assert.True(TestHost.RunUntil(() =>
+		{
+			if (Application.loadedLevelName == "LoadingPage")
+				return true;
+			if (++iFrame % 10 == 0)
+				Input.QueueClick(new Vector2(512, 384));
+			Vector3 v = door.transform.position - pc.Model.transform.position;
+			Vector3 vForward = Camera.main.transform.forward;
+			vForward.y = 0f;
+			vForward.Normalize();
+			stick.SendMessage("OnPress", true);
+			stick.SendMessage("OnDrag", new Vector2(Vector3.Dot(v, new Vector3(vForward.z, 0f, -vForward.x)), Vector3.Dot(v, vForward)).normalized * 60f);
+			return false;
+		}, 3000));
 		Assert.Equal("ShopPage", MPlayerPrefab.GetString("NextLoadingPage"));
 	}
 
@@ -373,5 +388,18 @@ public class FightTests
 			return Application.loadedLevelName == "LoadingPage";
 		}, 3000));
 		Assert.Equal("ShopPage", MPlayerPrefab.GetString("NextLoadingPage"));
+	}
+
+	// A friend hired on the help page (Friend_ID) joins the fight on the player's side: its model counts as
+	// a friend, which its AI and the monsters tell it by.
+	[Fact]
+	public void HiredFriendJoinsTheFightAsAFriend()
+	{
+		MainController mc = StartFight(() => MPlayerPrefab.SetString("Friend_ID", "1002"));
+		CNPCPlayer friend = mc.GetFriend();
+		Assert.NotNull(friend);
+		Assert.True(friend.Model.GetComponent<CCharacterAttr>().IsFriend);
+		Assert.NotNull(friend.Model.GetComponent<NPCAI>());
+		Assert.False(mc.GetPlayer().Model.GetComponent<CCharacterAttr>().IsFriend);
 	}
 }
