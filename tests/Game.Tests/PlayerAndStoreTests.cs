@@ -312,6 +312,7 @@ public class PlayerAndStoreTests
 		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsPoping() && DialogText() == CommonData.UIContent(204005), 3000));
 		Assert.Equal(0, page.m_PC.Money);
 		Assert.Equal(0, page.m_PC.Silver);
+		Social.LogOut();
 	}
 
 	// The score scene opened after a fight, through the start's scene, which makes the record when none is
