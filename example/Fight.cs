@@ -7,6 +7,9 @@ using UnityEngine;
 
 public static partial class Program
 {
+	// The prefab of the HP bar over a monster (built with the models, copied by the fight's HUD).
+	const string HPBarPath = "NGUI/Prefabs/HUD/HPBar";
+
 	// A fight: the main controller (tag "main_control", found by name too), the HUD root (K2HUD_Main with
 	// its "ShopPanel"), the pause and HUD controllers, the monster arrow and wave-clear HUDs, the path
 	// finders and the camera. MainController instantiates the "FightingRecord" prefab when no record is
@@ -30,7 +33,7 @@ public static partial class Program
 		K2HUD_Main main = hud.GetComponent<K2HUD_Main>();
 		Obj("ShopPanel", hud);
 		main.HUD_HPBar_Panel = Obj("HPBars", hud, typeof(UIPanel)).GetComponent<UIPanel>();
-		main.m_HPBarRef = ((GameObject)Resources.Load("NGUI/Prefabs/HUD/HPBar")).GetComponent<K2HUD_HPBar>();
+		main.m_HPBarRef = ((GameObject)Resources.Load(HPBarPath)).GetComponent<K2HUD_HPBar>();
 		// The HUD's parts, inspector references of K2HUD_Main: the top-right stage and reward texts (used
 		// without a check), the player's stats with the kill count and HP, the pad of attack and item buttons.
 		GameObject tr = Obj("HUD_TR", hud, typeof(K2HUD_TR));
@@ -140,8 +143,8 @@ public static partial class Program
 			EngineHost.Prefab(gear.m_sModelName);
 		ShopPrefab();
 		// The HP bar over a monster, which K2HUD_Main.CreateHUDHPBar copies into the HUD's bar panel.
-		GameObject bar = EngineHost.Prefab("NGUI/Prefabs/HUD/HPBar");
-		bar.AddComponent<K2HUD_HPBar>().HPSprite = PrefabPart("NGUI/Prefabs/HUD/HPBar", "HP", typeof(UIFilledSprite)).GetComponent<UIFilledSprite>();
+		GameObject bar = EngineHost.Prefab(HPBarPath);
+		bar.AddComponent<K2HUD_HPBar>().HPSprite = PrefabPart(HPBarPath, "HP", typeof(UIFilledSprite)).GetComponent<UIFilledSprite>();
 	}
 
 	// The shop inside the fight (K2HUD_Main.OpenShop puts a copy under "ShopPanel"): K2HUD_Shop with its

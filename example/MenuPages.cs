@@ -117,7 +117,7 @@ public static partial class Program
 		PagePart<KUITextureButton>("ReturnSceneBtn", page, new Rect(400, 670, 120, 60));
 	}
 
-	// A shown part of a page's KUI tree, at its rect inside its parent's.
+	// A shown part of a page's KUI tree, at its rect inside its parent's (a root part with no parent).
 	static GameObject PagePart<T>(string name, GameObject parent, Rect rect) where T : KUIBase
 	{
 		T part = Obj(name, parent, typeof(T)).GetComponent<T>();
@@ -159,9 +159,7 @@ public static partial class Program
 		PageLabel("ContentLabel", title, new Rect(60, 60, 600, 40));
 		PageLabel("FriendInfoLabel", title, new Rect(60, 110, 600, 40));
 		PagePart<KUITexture>("AddMoreRequestTexture", title, new Rect(700, 60, 200, 80));
-		GameObject template = Obj("TemplateQuestListBar", typeof(KUIBase));
-		template.GetComponent<KUIBase>().m_Rect = new Rect(0, 0, 400, 120);
-		template.GetComponent<KUIBase>().m_bVisible = true;
+		GameObject template = PagePart<KUIBase>("TemplateQuestListBar", null, new Rect(0, 0, 400, 120));
 		PageLabel("NameLabel", template, new Rect(20, 20, 300, 40));
 		PageLabel("CompletedPersentLabel", template, new Rect(320, 20, 80, 40));
 		PagePart<KUITexture>("CompletedTexture", template, new Rect(320, 20, 60, 60));
@@ -198,9 +196,7 @@ public static partial class Program
 	static void TestScene()
 	{
 		Obj("Detected", typeof(MDetected));
-		GameObject bar = Obj("TemplateAchievementBar", typeof(KUIBase));
-		bar.GetComponent<KUIBase>().m_Rect = new Rect(0, 0, 400, 60);
-		bar.GetComponent<KUIBase>().m_bVisible = true;
+		GameObject bar = PagePart<KUIBase>("TemplateAchievementBar", null, new Rect(0, 0, 400, 60));
 		PagePart<KUITexture>("Icon", bar, new Rect(0, 0, 60, 60));
 		PageLabel("NameLabel", bar, new Rect(70, 0, 330, 60));
 		GameObject tester = Obj("AchievementTester", typeof(AchievementTester));
