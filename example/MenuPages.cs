@@ -192,10 +192,12 @@ public static partial class Program
 	// The debug scene that LoadingPage opens on F12 (CommonData.LoadTestScene): the key watcher MDetected
 	// (it turns the profiler on; F12 goes back to LogoPage) and the achievement tester with the KUI parts
 	// it finds by name: the player's and the remaining achievements, each listed from the bar template,
-	// and its buttons to clear all achievements (160, 700) and to send a test toast (400, 700).
+	// and its buttons to clear all achievements (160, 700) and to send a test toast (400, 700), which the
+	// toast shows in the tester's wrap.
 	static void TestScene()
 	{
 		Obj("Detected", typeof(MDetected));
+		AchievementToast();
 		GameObject bar = PagePart<KUIBase>("TemplateAchievementBar", null, new Rect(0, 0, 400, 60));
 		PagePart<KUITexture>("Icon", bar, new Rect(0, 0, 60, 60));
 		PageLabel("NameLabel", bar, new Rect(70, 0, 330, 60));
