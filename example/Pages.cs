@@ -52,6 +52,11 @@ public static partial class Program
 		showcase.m_rShowcaseBuyItemPosMarket = new Rect(28, 640, 305, 100);
 		showcase.m_rBuyItemConfirmBtnMarket = new Rect(40, 10, 90, 40);
 		showcase.m_rBuyItemCancelBtnMarket = new Rect(175, 10, 90, 40);
+		// An item board's attribute lines (each against the equipped item's), right of its icon, over its tip.
+		showcase.m_rShowcaseParams = new Rect[8];
+		for (int i = 0; i < showcase.m_rShowcaseParams.Length; i++)
+			showcase.m_rShowcaseParams[i] = new Rect(200, 85 + 16 * i, 0, 0);
+		showcase.m_rShowcaseParamsMarket = (Rect[])showcase.m_rShowcaseParams.Clone();
 		// The strip's left, right, up and down arrows are sized by their pictures.
 		showcase.m_Arrow = new Texture[] { new Texture2D(28, 36), new Texture2D(28, 36), new Texture2D(36, 28), new Texture2D(36, 28) };
 
