@@ -452,8 +452,10 @@ public class CUICheckDialog : MonoBehaviour {
 
     void _Close()
     {
-        // Close reports true, as if OK had been pressed. It ignores the current state and the
-        // button lock, and from Hide it still runs the fade-out and the callback.
+        // Close reports true, as if OK had been pressed. It ignores the button lock; a hidden
+        // dialog has nothing to close, and its callback has already run.
+        if (m_state == State.Hide)
+            return;
         m_state = State.FadeOut;
 		m_fFadeTimer = 0f;
 		m_bResult = true;

@@ -1,9 +1,14 @@
 // Part of the stand-in for the Unity engine: the Android Java bridge. There is no Java VM here: every call does
 // nothing and returns the default value (a Java object comes back as another such object that does nothing), so no
-// purchase or ad ever answers. Only the device facts
+// ad ever answers and no purchase is ever paid. Only the device facts
 // that the game's own Java plug-in reports (its version name and the device language) answer, from DeviceFacts,
 // and its album path, a folder "Album" in the game's state folder. Its native dialogs (showDialogBox,
 // showMessageBox) are printed, and the host answers their positive button with AnswerDialog.
+// The game's billing plug-in (its Java class iabWrapper, made with the store's key and the name of the object it
+// answers) is a plain stand-in for a store where nothing has been bought and nothing is for sale: it answers that
+// object by message in the next frame, as the Java side does, in the JSON the game reads: setup finished, an
+// inventory and a product query with no products and no purchases, and every purchase not bought (item
+// unavailable). It never answers a purchase as paid.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -12,12 +17,31 @@ namespace UnityEngine
 {
 	public class AndroidJavaObject : IDisposable
 	{
+		// The object that the billing plug-in answers; null for any other Java object.
+		string m_sBillingListener;
+
 		public AndroidJavaObject(string className, params object[] args)
 		{
+			if (className != null && className.EndsWith(".iabWrapper"))
+			{
+				m_sBillingListener = (string)args[1];
+				EngineHost.UnitySendMessage(m_sBillingListener, "jcbOnIabSetupFinishedListener", "{\"ret\":\"true\"}");
+			}
 		}
+
+		const string NoInventory = "{\"ret\":\"true\",\"inventory\":{\"sku\":[],\"purchase\":[]}}";
 
 		public void Call(string methodName, params object[] args)
 		{
+			if (m_sBillingListener == null)
+				return;
+			if (methodName == "queryInventory")
+				EngineHost.UnitySendMessage(m_sBillingListener, "jcbOnQueryInventoryFinished", NoInventory);
+			else if (methodName == "queryProducts")
+				EngineHost.UnitySendMessage(m_sBillingListener, "jcbOnQueryProductFinished", NoInventory);
+			else if (methodName == "purchase")    // product id, count, sponsor; response code 4: item unavailable
+				EngineHost.UnitySendMessage(m_sBillingListener, "jcbOnIabPurchaseFinished",
+					"{\"ret\":false,\"productID\":\"" + args[0] + "\",\"responseCode\":4,\"purchaseJs\":\"\",\"sign\":\"\"}");
 		}
 
 		public ReturnType Call<ReturnType>(string methodName, params object[] args)

@@ -1,6 +1,7 @@
 // Part of the stand-in for the Unity engine: the host API that drives it. The program (or a test) calls Init,
 // sets SceneCreator and loads the first scene with Application.LoadLevel (so that the scene's objects are all
-// there before their Awake), then runs frames. One frame: new behaviours' Start, FixedUpdate, Update, the
+// there before their Awake), then runs frames. One frame: new behaviours' Start, the messages the Java side
+// sent (UnitySendMessage), FixedUpdate, Update, the
 // coroutines that are due, the animations (and their events), LateUpdate, OnGUI, WaitForEndOfFrame coroutines,
 // the end-of-frame destroys and a level load asked for; then game time advances by 1/30 s.
 using System;
@@ -16,12 +17,14 @@ namespace UnityEngine
 		public static Action<string> SceneCreator;
 
 		// What Application.platform reports. Android by default: the game is an Android build, and its Android
-		// paths (billing, ads) go through the plug-in stand-ins, which never answer.
+		// paths (billing, ads) go through the plug-in stand-ins: billing answers that nothing is paid, ads never answer.
 		public static RuntimePlatform Platform = RuntimePlatform.Android;
 
 		internal static List<GameObject> s_gameObjects = new List<GameObject>();
 		static List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		static List<KeyValuePair<Object, float>> s_destroyQueue = new List<KeyValuePair<Object, float>>();
+		// Object name, method and text of each message the Java side sent since the last frame.
+		static List<string[]> s_javaMessages = new List<string[]>();
 
 		internal static string s_sPersistentDataPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "UnityEngineStandIn");
 		internal static string s_sLoadedLevelName = "";
@@ -75,6 +78,7 @@ namespace UnityEngine
 			Input.BeginFrame();
 
 			StartNewBehaviours();
+			DeliverJavaMessages();
 			if (Time.timeScale > 0f)
 				SendToRunning("FixedUpdate");
 			SendToRunning("Update");
@@ -93,6 +97,25 @@ namespace UnityEngine
 			Time.EndFrame();
 		}
 
+		// A message from the Java side to the object of that name (UnityPlayer.UnitySendMessage): the engine sends
+		// it in the next frame, with its text as the one argument.
+		internal static void UnitySendMessage(string objectName, string methodName, string message)
+		{
+			s_javaMessages.Add(new string[] { objectName, methodName, message });
+		}
+
+		static void DeliverJavaMessages()
+		{
+			string[][] messages = s_javaMessages.ToArray();
+			s_javaMessages.Clear();
+			foreach (string[] message in messages)
+			{
+				GameObject go = GameObject.Find(message[0]);
+				if (go != null)
+					go.SendMessage(message[1], message[2]);
+			}
+		}
+
 		// Destroys every live object and clears the scheduler and the clock (for tests).
 		public static void Reset()
 		{
@@ -106,6 +129,7 @@ namespace UnityEngine
 			s_behaviours.Clear();
 			s_guiDepths.Clear();
 			s_destroyQueue.Clear();
+			s_javaMessages.Clear();
 			CoroutineScheduler.Clear();
 			Input.Reset();
 			s_sPendingLevel = null;
