@@ -6,6 +6,8 @@
 // It makes no payment and refuses every promo code. The table patch: it answers the patch request with its
 // table version and the URL of its table bundle, a zip archive of the files of the table folder it is given
 // (a Unity bundle can't be made here; see WWW.LoadFromCacheOrDownload), or an empty one when it has none.
+// The news and the announcement are what its operator posted in a news file (see the README), with the pictures
+// that its news items name beside it; with no file there is no news.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -14,6 +16,7 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.Json;
+using System.Text.Json.Nodes;
 
 namespace GameServer
 {
@@ -42,7 +45,9 @@ namespace GameServer
 		// version.txt: the version code (a whole number) of the newest client; VersionCheck asks for an update when
 		// it is above the installed client's (GooglePlayDownloader.GetVersionCode).
 		public string ClientVersion = "0";
-		public string Announcement = "Welcome back!";
+		// The news file (JSON: "version" and "announcement" for Announcement.php, "message" and "url" for the
+		// plain news, "data" for the news items of LoadNewsData_20130222.php), read at each request; null: no news.
+		public string NewsFile = null;
 		// When set, a web service call from an older client version is answered with this required version.
 		public string RequiredVersion = null;
 		// The folder of patched tables (files named as the game's tables, e.g. loading_tip_table.txt) and
@@ -69,7 +74,14 @@ namespace GameServer
 
 		public static void Main(string[] args)
 		{
-			var server = new Server(args.Length > 0 ? int.Parse(args[0]) : DefaultPort);
+			// "--news FILE" anywhere gives the news file; the other arguments are the port, the table folder and version.
+			int iNews = Array.IndexOf(args, "--news");
+			string sNews = iNews >= 0 && iNews + 1 < args.Length ? args[iNews + 1] : null;
+			if (iNews >= 0)
+			{
+				args = args.Where((a, i) => i != iNews && i != iNews + 1).ToArray();
+			}
+			var server = new Server(args.Length > 0 ? int.Parse(args[0]) : DefaultPort) { NewsFile = sNews };
 			if (args.Length > 2)
 			{
 				server.TableFolder = args[1];
@@ -107,15 +119,15 @@ namespace GameServer
 			var sid = ctx.Request.Cookies["sid"];
 			string answer;
 			string path = ctx.Request.Url.AbsolutePath.TrimStart('/');
-			// The table bundle is the one answer that is not text.
-			byte[] bundle = path.StartsWith("tables/") && path.EndsWith(".unity3d") ? TableBundle() : null;
+			// The table bundle and the news pictures are the answers that are not text.
+			byte[] binary = path.StartsWith("tables/") && path.EndsWith(".unity3d") ? TableBundle() : path.StartsWith("news/") ? NewsPicture(path.Substring(5)) : null;
 			lock (m_lock)
 			{
-				answer = bundle != null ? string.Empty : Handle(path, form, sid != null ? sid.Value : null, ctx.Response);
+				answer = binary != null ? string.Empty : Handle(path, form, sid != null ? sid.Value : null, ctx.Response);
 			}
-			var bytes = bundle ?? Encoding.UTF8.GetBytes(answer ?? string.Empty);
+			var bytes = binary ?? Encoding.UTF8.GetBytes(answer ?? string.Empty);
 			ctx.Response.StatusCode = answer == null ? 404 : 200;
-			ctx.Response.ContentType = bundle != null ? "application/zip" : "application/json; charset=utf-8";
+			ctx.Response.ContentType = binary == null ? "application/json; charset=utf-8" : path.StartsWith("news/") ? "image/png" : "application/zip";
 			ctx.Response.ContentLength64 = answer == null ? 0 : bytes.Length;
 			if (answer != null)
 			{
@@ -187,15 +199,19 @@ namespace GameServer
 				me.LoginDays.Add(DateTime.UtcNow.ToString("yyyy-MM-dd"));
 				return Json(new Dictionary<string, object> { { "result", true }, { "characterID", me.ID }, { "characterName", me.Name } });
 			}
-			// The news, the announcement, the patches and the shop data are read before logging in too.
+			// The news, the announcement, the patches and the shop data are read before logging in too; what the
+			// news file doesn't hold is answered with no set.
+			JsonNode news = NewsFile != null && File.Exists(NewsFile) ? JsonNode.Parse(File.ReadAllText(NewsFile)) : null;
 			switch (path)
 			{
 				case "Announcement.php":
-					return Result(Set(new[] { "version", "announcement" }, new object[] { 1, Announcement }));
+					return news?["announcement"] == null ? Result()
+						: Result(Set(new[] { "version", "announcement" }, new object[] { (int?)news["version"] ?? 1, (string)news["announcement"] }));
 				case "LoadNewsData.php":
-					return Result(Set(new[] { "message" }, new object[] { Announcement }));
+					return news?["message"] == null ? Result() : Result(Set(new[] { "message" }, new object[] { (string)news["message"] }));
 				case "LoadNewsData_20130222.php":
-					return Result(Set(new[] { "message", "url", "json" }, new object[] { Announcement, string.Empty, string.Empty }));
+					return news?["message"] == null && news?["data"] == null ? Result()
+						: Result(Set(new[] { "message", "url", "json" }, new object[] { (string)news["message"] ?? string.Empty, (string)news["url"] ?? string.Empty, NewsItems(news["data"]) }));
 				case "LoadShopData.php":
 					return Result(Set(new[] { "store_id", "money_type", "money", "state", "enable" }));
 			}
@@ -224,8 +240,8 @@ namespace GameServer
 					me.Backup = args.Length > 0 ? args[0] : string.Empty;
 					return Result(Set(new[] { "CharacterID", "KeyList", "SavedAt" }, new object[] { me.ID, me.Backup, DateTime.UtcNow.ToString("u") }));
 				case "BackupLoadData.php":
-					return me.Backup == null ? Result(Set(new[] { "CharacterID", "KeyList", "SavedAt" }))
-						: Result(Set(new[] { "CharacterID", "KeyList", "SavedAt" }, new object[] { me.ID, me.Backup, string.Empty }));
+					// No backup: no set (a set, even with no rows, holds a backup).
+					return me.Backup == null ? Result() : Result(Set(new[] { "CharacterID", "KeyList", "SavedAt" }, new object[] { me.ID, me.Backup, string.Empty }));
 				case "RedeemPromoCode.php":
 					return Result();     // no set: the code is refused (a set, even with no rows, is a reward)
 				case "QUASANIAIapLog_Record.php":
@@ -353,6 +369,32 @@ namespace GameServer
 				}
 			}
 			return Result();
+		}
+
+		// The news items as the game reads them ({"data": [...]}); a picture named by a file name (no "://") is
+		// the file beside the news file, at this server's "news/" address.
+		string NewsItems(JsonNode data)
+		{
+			if (data == null)
+			{
+				return string.Empty;
+			}
+			foreach (JsonNode item in data.AsArray())
+			{
+				string pic = (string)item?["Pic"];
+				if (pic != null && !pic.Contains("://"))
+				{
+					item["Pic"] = "http://127.0.0.1:" + Port + "/news/" + Uri.EscapeDataString(pic);
+				}
+			}
+			return new JsonObject { ["data"] = data.DeepClone() }.ToJsonString();
+		}
+
+		// A picture beside the news file; null (not found) for any other name.
+		byte[] NewsPicture(string name)
+		{
+			string file = NewsFile != null ? Path.Combine(Path.GetDirectoryName(Path.GetFullPath(NewsFile)), Path.GetFileName(Uri.UnescapeDataString(name))) : null;
+			return file != null && File.Exists(file) ? File.ReadAllBytes(file) : null;
 		}
 
 		// The table bundle: the table folder's files in a zip archive.
