@@ -12,14 +12,12 @@ public static partial class Program
 
 	// A fight: the main controller (tag "main_control", found by name too), the HUD root (K2HUD_Main with
 	// its "ShopPanel"), the pause and HUD controllers, the monster arrow and wave-clear HUDs, the path
-	// finders and the camera. MainController instantiates the "FightingRecord" prefab when no record is
-	// kept from before; the prefab isn't here, so its object is made then.
+	// finders and the camera. MainController instantiates the "FightingRecord" prefab (Setup) when no
+	// record is kept from before.
 	static void FightScene()
 	{
 		// SmoothFollow is declared without "public", so it is named through the game's assembly.
 		Tagged("MainCamera", Obj("Main Camera", typeof(Camera), typeof(MainController).Assembly.GetType("SmoothFollow")));
-		if (GameObject.Find("FightingRecord") == null)
-			Obj("FightingRecord", typeof(FightingRecord));
 		GameObject pathFind = Obj("PathFind", typeof(PathFinder));
 		Obj("FlyPathFind", typeof(PathFinder));
 		Obj("PauseController", typeof(PauseController));

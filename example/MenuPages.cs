@@ -91,16 +91,14 @@ public static partial class Program
 		return tex;
 	}
 
-	// The fight's record is kept from the fight; ScorePage instantiates its prefab when there is none. The
-	// page fills the KUI tree under it, found by name: the place and waves cleared, a title and a value for
-	// silver, exp, perfects, kills, max combo, friend exp and friend points (labels whose style carries the
-	// font the page swaps for the language's), the monster list copied from its bar template (an icon: the
-	// page fills a bar's name and count only once its icon art loads, which it doesn't here), the player's
-	// bar and the button back to the shop (460, 700).
+	// The fight's record is kept from the fight; ScorePage instantiates its prefab (Setup) when there is
+	// none. The page fills the KUI tree under it, found by name: the place and waves cleared, a title and a
+	// value for silver, exp, perfects, kills, max combo, friend exp and friend points (labels whose style
+	// carries the font the page swaps for the language's), the monster list copied from its bar template (an
+	// icon: the page fills a bar's name and count only once its icon art loads, which it doesn't here), the
+	// player's bar and the button back to the shop (460, 700).
 	static void ScoreScene()
 	{
-		if (GameObject.Find("FightingRecord") == null)
-			Obj("FightingRecord", typeof(FightingRecord));
 		GameObject page = Page(typeof(ScorePage));
 		PageLabel("ClearInfo_Wave", page, new Rect(100, 120, 400, 40));
 		PageLabel("ClearInfo_ClearAmount", page, new Rect(100, 160, 400, 40));

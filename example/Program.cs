@@ -1,8 +1,8 @@
 // The start: plays the Unity host's part for the game. It sets the engine stand-in going, creates the
 // script objects of each scene the code loads (only the game's own scripts, under the names and tags the
 // code looks them up by; no art), then runs frames while reading commands from standard input. The prefabs the
-// code loads are the host's too: the login panels rebuilt from the game's own scripts, blank placeholders for
-// the models.
+// code loads are the host's too: the login panels, the in-fight shop and HP bar, the billing object and the
+// fight's record, built from the game's own scripts, and blank placeholders for the models.
 //
 //   dotnet run --project example [-- persistentDataFolder]
 //

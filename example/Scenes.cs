@@ -22,6 +22,10 @@ public static partial class Program
 		EngineHost.SceneCreator = CreateScene;
 		s_bModels = false;
 		LoginPrefabs();
+		// The objects the game instantiates from a prefab when none lives: the billing object that LogoPage
+		// and PredloadPage keep, and the fight's record that MainController and ScorePage keep.
+		Inspector(EngineHost.Prefab("ScenePageData/LogoPage/AppStore").AddComponent<IAppStore>());
+		Inspector(EngineHost.Prefab("ScenePageData/FightingHUD/FightingRecord").AddComponent<FightingRecord>());
 	}
 
 	// A scene object with the game's scripts on it, added in order, their saved fields filled in
@@ -159,11 +163,9 @@ public static partial class Program
 
 	// The logo, then the opening movie (MovieLogoPage), then LoginPage. "Logo" is where MNetDelegate sends
 	// the bulletin reply. LogoPage.Start makes "GameCenter" itself (IGameCenter.Instance) and instantiates
-	// the "AppStore" prefab when no such object lives; the prefab isn't here, so its object is made once.
+	// the "AppStore" prefab (Setup) when no such object lives.
 	static void LogoScene()
 	{
-		if (GameObject.Find("AppStore") == null)
-			Obj("AppStore", typeof(IAppStore));
 		Obj("Logo", typeof(LogoPage), typeof(MovieLogoPage));
 	}
 
@@ -171,8 +173,6 @@ public static partial class Program
 	// when no such object lives, and makes "GameCenter" itself.
 	static void PredloadScene()
 	{
-		if (GameObject.Find("AppStore") == null)
-			Obj("AppStore", typeof(IAppStore));
 		Obj("TheMain", typeof(PredloadPage));
 	}
 

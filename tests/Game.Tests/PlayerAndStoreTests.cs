@@ -315,22 +315,20 @@ public class PlayerAndStoreTests
 		Social.LogOut();
 	}
 
-	// The score scene opened after a fight, through the start's scene, which makes the record when none is
-	// kept; the record is filled as the fight leaves it before the page reads it (in its Start).
+	// The score scene opened after a fight, through the start's scene. The fight keeps its record (a copy of
+	// the record's prefab, as MainController makes and keeps it), filled as the fight leaves it, and the page
+	// reads it in its Start.
 	static void OpenScorePage(int iType, int iOnslaught, int iWave, Action<FightingRecord> fill)
 	{
-		EngineHost.SceneCreator = name =>
-		{
-			Program.CreateScene(name);
-			if (name != "ScorePage")
-				return;
-			FightingRecord record = GameObject.Find("FightingRecord").GetComponent<FightingRecord>();
-			record.iType = iType;
-			record.iScene_Onslaught = iOnslaught;
-			record.iScene_StartWave = 1;
-			record.iScene_Wave = iWave;
-			fill(record);
-		};
+		GameObject kept = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("ScenePageData/FightingHUD/FightingRecord"));
+		kept.name = "FightingRecord";
+		UnityEngine.Object.DontDestroyOnLoad(kept);
+		FightingRecord record = kept.GetComponent<FightingRecord>();
+		record.iType = iType;
+		record.iScene_Onslaught = iOnslaught;
+		record.iScene_StartWave = 1;
+		record.iScene_Wave = iWave;
+		fill(record);
 		Application.LoadLevel("ScorePage");
 		TestHost.RunUntil(() => false, 2);
 	}
