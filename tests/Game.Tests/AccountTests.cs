@@ -10,22 +10,22 @@ public class AccountTests
 	public void RegisterOnTheLoginPanelLogsInAsTheNewCharacter()
 	{
 		Acct.Start();
-		var a = Acct.New();
+		TestHost.Account a = TestHost.NewAccount("reg");
 		Assert.True(CUILogin.Popup());
 		EngineHost.RunFrames(2);
 
 		// Group offset (107,-33): "create account", the account (an e-mail), password, again, nickname, confirm.
-		Acct.Click(400, 400);
-		Acct.ClickType(440, 130, a.Name);
-		Acct.ClickType(440, 170, a.Password);
-		Acct.ClickType(440, 210, a.Password);
-		Acct.ClickType(440, 250, a.Nick);
-		Acct.Click(350, 380);
+		TestHost.Click(400, 400);
+		Acct.ClickType(440, 130, a.Acct);
+		Acct.ClickType(440, 170, TestHost.Password);
+		Acct.ClickType(440, 210, TestHost.Password);
+		Acct.ClickType(440, 250, a.Name);
+		TestHost.Click(350, 380);
 
 		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn));
-		Assert.Equal(a.Nick, CAccount.characterName);
-		Assert.Equal(a.Name, CAccount.account);
-		Acct.LogOut();
+		Assert.Equal(a.Name, CAccount.characterName);
+		Assert.Equal(a.Acct, CAccount.account);
+		TestHost.LogOut();
 	}
 
 	// The title page's login button, "fast create" on the login menu, the form filled in field by field.
@@ -33,7 +33,7 @@ public class AccountTests
 	public void FastCreateFromTheTitlePageRegistersAndLogsIn()
 	{
 		Acct.Start();
-		var a = Acct.New();
+		TestHost.Account a = TestHost.NewAccount("fast");
 		GameObject page = Acct.TitlePage();
 		EngineHost.RunFrames(2);
 
@@ -43,18 +43,18 @@ public class AccountTests
 		GameObject form = menu.transform.Find("6DialogNode").GetChild(0).gameObject;
 		EngineHost.RunFrame();
 		form.SendMessage("OnAgreeRuleActivate", true);
-		Acct.Type(form, "3Account", a.Name + "\n");
-		Acct.Type(form, "5Password", a.Password + "\n");
-		Acct.Type(form, "7ConfirmPasswd", a.Password + "\n");
-		Acct.Type(form, "9Nickname", a.Nick + "\n");
+		Acct.Type(form, "3Account", a.Acct + "\n");
+		Acct.Type(form, "5Password", TestHost.Password + "\n");
+		Acct.Type(form, "7ConfirmPasswd", TestHost.Password + "\n");
+		Acct.Type(form, "9Nickname", a.Name + "\n");
 		form.SendMessage("OnOK");
 
 		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn));
-		Assert.Equal(a.Nick, CAccount.characterName);
+		Assert.Equal(a.Name, CAccount.characterName);
 		EngineHost.RunFrame();
 		Assert.False(form);
-		Assert.Equal(a.Nick, page.transform.Find("5Login").GetComponent<UILabel>().text);
-		Acct.LogOut();
+		Assert.Equal(a.Name, page.transform.Find("5Login").GetComponent<UILabel>().text);
+		TestHost.LogOut();
 	}
 
 	// A sign-up or password form that closes stops hearing the account, as the login dialog does; else every
@@ -86,21 +86,20 @@ public class AccountTests
 	public void RegisterIsRefusedForABadAccountAMismatchOrATakenName()
 	{
 		Acct.Start();
-		var a = Acct.New();
+		TestHost.Account a = TestHost.NewAccount("taken");
 		var events = Acct.Listen();
 
 		// Not an e-mail: refused before any request.
-		CWebAPI.Register("plainname", a.Nick, a.Password, a.Password, string.Empty);
+		CWebAPI.Register("plainname", a.Name, TestHost.Password, TestHost.Password, string.Empty);
 		Assert.Equal(CAccount.eState.none, CAccount.state);
 		Assert.Equal(CommonData.UIContent(170018), events.Last(CAccount.eEvent.RegisterFail));
 
-		CWebAPI.Register(a.Name, a.Nick, a.Password, a.Password + "x", a.Name);
+		CWebAPI.Register(a.Acct, a.Name, TestHost.Password, TestHost.Password + "x", a.Acct);
 		Assert.True(TestHost.RunUntil(() => events.Count == 2));
 		Assert.Equal(CommonData.UIContent(170032), events.Last(CAccount.eEvent.RegisterFail));
 
-		Acct.Register(a);
-		Acct.LogOut();
-		CWebAPI.Register(a.Name, a.Nick + "2", a.Password, a.Password, a.Name);
+		a = TestHost.Register("taken");
+		CWebAPI.Register(a.Acct, a.Name + "2", TestHost.Password, TestHost.Password, a.Acct);
 		Assert.True(TestHost.RunUntil(() => events.Last(CAccount.eEvent.RegisterFail) == CommonData.UIContent(170007)));
 		Assert.False(CAccount.isLoggedIn);
 		events.Stop();
@@ -110,17 +109,15 @@ public class AccountTests
 	public void LogInOnTheLoginDialogThenLogOut()
 	{
 		Acct.Start();
-		var a = Acct.New();
-		Acct.Register(a);
-		Acct.LogOut();
+		TestHost.Account a = TestHost.Register("dlg");
 
 		GameObject dlg = Acct.LoginDialog();
-		Acct.Type(dlg, "3Account", a.Name);
-		Acct.Type(dlg, "5Password", a.Password);
+		Acct.Type(dlg, "3Account", a.Acct);
+		Acct.Type(dlg, "5Password", TestHost.Password);
 		dlg.SendMessage("OnLogin");
 
 		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn));
-		Assert.Equal(a.Nick, CAccount.characterName);
+		Assert.Equal(a.Name, CAccount.characterName);
 		EngineHost.RunFrame();
 		Assert.False(dlg);
 
@@ -133,16 +130,14 @@ public class AccountTests
 	public void LoginDialogRefusesAWrongPasswordAndSendsNothingForAnEmptyField()
 	{
 		Acct.Start();
-		var a = Acct.New();
-		Acct.Register(a);
-		Acct.LogOut();
+		TestHost.Account a = TestHost.Register("wrong");
 
 		GameObject dlg = Acct.LoginDialog();
-		Acct.Type(dlg, "3Account", a.Name);
+		Acct.Type(dlg, "3Account", a.Acct);
 		dlg.SendMessage("OnLogin");
 		Assert.Equal(CAccount.eState.none, CAccount.state);
 
-		Acct.Type(dlg, "5Password", a.Password + "x");
+		Acct.Type(dlg, "5Password", TestHost.Password + "x");
 		dlg.SendMessage("OnLogin");
 		Assert.Equal(CAccount.eState.authing, CAccount.state);
 		Assert.True(TestHost.RunUntil(() => CAccount.state == CAccount.eState.none));
@@ -155,13 +150,11 @@ public class AccountTests
 	public void AutoLoginOnTheTitlePageAfterARestart()
 	{
 		Acct.Start();
-		var a = Acct.New();
-		Acct.Register(a);
-		Acct.LogOut();
+		TestHost.Account a = TestHost.Register("auto");
 
 		GameObject dlg = Acct.LoginDialog();
-		Acct.Type(dlg, "3Account", a.Name);
-		Acct.Type(dlg, "5Password", a.Password);
+		Acct.Type(dlg, "3Account", a.Acct);
+		Acct.Type(dlg, "5Password", TestHost.Password);
 		dlg.SendMessage("OnAutoLoginActivate", true);
 		dlg.SendMessage("OnLogin");
 		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn));
@@ -173,8 +166,8 @@ public class AccountTests
 		GameObject page = Acct.TitlePage();
 		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn));
 		EngineHost.RunFrame();
-		Assert.Equal(a.Nick, page.transform.Find("5Login").GetComponent<UILabel>().text);
-		Acct.LogOut();
+		Assert.Equal(a.Name, page.transform.Find("5Login").GetComponent<UILabel>().text);
+		TestHost.LogOut();
 		Assert.False(CAccount.autoLogin);
 	}
 
@@ -182,46 +175,42 @@ public class AccountTests
 	public void ChangePasswordThenLogInWithTheNewOne()
 	{
 		Acct.Start();
-		var a = Acct.New();
-		Acct.Register(a);
-		Acct.LogOut();
+		TestHost.Account a = TestHost.Register("chpw");
 
 		GameObject form = Acct.ChangePasswordForm();
-		Acct.Type(form, "3Account", a.Name);
-		Acct.Type(form, "5Password", a.Password);
-		Acct.Type(form, "7NewPasswd", "new" + a.Password);
-		Acct.Type(form, "9ConfirmNewPasswd", "new" + a.Password);
-		Acct.Type(form, "11Email", a.Name);
+		Acct.Type(form, "3Account", a.Acct);
+		Acct.Type(form, "5Password", TestHost.Password);
+		Acct.Type(form, "7NewPasswd", "new" + TestHost.Password);
+		Acct.Type(form, "9ConfirmNewPasswd", "new" + TestHost.Password);
+		Acct.Type(form, "11Email", a.Acct);
 		form.SendMessage("OnOK");
 
 		Assert.True(TestHost.RunUntil(() => !form));
-		Assert.True(CAccount.Authenticate(a.Name, a.Password));
+		Assert.True(CAccount.Authenticate(a.Acct, TestHost.Password));
 		Assert.True(TestHost.RunUntil(() => CAccount.state == CAccount.eState.none));
 		Assert.False(CAccount.isLoggedIn);
-		Assert.True(CAccount.Authenticate(a.Name, "new" + a.Password));
+		Assert.True(CAccount.Authenticate(a.Acct, "new" + TestHost.Password));
 		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn));
-		Acct.LogOut();
+		TestHost.LogOut();
 	}
 
 	[Fact]
 	public void ChangePasswordRefusesAnEmptyFieldAndAWrongOldPassword()
 	{
 		Acct.Start();
-		var a = Acct.New();
-		Acct.Register(a);
-		Acct.LogOut();
+		TestHost.Account a = TestHost.Register("chbad");
 		var events = Acct.Listen();
 
 		GameObject form = Acct.ChangePasswordForm();
-		Acct.Type(form, "3Account", a.Name);
-		Acct.Type(form, "5Password", "wrong" + a.Password);
-		Acct.Type(form, "7NewPasswd", "new" + a.Password);
-		Acct.Type(form, "9ConfirmNewPasswd", "new" + a.Password);
+		Acct.Type(form, "3Account", a.Acct);
+		Acct.Type(form, "5Password", "wrong" + TestHost.Password);
+		Acct.Type(form, "7NewPasswd", "new" + TestHost.Password);
+		Acct.Type(form, "9ConfirmNewPasswd", "new" + TestHost.Password);
 		form.SendMessage("OnOK");
 		Assert.Equal(CAccount.eState.none, CAccount.state);
 		Assert.Equal(0, events.Count);
 
-		Acct.Type(form, "11Email", a.Name);
+		Acct.Type(form, "11Email", a.Acct);
 		form.SendMessage("OnOK");
 		Assert.Equal(CAccount.eState.reset_password, CAccount.state);
 		Assert.True(TestHost.RunUntil(() => events.Count == 1));
@@ -230,9 +219,9 @@ public class AccountTests
 		Assert.True(form);
 		events.Stop();
 
-		Assert.True(CAccount.Authenticate(a.Name, a.Password));
+		Assert.True(CAccount.Authenticate(a.Acct, TestHost.Password));
 		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn));
-		Acct.LogOut();
+		TestHost.LogOut();
 	}
 
 	// Job 23: in the lobby, the player bar's reward button opens the login reward; today's login day
@@ -241,8 +230,7 @@ public class AccountTests
 	public void DailyLoginRewardIsClaimedOnceForTheLoginDay()
 	{
 		Acct.Start();
-		var a = Acct.New();
-		Acct.Register(a);
+		TestHost.LogIn(TestHost.Register("day"));
 		MPlayerPrefab.SetInt("PC_Gender", 1);
 		Application.LoadLevel("NGUIMain");
 		TestHost.RunUntil(() => false, 3);
@@ -251,17 +239,17 @@ public class AccountTests
 
 		// Day 1 is the first row of the reward list (frame 140,160): 100 silver.
 		GameObject.Find("PlayerStatic").SendMessage("OpenLoginReward");
-		Assert.True(Acct.ClickUntil(150, 170, () => pc.Silver != iSilver));
+		Assert.True(TestHost.ClickUntil(150, 170, () => pc.Silver != iSilver));
 		Assert.Equal(iSilver + 100, pc.Silver);
 		Assert.Equal(1, MPlayerPrefab.GetInt("LoginRewardReceived1", 0));
 
 		// The reward prompt is closed (it takes clicks after 2 s), then the row is clicked again: nothing more.
-		Assert.True(Acct.ClickUntil(512, 700, () => !CUIPrompt.IsActive, 400));
-		Acct.ClickUntil(150, 170, () => false, 3);
+		Assert.True(TestHost.ClickUntil(512, 700, () => !CUIPrompt.IsActive, 400));
+		TestHost.ClickUntil(150, 170, () => false, 3);
 		Assert.Equal(iSilver + 100, pc.Silver);
 		GameObject.Find("PlayerStatic").SendMessage("OnBackButtonClick");
 		Assert.Equal((iSilver + 100).ToString(), GameObject.Find("CoinLabel").GetComponent<UILabel>().text);
-		Acct.LogOut();
+		TestHost.LogOut();
 	}
 
 	// Job 25: the news reaches a player who is not logged in.
@@ -280,15 +268,11 @@ public class AccountTests
 	public void WebServiceAnswerSyncsTimeAndIsReadSetBySet()
 	{
 		Acct.Start();
-		var b = Acct.New();
-		Acct.Register(b);
-		string sFriendID = CAccount.characterID;
-		Acct.LogOut();
-		var a = Acct.New();
-		Acct.Register(a);
+		TestHost.Account b = TestHost.Register("invd");
+		TestHost.LogIn(TestHost.Register("invr"));
 
 		CWebServiceResult result = null;
-		CWebAPI.InviteFriend(sFriendID, r => CWebAPI.GetContactList(r2 => result = r2));
+		CWebAPI.InviteFriend(b.ID, r => CWebAPI.GetContactList(r2 => result = r2));
 		Assert.True(TestHost.RunUntil(() => result != null));
 		Assert.True(CWebService.isTimeSynced);
 		Assert.InRange((CWebService.serverTime - DateTime.Now).TotalSeconds, -60, 60);
@@ -299,13 +283,13 @@ public class AccountTests
 		Assert.False(rs.FetchRow());
 		Assert.True(rs.HasMoreResult());
 		Assert.True(rs.FetchRow());
-		Assert.Equal(b.Nick, rs.GetField<string>("CharacterName"));
-		Assert.Equal(sFriendID, rs.GetField<string>(0));
+		Assert.Equal(b.Name, rs.GetField<string>("CharacterName"));
+		Assert.Equal(b.ID, rs.GetField<string>(0));
 		Assert.False(rs.FetchRow());
 		Assert.True(rs.HasMoreResult());
 		Assert.False(rs.FetchRow());
 		Assert.False(rs.HasMoreResult());
-		Acct.LogOut();
+		TestHost.LogOut();
 	}
 
 	// Job 27: once the server asks for a newer version, the player is logged out and nothing more is sent.
@@ -313,8 +297,7 @@ public class AccountTests
 	public void VersionGateLogsOutAndStopsRequests()
 	{
 		Acct.Start();
-		var a = Acct.New();
-		Acct.Register(a);
+		TestHost.LogIn(TestHost.Register("gate"));
 		var required = typeof(CWebService).GetField("m_versionRequired", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
 		object old = required.GetValue(null);
 		try
@@ -342,15 +325,10 @@ public class AccountTests
 	}
 }
 
-// Accounts for the tests, and the title page and its login panels opened through the example's scene and
-// prefabs as a player opens them.
+// The account's events heard by the tests, and the title page and its login panels opened through the
+// example's scene and prefabs as a player opens them.
 static class Acct
 {
-	public class Info
-	{
-		public string Name, Nick, Password;
-	}
-
 	public class Events
 	{
 		public List<KeyValuePair<CAccount.eEvent, object>> List = new List<KeyValuePair<CAccount.eEvent, object>>();
@@ -378,21 +356,11 @@ static class Acct
 		TestHost.Start();
 		if (CAccount.isLoggedIn)
 		{
-			LogOut();
+			TestHost.LogOut();
 		}
 		// As on a fresh device: no earlier player (logging in as another one asks for a restart).
 		MPlayerPrefab.SetStringUnique("CurrentPlayer", string.Empty);
-		if (CUICheckDialog.IsPoping())
-		{
-			CUICheckDialog.Close();
-			Assert.True(TestHost.RunUntil(() => !CUICheckDialog.IsPoping()));
-		}
-	}
-
-	public static Info New()
-	{
-		string id = Guid.NewGuid().ToString("N").Substring(0, 8);
-		return new Info { Name = "a" + id + "@t.io", Nick = "n" + id, Password = "pw" + id };
+		TestHost.CloseCheckDialog();
 	}
 
 	public static Events Listen()
@@ -401,36 +369,6 @@ static class Acct
 		events.Handler = (e, o) => events.List.Add(new KeyValuePair<CAccount.eEvent, object>(e, o));
 		CAccount.AddEventHandler(events.Handler);
 		return events;
-	}
-
-	// Registers (which logs in with the new account).
-	public static void Register(Info a)
-	{
-		CWebAPI.Register(a.Name, a.Nick, a.Password, a.Password, a.Name);
-		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn), "register " + a.Name);
-	}
-
-	public static void LogOut()
-	{
-		CWebAPI.Logout();
-		TestHost.RunUntil(() => CAccount.state == CAccount.eState.none, 10);
-	}
-
-	public static void Click(float x, float y)
-	{
-		Input.QueueClick(new Vector2(x, y));
-		EngineHost.RunFrames(2);
-	}
-
-	// Clicks at the point until the condition holds (each click takes two frames).
-	public static bool ClickUntil(float x, float y, Func<bool> condition, int maxClicks = 200)
-	{
-		for (int i = 0; i < maxClicks && !condition(); i++)
-		{
-			Click(x, y);
-			System.Threading.Thread.Sleep(10);
-		}
-		return condition();
 	}
 
 	public static void ClickType(float x, float y, string text)

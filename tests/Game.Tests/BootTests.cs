@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using UnityEngine;
 using Xunit;
@@ -34,19 +33,9 @@ public class BootTests
 		return sScenes;
 	}
 
-	// Closes a check dialog left up (its state is shared by the whole game) and waits until it is gone.
-	static void CloseDialog()
-	{
-		if (CUICheckDialog.IsPoping())
-		{
-			CUICheckDialog.Close();
-			TestHost.RunUntil(() => !CUICheckDialog.IsPoping(), 600);
-		}
-	}
-
 	static int LoadingTipIndex(LoadingPage page)
 	{
-		return (int)typeof(LoadingPage).GetField("m_iLoadingTipIndex", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(page);
+		return TestHost.Field<int>(typeof(LoadingPage), "m_iLoadingTipIndex", page);
 	}
 
 	// ---- 1 Boot ----
@@ -166,7 +155,7 @@ public class BootTests
 	public void WithTheServerDownThePatchPageOffersARetry()
 	{
 		FreshStart();
-		CloseDialog();
+		TestHost.CloseCheckDialog();
 		string sURL = CWebService.m_sBaseURL;
 		var listener = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
 		listener.Start();
@@ -189,7 +178,7 @@ public class BootTests
 		finally
 		{
 			CWebService.m_sBaseURL = sURL;
-			CloseDialog();
+			TestHost.CloseCheckDialog();
 		}
 	}
 
@@ -248,7 +237,7 @@ public class BootTests
 			MPlayerPrefab.SetIntUnique("GotUpdateVersionReward_" + ServerInterface.VersionForReward(), 1);
 		string sDefault = TestHost.Server.ClientVersion;
 		TestHost.Server.ClientVersion = sServerCode;
-		CloseDialog();
+		TestHost.CloseCheckDialog();
 		try
 		{
 			VersionCheck check = VersionCheck.Instance;
@@ -264,7 +253,7 @@ public class BootTests
 		{
 			TestHost.Server.ClientVersion = sDefault;
 			CommonData.LastVersion = true;
-			CloseDialog();
+			TestHost.CloseCheckDialog();
 		}
 	}
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Xml;
 using GLib;
 using UnityEngine;
@@ -10,24 +9,6 @@ using Xunit;
 // Jobs 28 (dialogs and prompts), 29 (JSON serializer), 31 (debug tools).
 public class DialogAndToolTests
 {
-	// A private field of a game class (e.g. the rect a dialog hands to its GUI.Button); obj null for a static one.
-	static T Field<T>(System.Type type, string name, object obj = null)
-	{
-		return (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Static | BindingFlags.Instance).GetValue(obj);
-	}
-
-	static Vector2 Centre(Rect r)
-	{
-		Vector3 v = CUICommon.GUIMatrix.MultiplyPoint3x4(new Vector3(r.x + r.width * 0.5f, r.y + r.height * 0.5f, 0f));
-		return new Vector2(v.x, v.y);
-	}
-
-	// Runs frames until the dialog shows and its buttons take clicks (2 s after the popup, real time).
-	static void WaitUntilCheckDialogTakesClicks(float fPopupTime)
-	{
-		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsDisplay() && Time.realtimeSinceStartup > fPopupTime + 2.1f, 5000));
-	}
-
 	[Fact]
 	public void LoginCheckDialogLeftButtonGoesToTheLoginPage()
 	{
@@ -39,12 +20,12 @@ public class DialogAndToolTests
 		{
 			float fPopupTime = Time.realtimeSinceStartup;
 			CWebAPI.CheckLogin();
-			WaitUntilCheckDialogTakesClicks(fPopupTime);
+			TestHost.WaitUntilCheckDialogTakesClicks(fPopupTime);
 
 			// Buttons side by side (SetButtonPosType(1)); the left one answers true.
-			Rect rOK = Field<Rect>(typeof(CUICheckDialog), "m_vOKTextPos");
-			Assert.Equal(Field<Rect>(typeof(CUICheckDialog), "m_vCancelTextPos").y, rOK.y);
-			Input.QueueClick(Centre(rOK));
+			Rect rOK = TestHost.Field<Rect>(typeof(CUICheckDialog), "m_vOKTextPos");
+			Assert.Equal(TestHost.Field<Rect>(typeof(CUICheckDialog), "m_vCancelTextPos").y, rOK.y);
+			Input.QueueClick(TestHost.CentreOnScreen(rOK));
 			Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "LoadingPage", 5000));
 			Assert.Equal("LoginPage", MPlayerPrefab.GetString("NextLoadingPage", string.Empty));
 			Assert.False(CUICheckDialog.IsPoping());
@@ -64,21 +45,20 @@ public class DialogAndToolTests
 		float fPopupTime = Time.realtimeSinceStartup;
 		CUICheckDialog.Popup("Name", "Your name?", "OK", "Cancel", true, b => bResult = b);
 		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsVisible(), 100));
-		Rect rOK = Field<Rect>(typeof(CUICheckDialog), "m_vOKTextPos");
 
 		// Clicked while it fades in: nothing happens.
-		Input.QueueClick(Centre(rOK));
+		Input.QueueClick(TestHost.CheckDialogPart("m_vOKTextPos"));
 		TestHost.RunUntil(() => false, 3);
 		Assert.Null(bResult);
 		Assert.False(CUICheckDialog.IsClosing());
 
-		WaitUntilCheckDialogTakesClicks(fPopupTime);
-		Input.QueueClick(Centre(Field<Rect>(typeof(CUICheckDialog), "m_vTextFieldPos")));
+		TestHost.WaitUntilCheckDialogTakesClicks(fPopupTime);
+		Input.QueueClick(TestHost.CheckDialogPart("m_vTextFieldPos"));
 		Input.QueueText("ABCDEFGHIJKLMNOPQRSTUVWXYZ");
 		TestHost.RunUntil(() => false, 3);
 		Assert.Equal("ABCDEFGHIJKLMNOP", CUICheckDialog.GetTextFeildString());
 
-		Input.QueueClick(Centre(Field<Rect>(typeof(CUICheckDialog), "m_vCancelTextPos")));
+		Input.QueueClick(TestHost.CheckDialogPart("m_vCancelTextPos"));
 		Assert.True(TestHost.RunUntil(() => bResult != null, 5000));
 		Assert.False(bResult.Value);
 	}
@@ -94,7 +74,7 @@ public class DialogAndToolTests
 
 		Assert.True(CUIPrompt.Popup(17, () => bClosed = true));
 		Assert.True(TestHost.RunUntil(() => Time.realtimeSinceStartup > fPopupTime + 2.1f, 5000));
-		string sShown = Field<string>(typeof(CUIPrompt), "m_sHTML");
+		string sShown = TestHost.Field<string>(typeof(CUIPrompt), "m_sHTML");
 		Assert.Contains("Tip: quests reward silver and items.", sShown);
 		Assert.Equal(CUIPrompt.GetHTML(17), sShown);
 
@@ -122,8 +102,8 @@ public class DialogAndToolTests
 		{
 			bool bClosed = false;
 			CUIPrompt.Popup("<font color='#FFFFFF'>Silver %SILVER Friendship %HONOR</font>", () => bClosed = true, new ArrayList { 250, 3 });
-			Assert.True(TestHost.RunUntil(() => Field<int>(typeof(CUIPrompt), "m_iScoreRollingIndex") == -1, 10000));
-			Assert.Equal("<font color='#FFFFFF'>Silver 250 Friendship 3</font>", Field<string>(typeof(CUIPrompt), "m_sHTML"));
+			Assert.True(TestHost.RunUntil(() => TestHost.Field<int>(typeof(CUIPrompt), "m_iScoreRollingIndex") == -1, 10000));
+			Assert.Equal("<font color='#FFFFFF'>Silver 250 Friendship 3</font>", TestHost.Field<string>(typeof(CUIPrompt), "m_sHTML"));
 
 			Input.QueueClick(new Vector2(512f, 384f));
 			Assert.True(TestHost.RunUntil(() => bClosed, 5000));
@@ -159,16 +139,16 @@ public class DialogAndToolTests
 		Assert.True(CommonData.ReadyToUse);
 		// A notice of an earlier test may still be up (the state is static): let it run out first.
 		Assert.NotNull(CUISystemMsg.Instance);
-		Assert.True(TestHost.RunUntil(() => !Field<bool>(typeof(CUISystemMsg), "m_bActive"), 10000));
+		Assert.True(TestHost.RunUntil(() => !TestHost.Field<bool>(typeof(CUISystemMsg), "m_bActive"), 10000));
 		CUISystemMsg.Popup("first");
 		for (int i = 2; i <= 7; i++)
 			CUISystemMsg.Popup("msg " + i);
 		EngineHost.RunFrame();
-		Assert.Equal("first", Field<string>(typeof(CUISystemMsg), "m_sMsg"));
+		Assert.Equal("first", TestHost.Field<string>(typeof(CUISystemMsg), "m_sMsg"));
 
 		// Each notice stays 3 s (real time); the ring holds five waiting ones, so "msg 7" is dropped.
-		Assert.True(TestHost.RunUntil(() => Field<string>(typeof(CUISystemMsg), "m_sMsg") == "msg 2", 5000));
-		var waiting = Field<Dictionary<int, CSystemMsg>>(typeof(CUISystemMsg), "m_mapMsg");
+		Assert.True(TestHost.RunUntil(() => TestHost.Field<string>(typeof(CUISystemMsg), "m_sMsg") == "msg 2", 5000));
+		var waiting = TestHost.Field<Dictionary<int, CSystemMsg>>(typeof(CUISystemMsg), "m_mapMsg");
 		Assert.Equal(new[] { "msg 3", "msg 4", "msg 5", "msg 6" }, waiting.Values.Select(m => m.m_sMsg).OrderBy(m => m));
 	}
 
@@ -279,7 +259,7 @@ public class DialogAndToolTests
 		OpenTestScene();
 		Resources.Load("Common/alpha_50", typeof(Texture));
 		MProfile profile = GameObject.Find("#Daemon").GetComponent<MProfile>();
-		Rect rWindow = Field<Rect>(typeof(MProfile), "m_rWindowRect", profile);
+		Rect rWindow = TestHost.Field<Rect>(typeof(MProfile), "m_rWindowRect", profile);
 
 		System.IO.TextWriter oldOut = System.Console.Out;
 		System.IO.StringWriter output = new System.IO.StringWriter();

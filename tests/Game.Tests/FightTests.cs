@@ -10,13 +10,19 @@ using Xunit;
 // wave through the game's own loop.
 public class FightTests
 {
-	// Level 1, onslaught 1, wave 1 of Fighting_01, loaded as LevelPage leaves it, by a player who has read
-	// the fight's first tip.
-	internal static MainController StartFight(Action before = null)
+	// A fresh engine with the tables loaded, and an empty save.
+	static void Fresh()
 	{
 		TestHost.Start();
 		Assert.True(CommonData.ReadyToUse);
 		MPlayerPrefab.DeleteAll();
+	}
+
+	// Level 1, onslaught 1, wave 1 of Fighting_01, loaded as LevelPage leaves it, by a player who has read
+	// the fight's first tip.
+	internal static MainController StartFight(Action before = null)
+	{
+		Fresh();
 		MPlayerPrefab.SetInt("Selected_Level", 1);
 		MPlayerPrefab.SetInt("Selected_Onslaught", 1);
 		MPlayerPrefab.SetInt("Selected_Wave", 1);
@@ -326,12 +332,37 @@ public class FightTests
 			pad.OnATTACKClick();
 			return;
 		}
+		Push(stick, vNearest);
+	}
+
+	// The stick pressed and dragged as far as it goes (its radius, 60) toward a way on the ground, as the
+	// camera shows it.
+	static void Push(JoystickUI stick, Vector3 vWay)
+	{
 		Vector3 vForward = Camera.main.transform.forward;
 		vForward.y = 0f;
 		vForward.Normalize();
 		Vector3 vRight = new Vector3(vForward.z, 0f, -vForward.x);
 		stick.SendMessage("OnPress", true);
-		stick.SendMessage("OnDrag", new Vector2(Vector3.Dot(vNearest, vRight), Vector3.Dot(vNearest, vForward)).normalized * 60f);
+		stick.SendMessage("OnDrag", new Vector2(Vector3.Dot(vWay, vRight), Vector3.Dot(vWay, vForward)).normalized * 60f);
+	}
+
+	// The player walks into the shown door with the stick (a click closes each tip on the way) and the fight
+	// goes to the loading page, bound for the shop.
+	static void WalkIntoTheDoor(Transform me, GameObject door)
+	{
+		JoystickUI stick = GameObject.Find("hud_Joystick_button").GetComponent<JoystickUI>();
+		int iFrame = 0;
+		Assert.True(TestHost.RunUntil(() =>
+		{
+			if (Application.loadedLevelName == "LoadingPage")
+				return true;
+			if (++iFrame % 10 == 0)
+				Input.QueueClick(new Vector2(512, 384));
+			Push(stick, door.transform.position - me.position);
+			return false;
+		}, 3000));
+		Assert.Equal("ShopPage", MPlayerPrefab.GetString("NextLoadingPage"));
 	}
 
 	// Job 12: a fight as the game runs it, from wave 5 (the stage's last) of level 1: MainController starts with
@@ -358,24 +389,7 @@ public class FightTests
 		Assert.Equal(11, MPlayerPrefab.GetInt("Continue_Wave"));      // the next is a new stage: 6 + a stage (5)
 		Assert.Equal(6, MPlayerPrefab.GetInt("Level_1_Wave"));
 
-		// The player walks into the door (a click closes its tip) and the fight goes to the loading page,
-		// bound for the shop.
-		int iFrame = 0;
-		Assert.True(TestHost.RunUntil(() =>
-		{
-			if (Application.loadedLevelName == "LoadingPage")
-				return true;
-			if (++iFrame % 10 == 0)
-				Input.QueueClick(new Vector2(512, 384));
-			Vector3 v = door.transform.position - pc.Model.transform.position;
-			Vector3 vForward = Camera.main.transform.forward;
-			vForward.y = 0f;
-			vForward.Normalize();
-			stick.SendMessage("OnPress", true);
-			stick.SendMessage("OnDrag", new Vector2(Vector3.Dot(v, new Vector3(vForward.z, 0f, -vForward.x)), Vector3.Dot(v, vForward)).normalized * 60f);
-			return false;
-		}, 3000));
-		Assert.Equal("ShopPage", MPlayerPrefab.GetString("NextLoadingPage"));
+		WalkIntoTheDoor(pc.Model.transform, door);
 	}
 
 	// Job 12: the tutorial's exit. Its door (tag "teleport") is hidden at the start and shown once the last
@@ -384,9 +398,7 @@ public class FightTests
 	[Fact]
 	public void TutorialDoorShowsAfterTheLastWaveAndLeadsOut()
 	{
-		TestHost.Start();
-		Assert.True(CommonData.ReadyToUse);
-		MPlayerPrefab.DeleteAll();
+		Fresh();
 		Application.LoadLevel("Tutorial");
 		GameObject door = GameObject.FindWithTag("teleport");
 		TestHost.RunUntil(() => false, 5);
@@ -404,17 +416,8 @@ public class FightTests
 			return door.active;
 		}, 3000));
 		Assert.Equal(3, Record.iTotalKill);
-
-		JoystickUI stick = GameObject.Find("hud_Joystick_button").GetComponent<JoystickUI>();
-		Assert.True(TestHost.RunUntil(() =>
-		{
-			if (++iFrame % 10 == 0)
-				Input.QueueClick(new Vector2(512, 384));
-			stick.SendMessage("OnPress", true);
-			stick.SendMessage("OnDrag", new Vector2(0f, 60f));
-			return Application.loadedLevelName == "LoadingPage";
-		}, 3000));
-		Assert.Equal("ShopPage", MPlayerPrefab.GetString("NextLoadingPage"));
+		MainController mc = GameObject.FindWithTag("main_control").GetComponent<MainController>();
+		WalkIntoTheDoor(mc.GetPlayer().Model.transform, door);
 	}
 
 	// A friend hired on the help page (Friend_ID) joins the fight on the player's side: its model counts as

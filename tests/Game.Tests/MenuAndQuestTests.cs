@@ -12,12 +12,7 @@ class MenuScene
 	{
 		TestHost.Start();
 		CAccount.Logout();
-		// The check dialog's state is static: one left open by an earlier test would block the page.
-		if (CUICheckDialog.IsVisible())
-		{
-			CUICheckDialog.Close();
-			TestHost.RunUntil(() => !CUICheckDialog.IsVisible(), 1000);
-		}
+		TestHost.CloseCheckDialog();
 		MPlayerPrefab.CheckInit();
 		MPlayerPrefab.DeleteAll();
 	}
@@ -40,7 +35,7 @@ class MenuScene
 	public static void Open(string scene)
 	{
 		Load(scene, () => Program.CreateScene(scene));
-		Assert.True(Acct.ClickUntil(2, 766, () => !CUIPrompt.IsActive, 400));
+		Assert.True(TestHost.ClickUntil(2, 766, () => !CUIPrompt.IsActive, 400));
 	}
 
 	public static T Get<T>(string name) where T : Component
@@ -309,29 +304,17 @@ public class MenuAndQuestTests
 		Assert.Equal("Fighting_07", MPlayerPrefab.GetString("NextLoadingPage"));
 	}
 
-	static Vector2 Screen(Rect r)
-	{
-		Matrix4x4 m = CUICommon.GUIMatrix;
-		return new Vector2((r.x + r.width / 2) * m.m00 + m.m03, (r.y + r.height / 2) * m.m11 + m.m13);
-	}
-
-	static void ClickGUI(Rect r)
-	{
-		Input.QueueClick(Screen(r));
-		TestHost.RunUntil(() => false, 3);
-	}
-
 	// Job 10: on the level page an unlocked stage starts its fight; a new player's second stage is locked
 	// and starts nothing.
 	[Fact]
 	public void LevelPageStartsAnUnlockedStageOnly()
 	{
 		MenuScene.Open("LevelPage");
-		ClickGUI(new Rect(145, 415, 100, 100));
+		TestHost.Click(new Rect(145, 415, 100, 100));
 		Assert.Equal("LevelPage", Application.loadedLevelName);
 		Assert.False(MPlayerPrefab.HasKey("Selected_Wave"));
 
-		ClickGUI(new Rect(35, 415, 100, 100));
+		TestHost.Click(new Rect(35, 415, 100, 100));
 		Assert.Equal(1, MPlayerPrefab.GetInt("Selected_Onslaught"));
 		Assert.Equal(1, MPlayerPrefab.GetInt("Selected_Wave"));
 		Assert.Equal("Fighting_01", MPlayerPrefab.GetString("NextLoadingPage"));
@@ -347,7 +330,7 @@ public class MenuAndQuestTests
 	{
 		MenuScene.Open("ArenaPage_01");
 		CMainPlayer pc = SetSilver(MenuScene.Get<ArenaPage>("TheMain").m_PC, 150);
-		ClickGUI(ArenaEntry);
+		TestHost.Click(ArenaEntry);
 
 		Assert.Equal(150 - CommonData.ArenaConditionTable.m_mapEntry[1].m_iSilver, MPlayerPrefab.GetInt("PC_Silver"));
 		Assert.Equal(10001, MPlayerPrefab.GetInt("Selected_Level"));
@@ -365,8 +348,8 @@ public class MenuAndQuestTests
 		MenuScene.Open("ArenaPage_01");
 		CMainPlayer pc = SetSilver(MenuScene.Get<ArenaPage>("TheMain").m_PC, silver);
 		for (int i = 0; i < rightClicks; i++)
-			ClickGUI(ArenaRight);
-		ClickGUI(ArenaEntry);
+			TestHost.Click(ArenaRight);
+		TestHost.Click(ArenaEntry);
 
 		Assert.Equal(silver, pc.Silver);
 		Assert.Equal("ArenaPage_01", Application.loadedLevelName);
@@ -400,7 +383,7 @@ public class MenuAndQuestTests
 		KUILabel day1 = GameObject.Find("DailyReward1").transform.Find("RewardLabel").GetComponent<KUILabel>();
 		Assert.Equal("X" + CommonData.m_pMiscTable.m_mapEntry[10012].m_Params[1], day1.m_strCaption);
 
-		ClickGUI(new Rect(400, 670, 120, 60));
+		TestHost.Click(new Rect(400, 670, 120, 60));
 		Assert.Equal("MainPage", Application.loadedLevelName);
 	}
 
@@ -467,12 +450,12 @@ public class MenuAndQuestTests
 		CMainPlayer pc = OpenAchievements(1, 2);
 		int silver = pc.Silver;
 		int diamonds = pc.Money;
-		ClickGUI(ReceiveAll);
+		TestHost.Click(ReceiveAll);
 		Assert.Equal(silver + CommonData.m_pAchievementTable.FindEntryByID(1).m_iRewardValue, pc.Silver);
 		Assert.Equal(diamonds + CommonData.m_pAchievementTable.FindEntryByID(2).m_iRewardValue, pc.Money);
 		Assert.True(CommonData.m_pAchievementTable.IsAchievementReceived(1));
 		Social.ClosePrompt();      // the rewards shown
-		ClickGUI(ReceiveAll);
+		TestHost.Click(ReceiveAll);
 		Assert.Equal(silver + CommonData.m_pAchievementTable.FindEntryByID(1).m_iRewardValue, pc.Silver);
 		Assert.Equal(diamonds + CommonData.m_pAchievementTable.FindEntryByID(2).m_iRewardValue, pc.Money);
 		Social.ClosePrompt();
@@ -484,11 +467,11 @@ public class MenuAndQuestTests
 	{
 		CMainPlayer pc = OpenAchievements(2);
 		int diamonds = pc.Money;
-		ClickGUI(SecondRow);
-		ClickGUI(Claim);
+		TestHost.Click(SecondRow);
+		TestHost.Click(Claim);
 		Assert.Equal(diamonds + CommonData.m_pAchievementTable.FindEntryByID(2).m_iRewardValue, pc.Money);
 		Social.ClosePrompt();      // the reward shown
-		ClickGUI(Claim);
+		TestHost.Click(Claim);
 		Assert.Equal(diamonds + CommonData.m_pAchievementTable.FindEntryByID(2).m_iRewardValue, pc.Money);
 	}
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -36,22 +35,13 @@ public class PlayerAndStoreTests
 		Assert.True(CommonData.ReadyToUse);
 	}
 
-	// A player as the pages make one: on its own object, loaded from the save (a new player without one). No
-	// scene holds it; the game's scripts make it with these same lines (CWebAPI.UpdatePlayerData).
-	static CMainPlayer LoadPlayer()
-	{
-		CMainPlayer pc = new GameObject("MainPlayer").AddComponent<CMainPlayer>();
-		pc.LoadData();
-		return pc;
-	}
-
 	// Job 17: experience rolls over into levels (HP refilled), and the level with its maximum HP, the
 	// experience, money and bag come back from the save, with the friend bonus of the friends kept.
 	[Fact]
 	public void PlayerLevelsUpAndComesBackFromTheSave()
 	{
 		Fresh();
-		CMainPlayer pc = LoadPlayer();
+		CMainPlayer pc = TestHost.LoadPlayer();
 		Assert.Equal(1, pc.LV);
 		Assert.Equal(500000001, pc.GetEquipHealthItem());
 		int iPotions = pc.GetItemCount(500000001);
@@ -65,7 +55,7 @@ public class PlayerAndStoreTests
 		Assert.False(pc.HaveFriendBonus);
 
 		MPlayerPrefab.SetInt("Friend_Count", 7);        // as the friend page keeps it
-		CMainPlayer loaded = LoadPlayer();
+		CMainPlayer loaded = TestHost.LoadPlayer();
 		Assert.True(loaded.HaveFriendBonus);
 		Assert.Equal(2, loaded.LV);
 		Assert.Equal(550, loaded.MaxHP);
@@ -80,7 +70,7 @@ public class PlayerAndStoreTests
 	public void PlayerRefusesWhatItCannotPayOrUse()
 	{
 		Fresh();
-		CMainPlayer pc = LoadPlayer();
+		CMainPlayer pc = TestHost.LoadPlayer();
 		pc.AddGameMoney(10);
 		Assert.Equal(1, pc.ExpendAll(11, 0, 0, 0));
 		Assert.Equal(2, pc.ExpendAll(10, 1, 0, 0));
@@ -138,7 +128,7 @@ public class PlayerAndStoreTests
 		Assert.Equal(iBoxes, pc.GetItemCount(500040001));
 		Assert.Equal(iPotions + 3, pc.GetItemCount(500000001));
 		Assert.True(pc.HaveItem(100000002));
-		Assert.Equal(iPotions + 3, LoadPlayer().GetItemCount(500000001));   // saved
+		Assert.Equal(iPotions + 3, TestHost.LoadPlayer().GetItemCount(500000001));   // saved
 		Social.ClosePrompt();                          // the list of what the box held
 	}
 
@@ -151,9 +141,9 @@ public class PlayerAndStoreTests
 		page.m_PC.AddGameMoney(10);
 		int iPotions = page.m_PC.GetItemCount(500000001);
 
-		Click(487, 140);     // the items' toggle
-		Click(178, 295);     // the shop list's first entry
-		Click(498, 610);     // Buy, on the board over the market list
+		TestHost.Click(487, 140);     // the items' toggle
+		TestHost.Click(178, 295);     // the shop list's first entry
+		TestHost.Click(498, 610);     // Buy, on the board over the market list
 		Assert.Equal(0, page.m_PC.Silver);
 		Assert.Equal(iPotions + 1, page.m_PC.GetItemCount(500000001));
 	}
@@ -164,20 +154,14 @@ public class PlayerAndStoreTests
 	public void ShopRecoloursAPartAndRevertUndoesIt()
 	{
 		OpenShop();
-		Click(532, 54);      // Colour
-		Click(338, 155);     // white
-		Click(105, 640);     // Confirm
+		TestHost.Click(532, 54);      // Colour
+		TestHost.Click(338, 155);     // white
+		TestHost.Click(105, 640);     // Confirm
 		Assert.Equal(255, MPlayerPrefab.GetInt("EquipColorG400010001", -1));
-		Click(259, 230);     // red
-		Click(315, 600);     // Revert
-		Click(105, 640);
+		TestHost.Click(259, 230);     // red
+		TestHost.Click(315, 600);     // Revert
+		TestHost.Click(105, 640);
 		Assert.Equal(255, MPlayerPrefab.GetInt("EquipColorG400010001", -1));
-	}
-
-	static void Click(float x, float y)
-	{
-		Input.QueueClick(new Vector2(x, y));
-		TestHost.RunUntil(() => false, 5);
 	}
 
 	// Job 18: too little money or too low a level refuses and changes nothing; short silver offers
@@ -220,15 +204,13 @@ public class PlayerAndStoreTests
 	static Vector2 DialogButton(string sButton, float fPopupTime)
 	{
 		Assert.True(CUICheckDialog.IsPoping());
-		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsDisplay() && Time.realtimeSinceStartup > fPopupTime + 2.1f, 5000));
-		Rect r = (Rect)typeof(CUICheckDialog).GetField(sButton, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-		Vector3 v = CUICommon.GUIMatrix.MultiplyPoint3x4(new Vector3(r.x + r.width * 0.5f, r.y + r.height * 0.5f, 0));
-		return new Vector2(v.x, v.y);
+		TestHost.WaitUntilCheckDialogTakesClicks(fPopupTime);
+		return TestHost.CheckDialogPart(sButton);
 	}
 
 	static string DialogText()
 	{
-		return (string)typeof(CUICheckDialog).GetField("m_sContent", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+		return TestHost.Field<string>(typeof(CUICheckDialog), "m_sContent");
 	}
 
 	// The suggestion page, as the main page loads it before a fight with a weapon to offer, and a click on
@@ -251,12 +233,12 @@ public class PlayerAndStoreTests
 	public void SuggestionSellsTheOfferedWeapon()
 	{
 		Fresh();
-		CMainPlayer pc = LoadPlayer();
+		CMainPlayer pc = TestHost.LoadPlayer();
 		pc.AddGameMoney(500);
 		pc.SaveData();
 		SuggestAndBuy(100000002);                       // store row 1: 500 silver
 
-		CMainPlayer loaded = LoadPlayer();
+		CMainPlayer loaded = TestHost.LoadPlayer();
 		Assert.Equal(0, loaded.Silver);
 		Assert.True(loaded.HaveItem(100000002));
 		Assert.Equal(100000002, loaded.m_iCurrentHumanWeapon);
@@ -269,16 +251,16 @@ public class PlayerAndStoreTests
 	public void SuggestionRealMoneyStaysUnpaidUntilBillingAnswers()
 	{
 		Fresh();
-		LoadPlayer().SaveData();
+		TestHost.LoadPlayer().SaveData();
 		float fPopupTime = Time.realtimeSinceStartup;
 		SuggestAndBuy(100000002);
 		AnswerCheckDialog("m_vOKTextPos", fPopupTime);   // "buy silver"
 		TestHost.RunUntil(() => false, 30);
-		Assert.Equal(0, LoadPlayer().Silver);
+		Assert.Equal(0, TestHost.LoadPlayer().Silver);
 
 		GameObject.Find("AppStore").GetComponent<IAppStore>().PurchaseSuccessful("m2i8");   // store row 8
-		Assert.Equal(1000, LoadPlayer().Silver);
-		Assert.False(LoadPlayer().HaveItem(100000002));
+		Assert.Equal(1000, TestHost.LoadPlayer().Silver);
+		Assert.False(TestHost.LoadPlayer().HaveItem(100000002));
 	}
 
 	// Job 18: a real-money item goes to billing and stays unpaid; only the billing answer (played here,
@@ -292,7 +274,7 @@ public class PlayerAndStoreTests
 		Assert.Equal(0, page.m_PC.Silver);
 		GameObject.Find("AppStore").GetComponent<IAppStore>().PurchaseSuccessful("m2i8");
 		Assert.Equal(1000, page.m_PC.Silver);
-		Assert.Equal(1000, LoadPlayer().Silver);
+		Assert.Equal(1000, TestHost.LoadPlayer().Silver);
 	}
 
 	// Job 20: a promo code typed in the store's dialog by a player logged in goes to the server, which
@@ -301,7 +283,7 @@ public class PlayerAndStoreTests
 	public void PromoCodeIsRefused()
 	{
 		StorePage page = OpenShop();
-		Social.LogIn(Social.Register("promo"));
+		TestHost.LogIn(TestHost.Register("promo"));
 		float fPopupTime = Time.realtimeSinceStartup;
 		page.GetComponent<StoreShowcase>().SerialNumberAction();
 		Input.QueueClick(DialogButton("m_vTextFieldPos", fPopupTime));
@@ -312,7 +294,7 @@ public class PlayerAndStoreTests
 		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsPoping() && DialogText() == CommonData.UIContent(204005), 3000));
 		Assert.Equal(0, page.m_PC.Money);
 		Assert.Equal(0, page.m_PC.Silver);
-		Social.LogOut();
+		TestHost.LogOut();
 	}
 
 	// The score scene opened after a fight, through the start's scene. The fight keeps its record (a copy of

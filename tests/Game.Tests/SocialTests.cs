@@ -20,8 +20,8 @@ public class SocialTests
 	public void InvitedFriendAcceptedOnFriendPageShowsInBothLists()
 	{
 		TestHost.Start();
-		Social.Account a = Social.Register("inv");
-		Social.Account b = Social.Register("acc");
+		TestHost.Account a = TestHost.Register("inv");
+		TestHost.Account b = TestHost.Register("acc");
 
 		// A finds B by name in the search tab and invites B from the result.
 		Social.LogIn(a);
@@ -30,15 +30,15 @@ public class SocialTests
 		bool bFound = false;
 		Action<CContactSystem.eEvent, object> handler = (e, o) => { if (e == CContactSystem.eEvent.SearchResult) bFound = true; };
 		CContactSystem.AddEventHandler(handler);
-		Social.Click(SearchTab);
-		Social.Click(SearchField);
+		TestHost.Click(SearchTab);
+		TestHost.Click(SearchField);
 		Input.QueueText(b.Name);
 		EngineHost.RunFrames(2);
-		Social.Click(SearchButton);
+		TestHost.Click(SearchButton);
 		Assert.True(TestHost.RunUntil(() => bFound));
 		CContactSystem.RemoveEventHandler(handler);
-		Social.Click(FirstEntryButton);
-		Social.Click(Yes);
+		TestHost.Click(FirstEntryButton);
+		TestHost.Click(Yes);
 		Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.FriendInvitee).ContainsKey(b.ID)));
 
 		// B opens the friend page, which fetches B's lists: A is an inviter, whom B accepts in the
@@ -47,9 +47,9 @@ public class SocialTests
 		Social.LoadScene("FriendPage");
 		Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.FriendInviter).ContainsKey(a.ID)));
 		Social.ClosePrompt();
-		Social.Click(InvitersTab);
-		Social.Click(FirstEntryButton);
-		Social.Click(Yes);
+		TestHost.Click(InvitersTab);
+		TestHost.Click(FirstEntryButton);
+		TestHost.Click(Yes);
 		Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.Friend).ContainsKey(a.ID)));
 		Assert.Equal(a.Name, Social.List(eContactListType.Friend)[a.ID].name);
 		Assert.Empty(Social.List(eContactListType.FriendInviter));
@@ -60,19 +60,19 @@ public class SocialTests
 		Social.LogIn(a);
 		Assert.True(Social.List(eContactListType.Friend).ContainsKey(b.ID));
 		Assert.Empty(Social.List(eContactListType.FriendInvitee));
-		Social.LogOut();
+		TestHost.LogOut();
 	}
 
 	[Fact]
 	public void FullFriendListRefusesInviteAndAccept()
 	{
 		TestHost.Start();
-		Social.Account me = Social.Register("full");
-		Social.Account inviter = Social.Register("knock");
-		List<Social.Account> others = new List<Social.Account>();
+		TestHost.Account me = TestHost.Register("full");
+		TestHost.Account inviter = TestHost.Register("knock");
+		List<TestHost.Account> others = new List<TestHost.Account>();
 		int iMax = CommonData.m_pPlayerLevelTable.m_mapEntry[1].m_iMaxFriendNum;
 		for (int i = 0; i <= iMax; i++)
-			others.Add(Social.Register("f" + i));
+			others.Add(TestHost.Register("f" + i));
 		Social.LogIn(inviter);
 		Assert.True(CContactSystem.InviteFriend(me.ID));
 		Assert.True(TestHost.RunUntil(() => Social.List(eContactListType.FriendInvitee).ContainsKey(me.ID)));
@@ -103,7 +103,7 @@ public class SocialTests
 		finally
 		{
 			CContactSystem.RemoveEventHandler(handler);
-			Social.LogOut();
+			TestHost.LogOut();
 		}
 	}
 
@@ -111,8 +111,8 @@ public class SocialTests
 	public void SearchByNameAndIDFindsPlayersAndRemovedFriendLeavesBothLists()
 	{
 		TestHost.Start();
-		Social.Account a = Social.Register("srch");
-		Social.Account b = Social.Register("found");
+		TestHost.Account a = TestHost.Register("srch");
+		TestHost.Account b = TestHost.Register("found");
 		Social.MakeFriends(a, b);
 		Social.LogIn(a);
 
@@ -143,21 +143,21 @@ public class SocialTests
 		Assert.True(Social.List(eContactListType.Friend).ContainsKey(b.ID));
 		Social.LoadScene("FriendPage");
 		Social.ClosePrompt();
-		Social.Click(FirstEntryButton);
-		Social.Click(Yes);
+		TestHost.Click(FirstEntryButton);
+		TestHost.Click(Yes);
 		Assert.True(TestHost.RunUntil(() => !Social.List(eContactListType.Friend).ContainsKey(b.ID)));
 		Social.LogIn(b);
 		Assert.Empty(Social.List(eContactListType.Friend));
-		Social.LogOut();
+		TestHost.LogOut();
 	}
 
 	[Fact]
 	public void HiredHelperGetsHonourOnceForEachHire()
 	{
 		TestHost.Start();
-		Social.Account helper = Social.Register("help");
-		Social.Account friend = Social.Register("pal");
-		Social.Account stranger = Social.Register("strg");
+		TestHost.Account helper = TestHost.Register("help");
+		TestHost.Account friend = TestHost.Register("pal");
+		TestHost.Account stranger = TestHost.Register("strg");
 		Social.MakeFriends(helper, friend);
 
 		// The friend opens the helper page: the helper is among the friend helpers. A won fight with a hired
@@ -184,8 +184,8 @@ public class SocialTests
 		int iRow = helpers[1].Count;
 		list.GotoRow(iRow);
 		Assert.True(TestHost.RunUntil(() => list.fOffsetY == -iRow * list.m_fGridHeight, 3000));
-		Social.Click(FirstEntryButton);
-		Social.Click(Yes);
+		TestHost.Click(FirstEntryButton);
+		TestHost.Click(Yes);
 		Assert.Equal(helper.ID, MPlayerPrefab.GetString("Friend_ID"));
 		CContactSystem.HireFriend(helper.ID);
 		CContactSystem.UpdateHiredCount(helper.ID);
@@ -214,7 +214,7 @@ public class SocialTests
 		finally
 		{
 			CContactSystem.RemoveEventHandler(rewarded);
-			Social.LogOut();
+			TestHost.LogOut();
 		}
 	}
 
@@ -222,7 +222,7 @@ public class SocialTests
 	public void BackupSavedFromOptionsLoadsBack()
 	{
 		TestHost.Start();
-		Social.Account acct = Social.Register("bak");
+		TestHost.Account acct = TestHost.Register("bak");
 		Social.LogIn(acct);
 		MPlayerPrefab.SetInt("PC_Lv", 7);
 		Social.LoadScene("OptionPage");
@@ -251,14 +251,14 @@ public class SocialTests
 		};
 		Social.DialogClick(130, 367);
 		Assert.Equal(7, iLvAtRestart);
-		Social.LogOut();
+		TestHost.LogOut();
 	}
 
 	[Fact]
 	public void OptionsToggleSoundAndAskToLogInBeforeBackup()
 	{
 		TestHost.Start();
-		Social.LogOut();
+		TestHost.LogOut();
 		Social.LoadScene("OptionPage");
 		Assert.True(PlaySound.IsSoundEnabled);
 		Social.ClickRow("Options", 1);
@@ -331,38 +331,13 @@ public class SocialTests
 	}
 }
 
-// Accounts on the server stand-in, logins through CAccount, the scenes and clicks.
+// Logins through CAccount with the account's lists, the scenes and the dialogs' clicks.
 static class Social
 {
-	public class Account
+	// Logs in as the account (TestHost.LogIn) and fetches its lists.
+	public static void LogIn(TestHost.Account acct)
 	{
-		public string Acct, Name, ID;
-	}
-
-	public const string Password = "secret1";
-
-	// A fresh account through the game's registration (which logs it in); logged out again after.
-	public static Account Register(string sPrefix)
-	{
-		LogOut();
-		string sTag = sPrefix + Guid.NewGuid().ToString("N").Substring(0, 10);
-		Account acct = new Account { Acct = sTag + "@example.com", Name = sTag };
-		MPlayerPrefab.SetStringUnique("CurrentPlayer", string.Empty);
-		CWebAPI.Register(acct.Acct, acct.Name, Password, Password, acct.Acct);
-		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn), "register " + acct.Acct);
-		acct.ID = CAccount.characterID;
-		LogOut();
-		return acct;
-	}
-
-	// Logs in as the account, as on a device that kept no earlier player (no "restart the game" prompt).
-	public static void LogIn(Account acct)
-	{
-		LogOut();
-		MPlayerPrefab.SetStringUnique("CurrentPlayer", string.Empty);
-		Assert.True(CAccount.Authenticate(acct.Acct, Password));
-		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn), "login " + acct.Acct);
-		Assert.Equal(acct.ID, CAccount.characterID);
+		TestHost.LogIn(acct);
 		Sync();
 	}
 
@@ -377,14 +352,8 @@ static class Social
 		CContactSystem.RemoveEventHandler(handler);
 	}
 
-	public static void LogOut()
-	{
-		CWebAPI.Logout();
-		TestHost.RunUntil(() => CAccount.state == CAccount.eState.none, 10);
-	}
-
 	// A invites B, B accepts.
-	public static void MakeFriends(Account a, Account b)
+	public static void MakeFriends(TestHost.Account a, TestHost.Account b)
 	{
 		LogIn(a);
 		Assert.True(CContactSystem.InviteFriend(b.ID));
@@ -392,14 +361,13 @@ static class Social
 		LogIn(b);
 		Assert.True(CContactSystem.ReplyFriendInvitation(a.ID, true));
 		Assert.True(TestHost.RunUntil(() => List(eContactListType.Friend).ContainsKey(a.ID)));
-		LogOut();
+		TestHost.LogOut();
 	}
 
 	// The honour (friend points) in the player's save, read as the hire reward does (CContactSystem).
 	public static int FriendPoint()
 	{
-		CMainPlayer player = new GameObject("MainPlayer").AddComponent<CMainPlayer>();
-		player.LoadData();
+		CMainPlayer player = TestHost.LoadPlayer();
 		int iPoints = player.FriendPoint;
 		UnityEngine.Object.DestroyImmediate(player.gameObject);
 		return iPoints;
@@ -408,21 +376,6 @@ static class Social
 	public static Dictionary<string, CContactListEntry> List(eContactListType e)
 	{
 		return CContactSystem.contactListManager.GetContactList(e);
-	}
-
-	// A click at a point of the 1024x768 screen: pressed in the next frame, then a frame more. Clicks are
-	// apart, as a user's are: a list gliding into place (in real time) has settled.
-	public static void Click(float x, float y)
-	{
-		float fUntil = Time.realtimeSinceStartup + 0.2f;
-		TestHost.RunUntil(() => Time.realtimeSinceStartup > fUntil, 1000);
-		Input.QueueClick(new Vector2(x, y));
-		EngineHost.RunFrames(2);
-	}
-
-	public static void Click(Vector2 p)
-	{
-		Click(p.x, p.y);
 	}
 
 	// A click on the middle of a row of the scene's scroll menu of that inspector name, where it is now.
@@ -435,7 +388,7 @@ static class Social
 				continue;
 			Rect frame = menu.m_rFrameRect;
 			float y = frame.y + menu.fOffsetY + (frame.height - menu.m_fGridHeight) * 0.5f + iRow * (menu.m_fGridHeight + menu.m_fGridSpanY) + menu.m_fGridHeight * 0.5f;
-			Click(frame.x + menu.fOffsetX + frame.width * 0.5f, y);
+			TestHost.Click(frame.x + menu.fOffsetX + frame.width * 0.5f, y);
 		}
 	}
 
@@ -445,7 +398,7 @@ static class Social
 	{
 		float fUntil = Time.realtimeSinceStartup + 2.1f;
 		TestHost.RunUntil(() => Time.realtimeSinceStartup > fUntil, 5000);
-		Click(x, y);
+		TestHost.Click(x, y);
 		fUntil = Time.realtimeSinceStartup + 1.1f;
 		TestHost.RunUntil(() => Time.realtimeSinceStartup > fUntil, 5000);
 	}
