@@ -58,28 +58,52 @@ public class AccountTests
 	}
 
 	// A sign-up or password form that closes stops hearing the account, as the login dialog does; else every
-	// later account message shows once more for each form closed before.
+	// later account message shows once more for each form closed before. One form of each kind is closed,
+	// another opened: its account message shows once.
 	[Fact]
 	public void ClosedAccountFormsStopHearingTheAccount()
 	{
 		Acct.Start();
-		var handlers = (System.Collections.IList)typeof(CAccount).GetField("m_fnEventHandlerList",
-			System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null);
-		Application.LoadLevel("LoginPage");
-		EngineHost.RunFrames(3);
-		GameObject.Find("LoginPage").SendMessage("OnLogin");
-		GameObject.Find("LoginMain(Clone)").SendMessage("OnFastCreate");
+		GameObject page = Acct.TitlePage();
+		page.SendMessage("OnLogin");
+		GameObject menu = page.transform.Find("12LoginNode").GetChild(0).gameObject;
+		menu.SendMessage("OnFastCreate");
 		EngineHost.RunFrame();
-		int iOpen = handlers.Count;
 		GameObject.Find("FastCreateAccount(Clone)").SendMessage("OnCancel");
 		EngineHost.RunFrame();
-		Assert.Equal(iOpen - 1, handlers.Count);
-
-		GameObject form = Acct.ChangePasswordForm();
-		int iWithForm = handlers.Count;
-		form.SendMessage("OnCancel");
+		menu.SendMessage("OnFastCreate");
 		EngineHost.RunFrame();
-		Assert.Equal(iWithForm - 1, handlers.Count);
+		// Not an e-mail: refused at once.
+		Assert.Equal(1, TimesShown(() => CWebAPI.Register("plainname", "plainname", TestHost.Password, TestHost.Password, string.Empty)));
+
+		GameObject login = Acct.LoginDialog();
+		login.SendMessage("OnChangePW");
+		EngineHost.RunFrame();
+		GameObject.Find("ChangePW(Clone)").SendMessage("OnCancel");
+		EngineHost.RunFrame();
+		login.SendMessage("OnChangePW");
+		EngineHost.RunFrame();
+		// An account name with a space: refused at once.
+		Assert.Equal(1, TimesShown(() => CAccount.ResetPassword("no account", TestHost.Password, "new" + TestHost.Password, "new" + TestHost.Password, string.Empty)));
+	}
+
+	// How many times the message of the account event that the action sends shows as a system notice, once
+	// no earlier notice is up: the one shown and those waiting.
+	static int TimesShown(Action action)
+	{
+		// The notices run out on their object, which a fresh engine makes at its first use.
+		Assert.NotNull(CUISystemMsg.Instance);
+		Assert.True(TestHost.RunUntil(() => !TestHost.Field<bool>(typeof(CUISystemMsg), "m_bActive"), 10000));
+		var events = Acct.Listen();
+		action();
+		events.Stop();
+		string sMessage = (string)Assert.Single(events.List).Value;
+		int iShown = TestHost.Field<string>(typeof(CUISystemMsg), "m_sMsg") == sMessage ? 1 : 0;
+		foreach (CSystemMsg msg in TestHost.Field<Dictionary<int, CSystemMsg>>(typeof(CUISystemMsg), "m_mapMsg").Values)
+		{
+			if (msg.m_sMsg == sMessage) { iShown++; }
+		}
+		return iShown;
 	}
 
 	[Fact]

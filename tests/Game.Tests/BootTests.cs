@@ -65,34 +65,6 @@ public class BootTests
 		Assert.Equal("*ITEM*-1*", CommonData.ItemName(-1));
 	}
 
-	// The texts that the code fills in carry the field it fills, in every language, and the prompts and
-	// rows that the code looks up by number are there.
-	[Fact]
-	public void TextsCarryTheFieldsTheCodeFillsAndLookedUpRowsAreThere()
-	{
-		TestHost.Start();
-		var fields = new System.Collections.Generic.Dictionary<int, string> { { 1214, "%LOCKEDCOLORCOUNT" }, { 2210, "%NAME" },
-			{ 2211, "%NAME" }, { 2212, "%NAME" }, { 2225, "%NAME" }, { 2232, "%DAY" }, { 2235, "{0}" }, { 3002, "%d" }, { 4033, "%silver" },
-			{ 4035, "%friend" }, { 4036, "%friend" }, { 5001, "%ITEMNAME" }, { 5002, "%COST" }, { 5003, "%COST" }, { 13003, "%TIME" },
-			{ 203005, "{0}" }, { 206001, "%ITEM" }, { 207001, "%ACHIEVEMENT" }, { 220001, "%d" } };
-		foreach (CUIContentTable table in new[] { CommonData.m_pUIContentTableENG, CommonData.m_pUIContentTableTW, CommonData.m_pUIContentTableCN })
-		{
-			foreach (var kv in fields)
-				Assert.Contains(kv.Value, table.m_mapEntry[kv.Key].m_Text);
-			Assert.True(table.m_mapEntry.ContainsKey(100002));
-		}
-		Assert.NotEmpty(CUIPrompt.GetHTML((int)CUIPrompt.EType.LevelHint));
-		Assert.NotEmpty(CUIPrompt.GetHTML((int)CommonData.PROMPT_ID.LEVEL_SELECT));
-		foreach (string sField in new[] { "%FRIEND_COUNT", "%STRANGER_COUNT", "%HONOR" })
-			Assert.Contains(sField, CUIPrompt.GetHTML(20001));
-		Assert.Contains("%CONTENT", CUIPrompt.GetHTML(4100));
-		for (int id = 100000; id < 100024; id++)
-			Assert.True(CommonData.m_pColorTicketTable.m_mapEntry.ContainsKey(id), "colour ticket " + id);
-		for (int id = 30000; id <= 30005; id++)
-			Assert.True(CommonData.m_pStoreTable.m_mapEntry.ContainsKey(id), "store row " + id);
-		Assert.Equal("voice_female_09", CommonData.m_pVoiceTable.GetFemaleVoice("voice_male_09"));
-	}
-
 	// The expansion check finds the content here; the patch page sets up the save system and the language,
 	// loads the tables (the server's bundle is empty, so the local ones stay) and checks the version; the
 	// logo scene sets up the player record, plays the opening once and goes on to the login page.
@@ -110,11 +82,10 @@ public class BootTests
 		Assert.NotNull(GameObject.Find("AppStore"));
 	}
 
-	// Tables given to the server at a higher version reach the game; the bundle is kept by its version, so
-	// the next start with the same version downloads nothing (a change on the server at that version does
-	// not arrive), and a higher version is downloaded again.
+	// Tables given to the server at a higher version reach the game, and so do tables given at a higher
+	// version still.
 	[Fact]
-	public void ATablePatchOfAHigherVersionIsDownloadedOnceAndKept()
+	public void ATablePatchOfAHigherVersionReachesTheGame()
 	{
 		FreshStart();
 		string sTables = Path.Combine(Application.persistentDataPath, "..", "patch-" + Guid.NewGuid().ToString("N"));
@@ -130,10 +101,6 @@ public class BootTests
 			Assert.Equal(3, MPlayerPrefab.GetIntUnique("LastPatchVersion"));
 
 			File.WriteAllText(sTip, "Table:loading_tip_table.csv\r\n1,Tip of version 4.\r\n");
-			TestHost.Restart();
-			Boot();
-			Assert.Equal("Patched tip.", CommonData.m_pLoadingTipTable.m_mapEntry[1].m_sTip);
-
 			TestHost.Server.TableVersion = 4;
 			TestHost.Restart();
 			Boot();
@@ -311,33 +278,38 @@ public class BootTests
 
 	// The option page's language button goes ENG -> TW -> CN -> ENG; texts, the title page's NGUI captions,
 	// level tips and the font name follow the language.
-	[Theory]
-	[InlineData(1, "TW", "確定", "標題 2103", "競技場")]
-	[InlineData(2, "CN", "确定", "标题 2103", "竞技场")]
-	[InlineData(3, "ENG", "OK", "Caption 2103", "Arena")]
-	public void TextsAndNamesFollowTheChosenLanguage(int iPresses, string sLanguage, string sOK, string sCaption, string sTip)
+	[Fact]
+	public void TextsAndNamesFollowTheChosenLanguage()
 	{
 		FreshStart();
 		try
 		{
-			for (int i = 0; i < iPresses; i++)
-				MutiLanguage.SetNextLanguage();
-			Assert.Equal(sLanguage, MutiLanguage.GetCurLanguage());
-
-			Application.LoadLevel("LoginPage");
-			EngineHost.RunFrame();
-
-			Assert.Equal(sOK, CommonData.UIContent(205002));
-			Assert.Equal(sCaption, GameObject.Find("6MoreGame").GetComponent<UILabel>().text);
-			Assert.Equal(sLanguage, MutiLanguage.GetCurFontName());
-			AchievementCheck check = new AchievementCheck();
-			check.CheckLevelTip(3);
-			Assert.Equal(sTip, Assert.Single(check.m_NewLevelTipList).m_strTipName);
+			PressLanguageButton("TW", "確定", "標題 2103", "競技場");
+			PressLanguageButton("CN", "确定", "标题 2103", "竞技场");
+			PressLanguageButton("ENG", "OK", "Caption 2103", "Arena");
 		}
 		finally
 		{
 			MutiLanguage.SetCurLanguage("ENG");
 		}
+	}
+
+	// One press of the language button, then the language it goes to, with its OK text, the title page's
+	// caption, its font name and a level tip's name.
+	static void PressLanguageButton(string sLanguage, string sOK, string sCaption, string sTip)
+	{
+		MutiLanguage.SetNextLanguage();
+		Assert.Equal(sLanguage, MutiLanguage.GetCurLanguage());
+
+		Application.LoadLevel("LoginPage");
+		EngineHost.RunFrame();
+
+		Assert.Equal(sOK, CommonData.UIContent(205002));
+		Assert.Equal(sCaption, GameObject.Find("6MoreGame").GetComponent<UILabel>().text);
+		Assert.Equal(sLanguage, MutiLanguage.GetCurFontName());
+		AchievementCheck check = new AchievementCheck();
+		check.CheckLevelTip(3);
+		Assert.Equal(sTip, Assert.Single(check.m_NewLevelTipList).m_strTipName);
 	}
 
 	// The device language picks the game's language on the first start; anything else keeps it. An

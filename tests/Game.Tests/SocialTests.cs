@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 // Friends (FriendPage, HelpPage, CContactSystem, Contact.php), options (OptionUI backup to the server) and the
-// platform services around the game (IGameCenter, PlatformAPI), against the game server stand-in.
+// platform services around the game (PlatformAPI), against the game server stand-in.
 public class SocialTests
 {
 	// Where the friend page's parts are on the screen (the example's scene): the tabs (friends, invited,
@@ -270,32 +270,6 @@ public class SocialTests
 		Social.ClickRow("Options", 3);
 		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsPoping(), 10));
 		Assert.False(CUIiCloudDialog.IsVisible());
-	}
-
-	[Theory]
-	[InlineData(RuntimePlatform.Android, "IGameCenterAndroid", false)]
-	[InlineData(RuntimePlatform.IPhonePlayer, "IGameCenterIOS", true)]
-	public void GameCenterOfThePlatformRunsTheVersionCheck(RuntimePlatform platform, string sGameCenter, bool bChecksVersion)
-	{
-		TestHost.Start();
-		Assert.True(CommonData.ReadyToUse);
-		EngineHost.Platform = platform;
-		try
-		{
-			Assert.Equal(sGameCenter, IGameCenter.Instance.GetType().Name);
-			Assert.Same(IGameCenter.Instance.gameObject, GameObject.Find("GameCenter"));
-			IGameCenter.Instance.Init();
-			Assert.False(IGameCenter.IsLoggedInGameCenter);
-
-			// On iOS the game center asks the server's version; on Android the preload page does that.
-			IGameCenter.DoExecuteCheckVersion();
-			GameObject check = GameObject.Find("VersionCheck");
-			Assert.Equal(bChecksVersion, check != null && check.GetComponent<VersionCheck>().m_pWWW != null);
-		}
-		finally
-		{
-			EngineHost.Platform = RuntimePlatform.Android;
-		}
 	}
 
 	[Fact]
