@@ -276,15 +276,37 @@ public class AccountTests
 		TestHost.LogOut();
 	}
 
-	// Job 25: the news reaches a player who is not logged in.
+	// Job 25: the news that the server's operator posted reaches a player who is not logged in: a message as
+	// a bulletin; then a picture news, whose picture (beside the news file) opens the scene its item names.
 	[Fact]
-	public void NewsPopsUpAsABulletin()
+	public void NewsPopsUpAsABulletinAndAPictureNewsOpensItsScene()
 	{
 		Acct.Start();
-		CommonData.DownloadBulletin = true;
-		CBulltinSystem.Instance.News();
-		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsPoping()));
-		Assert.False(CommonData.DownloadBulletin);
+		string sNews = System.IO.Path.Combine(Application.persistentDataPath, "..", "news-" + Guid.NewGuid().ToString("N"));
+		System.IO.Directory.CreateDirectory(sNews);
+		System.IO.File.WriteAllBytes(System.IO.Path.Combine(sNews, "spring.png"), new Texture2D(64, 32).EncodeToPNG());
+		string sFile = System.IO.Path.Combine(sNews, "news.json");
+		System.IO.File.WriteAllText(sFile, "{\"message\":\"The arena is open.\"}");
+		TestHost.Server.NewsFile = sFile;
+		try
+		{
+			CommonData.DownloadBulletin = true;
+			CBulltinSystem.Instance.News();
+			Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsDisplay()));
+			Assert.Contains("The arena is open.", EngineHost.GUITexts);
+			Assert.False(CommonData.DownloadBulletin);
+			TestHost.CloseCheckDialog();
+
+			System.IO.File.WriteAllText(sFile, "{\"data\":[{\"Pic\":\"spring.png\",\"scene\":\"NewsPage\"}]}");
+			CBulltinSystem.Instance.News();
+			Assert.True(TestHost.RunUntil(() => GameObject.Find("BulltinDialogObj") != null));
+			Assert.True(TestHost.ClickUntil(512, 382, () => Application.loadedLevelName == "LoadingPage", 20));
+			Assert.True(TestHost.RunUntil(() => Application.loadedLevelName == "NewsPage", 600));
+		}
+		finally
+		{
+			TestHost.Server.NewsFile = null;
+		}
 	}
 
 	// Job 27: a web service call syncs the server time and its answer is read set by set, row by row.

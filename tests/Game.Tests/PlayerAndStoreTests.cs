@@ -263,18 +263,28 @@ public class PlayerAndStoreTests
 		Assert.False(TestHost.LoadPlayer().HaveItem(100000002));
 	}
 
-	// Job 18: a real-money item goes to billing and stays unpaid; only the billing answer (played here,
-	// as the billing plug-in sends it to "AppStore") grants it.
+	// Job 18: short of silver, the store offers the bank's silver for real money; OK sends it to billing, which
+	// answers that nothing was bought: the offer stays closed, the back button works again and nothing is
+	// granted. Only a paid answer (played here, as the billing plug-in sends it to "AppStore") grants it.
 	[Fact]
-	public void ShopRealMoneyStaysUnpaidUntilBillingAnswers()
+	public void ShopRealMoneyIsGrantedOnlyWhenBillingAnswersPaid()
 	{
 		StorePage page = OpenShop();
-		page.GetComponent<StoreShowcase>().BuyItem(8, "Silver", false);   // 1000 silver for real money
-		TestHost.RunUntil(() => false, 30);
+		MPlayerHUD hud = GameObject.Find("PlayerHUD").GetComponent<MPlayerHUD>();
+		float fPopupTime = Time.realtimeSinceStartup;
+		page.GetComponent<StoreShowcase>().BuyItem(1, "Steel Katana", false);    // 500 silver, with none
+		AnswerCheckDialog("m_vOKTextPos", fPopupTime);     // buy the bank's 1000 silver
+		Assert.True(hud.m_bStopExit);                     // waiting for billing
+		Assert.True(TestHost.RunUntil(() => !hud.m_bStopExit, 5));
+		Assert.False(CUICheckDialog.IsPoping());
 		Assert.Equal(0, page.m_PC.Silver);
+		Assert.False(page.m_PC.HaveItem(100000002));
+
 		GameObject.Find("AppStore").GetComponent<IAppStore>().PurchaseSuccessful("m2i8");
-		Assert.Equal(1000, page.m_PC.Silver);
 		Assert.Equal(1000, TestHost.LoadPlayer().Silver);
+		Social.ClosePrompt();                             // "silver added"
+		TestHost.Click(970, 438);                         // back
+		Assert.Equal("LoadingPage", Application.loadedLevelName);
 	}
 
 	// Job 20: a promo code typed in the store's dialog by a player logged in goes to the server, which

@@ -227,6 +227,14 @@ public class SocialTests
 		MPlayerPrefab.SetInt("PC_Lv", 7);
 		Social.LoadScene("OptionPage");
 
+		// Backup, then Load before any backup was saved: the game says there is none, and offers nothing.
+		Social.ClickRow("Options", 3);
+		Social.DialogClick(380, 367);
+		Assert.True(TestHost.RunUntil(() => CUICheckDialog.IsDisplay()));
+		Assert.Contains(CommonData.UIContent(12039), EngineHost.GUITexts);
+		Assert.False(CUIiCloudDialog.IsVisible());
+		Social.DialogClick(380, 367);      // its OK
+
 		// Backup, then Save and Yes: the save data goes to the server.
 		Social.ClickRow("Options", 3);
 		Social.DialogClick(130, 367);
