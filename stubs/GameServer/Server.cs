@@ -199,19 +199,13 @@ namespace GameServer
 				me.LoginDays.Add(DateTime.UtcNow.ToString("yyyy-MM-dd"));
 				return Json(new Dictionary<string, object> { { "result", true }, { "characterID", me.ID }, { "characterName", me.Name } });
 			}
-			// The news, the announcement, the patches and the shop data are read before logging in too; what the
-			// news file doesn't hold is answered with no set.
-			JsonNode news = NewsFile != null && File.Exists(NewsFile) ? JsonNode.Parse(File.ReadAllText(NewsFile)) : null;
+			// The news, the announcement, the patches and the shop data are read before logging in too.
 			switch (path)
 			{
 				case "Announcement.php":
-					return news?["announcement"] == null ? Result()
-						: Result(Set(new[] { "version", "announcement" }, new object[] { (int?)news["version"] ?? 1, (string)news["announcement"] }));
 				case "LoadNewsData.php":
-					return news?["message"] == null ? Result() : Result(Set(new[] { "message" }, new object[] { (string)news["message"] }));
 				case "LoadNewsData_20130222.php":
-					return news?["message"] == null && news?["data"] == null ? Result()
-						: Result(Set(new[] { "message", "url", "json" }, new object[] { (string)news["message"] ?? string.Empty, (string)news["url"] ?? string.Empty, NewsItems(news["data"]) }));
+					return News(path);
 				case "LoadShopData.php":
 					return Result(Set(new[] { "store_id", "money_type", "money", "state", "enable" }));
 			}
@@ -371,14 +365,23 @@ namespace GameServer
 			return Result();
 		}
 
-		// The news items as the game reads them ({"data": [...]}); a picture named by a file name (no "://") is
-		// the file beside the news file, at this server's "news/" address.
-		string NewsItems(JsonNode data)
+		// The news file's answer to one of the three news calls; what the file doesn't hold is answered with no set.
+		string News(string path)
 		{
-			if (data == null)
+			JsonNode news = NewsFile != null && File.Exists(NewsFile) ? JsonNode.Parse(File.ReadAllText(NewsFile)) : null;
+			string message = (string)news?["message"];
+			JsonNode data = news?["data"];
+			if (path == "Announcement.php")
 			{
-				return string.Empty;
+				return news?["announcement"] == null ? Result()
+					: Result(Set(new[] { "version", "announcement" }, new object[] { (int?)news["version"] ?? 1, (string)news["announcement"] }));
 			}
+			if (path == "LoadNewsData.php" || data == null)
+			{
+				return message == null ? Result() : Result(Set(new[] { "message", "url", "json" }, new object[] { message, (string)news["url"] ?? string.Empty, string.Empty }));
+			}
+			// The news items as the game reads them ({"data": [...]}); a picture named by a file name (no "://")
+			// is the file beside the news file, at this server's "news/" address.
 			foreach (JsonNode item in data.AsArray())
 			{
 				string pic = (string)item?["Pic"];
@@ -387,7 +390,8 @@ namespace GameServer
 					item["Pic"] = "http://127.0.0.1:" + Port + "/news/" + Uri.EscapeDataString(pic);
 				}
 			}
-			return new JsonObject { ["data"] = data.DeepClone() }.ToJsonString();
+			return Result(Set(new[] { "message", "url", "json" }, new object[] { message ?? string.Empty, (string)news["url"] ?? string.Empty,
+				new JsonObject { ["data"] = data.DeepClone() }.ToJsonString() }));
 		}
 
 		// A picture beside the news file; null (not found) for any other name.
