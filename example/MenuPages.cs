@@ -91,12 +91,12 @@ public static partial class Program
 		return tex;
 	}
 
-	// The fight's record is kept from the fight; ScorePage instantiates its prefab (Setup) when there is
-	// none. The page fills the KUI tree under it, found by name: the place and waves cleared, a title and a
-	// value for silver, exp, perfects, kills, max combo, friend exp and friend points (labels whose style
-	// carries the font the page swaps for the language's), the monster list copied from its bar template (an
-	// icon: the page fills a bar's name and count only once its icon art loads, which it doesn't here), the
-	// player's bar and the button back to the shop (460, 700).
+	// The fight's record is kept from the fight; ScorePage instantiates its prefab (Setup) when there is none. The
+	// page fills the KUI tree under it, found by name: the place and waves cleared, a title and a value for
+	// silver, exp, perfects, kills, max combo, friend exp and friend points (labels whose style carries the
+	// font the page swaps for the language's), the monster list copied from its bar template (an icon: the
+	// page fills a bar's name and count only once its icon art loads, which it doesn't here), the player's
+	// bar and the button back to the shop (460, 700).
 	static void ScoreScene()
 	{
 		GameObject page = Page(typeof(ScorePage));

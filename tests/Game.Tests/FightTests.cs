@@ -10,19 +10,11 @@ using Xunit;
 // wave through the game's own loop.
 public class FightTests
 {
-	// A fresh engine with the tables loaded, and an empty save.
-	static void Fresh()
-	{
-		TestHost.Start();
-		Assert.True(CommonData.ReadyToUse);
-		MPlayerPrefab.DeleteAll();
-	}
-
 	// Level 1, onslaught 1, wave 1 of Fighting_01, loaded as LevelPage leaves it, by a player who has read
 	// the fight's first tip.
 	internal static MainController StartFight(Action before = null)
 	{
-		Fresh();
+		TestHost.StartWithEmptySave();
 		MPlayerPrefab.SetInt("Selected_Level", 1);
 		MPlayerPrefab.SetInt("Selected_Onslaught", 1);
 		MPlayerPrefab.SetInt("Selected_Wave", 1);
@@ -398,7 +390,7 @@ public class FightTests
 	[Fact]
 	public void TutorialDoorShowsAfterTheLastWaveAndLeadsOut()
 	{
-		Fresh();
+		TestHost.StartWithEmptySave();
 		Application.LoadLevel("Tutorial");
 		GameObject door = GameObject.FindWithTag("teleport");
 		TestHost.RunUntil(() => false, 5);

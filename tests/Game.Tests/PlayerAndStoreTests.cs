@@ -9,7 +9,7 @@ public class PlayerAndStoreTests
 	// keeps first, then the shop page, which builds the player's models from the shop's base models.
 	static StorePage OpenShop()
 	{
-		Fresh();
+		TestHost.StartWithEmptySave();
 		KeepBilling();
 		Application.LoadLevel("ShopPage");
 		TestHost.RunUntil(() => false, 5);
@@ -27,20 +27,12 @@ public class PlayerAndStoreTests
 		EngineHost.RunFrames(2);
 	}
 
-	// A fresh engine and an empty save (the save system keeps its keys in memory too), tables loaded.
-	static void Fresh()
-	{
-		TestHost.Start();
-		MPlayerPrefab.DeleteAll();
-		Assert.True(CommonData.ReadyToUse);
-	}
-
 	// Job 17: experience rolls over into levels (HP refilled), and the level with its maximum HP, the
 	// experience, money and bag come back from the save, with the friend bonus of the friends kept.
 	[Fact]
 	public void PlayerLevelsUpAndComesBackFromTheSave()
 	{
-		Fresh();
+		TestHost.StartWithEmptySave();
 		CMainPlayer pc = TestHost.LoadPlayer();
 		Assert.Equal(1, pc.LV);
 		Assert.Equal(500000001, pc.GetEquipHealthItem());
@@ -69,7 +61,7 @@ public class PlayerAndStoreTests
 	[Fact]
 	public void PlayerRefusesWhatItCannotPayOrUse()
 	{
-		Fresh();
+		TestHost.StartWithEmptySave();
 		CMainPlayer pc = TestHost.LoadPlayer();
 		pc.AddGameMoney(10);
 		Assert.Equal(1, pc.ExpendAll(11, 0, 0, 0));
@@ -232,7 +224,7 @@ public class PlayerAndStoreTests
 	[Fact]
 	public void SuggestionSellsTheOfferedWeapon()
 	{
-		Fresh();
+		TestHost.StartWithEmptySave();
 		CMainPlayer pc = TestHost.LoadPlayer();
 		pc.AddGameMoney(500);
 		pc.SaveData();
@@ -250,7 +242,7 @@ public class PlayerAndStoreTests
 	[Fact]
 	public void SuggestionRealMoneyStaysUnpaidUntilBillingAnswers()
 	{
-		Fresh();
+		TestHost.StartWithEmptySave();
 		TestHost.LoadPlayer().SaveData();
 		float fPopupTime = Time.realtimeSinceStartup;
 		SuggestAndBuy(100000002);
@@ -335,7 +327,7 @@ public class PlayerAndStoreTests
 	[Fact]
 	public void ScorePageShowsTheFightsRecord()
 	{
-		Fresh();
+		TestHost.StartWithEmptySave();
 		OpenScorePage(0, 2, 12, record =>
 		{
 			record.iSilver = 350;
@@ -361,7 +353,7 @@ public class PlayerAndStoreTests
 	[Fact]
 	public void ScorePageNamesTheArenaAndCapsTheWave()
 	{
-		Fresh();
+		TestHost.StartWithEmptySave();
 		OpenScorePage(1, 3, 75, record => { });
 		Assert.Equal(CommonData.UIContent(4009) + " " + CommonData.UIContent(4023) + " " + CommonData.UIContent(4010) + " 60", Caption("ClearInfo_Wave"));
 	}

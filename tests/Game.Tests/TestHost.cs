@@ -45,6 +45,14 @@ public static class TestHost
 		Program.Setup();
 	}
 
+	// A fresh engine and an empty save (the save system keeps its keys in memory too), tables loaded.
+	public static void StartWithEmptySave()
+	{
+		Start();
+		MPlayerPrefab.DeleteAll();
+		Assert.True(CommonData.ReadyToUse);
+	}
+
 	// The game quit and started again on the same device: PlayerPrefs and the saved files are kept.
 	public static void Restart()
 	{
