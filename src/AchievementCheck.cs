@@ -169,8 +169,13 @@ public class AchievementCheck
 		DateTime now = DateTime.Now;
 		// With no saved reset time the default parses to DateTime.MinValue, so the first run
 		// always reassigns. The stored value is written with DateTime.Now.ToString(), so it has to
-		// be read under the same culture format.
-		DateTime dateTime = DateTime.Parse(MPlayerPrefab.GetString("Quest_LastResetTime", "1/1/0001"));
+		// be read under the same culture format; a value that no longer parses counts as
+		// DateTime.MinValue.
+		DateTime dateTime;
+		if (!DateTime.TryParse(MPlayerPrefab.GetString("Quest_LastResetTime", "1/1/0001"), out dateTime))
+		{
+			dateTime = DateTime.MinValue;
+		}
 		// Most recent reset boundary: today at iQuestResetTime o'clock, or yesterday's if that
 		// hour has not come yet. Example: at 02:00 on the 10th the boundary is 04:00 on the 9th.
 		DateTime dateTime2 = new DateTime(now.Year, now.Month, now.Day, iQuestResetTime, 0, 0);
@@ -953,13 +958,12 @@ public class AchievementCheck
 		CommonData.m_pAchievementTable.FindEntryByType(AchievementType.TitleSuitAmount, list);
 		foreach (AchievementTableEntry item in list)
 		{
-			// Unlocking needs a matching title, but percent is computed for every entry of this
-			// type regardless of title.
+			// Unlocking needs a matching title, and entries for other titles get 0 percent.
 			if (suitAmount >= item.m_iArg1 && titleID == item.m_iArg2)
 			{
 				_AddEntry(item);
 			}
-			int percent = suitAmount * 100 / item.m_iArg1;
+			int percent = (titleID == item.m_iArg2) ? (suitAmount * 100 / item.m_iArg1) : 0;
 			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
 		}
 	}
@@ -974,7 +978,7 @@ public class AchievementCheck
 			{
 				_AddEntry(item);
 			}
-			int percent = suitAmount * 100 / item.m_iArg1;
+			int percent = (titleID == item.m_iArg2) ? (suitAmount * 100 / item.m_iArg1) : 0;
 			_SetAchievementProgress(item.m_iID, percent, item.m_iKey);
 		}
 	}
