@@ -136,6 +136,7 @@ public class AchievementPushToast : MonoBehaviour
             if (m_PC.NewAchievementList.Count != 0)
             {
                 AchievementTableEntry tag = _GetCurAchievementTable().FindEntryByID(m_PC.NewAchievementList[0].m_iID);
+                m_DisplayType = DisplayType.Achievement;
                 if (tag != null)
                 {
                     if (uiAchiIcon != null)
