@@ -376,9 +376,10 @@ public class AchievementView : MonoBehaviour
 							if(entry.m_iType != 5)
 							{
 								// An item the player already owns, other than type 5, is paid out
-								// as its store m_fReCost in money instead. Example: an owned item
-								// with m_fReCost 250.0 adds 250 to the money total.
-								if (m_PC.m_pItemBag.HaveItem(entry.m_iID))
+								// as its store m_fReCost in money instead, and so is a second copy
+								// in the same claim. Example: an owned item with m_fReCost 250.0
+								// adds 250 to the money total.
+								if (m_PC.m_pItemBag.HaveItem(entry.m_iID) || mapItem.ContainsKey(p.m_iRewardType))
 								{
 									// 已经获得，换钱
 									int iNewMoney = (int)CommonData.m_pStoreTable.GetStoreTableEntry (p.m_iRewardType).m_fReCost;
@@ -386,15 +387,17 @@ public class AchievementView : MonoBehaviour
 								}
 								else 
 								{
-									// Dictionary.Add throws if two claimed achievements reward the
-									// same item id. That exception would abort the loop after some
-									// entries were already marked claimed.
 									mapItem.Add(p.m_iRewardType, p.m_iRewardValue);
 								}
 							}
 							else
 							{
-								mapItem.Add(p.m_iRewardType, p.m_iRewardValue);
+								// Counts from claimed achievements that reward the same item
+								// id are added together under that id.
+								if (mapItem.ContainsKey(p.m_iRewardType))
+									mapItem[p.m_iRewardType] += p.m_iRewardValue;
+								else
+									mapItem.Add(p.m_iRewardType, p.m_iRewardValue);
 							}
 
 
