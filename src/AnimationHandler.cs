@@ -399,7 +399,7 @@ public class AnimationHandler : MonoBehaviour
         {
             // Indices past the extra source count are ignored silently; index 0 or below uses the
             // main source.
-            if(index <= objListAudioSource.Length)
+            if(objListAudioSource != null && index <= objListAudioSource.Length)
             {
                 if(m_ListPlayerSound[index - 1])
                 {
@@ -423,7 +423,7 @@ public class AnimationHandler : MonoBehaviour
     {
         if (index > 0)
         {
-            if (index <= objListAudioSource.Length)
+            if (objListAudioSource != null && index <= objListAudioSource.Length)
             {
                 if (m_ListPlayerSound[index - 1])
                 {
