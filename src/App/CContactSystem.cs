@@ -118,9 +118,9 @@ namespace App
 		public static bool ReplyFriendInvitation(string sCharacterID, bool bAccept)
 		{
 			int iMaxFriendNum;
-			// Rejecting also goes through the friend count check, so a full list blocks a reject
-			// as well as an accept.
-			if (_IsAbleToAddFriend(out iMaxFriendNum))
+			// Only accepting goes through the friend count check, so a full list blocks an accept
+			// but not a reject.
+			if (!bAccept || _IsAbleToAddFriend(out iMaxFriendNum))
 			{
 				CWebAPI.ReplyFriendInvitation(sCharacterID, bAccept,
 				                              delegate(CWebServiceResult result)
