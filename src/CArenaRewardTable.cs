@@ -37,9 +37,9 @@ public class CArenaRewardTable : GUtTableLoader
     /// </summary>
     protected override void BeforeLoad()
     {
-        // Only m_mapEntry is cleared, so a reload keeps the old entries in m_mapArenaReward, and
-        // new rows for the same arena and difficulty are ignored.
+        // Both maps are cleared, so a reload takes the new rows for each arena and difficulty.
         m_mapEntry.Clear();
+        m_mapArenaReward.Clear();
     }
 
     protected override GUtTableEntry _MakeEntry(Int32 iKey)
