@@ -207,10 +207,11 @@ public class CBulltinSystem : MonoBehaviour {
     /// </summary>
     private IEnumerator _LoadAssetbundle()
     {
-        // m_pWWW is reused once set, so a later load returns the earlier result. m_iVersion is
+        // A new request is made on each load. m_iVersion is
         // always 0 in the shown code.
-        if (m_pWWW == null)
-            m_pWWW = WWW.LoadFromCacheOrDownload(m_sAssetbundlePath, m_iVersion);
+        if (m_pWWW != null)
+            m_pWWW.Dispose();
+        m_pWWW = WWW.LoadFromCacheOrDownload(m_sAssetbundlePath, m_iVersion);
 
         yield return m_pWWW;
 
@@ -255,8 +256,9 @@ public class CBulltinSystem : MonoBehaviour {
         }
         else
         {
-            if (m_pWWW == null)
-                m_pWWW = new WWW(pic_url);
+            if (m_pWWW != null)
+                m_pWWW.Dispose();
+            m_pWWW = new WWW(pic_url);
 
             yield return m_pWWW;
 
