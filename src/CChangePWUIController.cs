@@ -182,10 +182,11 @@ public class CChangePWUIController : NGUIControlBase
 				this.m_bChangePos = true;
 			}
 		}
-		else if(this.m_tfFoucsEdit != null && this.m_bChangePos)
+		else if(this.m_bChangePos)
 		{
 			this.m_bChangePos = false;
-			UIInput component = this.m_tfFoucsEdit.GetComponent<UIInput>();
+			UIInput component = this.m_tfFoucsEdit != null ? this.m_tfFoucsEdit.GetComponent<UIInput>() : null;
+			if (component != null)
 			{
 				component.selected = false;
 				component.eventReceiver.SendMessage(component.functionName, SendMessageOptions.DontRequireReceiver);
