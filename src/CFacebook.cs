@@ -115,8 +115,8 @@ public class CFacebook : CDaemon<CFacebook>
     {
         Create();
         // Only stores the callback; it fires later from OnAccessTokenUpdated. A second Login
-        // before then replaces the earlier callback, which is never invoked.
-        Instance.m_fnLoginCallback = fnCallback;
+        // before then adds its callback, so both are invoked.
+        Instance.m_fnLoginCallback += fnCallback;
 	}
 
     // 2. User 登出，釋放資源
@@ -245,10 +245,10 @@ public class CFacebook : CDaemon<CFacebook>
         {
             // On an invalid result the whole login flow is re-run, then the request is replayed
             // once with retry off so it cannot loop.
-            Login((bool bOK) =>
+            m_fnLoginCallback += (bool bOK) =>
             {
                 StartCoroutine(_GraphAPI(path, post, false, fnCallback));
-            });
+            };
         }
         else if (fnCallback != null)
         {
