@@ -260,14 +260,17 @@ public class CFastCreateAccountUIController : NGUIControlBase
         }
         else
         {
-            if(m_tfFoucsEdit != null && m_bChangePos == true)
+            if(m_bChangePos == true)
             {
                 m_bChangePos = false;
-                UIInput input = m_tfFoucsEdit.GetComponent<UIInput>();
-                input.selected = false;
-                // DontRequireReceiver keeps this from logging an error when the receiver has no
-                // such method.
-                input.eventReceiver.SendMessage(input.functionName, SendMessageOptions.DontRequireReceiver);
+                UIInput input = m_tfFoucsEdit != null ? m_tfFoucsEdit.GetComponent<UIInput>() : null;
+                if (input != null)
+                {
+                    input.selected = false;
+                    // DontRequireReceiver keeps this from logging an error when the receiver has no
+                    // such method.
+                    input.eventReceiver.SendMessage(input.functionName, SendMessageOptions.DontRequireReceiver);
+                }
             }
         }
     }
@@ -354,6 +357,7 @@ public class CFastCreateAccountUIController : NGUIControlBase
 
         showCheckMark(m_tfCheckAccount, true);
         m_bCheckAccountFormat = true;
+        checkOKEnabled();
     }
     //--------------------------------------------------------------
     void OnPasswdInputSubmit()
@@ -444,6 +448,7 @@ public class CFastCreateAccountUIController : NGUIControlBase
 
         showCheckMark(m_tfCheckConfirmPasswd, true);
         m_bCheckConfirmPasswdFormat = true;
+        checkOKEnabled();
     }
     //--------------------------------------------------------------
     void OnNicknameInputSubmit()
