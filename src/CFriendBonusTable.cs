@@ -15,8 +15,8 @@ public class CFriendBonusTable : GUtTableLoader
 
     protected override void BeforeLoad()
     {
-        // m_EntryCount is not reset here, so after a first load of six rows a reload returns null
-        // for every row.
+        // m_EntryCount is reset here, so each load assigns entries starting from the first row.
+        m_EntryCount = 0;
         m_aFriendBonusEntries = new CFriendBonusEntry[6];
     }
     protected override GUtTableEntry _MakeEntry(int iKey)
