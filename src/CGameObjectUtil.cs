@@ -135,12 +135,12 @@ public class CGameObjectUtil : MonoBehaviour
         #region mesh
         if (objGo.renderer)
         {
-            if (objGo.renderer.material && objGo.renderer.material.mainTexture)
+            if (objGo.renderer.sharedMaterial && objGo.renderer.sharedMaterial.mainTexture)
             {
-                _Counter(CGameObjectUtil.s_mapTexCounter, objGo.renderer.material.mainTexture.name);
+                _Counter(CGameObjectUtil.s_mapTexCounter, objGo.renderer.sharedMaterial.mainTexture.name);
             }
 
-            foreach (Material material in objGo.renderer.materials)
+            foreach (Material material in objGo.renderer.sharedMaterials)
             {
                 if (material.mainTexture)
                 {
@@ -298,12 +298,12 @@ public class CGameObjectUtil : MonoBehaviour
         #region mesh
         if (objGo.renderer)
         {
-            if (objGo.renderer.material && objGo.renderer.material.mainTexture)
+            if (objGo.renderer.sharedMaterial && objGo.renderer.sharedMaterial.mainTexture)
             {
-                _DeCounter(CGameObjectUtil.s_mapTexCounter, objGo.renderer.material.mainTexture.name);
+                _DeCounter(CGameObjectUtil.s_mapTexCounter, objGo.renderer.sharedMaterial.mainTexture.name);
             }
 
-            foreach (Material material in objGo.renderer.materials)
+            foreach (Material material in objGo.renderer.sharedMaterials)
             {
                 if (material.mainTexture)
                 {
@@ -360,18 +360,18 @@ public class CGameObjectUtil : MonoBehaviour
         #region mesh
         if (objGo.renderer)
         {
-            if (objGo.renderer.material && objGo.renderer.material.mainTexture)
+            if (objGo.renderer.sharedMaterial && objGo.renderer.sharedMaterial.mainTexture)
             {
                 // The texture from the material getter is unloaded here without setting the return
                 // flag; only textures from the materials array set it.
-                if (_DeCounter(CGameObjectUtil.s_mapTexCounter, objGo.renderer.material.mainTexture.name) <= 0)
+                if (_DeCounter(CGameObjectUtil.s_mapTexCounter, objGo.renderer.sharedMaterial.mainTexture.name) <= 0)
                 {
-                    System.Console.Write("tex releaseed : " + objGo.renderer.material.mainTexture.name + "\n");
-                    UnityEngine.Resources.UnloadAsset(objGo.renderer.material.mainTexture);
+                    System.Console.Write("tex releaseed : " + objGo.renderer.sharedMaterial.mainTexture.name + "\n");
+                    UnityEngine.Resources.UnloadAsset(objGo.renderer.sharedMaterial.mainTexture);
                 }
             }
 
-            foreach (Material material in objGo.renderer.materials)
+            foreach (Material material in objGo.renderer.sharedMaterials)
             {
                 if (material.mainTexture)
                 {

@@ -31,6 +31,19 @@ namespace UnityEngine
 			get { return (Material[])m_aMaterials.Clone(); }
 			set { m_aMaterials = value != null ? (Material[])value.Clone() : new Material[0]; }
 		}
+
+		// The shared materials, as set; in this stand-in the same as material and materials.
+		public Material sharedMaterial
+		{
+			get { return material; }
+			set { material = value; }
+		}
+
+		public Material[] sharedMaterials
+		{
+			get { return materials; }
+			set { materials = value; }
+		}
 	}
 
 	public class MeshRenderer : Renderer
