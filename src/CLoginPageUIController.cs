@@ -276,9 +276,9 @@ public class CLoginPageUIController : NGUIControlBase
     
     private void showLoginMain()
     {
-        // No null check here, unlike in OnLogin. Another collider already tracked by this field
-        // would be orphaned.
-        m_modelCollider = gameObject.AddComponent<BoxCollider>();
+        // A collider already tracked by this field is reused rather than replaced.
+        if (m_modelCollider == null)
+            m_modelCollider = gameObject.AddComponent<BoxCollider>();
         m_modelCollider.size = new Vector3(1136, 640, 0);
         m_modelCollider.center = new Vector3(0, 0, -10);
 
