@@ -281,7 +281,8 @@ public class CPlayer : MonoBehaviour
         {
             // Each renderer gets its own material instance, so recolouring one character does not
             // change the shared asset.
-            Material material = (Material)Instantiate(Resources.Load(material_path, typeof(Material)));
+            Material materialAsset = (Material)Resources.Load(material_path, typeof(Material));
+            Material material = materialAsset == null ? null : (Material)Instantiate(materialAsset);
 
             if (material == null)
             {
