@@ -383,10 +383,14 @@ public class CUICheckDialogSmall : MonoBehaviour
 
     /// <summary>
     /// Closes as if OK were pressed: the callback receives true. Unlike the buttons, this works in
-    /// any state and ignores the click delay.
+    /// any state but Hide and ignores the click delay.
     /// </summary>
     private void _Close()
     {
+        if (State.Hide == m_state)
+        {
+            return;
+        }
         m_state = State.FadeOut;
         m_fFadeTimer = 0;
         m_bResult = true;
