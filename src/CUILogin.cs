@@ -465,6 +465,7 @@ public class CUILogin : MonoBehaviour
             if (null != m_fnLoginResult)
             {
                 m_fnLoginResult(false);
+                m_fnLoginResult = null;
             }
         }
 
