@@ -238,13 +238,13 @@ public class CUIPrompt : MonoBehaviour
 				if (m_fFadeTimer >= m_fFadeTerm)
                 {
                     m_state = State.Hide;
-                    // The callback runs before Uninitalize, so during the callback the score-mode
-                    // layout and rolling state are still set.
+                    // The callback runs after Uninitalize, so a pop-up opened from the callback
+                    // keeps its own layout and rolling state.
+                    Uninitalize();
                     if (m_fnOnInactivated != null)
                     {
                         m_fnOnInactivated();
                     }
-                    Uninitalize();
 				}
 				break;
 		}
@@ -307,7 +307,7 @@ public class CUIPrompt : MonoBehaviour
 			int iUpdatedNum = ( m_iScoreRollingIndex > i ) ? (int)m_listScoreRollingResult[i] : -1;
 			if( m_iScoreRollingIndex == i )
 			{
-				iUpdatedNum = m_iScoreRollingNum;
+				iUpdatedNum = Math.Min( m_iScoreRollingNum, (int)m_listScoreRollingResult[i] );
 			}
 
 			sScoreList[i] = ( iUpdatedNum >= 0 ) ? iUpdatedNum.ToString() : string.Empty;
@@ -366,7 +366,7 @@ public class CUIPrompt : MonoBehaviour
 		{
 			case SlideMode.TopBottom:
                 m_vSlideOffeset.x = 0f;
-                m_vSlideOffeset.y = m_vBackgroundPos.y - m_tBackground.height * fSlideFactor;
+                m_vSlideOffeset.y = -m_tBackground.height * fSlideFactor;
 				break;
 
 			case SlideMode.BottomTop:
