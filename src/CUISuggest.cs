@@ -533,7 +533,10 @@ public class CUISuggest : MonoBehaviour
             equip = CommonData.m_pItemTable.m_mapEntry[m_PC.GetEquipArmor(item.m_iPartID)];
         }
 
-        _DrawItemParam(item, equip);
+        if (equip != null)
+        {
+            _DrawItemParam(item, equip);
+        }
 
         //商品說明
         CUICommon.DrawLabel(new Rect(17, 285, 260, 60), item_name.m_sTip, "ShowcaseTip");
