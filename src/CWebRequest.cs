@@ -23,7 +23,7 @@ public class CWebRequest
 		if (m_params != null)
 		foreach (KeyValuePair<string, string> pair in m_params)
 		{
-			lstPostData.Add(string.Format("{0}={1}", pair.Key, bPOST ? UnityEngine.WWW.EscapeURL(pair.Value) : pair.Value));
+			lstPostData.Add(string.Format("{0}={1}", pair.Key, UnityEngine.WWW.EscapeURL(pair.Value)));
 		}
 
 		m_sPostData = string.Join("&", lstPostData.ToArray());
@@ -65,16 +65,24 @@ public class CWebRequest
 				{
 					m_request.BeginGetRequestStream((strmResult) =>
 					{
-						using (Stream stream = m_request.EndGetRequestStream(strmResult))
+						try
 						{
-							stream.Write(byteArray, 0, byteArray.Length);
-						}
+							using (Stream stream = m_request.EndGetRequestStream(strmResult))
+							{
+								stream.Write(byteArray, 0, byteArray.Length);
+							}
 			
-						m_request.BeginGetResponse((result) =>
+							m_request.BeginGetResponse((result) =>
+							{
+								m_asyncResult = result;
+								m_bIsDone     = true;
+							}, null);
+						}
+						catch (WebException e)
 						{
-							m_asyncResult = result;
-							m_bIsDone     = true;
-						}, null);
+							m_sError  = e.Message;
+							m_bIsDone = true;
+						}
 					}, null);
 				}
 				else
