@@ -17,6 +17,7 @@ public class FlyItemController : MonoBehaviour {
 	float m_fMoveSpeed = 0.1f;
 	
 	int m_iDropID;
+	bool m_bTaken = false;
 	
 	bool m_bSilver;
 	
@@ -112,8 +113,9 @@ public class FlyItemController : MonoBehaviour {
 	
 	void OnActive(CMainPlayer pTarget)
 	{
-		if( !pTarget )
+		if( !pTarget || m_bTaken )
 			return;
+		m_bTaken = true;
 		
 		int iResult = 0;
 		if( pMainController )
