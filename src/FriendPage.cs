@@ -597,7 +597,7 @@ public class FriendPage : MonoBehaviour
 		string sSelectedFriendID = string.Empty;
 		// The selected name and ID are read once per frame and then used by whichever confirm box
 		// is open.
-		if(m_mapContactList.Count != 0 && m_sSelectedFriendID != string.Empty && m_sSelectedFriendID != string.Empty)
+		if(m_mapContactList.Count != 0 && m_sSelectedFriendID != string.Empty && m_mapContactList.ContainsKey(m_sSelectedFriendID))
 		{
 			CContactListEntry entry = m_mapContactList[m_sSelectedFriendID];
 			sSelectedFriendName = entry.name;
@@ -785,9 +785,13 @@ public class FriendPage : MonoBehaviour
 			if (GUI.Button(m_rFriendSearchCancelBtn, CommonData.UIContent( 2214 ), "FriendEntryBtn"))
 			{
 				m_bAddFriendBox = false;
-				// Cancelling returns to the tab that was open before search. The list still bound
-				// is whatever was last set, which after a search is the results.
+				// Cancelling returns to the tab that was open before search and binds that tab's list
+				// again.
 				m_iCurrentType = m_iPreCurrentType;
+				if(m_iCurrentType == 0) { m_mapContactList = m_mapFriendList; m_mapContactIdxToID = m_mapFriendIdxToID; }
+				else if(m_iCurrentType == 1) { m_mapContactList = m_mapInviteeList; m_mapContactIdxToID = m_mapInviteeIdxToID; }
+				else if(m_iCurrentType == 2) { m_mapContactList = m_mapInviterList; m_mapContactIdxToID = m_mapInviterIdxToID; }
+				m_uiFriendScrollMenu.bDraggableY = true;
 				m_uiFriendScrollMenu.m_iRowCount = m_mapContactList.Count;
 				m_uiFriendScrollMenu.Initialize();
 				PlaySound.PlayUIReturnSound();
