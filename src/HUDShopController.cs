@@ -387,6 +387,9 @@ public class HUDShopController : MonoBehaviour
 		// 初始化商品列表
 		this._InitShopList();
 
+		// 跳至開始的Menu位置
+		this._InitMenuRow(m_iStartIndex);
+
 		// 同時暫停遊戲
 		PauseCtrl.PauseGame(true);
 
