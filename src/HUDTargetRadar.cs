@@ -54,9 +54,9 @@ public class HUDTargetRadar : MonoBehaviour {
 			Rect samplingRect = new Rect(0, 0, Screen.width, Screen.height);
 			Vector3 vPosition = cameraMain.WorldToScreenPoint(transform.position);
 			
-			// The pointer starts enabled only if the target begins off screen. After that,
-			// OnBecameVisible and OnBecameInvisible toggle it.
-			if(!samplingRect.Contains(vPosition))
+			// The pointer starts enabled only if the target begins off screen or behind the
+			// camera. After that, OnBecameVisible and OnBecameInvisible toggle it.
+			if(vPosition.z < 0 || !samplingRect.Contains(vPosition))
 			{
 				bEnable = true;
 			}
@@ -125,6 +125,13 @@ public class HUDTargetRadar : MonoBehaviour {
 
 		// 取得螢幕座標
 		Vector3 vPosition = cameraMain.WorldToScreenPoint(transform.position);
+		// Behind the camera the projection is mirrored through the centre, so reverse it
+		// and push it past the screen edges.
+		if(vPosition.z < 0)
+		{
+			Vector2 vDir = vCenterPos - (Vector2)vPosition;
+			vPosition = vCenterPos + vDir.normalized * (Screen.width + Screen.height);
+		}
 				
 		// 左下線
 		this.vCrossPos = Intersection(vCenterPos, vPosition, vP0, vP1);
