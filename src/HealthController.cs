@@ -77,9 +77,9 @@ public class HealthController : MonoBehaviour
            // HUD 
 			if(K2HUD_Main.Instance != null)
 			{
-				// && binds tighter than ||: a bar is made when visible, or when a texture is set
-				// and the size is non-zero.
-				if(hpBarVisible || hpBarTexture != null && hpBarSize != Vector2.zero)
+				// A bar is made only when visible, and then when a texture is set or the size is
+				// non-zero.
+				if(hpBarVisible && (hpBarTexture != null || hpBarSize != Vector2.zero))
 				{
 		           	HUD_HPBar = K2HUD_Main.Instance.CreateHUDHPBar();
 	               	if (HUD_HPBar != null)
