@@ -498,7 +498,7 @@ public class HelpPage : MonoBehaviour {
 
 		string sSelectedFriendName = string.Empty;
 		string sSelectedFriendID = string.Empty;
-        if (m_mapHelperList.Count != 0 && m_sSelectedFriendID != string.Empty && m_sSelectedFriendID != string.Empty)
+        if (m_mapHelperList.Count != 0 && m_sSelectedFriendID != string.Empty && m_mapHelperList.ContainsKey(m_sSelectedFriendID))
         {
             CContactListEntry fi = m_mapHelperList[m_sSelectedFriendID];
             sSelectedFriendName = fi.name;
