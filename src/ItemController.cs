@@ -88,6 +88,7 @@ public class ItemController : MonoBehaviour {
 			animation.PlayMySound("pc_eat0"+Random.Range(1,3),2);
 		//END PLAY SOUND
 		
+		pPlayer = null;
 		Destroy(gameObject);
 	}	
 }
