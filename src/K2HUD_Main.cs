@@ -273,7 +273,7 @@ public class K2HUD_Main : NGUIControlBase, HUDControlInterface
         
 		// Tutorial games use a different confirmation text; the dialog calls _CheckExitGame with
 		// the player's choice.
-		string sContent = (m_MainCtrl.IsTutorial()) ? CommonData.UIContent(4103) : CommonData.UIContent(4100);
+		string sContent = (MainControl != null && MainControl.IsTutorial()) ? CommonData.UIContent(4103) : CommonData.UIContent(4100);
 		CUICheckDialog.Popup(string.Empty, sContent, TextAnchor.UpperCenter,
                              CommonData.UIContent(4101), CommonData.UIContent(4102), _CheckExitGame);
 		
