@@ -438,7 +438,9 @@ public class K2HUD_MainPad : NGUIControlBase
     }
     private void _RefreshItems()
     {
-        // Needs MainPlayer to exist; unlike the loaders above, there is no null check here.
+        // Needs MainPlayer to exist, checked the same way as in the loaders above.
+        if (!K2HUD_Main.MainPlayer)
+            return;
         OrangeItemCount = K2HUD_Main.MainPlayer.GetItemCount(m_ItemIDs[0]);
         BlueItemCount = K2HUD_Main.MainPlayer.GetItemCount(m_ItemIDs[1]);
         RedItemCount = K2HUD_Main.MainPlayer.GetItemCount(m_ItemIDs[2]);
