@@ -181,8 +181,11 @@ public class K2HUD_ShopMenuItem : NGUIControlBase
 
             Vector3 pos = ItemPrizeLabel.LocalPosition;
             pos.x -= offset;
-            // ItemPrizeIconSprite is used here without a null check, unlike the other setters.
-            ItemPrizeIconSprite.cachedTransform.localPosition = pos;
+            // Skipped when no currency icon sprite is assigned, like the other setters.
+            if (ItemPrizeIconSprite)
+            {
+                ItemPrizeIconSprite.cachedTransform.localPosition = pos;
+            }
         }
     }
 
