@@ -199,8 +199,8 @@ public class K2UIMain : NGUIVisibleControlBase
     public float ShotDuration = 0.5f;
 
     /// <summary>
-    /// Static setter acting on the current Instance, so it needs a live K2UIMain; the phone manager
-    /// wins if both exist.
+    /// Static setter acting on the current Instance, so it needs a live K2UIMain; the manager of the
+    /// shown layout is used.
     /// </summary>
     static public bool CameraMode
     {
@@ -208,7 +208,7 @@ public class K2UIMain : NGUIVisibleControlBase
         {
             iOSUIK2MainPageUIManager iOSMainManger = null;
 
-            if (Instance.iPhoneMainManager)
+            if (Instance.iPhoneMainManager && Instance.mainBaseX != 1024)
             {
                 iOSMainManger = Instance.iPhoneMainManager as iOSUIK2MainPageUIManager;
             }
