@@ -39,7 +39,7 @@ public class KUIMaskCircle : KUIBase
         GUI.BeginGroup(_userRect);
         // Inside the group, coordinates are relative to the group's corner, and anything past its
         // height is clipped.
-        GUI.DrawTexture(m_Rect, m_Mask);
+        GUI.DrawTexture(new Rect(0, 0, m_Rect.width, m_Rect.height), m_Mask);
         GUI.EndGroup();
 
         GUI.DrawTexture(m_Rect, m_Icon);
