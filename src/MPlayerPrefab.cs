@@ -118,6 +118,9 @@ public class MPlayerPrefab
                 m_iCurAccountID = GetIntUnique("MaxAccountID");
                 SetIntUnique("MaxAccountID", m_iCurAccountID + 1);
 
+                //初始化對應表
+                SetIntUnique(lastPlayerID, m_iCurAccountID);
+
                 //玩家遊戲資料
                 SetStringUnique("CurrentPlayer", lastPlayerID);
 
@@ -495,7 +498,16 @@ public class MPlayerPrefab
         string LastCurrentPlayer = GetStringUnique("CurrentPlayer", string.Empty);
         string LastCurrentPlayerName = GetStringUnique("CurrentPlayerName", string.Empty);
 
+        int iMaxAccountID = GetIntUnique("MaxAccountID", 1);
+
         PlayerPrefs.DeleteAll();
+
+        for (int account_id = 0; account_id < iMaxAccountID; account_id++)
+        {
+            string encryptedFile = DataPath + account_id.ToString() + ".txt";
+            if (File.Exists(encryptedFile) == true)
+                File.Delete(encryptedFile);
+        }
 
         //重設帳號遞減數
         m_iCurAccountID = 0;
