@@ -248,8 +248,6 @@ public class MProfile : CDaemon<MProfile>
 
     private void _OnInterval()
     {
-        m_bActive = false;
-
         if (!m_bActive)
         {
             return;
