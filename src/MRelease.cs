@@ -17,7 +17,7 @@ public class MRelease {
             foreach (FieldInfo info in temp.GetFields())
             {
                 if (info.IsStatic != true) {
-                    if (info.FieldType.IsSubclassOf(typeof(System.Object))) {
+                    if (!info.FieldType.IsValueType && info.FieldType.IsSubclassOf(typeof(System.Object))) {
                         info.SetValue(obj, null);
                     }
                 }                
