@@ -9,13 +9,21 @@ public class NGUIButtonLock : MonoBehaviour
     private BoxCollider m_Collider;
 
     private bool m_bIsLock = true;
+    private bool m_bIsFullLock = false;
 
 
 	// Use this for initialization
 	void Start ()
     {	
         m_Collider = GetComponent<BoxCollider>();
-        SetLock();
+        if (m_bIsFullLock)
+        {
+            SetFullLock();
+        }
+        else
+        {
+            SetLock();
+        }
 	}
 
     public bool Lock
@@ -27,6 +35,7 @@ public class NGUIButtonLock : MonoBehaviour
         set
         {
             m_bIsLock = value;
+            m_bIsFullLock = false;
             SetLock();
         }
     }
@@ -40,6 +49,7 @@ public class NGUIButtonLock : MonoBehaviour
         set
         {
             m_bIsLock = value;
+            m_bIsFullLock = true;
             SetFullLock();
         }
     }
