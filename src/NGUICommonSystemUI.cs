@@ -22,6 +22,8 @@ public class NGUICommonSystemUI : NGUIControlBase
 	public NGUIMessageBox MessageBox;
 	public UIRoot AttachedRoot;
 
+	private int messageBoxHandlerSerial;
+
 	protected override void OnControlStart()
 	{
 		// Starts hidden; setting this also creates a BoxCollider when none exists, before the size
@@ -81,6 +83,7 @@ public class NGUICommonSystemUI : NGUIControlBase
 
 			// Replaces any earlier handler, so only the latest box's caller is notified.
 			OnMessageBoxButtonDown = eventHandler;
+			messageBoxHandlerSerial++;
 
 			MessageBox.ShowMessageBox(new NGUIMessageBox.MessageBoxEvent(OnMBButtonDown), title, description, eType);
 		}
@@ -93,6 +96,7 @@ public class NGUICommonSystemUI : NGUIControlBase
 			EnableBlocker = true;
 
 			OnMessageBoxButtonDown = eventHandler;
+			messageBoxHandlerSerial++;
 
 			MessageBox.ShowMessageBox(new NGUIMessageBox.MessageBoxEvent(OnMBButtonDown), title, description, buttonsCaption);
 		}
@@ -103,6 +107,8 @@ public class NGUICommonSystemUI : NGUIControlBase
 	/// </summary>
 	protected void OnMBButtonDown(int id, NGUIMessageBox.EButtonsType eType)
 	{
+		int serial = messageBoxHandlerSerial;
+
 		EnableBlocker = false;
 
 		if(OnMessageBoxButtonDown == null)
@@ -181,9 +187,10 @@ public class NGUICommonSystemUI : NGUIControlBase
 		}
 
 
-		// The handler is cleared after one call, so each ShowMessageBox needs its handler supplied
-		// again.
-		OnMessageBoxButtonDown = null;
+		// The handler is cleared after one call unless that call supplied a new one, so each
+		// ShowMessageBox needs its handler supplied again.
+		if(serial == messageBoxHandlerSerial)
+			OnMessageBoxButtonDown = null;
 	}
 
 	/// <summary>
