@@ -266,8 +266,8 @@ public class NGUIMessageBox : NGUIVisibleControlBase
 				{
 					// With 5 items and 2 per line: gcolumn is 3, and since it exceeds 1, gRow
 					// becomes 2.
-					gcolumn = MessageButtons.MenuItemCount / gLine + 1 ;
-					gRow    = MessageButtons.MenuItemCount % gLine;
+					gcolumn = (MessageButtons.MenuItemCount + gLine - 1) / gLine ;
+					gRow    = Mathf.Min(MessageButtons.MenuItemCount, gLine);
 					
 					if (gcolumn > 1) 
 						gRow = gLine;
@@ -288,8 +288,8 @@ public class NGUIMessageBox : NGUIVisibleControlBase
 				}
 				else
 				{
-					gRow 	= MessageButtons.MenuItemCount / gLine + 1;
-					gcolumn = MessageButtons.MenuItemCount % gLine;
+					gRow 	= (MessageButtons.MenuItemCount + gLine - 1) / gLine;
+					gcolumn = Mathf.Min(MessageButtons.MenuItemCount, gLine);
 					
 					if (gRow > 1) 
 						gcolumn = gLine;
