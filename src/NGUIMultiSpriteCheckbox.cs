@@ -41,6 +41,8 @@ public class NGUIMultiSpriteCheckbox : UICheckbox
                 }
             }
         }
+        mCheckedEx = startsChecked;
+        mStartedEx = true;
     }
 
     void OnDestroy()
@@ -50,7 +52,7 @@ public class NGUIMultiSpriteCheckbox : UICheckbox
 
     void Set(bool state)
     {
-        // mStartedEx is never set to true in this class, so every Set takes this branch. The alpha
+        // Until Awake sets mStartedEx, every Set takes this branch. The alpha
         // changes at once, with no tween, event or animation.
         if (!mStartedEx)
         {
@@ -79,7 +81,15 @@ public class NGUIMultiSpriteCheckbox : UICheckbox
                 for (int i = 0, imax = boxes.Length; i < imax; ++i)
                 {
                     UICheckbox cb = boxes[i];
-                    if (cb != this && cb.radioButtonRoot == radioButtonRoot) cb.isChecked = false;
+                    if (cb != this && cb.radioButtonRoot == radioButtonRoot)
+                    {
+                        // A started box of a group that needs one option refuses a plain uncheck,
+                        // so that rule is lifted for this call.
+                        bool bCanBeNone = cb.optionCanBeNone;
+                        cb.optionCanBeNone = true;
+                        cb.isChecked = false;
+                        cb.optionCanBeNone = bCanBeNone;
+                    }
                 }
             }
 
