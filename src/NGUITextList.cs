@@ -162,6 +162,16 @@ public class NGUITextList : NGUIControlBase
             mTotalLines = 0;
             for (int i = 0, imax = mParagraphs.Count; i < imax; ++i)
             {
+                // Paragraphs added while no font was available are wrapped now.
+                if (mParagraphs[i].lines == null)
+                {
+                    mParagraphs[i].lines = textLabel.font.WrapText(
+                                    mParagraphs[i].text,
+                                    TextBoxWidth / textLabel.transform.localScale.y,
+                                    textLabel.maxLineCount,
+                                    textLabel.supportEncoding,
+                                    textLabel.symbolStyle).Split(mSeparator);
+                }
                 mTotalLines += mParagraphs[i].lines.Length;
             }
         }
