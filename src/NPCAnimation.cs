@@ -113,6 +113,7 @@ internal class NPCAnimation : AnimationHandler
 		
 		anim_atk_01 = CommonData.m_pMonsterPoseTable.GetPoseName(301, iWeaponType);
 		anim_atk_02 = CommonData.m_pMonsterPoseTable.GetPoseName(302, iWeaponType);
+		anim_atk_03 = CommonData.m_pMonsterPoseTable.GetPoseName(303, iWeaponType);
 		anim_skill_01 = CommonData.m_pMonsterPoseTable.GetPoseName(401, iWeaponType);
 		anim_skill_02 = CommonData.m_pMonsterPoseTable.GetPoseName(402, iWeaponType);
 		
@@ -439,9 +440,7 @@ internal class NPCAnimation : AnimationHandler
 			t.position = gameObject.transform.position;
 		}
 		else {
-			Vector3 ap_oldpos = t.position;
 			t.position = gameObject.transform.position;
-			gameObject.transform.position = ap_oldpos;
 		}
 	}
 	private void OnEventAttackNext()
