@@ -102,6 +102,7 @@ class NPCWalkAround : MonoBehaviour
 	{
 		lastPositionAP = transform.position;
 		pNpcAnimation = GetComponent<NPCAnimation>();
+		pCharController = GetComponent<CharacterController>();
 		CCharacterAttr pAttr = GetComponent<CCharacterAttr>();
 		if(pAttr != null)
 		{
@@ -229,8 +230,9 @@ class NPCWalkAround : MonoBehaviour
 		if(pCharController) {
 			CollisionFlags flags = 0;
 			if(isback){
-				if (!pathFinder.CheckObstacle(transform.position + hitBackDir*distance))
-					flags = pCharController.Move(hitBackDir*distance);
+				// hitBackDir points at the attacker, so the knockback goes the other way.
+				if (pathFinder == null || !pathFinder.CheckObstacle(transform.position - hitBackDir*distance))
+					flags = pCharController.Move(-hitBackDir*distance);
 			}else{
 				Vector3 dir = transform.forward.normalized;
 				Vector3 dis = dir*distance;
@@ -248,7 +250,7 @@ class NPCWalkAround : MonoBehaviour
 			if ( isback ) {
 				Vector3 dis = hitBackDir*distance;
 				dis.y = 0;
-				if (!pathFinder.CheckObstacle(transform.position - dis)) {
+				if (pathFinder == null || !pathFinder.CheckObstacle(transform.position - dis)) {
 					transform.position -= dis;
 				}
 			}
