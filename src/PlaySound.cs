@@ -199,7 +199,7 @@ public class PlaySound : MonoBehaviour
 		
 		PlayMusic(GetAudioClip(name));
 		
-		m_sCurrentMusic = name;
+		if(IsMusicEnabled) m_sCurrentMusic = name;
 	}
 	
 	private static void PlayMusic(AudioClip clip)
