@@ -181,7 +181,7 @@ public class CMonsterDropEntry : GUtTableEntry
 
         // After the ID, cells come in triples of index, AI and rate. Only the first triple for an
         // index is kept, and later triples with the same index are skipped.
-        for (int i = iRowIndex; i < sRow.Length - 1; i += 3)
+        for (int i = iRowIndex; i < sRow.Length - 2; i += 3)
         {
             int iIndex = int.Parse(sRow[i] != string.Empty ? sRow[i] : "0");
             int iAI = int.Parse(sRow[i + 1] != string.Empty ? sRow[i + 1] : "0");
