@@ -20,7 +20,10 @@ class SelfDestroy : MonoBehaviour
 	{
 		// Zero means nothing is left to do, so only this component is removed, not the object.
 		if(timeToStopEmit == 0)
+		{
 			Destroy(this);
+			return;
+		}
 		if( Time.time - startTime > timeToStopEmit)
 		{
 			if(gameObject.particleEmitter)
