@@ -23,7 +23,7 @@ class SelfDisable : MonoBehaviour
     {
         bEnable = true;
         
-		if(timeToStopEmit != 0)
+		if(timeToStopEmit != 0 || timeToDisable != 0)
 			startTime = Time.time;
 	}
 	
