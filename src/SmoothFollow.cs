@@ -436,7 +436,7 @@ class SmoothFollow : MonoBehaviour
 	}
 	public void OrthoGraphicZoom(float fLength){
 		// Needs camera set by SetUpLimitPos.
-		if (!camera.isOrthoGraphic) {
+		if (camera == null || !camera.isOrthoGraphic) {
 			return;
 		}
 		
