@@ -1267,7 +1267,7 @@ public class SuperCharAnimation : AnimationHandler
 	/// <summary>
 	/// Moves the root onto APControl so displacement the animation put into the APControl bone
 	/// becomes real movement, then snaps APControl back onto the root. If the new ground point lies
-	/// outside RectBoundary the two positions are swapped instead, so the root keeps its place.
+	/// outside RectBoundary only APControl is snapped back onto the root, so the root keeps its place.
 	/// Called before every Stop or clip switch, otherwise the offset gathered by the clip would be
 	/// lost when the pose resets.
 	/// </summary>
@@ -1292,7 +1292,7 @@ public class SuperCharAnimation : AnimationHandler
 		}
 		else
 		{
-			Vector3 undoVector = aPControl.position;
+			Vector3 undoVector = gameObject.transform.position;
 
 			aPControl.position = gameObject.transform.position;
 			gameObject.transform.position = undoVector;
