@@ -78,7 +78,9 @@ class SuperKnightController : MonoBehaviour
 			// Airborne speed changes at half the rate.
 			curSmooth *= 0.5f;
 		}
-		moveSpeed = Mathf.Lerp(moveSpeed, targetDirection.magnitude * speed, curSmooth);
+		// The 15% boost is applied to the target, so the settled speed ends up above speed rather
+		// than equal to it.
+		moveSpeed = Mathf.Lerp(moveSpeed, targetDirection.magnitude * speed * 1.15f, curSmooth);
 	}
 	
 	
@@ -86,10 +88,6 @@ class SuperKnightController : MonoBehaviour
 	{
 		
 		UpdateSmoothedMovementDirection();
-
-		// Applied every frame after smoothing, so the settled speed ends up above speed rather
-		// than equal to it.
-		moveSpeed = moveSpeed * 1.15f;
 
 		// Runs after the joystick step so an active dash overrides its speed and direction.
 		rushUpdate();
