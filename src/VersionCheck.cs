@@ -236,16 +236,20 @@ public class VersionCheck : MonoBehaviour
         int iCur01 = int.Parse(sCurVersion.Substring(0, 1));
         int iLast01 = int.Parse(sLastVersion.Substring(0, 1));
 
-        // Each part is checked on its own without an early true, so "2.0.0" against "1.5.0"
-        // returns false.
+        // Parts are compared in order and a higher part returns true early, so "2.0.0" against
+        // "1.5.0" returns true.
         if (iCur01 < iLast01)
             return false;
+        if (iCur01 > iLast01)
+            return true;
 
         int iCur02 = int.Parse(sCurVersion.Substring(2, 1));
         int iLast02 = int.Parse(sLastVersion.Substring(2, 1));
 
         if (iCur02 < iLast02)
             return false;
+        if (iCur02 > iLast02)
+            return true;
 
         int iCur03 = int.Parse(sCurVersion.Substring(4, sCurVersion.Length - 4));
         int iLast03 = int.Parse(sLastVersion.Substring(4, sLastVersion.Length - 4));
