@@ -137,10 +137,12 @@ public class iPadUIPlayModeMenu : iOSUIPlayModeMenu
                     if (ChallengeModeManager != null)
                     {
                         ChallengeModeManager.ParentControl = this;
+
+                        Hide();
+
                         ChallengeModeManager.Show();
 
-                        // The menu is not hidden here, so it stays visible next to the challenge
-                        // screen.
+                        // The menu is hidden above, so only the challenge screen shows.
                         GameModeID = iOSUIK2MainPageUIManager.EGameModeID.ChallengeMode;
                         GameLevel = -1;
 
