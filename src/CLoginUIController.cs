@@ -161,18 +161,21 @@ public class CLoginUIController : NGUIControlBase
         }
         else
         {
-            if (m_tfFoucsEdit != null && m_bChangePos == true)
+            if (m_bChangePos == true)
             {
                 m_bChangePos = false;
 
                 //當虛擬鍵盤關閉時的行為
-                UIInput _uiInput = m_tfFoucsEdit.GetComponent<UIInput>();
+                UIInput _uiInput = m_tfFoucsEdit != null ? m_tfFoucsEdit.GetComponent<UIInput>() : null;
                 // On keyboard close, the field is deselected and its submit handler is called by
                 // hand. This restores the position and clears the focus, just as a real submit
-                // would.
-                _uiInput.selected = false;
+                // would. A field already submitted has cleared the focus, and only the flag is reset.
+                if (_uiInput != null)
+                {
+                    _uiInput.selected = false;
 
-                _uiInput.eventReceiver.SendMessage(_uiInput.functionName, SendMessageOptions.DontRequireReceiver);
+                    _uiInput.eventReceiver.SendMessage(_uiInput.functionName, SendMessageOptions.DontRequireReceiver);
+                }
             }
         }
     }
