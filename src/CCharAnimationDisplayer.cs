@@ -784,7 +784,7 @@ class CCharAnimationDisplayer : AnimationHandler
 
 	/// <summary>
 	/// Moves the model to where APControl has drifted, but only if that point lies inside
-	/// rectBoundary. Otherwise the model and APControl swap positions.
+	/// rectBoundary. Otherwise only APControl is snapped back onto the model, so the model keeps its place.
 	/// </summary>
 	void ProcessArtMove()
 	{
@@ -803,7 +803,7 @@ class CCharAnimationDisplayer : AnimationHandler
 		}
 		else
 		{
-			Vector3 temp = art_control.position;
+			Vector3 temp = this.gameObject.transform.position;
 			art_control.position = this.gameObject.transform.position;
 			this.gameObject.transform.position = temp;
 		}
