@@ -400,7 +400,12 @@ public class CUICheckDialogFacebookAchievement : MonoBehaviour
     // ------------------------------------------------------------------------
     void _Close()//關閉對話盒
     {
-        // Closing this way reports true to the callback, the same as pressing OK.
+        // Closing this way reports true to the callback, the same as pressing OK; a hidden dialog
+        // stays hidden.
+        if (State.Hide == m_state)
+        {
+            return;
+        }
         m_state = State.FadeOut;
         m_fFadeTimer = 0.0f;
         m_bResult = true;

@@ -369,6 +369,8 @@ public class CUIiCloudDialog : MonoBehaviour {
 	/// ends.
 	/// </summary>
 	void _Close() {
+		if (State.Hide == m_state)
+			return;
 		m_state = State.FadeOut;
 		m_fFadeTimer = 0f;
 		m_iResult = 0;
