@@ -43,10 +43,12 @@ public class AccountTests
 		GameObject form = menu.transform.Find("6DialogNode").GetChild(0).gameObject;
 		EngineHost.RunFrame();
 		form.SendMessage("OnAgreeRuleActivate", true);
-		Acct.Type(form, "3Account", a.Acct + "\n");
+		Acct.Type(form, "9Nickname", a.Name + "\n");
 		Acct.Type(form, "5Password", TestHost.Password + "\n");
 		Acct.Type(form, "7ConfirmPasswd", TestHost.Password + "\n");
-		Acct.Type(form, "9Nickname", a.Name + "\n");
+		Acct.Type(form, "3Account", a.Acct + "\n");
+		// The account, filled in last, makes the form whole: OK is enabled.
+		Assert.True(form.transform.Find("11OK").GetComponent<UIImageButton>().enabled);
 		form.SendMessage("OnOK");
 
 		Assert.True(TestHost.RunUntil(() => CAccount.isLoggedIn));
