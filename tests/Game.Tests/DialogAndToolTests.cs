@@ -91,6 +91,7 @@ public class DialogAndToolTests
 		Assert.False(CUIPrompt.HasKey(17));
 	}
 
+	// 333 rolls in steps of 3 that pass it; the last number still ends on its result.
 	[Fact]
 	public void ScorePromptRollsEachNumberUpToItsResultBeforeAClickCloses()
 	{
@@ -101,9 +102,9 @@ public class DialogAndToolTests
 		try
 		{
 			bool bClosed = false;
-			CUIPrompt.Popup("<font color='#FFFFFF'>Silver %SILVER Friendship %HONOR</font>", () => bClosed = true, new ArrayList { 250, 3 });
+			CUIPrompt.Popup("<font color='#FFFFFF'>Silver %SILVER Friendship %HONOR</font>", () => bClosed = true, new ArrayList { 250, 333 });
 			Assert.True(TestHost.RunUntil(() => TestHost.Field<int>(typeof(CUIPrompt), "m_iScoreRollingIndex") == -1, 10000));
-			Assert.Equal("<font color='#FFFFFF'>Silver 250 Friendship 3</font>", TestHost.Field<string>(typeof(CUIPrompt), "m_sHTML"));
+			Assert.Equal("<font color='#FFFFFF'>Silver 250 Friendship 333</font>", TestHost.Field<string>(typeof(CUIPrompt), "m_sHTML"));
 
 			Input.QueueClick(new Vector2(512f, 384f));
 			Assert.True(TestHost.RunUntil(() => bClosed, 5000));
