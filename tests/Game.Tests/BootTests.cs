@@ -338,6 +338,21 @@ public class BootTests
 
 	// ---- 4 Save data ----
 
+	// A device that names its player but holds no account number for it gets one, and keeps it: the next
+	// start reads the save made in between.
+	[Fact]
+	public void APlayerWithNoAccountNumberKeepsTheOneItGets()
+	{
+		FreshStart();
+		PlayerPrefs.SetString("Unique_KeyList", "[{},{},{\"CurrentPlayer\":\"nomap@example.com\"}]");
+		MPlayerPrefab.Init();
+		MPlayerPrefab.SetInt("PC_Lv", 7);
+		MPlayerPrefab.Save();
+		MPlayerPrefab.Init();
+		Assert.Equal(7, MPlayerPrefab.GetInt("PC_Lv"));
+		ForgetSaves();
+	}
+
 	[Fact]
 	public void SaveDataRoundTripsThroughTheEncryptedFile()
 	{
