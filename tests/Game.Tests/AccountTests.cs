@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using Xunit;
 
-// Jobs 5, 6, 7: register, log in / auto-login / log out, change the password, through the login panels.
+// Accounts: register, log in / auto-login / log out, change the password, through the login panels.
 public class AccountTests
 {
 	[Fact]
@@ -250,7 +250,7 @@ public class AccountTests
 		TestHost.LogOut();
 	}
 
-	// Job 23: in the lobby, the player bar's reward button opens the login reward; today's login day
+	// In the lobby, the player bar's reward button opens the login reward; today's login day
 	// (from the server) makes the day-1 reward claimable once, and the bar shows the new silver.
 	[Fact]
 	public void DailyLoginRewardIsClaimedOnceForTheLoginDay()
@@ -278,7 +278,7 @@ public class AccountTests
 		TestHost.LogOut();
 	}
 
-	// Job 25: the news that the server's operator posted reaches a player who is not logged in: a message as
+	// The news that the server's operator posted reaches a player who is not logged in: a message as
 	// a bulletin; then a picture news, whose picture (beside the news file) opens the scene its item names.
 	[Fact]
 	public void NewsPopsUpAsABulletinAndAPictureNewsOpensItsScene()
@@ -311,7 +311,7 @@ public class AccountTests
 		}
 	}
 
-	// Job 27: a web service call syncs the server time and its answer is read set by set, row by row.
+	// A web service call syncs the server time and its answer is read set by set, row by row.
 	[Fact]
 	public void WebServiceAnswerSyncsTimeAndIsReadSetBySet()
 	{
@@ -340,7 +340,7 @@ public class AccountTests
 		TestHost.LogOut();
 	}
 
-	// Job 27: once the server asks for a newer version, the player is logged out and nothing more is sent.
+	// Once the server asks for a newer version, the player is logged out and nothing more is sent.
 	[Fact]
 	public void VersionGateLogsOutAndStopsRequests()
 	{

@@ -4,7 +4,7 @@ using System.Text;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-4: boot, the loading screen with tips, languages, save data.
+// Boot, the loading screen with tips, languages, save data.
 public class BootTests
 {
 	// A fresh engine and a save system as on a first start: no per-account keys, an empty shared list.

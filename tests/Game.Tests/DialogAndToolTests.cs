@@ -6,7 +6,7 @@ using GLib;
 using UnityEngine;
 using Xunit;
 
-// Jobs 28 (dialogs and prompts), 29 (JSON serializer), 31 (debug tools).
+// Dialogs and prompts, the JSON serializer, the debug tools.
 public class DialogAndToolTests
 {
 	[Fact]

@@ -357,7 +357,7 @@ public class FightTests
 		Assert.Equal("ShopPage", MPlayerPrefab.GetString("NextLoadingPage"));
 	}
 
-	// Job 12: a fight as the game runs it, from wave 5 (the stage's last) of level 1: MainController starts with
+	// A fight as the game runs it, from wave 5 (the stage's last) of level 1: MainController starts with
 	// the player's models, the wave loop spawns the table's three goblins (10101) with their AI, the player
 	// kills them with the stick and the pad's attack button, the wave is cleared
 	// (the record and the continue point move on), and the stage ends: its door shows and leads out.
@@ -384,7 +384,7 @@ public class FightTests
 		WalkIntoTheDoor(pc.Model.transform, door);
 	}
 
-	// Job 12: the tutorial's exit. Its door (tag "teleport") is hidden at the start and shown once the last
+	// The tutorial's exit. Its door (tag "teleport") is hidden at the start and shown once the last
 	// wave (5) is cleared; the player walks into it with the stick and the fight goes to the loading page,
 	// bound for the shop.
 	[Fact]

@@ -55,7 +55,7 @@ public class MenuAndQuestTests
 		TestHost.RunUntil(() => false, 2);
 	}
 
-	// Job 8: on the first run both characters are shown; a double tap on the male model saves the
+	// On the first run both characters are shown; a double tap on the male model saves the
 	// gender and, as a first run, sends the player to the tutorial through the loading page.
 	[Fact]
 	public void FirstRunDoubleTapOnMaleSavesGenderAndStartsTutorial()
@@ -76,7 +76,7 @@ public class MenuAndQuestTests
 		Assert.Equal("LoadingPage", Application.loadedLevelName);
 	}
 
-	// Job 8: with a gender saved the choice is skipped and the lobby (main menu) shows; two slow taps
+	// With a gender saved the choice is skipped and the lobby (main menu) shows; two slow taps
 	// are no double tap.
 	[Fact]
 	public void SavedGenderGoesStraightToLobby()
@@ -114,7 +114,7 @@ public class MenuAndQuestTests
 		Assert.True(iOSUIK2MainPageUIManager.bShow);
 	}
 
-	// Job 9: a main menu item names the page the loading scene opens next.
+	// A main menu item names the page the loading scene opens next.
 	[Fact]
 	public void MainMenuShopGoesToShopThroughLoadingPage()
 	{
@@ -124,7 +124,7 @@ public class MenuAndQuestTests
 		Assert.Equal("LoadingPage", Application.loadedLevelName);
 	}
 
-	// Job 9: the friend page needs a logged-in account; logged out, the page stays and asks to log in
+	// The friend page needs a logged-in account; logged out, the page stays and asks to log in
 	// first; agreeing goes to the login page.
 	[Fact]
 	public void MainMenuFriendWhileLoggedOutAsksToLogIn()
@@ -149,7 +149,7 @@ public class MenuAndQuestTests
 		TestHost.RunUntil(() => false, 2);
 	}
 
-	// Job 9: on the old orbit main page a tap on the icon in front opens its page: "Continue" goes
+	// On the old orbit main page a tap on the icon in front opens its page: "Continue" goes
 	// back to the fight saved last.
 	[Fact]
 	public void OrbitMainPageTapOnFrontIconContinuesTheFight()
@@ -161,7 +161,7 @@ public class MenuAndQuestTests
 		Assert.Equal("LoadingPage", Application.loadedLevelName);
 	}
 
-	// Job 10: play -> normal -> chapter 1 -> map 1 starts that fight (logged out: straight to it).
+	// Play -> normal -> chapter 1 -> map 1 starts that fight (logged out: straight to it).
 	[Fact]
 	public void NormalModeChapterAndMapStartTheFight()
 	{
@@ -181,7 +181,7 @@ public class MenuAndQuestTests
 		Assert.Contains(Application.loadedLevelName, new[] { "LoadingPage", "SuggestPage" });
 	}
 
-	// Job 10: a chapter or map not reached yet is locked and starts nothing.
+	// A chapter or map not reached yet is locked and starts nothing.
 	[Fact]
 	public void LockedChapterAndMapStartNothing()
 	{
@@ -198,7 +198,7 @@ public class MenuAndQuestTests
 		Assert.False(MPlayerPrefab.HasKey("Selected_Wave"));
 	}
 
-	// Job 10: the play menu's Continue opens the window on the fight saved last (level 1, wave 3); its
+	// The play menu's Continue opens the window on the fight saved last (level 1, wave 3); its
 	// Continue button goes back to that wave.
 	[Fact]
 	public void ContinueWindowContinuesTheSavedWave()
@@ -218,7 +218,7 @@ public class MenuAndQuestTests
 		Assert.Contains(Application.loadedLevelName, new[] { "LoadingPage", "SuggestPage" });
 	}
 
-	// Job 19: after a death, a stage whose suggested weapons (the table's human or robot one, picked at
+	// After a death, a stage whose suggested weapons (the table's human or robot one, picked at
 	// random) the player lacks opens the suggestion page instead of the fight; with them in the bag the
 	// fight loads.
 	[Theory]
@@ -255,7 +255,7 @@ public class MenuAndQuestTests
 		return pc;
 	}
 
-	// Job 10: challenge mode shows the difficulty's gold bonus (the reward table's whole percent, 100 for
+	// Challenge mode shows the difficulty's gold bonus (the reward table's whole percent, 100 for
 	// difficulty 1), charges its entry fee and starts the challenge fight with that bonus.
 	[Fact]
 	public void ChallengeModeChargesFeeAndStartsChallenge()
@@ -277,7 +277,7 @@ public class MenuAndQuestTests
 		Assert.Contains(Application.loadedLevelName, new[] { "LoadingPage", "SuggestPage" });
 	}
 
-	// Job 10: too little silver, or a level below the difficulty's, charges nothing and starts nothing;
+	// Too little silver, or a level below the difficulty's, charges nothing and starts nothing;
 	// the page's message box says why; the player can then pick what they can afford and enter.
 	[Theory]
 	[InlineData("Difficulty1", 50, 1000106)]
@@ -304,7 +304,7 @@ public class MenuAndQuestTests
 		Assert.Equal("Fighting_07", MPlayerPrefab.GetString("NextLoadingPage"));
 	}
 
-	// Job 10: on the level page an unlocked stage starts its fight; a new player's second stage is locked
+	// On the level page an unlocked stage starts its fight; a new player's second stage is locked
 	// and starts nothing.
 	[Fact]
 	public void LevelPageStartsAnUnlockedStageOnly()
@@ -324,7 +324,7 @@ public class MenuAndQuestTests
 	static readonly Rect ArenaEntry = new Rect(105, 590, 291, 60);
 	static readonly Rect ArenaRight = new Rect(437, 274, 30, 30);
 
-	// Job 11: the arena's entry button pays the difficulty's silver and enters the arena fight.
+	// The arena's entry button pays the difficulty's silver and enters the arena fight.
 	[Fact]
 	public void ArenaEntryPaysSilverAndEnters()
 	{
@@ -339,7 +339,7 @@ public class MenuAndQuestTests
 		Assert.Equal("LoadingPage", Application.loadedLevelName);
 	}
 
-	// Job 11: not enough silver, or a level below the harder difficulty's, is refused.
+	// Not enough silver, or a level below the harder difficulty's, is refused.
 	[Theory]
 	[InlineData(0, 50)]
 	[InlineData(1, 100000)]
@@ -355,7 +355,7 @@ public class MenuAndQuestTests
 		Assert.Equal("ArenaPage_01", Application.loadedLevelName);
 	}
 
-	// Job 21: the quest page assigns six different daily quests on the first visit and lists them.
+	// The quest page assigns six different daily quests on the first visit and lists them.
 	[Fact]
 	public void QuestPageAssignsSixDailyQuests()
 	{
@@ -374,7 +374,7 @@ public class MenuAndQuestTests
 		Assert.Equal(CommonData.m_pQuestRewardTable.FindEntryByLV(1, first.m_iQuestLV).m_iRewardValue, list[0].m_iRewardValue1);
 	}
 
-	// Job 25: the news page shows the five days' rewards from the misc table; its button goes back to the
+	// The news page shows the five days' rewards from the misc table; its button goes back to the
 	// orbit main page.
 	[Fact]
 	public void NewsPageShowsTheDailyRewardsAndReturnsToTheMainPage()
@@ -387,7 +387,7 @@ public class MenuAndQuestTests
 		Assert.Equal("MainPage", Application.loadedLevelName);
 	}
 
-	// Job 21: quests are reassigned once a 04:00 boundary has passed since the last assignment.
+	// Quests are reassigned once a 04:00 boundary has passed since the last assignment.
 	[Theory]
 	[InlineData(1, false)]
 	[InlineData(-1, true)]
@@ -405,7 +405,7 @@ public class MenuAndQuestTests
 		Assert.Equal(reassigned, MPlayerPrefab.GetInt("QuestID_1") != 999);
 	}
 
-	// Job 21: reaching a quest's count completes it once and queues its reward.
+	// Reaching a quest's count completes it once and queues its reward.
 	[Fact]
 	public void ComboQuestCompletesAndQueuesReward()
 	{
@@ -443,7 +443,7 @@ public class MenuAndQuestTests
 		return MenuScene.Get<CMainPlayer>("MainPlayer");
 	}
 
-	// Job 22: "receive all" pays each finished achievement's reward, once.
+	// "receive all" pays each finished achievement's reward, once.
 	[Fact]
 	public void AchievementRewardIsClaimedOnce()
 	{
@@ -461,7 +461,7 @@ public class MenuAndQuestTests
 		Social.ClosePrompt();
 	}
 
-	// Job 22: a finished achievement picked in the list is claimed from its panel, once.
+	// A finished achievement picked in the list is claimed from its panel, once.
 	[Fact]
 	public void AchievementPickedInTheListIsClaimedOnce()
 	{
@@ -475,7 +475,7 @@ public class MenuAndQuestTests
 		Assert.Equal(diamonds + CommonData.m_pAchievementTable.FindEntryByID(2).m_iRewardValue, pc.Money);
 	}
 
-	// Job 22: reaching level 5 completes "Growing Up" once; the toast shows it, then drops it.
+	// Reaching level 5 completes "Growing Up" once; the toast shows it, then drops it.
 	[Fact]
 	public void LevelAchievementCompletesAndToastShowsIt()
 	{

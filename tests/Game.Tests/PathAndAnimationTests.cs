@@ -45,7 +45,7 @@ public class PathAndAnimationTests
 		return monster;
 	}
 
-	// Job 13: a monster told of its target (as NPCAI does), the player's model, walks around the wall between
+	// A monster told of its target (as NPCAI does), the player's model, walks around the wall between
 	// them and reaches its attack range (2, its m17_atk01) of it.
 	[Fact]
 	public void MonsterWalksAroundAWallToItsTarget()
@@ -71,7 +71,7 @@ public class PathAndAnimationTests
 		Assert.True(fMaxZ > 1.4f);
 	}
 
-	// Job 14: the monster's attack clip sends the hit of the combat data (bsc/bsc_m17) to the monster's handler,
+	// The monster's attack clip sends the hit of the combat data (bsc/bsc_m17) to the monster's handler,
 	// which hands it on as OnAttackFlush at the hit's time.
 	[Fact]
 	public void MonsterAttackClipSendsItsHitDataToTheHandler()
@@ -97,7 +97,7 @@ public class PathAndAnimationTests
 		Assert.Single(rec.m_vNames, n => n == "OnAttackFlush");
 	}
 
-	// Job 14 rules: the goblin's claw (bsc_m17 m17_atk01: 2 units, 120 degrees) hurts the player standing 30
+	// The goblin's claw (bsc_m17 m17_atk01: 2 units, 120 degrees) hurts the player standing 30
 	// degrees to either side of the way the goblin faces, as the player's sword cone reaches both sides.
 	[Fact]
 	public void MonsterClawHitsOnBothSidesOfItsFacing()
@@ -116,7 +116,7 @@ public class PathAndAnimationTests
 		}
 	}
 
-	// Job 13 rules: FindPath, on the grid the PathFinder gives the walker, answers each case by its state.
+	// FindPath, on the grid the PathFinder gives the walker, answers each case by its state.
 	[Fact]
 	public void FindPathAnswersEachCaseWithItsState()
 	{
@@ -138,7 +138,7 @@ public class PathAndAnimationTests
 		Assert.Empty(machine.m_ResList);
 	}
 
-	// Job 13 rules: the crate of the scene's "Collider" object (a box at (-3, -3)) blocks the cells it covers,
+	// The crate of the scene's "Collider" object (a box at (-3, -3)) blocks the cells it covers,
 	// and no others, until it is removed (as SuperCharController does when the robot breaks it).
 	[Fact]
 	public void ColliderBoxBlocksItsCellsUntilRemoved()
@@ -155,7 +155,7 @@ public class PathAndAnimationTests
 		Assert.False(finder.CheckObstacle(new Vector3(-3f, 0f, -3f)));
 	}
 
-	// Job 14 rules: which takes get events, no event is added twice to a clip, and the end of an attack (hold
+	// Which takes get events, no event is added twice to a clip, and the end of an attack (hold
 	// IP1=6) is sent at the clip's length whatever frame the data gives.
 	[Fact]
 	public void CombatDataEventsFollowTheirRules()
@@ -185,7 +185,7 @@ public class PathAndAnimationTests
 		Assert.Equal(pc.animation[end.stringParameter].length, end.time);
 	}
 
-	// Job 14 rules: the combat data format: a frame that does not parse is dropped, an unknown track stops the
+	// The combat data format: a frame that does not parse is dropped, an unknown track stops the
 	// parse, and an action name seen again keeps its first data.
 	[Fact]
 	public void CombatDataParserKeepsGoodFramesOnly()

@@ -27,7 +27,7 @@ public class PlayerAndStoreTests
 		EngineHost.RunFrames(2);
 	}
 
-	// Job 17: experience rolls over into levels (HP refilled), and the level with its maximum HP, the
+	// Experience rolls over into levels (HP refilled), and the level with its maximum HP, the
 	// experience, money and bag come back from the save, with the friend bonus of the friends kept.
 	[Fact]
 	public void PlayerLevelsUpAndComesBackFromTheSave()
@@ -56,7 +56,7 @@ public class PlayerAndStoreTests
 		Assert.Equal(iPotions, loaded.GetItemCount(500000001));
 	}
 
-	// Job 17: a short currency names itself and nothing is spent; what can't be used or opened stays
+	// A short currency names itself and nothing is spent; what can't be used or opened stays
 	// in the bag; the potion cap's next cost comes from misc row 10301, and the last maximum is the cap.
 	[Fact]
 	public void PlayerRefusesWhatItCannotPayOrUse()
@@ -80,7 +80,7 @@ public class PlayerAndStoreTests
 		Assert.Equal(-1, pc.GetMaxPotionNextCost());
 	}
 
-	// Job 18: the shop sells for silver, diamonds, gold, friend points and silver by level, puts the
+	// The shop sells for silver, diamonds, gold, friend points and silver by level, puts the
 	// goods in the bag and equips them, and a present box opens into its items.
 	[Fact]
 	public void ShopSellsForEachMoneyAndOpensThePresent()
@@ -124,7 +124,7 @@ public class PlayerAndStoreTests
 		Social.ClosePrompt();                          // the list of what the box held
 	}
 
-	// Job 18: on the page, a category lists its rows (the items: a column a part, the health potion
+	// On the page, a category lists its rows (the items: a column a part, the health potion
 	// first), and the Buy button of the entry's board buys it.
 	[Fact]
 	public void ShopBuysFromTheListOfACategory()
@@ -140,7 +140,7 @@ public class PlayerAndStoreTests
 		Assert.Equal(iPotions + 1, page.m_PC.GetItemCount(500000001));
 	}
 
-	// Job 18: on the Colour page a ticket recolours the robot's head (the part chosen first) and Confirm
+	// On the Colour page a ticket recolours the robot's head (the part chosen first) and Confirm
 	// saves it; another ticket is only tried on until Revert puts the saved colour back.
 	[Fact]
 	public void ShopRecoloursAPartAndRevertUndoesIt()
@@ -156,7 +156,7 @@ public class PlayerAndStoreTests
 		Assert.Equal(255, MPlayerPrefab.GetInt("EquipColorG400010001", -1));
 	}
 
-	// Job 18: too little money or too low a level refuses and changes nothing; short silver offers
+	// Too little money or too low a level refuses and changes nothing; short silver offers
 	// the real-money bank item instead; a full potion stack offers to raise the cap.
 	[Fact]
 	public void ShopRefusesWhenMoneyOrLevelFallShort()
@@ -219,7 +219,7 @@ public class PlayerAndStoreTests
 		TestHost.RunUntil(() => false, 3);
 	}
 
-	// Job 19: the offered weapon is bought with the player's saved silver from the pop-up's own
+	// The offered weapon is bought with the player's saved silver from the pop-up's own
 	// button, equipped and saved, and the game goes on to the fight it was heading for.
 	[Fact]
 	public void SuggestionSellsTheOfferedWeapon()
@@ -237,7 +237,7 @@ public class PlayerAndStoreTests
 		Assert.Equal("Fighting_1_01", MPlayerPrefab.GetString("NextLoadingPage"));
 	}
 
-	// Job 19: short of silver, the pop-up offers silver for real money; that goes to billing and stays
+	// Short of silver, the pop-up offers silver for real money; that goes to billing and stays
 	// unpaid; only the billing answer (played here) grants it.
 	[Fact]
 	public void SuggestionRealMoneyStaysUnpaidUntilBillingAnswers()
@@ -255,7 +255,7 @@ public class PlayerAndStoreTests
 		Assert.False(TestHost.LoadPlayer().HaveItem(100000002));
 	}
 
-	// Job 18: short of silver, the store offers the bank's silver for real money; OK sends it to billing, which
+	// Short of silver, the store offers the bank's silver for real money; OK sends it to billing, which
 	// answers that nothing was bought: the offer stays closed, the back button works again and nothing is
 	// granted. Only a paid answer (played here, as the billing plug-in sends it to "AppStore") grants it.
 	[Fact]
@@ -279,7 +279,7 @@ public class PlayerAndStoreTests
 		Assert.Equal("LoadingPage", Application.loadedLevelName);
 	}
 
-	// Job 20: a promo code typed in the store's dialog by a player logged in goes to the server, which
+	// A promo code typed in the store's dialog by a player logged in goes to the server, which
 	// refuses every code: the game says so and grants nothing.
 	[Fact]
 	public void PromoCodeIsRefused()
@@ -322,7 +322,7 @@ public class PlayerAndStoreTests
 		return GameObject.Find(sName).GetComponent<KUILabel>().m_strCaption;
 	}
 
-	// Job 16: the score page shows what the fight's record holds (waves cleared, silver, experience,
+	// The score page shows what the fight's record holds (waves cleared, silver, experience,
 	// kills, max combo, a bar for each kind of monster) and then lets the record go.
 	[Fact]
 	public void ScorePageShowsTheFightsRecord()
@@ -349,7 +349,7 @@ public class PlayerAndStoreTests
 		Assert.Null(GameObject.Find("FightingRecord"));
 	}
 
-	// Job 16: an arena record names its place from the texts, and the wave shown stops at 60.
+	// An arena record names its place from the texts, and the wave shown stops at 60.
 	[Fact]
 	public void ScorePageNamesTheArenaAndCapsTheWave()
 	{

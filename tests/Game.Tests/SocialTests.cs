@@ -249,7 +249,7 @@ public class SocialTests
 		Social.DialogClick(380, 367);
 		Assert.True(TestHost.RunUntil(() => CUIiCloudDialog.IsVisible()));
 		// The game restarts from the logo scene with the loaded keys (what the restarted scenes go on to
-		// do with the device's account is not this job).
+		// do with the device's account is not tested here).
 		int iLvAtRestart = 0;
 		EngineHost.SceneCreator = name =>
 		{
