@@ -43,9 +43,9 @@ public class AchievementCheck
 	/// </summary>
 	public void ClearAllAchievement()
 	{
-		foreach (AchievementTableEntry value in CommonData.m_pAchievementTable.m_mapEntry.Values)
+		foreach (AchievementTableEntry entry in CommonData.m_pAchievementTable.m_mapEntry.Values)
 		{
-			MPlayerPrefab.DeleteKey("Achievement" + value.m_iID);
+			MPlayerPrefab.DeleteKey("Achievement" + entry.m_iID);
 		}
 		m_CurAchievementList.Clear();
 		m_NewAchievementList.Clear();
@@ -69,17 +69,17 @@ public class AchievementCheck
 		{
 			progress.Clear();
 		}
-		foreach (AchievementTableEntry value in CommonData.m_pAchievementTable.m_mapEntry.Values)
+		foreach (AchievementTableEntry entry in CommonData.m_pAchievementTable.m_mapEntry.Values)
 		{
-			string key = "Achievement" + value.m_iID;
-			int @int = MPlayerPrefab.GetInt(key, -1);
+			string key = "Achievement" + entry.m_iID;
+			int iProgress = MPlayerPrefab.GetInt(key, -1);
 			if (progress != null)
 			{
-				progress.Add(value.m_iID, @int);
+				progress.Add(entry.m_iID, iProgress);
 			}
-			if (@int == 100)
+			if (iProgress == 100)
 			{
-				list.Add(value);
+				list.Add(entry);
 			}
 		}
 	}
@@ -87,26 +87,26 @@ public class AchievementCheck
 	public static void LoadUncompletedAchievementFromPlayerPrefs(List<AchievementTableEntry> list)
 	{
 		list.Clear();
-		foreach (AchievementTableEntry value in CommonData.m_pAchievementTable.m_mapEntry.Values)
+		foreach (AchievementTableEntry entry in CommonData.m_pAchievementTable.m_mapEntry.Values)
 		{
-			int @int = MPlayerPrefab.GetInt("Achievement" + value.m_iID, -1);
-			if (@int != 100)
+			int iProgress = MPlayerPrefab.GetInt("Achievement" + entry.m_iID, -1);
+			if (iProgress != 100)
 			{
-				list.Add(value);
+				list.Add(entry);
 			}
 		}
 	}
 
 	public static void UpdateAllAchievementToGameCenter()
 	{
-		foreach (AchievementTableEntry value in CommonData.m_pAchievementTable.m_mapEntry.Values)
+		foreach (AchievementTableEntry entry in CommonData.m_pAchievementTable.m_mapEntry.Values)
 		{
-			int @int = MPlayerPrefab.GetInt("Achievement" + value.m_iID, -1);
+			int iProgress = MPlayerPrefab.GetInt("Achievement" + entry.m_iID, -1);
 			// Only IDs up to m_iGameCenterAchievementIndex are reported to the game service;
 			// higher IDs stay local.
-			if (@int != -1 && value.m_iID <= m_iGameCenterAchievementIndex)
+			if (iProgress != -1 && entry.m_iID <= m_iGameCenterAchievementIndex)
 			{
-				ServerInterface.ReportAchievementProgress(CommonData.GameCenterTitle + value.m_iID, @int);
+				ServerInterface.ReportAchievementProgress(CommonData.GameCenterTitle + entry.m_iID, iProgress);
 			}
 		}
 	}
@@ -117,13 +117,13 @@ public class AchievementCheck
 		{
 			return;
 		}
-		foreach (AchievementTableEntry value in CommonData.m_pAchievementTable.m_mapEntry.Values)
+		foreach (AchievementTableEntry entry in CommonData.m_pAchievementTable.m_mapEntry.Values)
 		{
-			int @int = MPlayerPrefab.GetInt("Achievement" + value.m_iID, -1);
+			int iProgress = MPlayerPrefab.GetInt("Achievement" + entry.m_iID, -1);
 			// Reports partial progress only: skips unset (-1) and finished (100) entries.
-			if (@int != -1 && @int != 100 && value.m_iID <= 1047)
+			if (iProgress != -1 && iProgress != 100 && entry.m_iID <= 1047)
 			{
-				ServerInterface.ReportAchievementProgress(CommonData.GameCenterTitle + value.m_iID, @int);
+				ServerInterface.ReportAchievementProgress(CommonData.GameCenterTitle + entry.m_iID, iProgress);
 			}
 		}
 		int int2 = MPlayerPrefab.GetInt("Level_1_Onslaught", 0);
@@ -171,21 +171,21 @@ public class AchievementCheck
 		// always reassigns. The stored value is written with DateTime.Now.ToString(), so it has to
 		// be read under the same culture format; a value that no longer parses counts as
 		// DateTime.MinValue.
-		DateTime dateTime;
-		if (!DateTime.TryParse(MPlayerPrefab.GetString("Quest_LastResetTime", "1/1/0001"), out dateTime))
+		DateTime lastResetTime;
+		if (!DateTime.TryParse(MPlayerPrefab.GetString("Quest_LastResetTime", "1/1/0001"), out lastResetTime))
 		{
-			dateTime = DateTime.MinValue;
+			lastResetTime = DateTime.MinValue;
 		}
 		// Most recent reset boundary: today at iQuestResetTime o'clock, or yesterday's if that
 		// hour has not come yet. Example: at 02:00 on the 10th the boundary is 04:00 on the 9th.
-		DateTime dateTime2 = new DateTime(now.Year, now.Month, now.Day, iQuestResetTime, 0, 0);
-		if (dateTime2 > DateTime.Now)
+		DateTime resetBoundary = new DateTime(now.Year, now.Month, now.Day, iQuestResetTime, 0, 0);
+		if (resetBoundary > DateTime.Now)
 		{
-			dateTime2 = dateTime2.AddDays(-1.0);
+			resetBoundary = resetBoundary.AddDays(-1.0);
 		}
 		// Reassign only when the last reset happened before the latest boundary, so quests change
 		// at most once per boundary.
-		if (dateTime2 > dateTime)
+		if (resetBoundary > lastResetTime)
 		{
 			ReassignQuest(MPlayerPrefab.GetInt("PC_Lv", 1));
 		}
@@ -199,68 +199,68 @@ public class AchievementCheck
 	public static void ReassignQuest(int iPlayerLevel)
 	{
 		// Always six daily quest slots; read back by the loops that run i = 1..6.
-		int num = 6;
+		int iQuestSlotCount = 6;
 		// Does nothing until the tables are loaded and the quest table holds at least six entries.
-		if (!CommonData.ReadyToUse || CommonData.m_pQuestTable.m_iNum < num)
+		if (!CommonData.ReadyToUse || CommonData.m_pQuestTable.m_iNum < iQuestSlotCount)
 		{
 			return;
 		}
 		// Clears yesterday's daily counters before new quest IDs are written.
 		ClearAllQuestPlayerPrefs();
-		List<QuestTableEntry> list = new List<QuestTableEntry>();
-		foreach (QuestTableEntry value2 in CommonData.m_pQuestTable.m_mapEntry.Values)
+		List<QuestTableEntry> questList = new List<QuestTableEntry>();
+		foreach (QuestTableEntry entry in CommonData.m_pQuestTable.m_mapEntry.Values)
 		{
-			list.Add(value2);
+			questList.Add(entry);
 		}
-		List<int> list2 = new List<int>();
-		for (int i = 0; i < num; i++)
+		List<int> pickedIndices = new List<int>();
+		for (int i = 0; i < iQuestSlotCount; i++)
 		{
-			bool flag = false;
-			int num2 = 0;
-			int num3 = 0;
-			while (!flag)
+			bool bPickFree = false;
+			int iPick = 0;
+			int iScanIndex = 0;
+			while (!bPickFree)
 			{
-				flag = true;
+				bPickFree = true;
 				// Random picks are used only while fewer than 75% of the table has been assigned
 				// this cycle; past that, a linear scan from index 0 finds the remaining unassigned
 				// quests, so the loop cannot spin on a mostly-used pool.
-				if ((float)MPlayerPrefab.GetInt("Quest_AssignedSize", 0) < 0.75f * (float)list.Count)
+				if ((float)MPlayerPrefab.GetInt("Quest_AssignedSize", 0) < 0.75f * (float)questList.Count)
 				{
 					// UnityEngine.Random.value can return 1.0, which would make this index equal
-					// to list.Count.
-					num2 = (int)(UnityEngine.Random.value * (float)list.Count);
+					// to questList.Count.
+					iPick = (int)(UnityEngine.Random.value * (float)questList.Count);
 				}
 				else
 				{
-					num2 = num3;
-					num3++;
+					iPick = iScanIndex;
+					iScanIndex++;
 				}
 				// Assigned quests are marked in prefs, so a quest stays excluded across days until
 				// the whole pool has been used once.
-				if (MPlayerPrefab.GetInt("Quest_IsAssigned" + list[num2].m_iQuestID, 0) != 0)
+				if (MPlayerPrefab.GetInt("Quest_IsAssigned" + questList[iPick].m_iQuestID, 0) != 0)
 				{
-					flag = false;
+					bPickFree = false;
 				}
 			}
-			MPlayerPrefab.SetInt("Quest_IsAssigned" + list[num2].m_iQuestID, 1);
+			MPlayerPrefab.SetInt("Quest_IsAssigned" + questList[iPick].m_iQuestID, 1);
 			MPlayerPrefab.SetInt("Quest_AssignedSize", MPlayerPrefab.GetInt("Quest_AssignedSize", 0) + 1);
-			list2.Add(num2);
+			pickedIndices.Add(iPick);
 			// Once every quest in the table has been handed out, all marks and the counter reset,
 			// so the next pick starts a fresh cycle. Picks made earlier in this call may then be
 			// chosen again.
-			if (MPlayerPrefab.GetInt("Quest_AssignedSize") >= list.Count)
+			if (MPlayerPrefab.GetInt("Quest_AssignedSize") >= questList.Count)
 			{
-				for (int j = 0; j < list.Count; j++)
+				for (int j = 0; j < questList.Count; j++)
 				{
-					MPlayerPrefab.SetInt("Quest_IsAssigned" + list[j].m_iQuestID, 0);
+					MPlayerPrefab.SetInt("Quest_IsAssigned" + questList[j].m_iQuestID, 0);
 				}
 				MPlayerPrefab.SetInt("Quest_AssignedSize", 0);
 			}
 		}
 		// Slot keys are 1-based (QuestID_1 .. QuestID_6), matching the loops that read them back.
-		for (int k = 0; k < list2.Count; k++)
+		for (int k = 0; k < pickedIndices.Count; k++)
 		{
-			MPlayerPrefab.SetInt("QuestID_" + (k + 1), list[list2[k]].m_iQuestID);
+			MPlayerPrefab.SetInt("QuestID_" + (k + 1), questList[pickedIndices[k]].m_iQuestID);
 		}
 		MPlayerPrefab.SetInt("Quest_PlayerLV", iPlayerLevel);
 		MPlayerPrefab.SetString("Quest_LastResetTime", DateTime.Now.ToString());
@@ -281,31 +281,31 @@ public class AchievementCheck
 		MPlayerPrefab.DeleteKey("Daily_Perfect_Count");
 		for (int i = 0; i < 100; i++)
 		{
-			int num = 10000 + i;
+			int iHighSuffix = 10000 + i;
 			MPlayerPrefab.DeleteKey("Daily_Gold_" + i);
-			MPlayerPrefab.DeleteKey("Daily_Gold_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Gold_" + iHighSuffix);
 			MPlayerPrefab.DeleteKey("Daily_Sword_kill_" + i);
-			MPlayerPrefab.DeleteKey("Daily_Sword_kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Sword_kill_" + iHighSuffix);
 			MPlayerPrefab.DeleteKey("Daily_Spear_kill_" + i);
-			MPlayerPrefab.DeleteKey("Daily_Spear_kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Spear_kill_" + iHighSuffix);
 			MPlayerPrefab.DeleteKey("Daily_Lance_kill_" + i);
-			MPlayerPrefab.DeleteKey("Daily_Lance_kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Lance_kill_" + iHighSuffix);
 			MPlayerPrefab.DeleteKey("Daily_Skill_kill_" + i);
-			MPlayerPrefab.DeleteKey("Daily_Skill_kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Skill_kill_" + iHighSuffix);
 			MPlayerPrefab.DeleteKey("Daily_RushSkill_kill_" + i);
-			MPlayerPrefab.DeleteKey("Daily_RushSkill_kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_RushSkill_kill_" + iHighSuffix);
 			MPlayerPrefab.DeleteKey("Daily_Total_Kill_" + i);
-			MPlayerPrefab.DeleteKey("Daily_Total_Kill_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Total_Kill_" + iHighSuffix);
 			MPlayerPrefab.DeleteKey("Daily_Combo_" + i);
-			MPlayerPrefab.DeleteKey("Daily_Combo_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Combo_" + iHighSuffix);
 			MPlayerPrefab.DeleteKey("Daily_SwordCombo_" + i);
-			MPlayerPrefab.DeleteKey("Daily_SwordCombo_" + num);
+			MPlayerPrefab.DeleteKey("Daily_SwordCombo_" + iHighSuffix);
 			MPlayerPrefab.DeleteKey("Daily_SpearCombo_" + i);
-			MPlayerPrefab.DeleteKey("Daily_SpearCombo_" + num);
+			MPlayerPrefab.DeleteKey("Daily_SpearCombo_" + iHighSuffix);
 			MPlayerPrefab.DeleteKey("Daily_LanceCombo_" + i);
-			MPlayerPrefab.DeleteKey("Daily_LanceCombo_" + num);
+			MPlayerPrefab.DeleteKey("Daily_LanceCombo_" + iHighSuffix);
 			MPlayerPrefab.DeleteKey("Daily_Perfect_Count_" + i);
-			MPlayerPrefab.DeleteKey("Daily_Perfect_Count_" + num);
+			MPlayerPrefab.DeleteKey("Daily_Perfect_Count_" + iHighSuffix);
 		}
 	}
 
@@ -323,13 +323,13 @@ public class AchievementCheck
 		list.Clear();
 		for (int i = 1; i <= 6; i++)
 		{
-			int @int = MPlayerPrefab.GetInt("QuestID_" + i, -1);
-			if (@int >= 0)
+			int iQuestID = MPlayerPrefab.GetInt("QuestID_" + i, -1);
+			if (iQuestID >= 0)
 			{
-				int int2 = MPlayerPrefab.GetInt("Quest_" + @int, 0);
-				if (int2 >= 100)
+				int iPercent = MPlayerPrefab.GetInt("Quest_" + iQuestID, 0);
+				if (iPercent >= 100)
 				{
-					QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(@int);
+					QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(iQuestID);
 					if (questTableEntry != null)
 					{
 						list.Add(questTableEntry);
@@ -1015,22 +1015,22 @@ public class AchievementCheck
 	{
 		for (int i = 1; i <= 6; i++)
 		{
-			int @int = MPlayerPrefab.GetInt("QuestID_" + i, -1);
-			if (@int < 0)
+			int iQuestID = MPlayerPrefab.GetInt("QuestID_" + i, -1);
+			if (iQuestID < 0)
 			{
 				continue;
 			}
-			float num = 0f;
-			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(@int);
+			float fProgress = 0f;
+			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(iQuestID);
 			if (questTableEntry == null || questTableEntry.m_MainLimit != QuestTableEntry.QuestMainLimit.KillNPCAmount)
 			{
 				continue;
 			}
-			int num2 = 0;
+			int iKeySuffix = 0;
 			// Key suffix for the per-filter daily counters: values up to 100 are used as is,
 			// larger ones map into 10000 + (value % 100). Example: 205 becomes 10005.
 			// ClearAllQuestPlayerPrefs deletes both ranges for suffixes 0..99.
-			num2 = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
 			if (questTableEntry.m_AddLimit2 != 0)
 			{
 				if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Sword)
@@ -1038,42 +1038,42 @@ public class AchievementCheck
 					// AddLimit3 of 0 reads the unsuffixed daily counter; anything else reads the
 					// suffixed one. Progress is the counter divided by the quest target
 					// m_iAddLimit1.
-					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Sword_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Sword_kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Sword_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Sword_kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Spear)
 				{
-					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Spear_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Spear_kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Spear_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Spear_kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Lance)
 				{
-					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Lance_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Lance_kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Lance_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Lance_kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.RideSkill)
 				{
-					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_RushSkill_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_RushSkill_kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_RushSkill_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_RushSkill_kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.SuperCombo)
 				{
-					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Skill_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Skill_kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Skill_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Skill_kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
 				}
 			}
 			else if (questTableEntry.m_iAddLimit3 != 0)
 			{
-				num = (float)MPlayerPrefab.GetInt("Daily_Total_Kill_" + num2, 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Total_Kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1;
 			}
 			else
 			{
-				num = (float)MPlayerPrefab.GetInt("Daily_Total_Kill", 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Total_Kill", 0) / (float)questTableEntry.m_iAddLimit1;
 			}
 			// A ratio of 1.0 or more completes the quest. _AddQuestEntry ignores quests already in
 			// the completed list.
-			if ((double)num >= 1.0)
+			if ((double)fProgress >= 1.0)
 			{
 				_AddQuestEntry(playerLV, questTableEntry);
 			}
 			// Stored as a whole percent and not capped at 100. Example: 15 kills on a target of 10
 			// store 150. LoadCompletedQuestFromPlayerPrefs treats 100 or more as done.
-			MPlayerPrefab.SetInt("Quest_" + @int, (int)(num * 100f));
+			MPlayerPrefab.SetInt("Quest_" + iQuestID, (int)(fProgress * 100f));
 		}
 	}
 
@@ -1081,47 +1081,47 @@ public class AchievementCheck
 	{
 		for (int i = 1; i <= 6; i++)
 		{
-			int @int = MPlayerPrefab.GetInt("QuestID_" + i, -1);
-			if (@int < 0)
+			int iQuestID = MPlayerPrefab.GetInt("QuestID_" + i, -1);
+			if (iQuestID < 0)
 			{
 				continue;
 			}
-			float num = 0f;
-			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(@int);
+			float fProgress = 0f;
+			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(iQuestID);
 			if (questTableEntry == null || questTableEntry.m_MainLimit != QuestTableEntry.QuestMainLimit.ComboAmount)
 			{
 				continue;
 			}
-			int num2 = 0;
-			num2 = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			int iKeySuffix = 0;
+			iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
 			if (questTableEntry.m_AddLimit2 != 0)
 			{
 				if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Sword)
 				{
-					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_SwordCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_SwordCombo_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_SwordCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_SwordCombo_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Spear)
 				{
-					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_SpearCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_SpearCombo_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_SpearCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_SpearCombo_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Lance)
 				{
-					num = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_LanceCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_LanceCombo_" + num2, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_LanceCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_LanceCombo_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
 				}
 			}
 			else if (questTableEntry.m_iAddLimit3 != 0)
 			{
-				num = (float)MPlayerPrefab.GetInt("Daily_Combo_" + num2, 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Combo_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1;
 			}
 			else
 			{
-				num = (float)MPlayerPrefab.GetInt("Daily_Combo", 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Combo", 0) / (float)questTableEntry.m_iAddLimit1;
 			}
-			if ((double)num >= 1.0)
+			if ((double)fProgress >= 1.0)
 			{
 				_AddQuestEntry(playerLV, questTableEntry);
 			}
-			MPlayerPrefab.SetInt("Quest_" + @int, (int)(num * 100f));
+			MPlayerPrefab.SetInt("Quest_" + iQuestID, (int)(fProgress * 100f));
 		}
 	}
 
@@ -1129,32 +1129,32 @@ public class AchievementCheck
 	{
 		for (int i = 1; i <= 6; i++)
 		{
-			int @int = MPlayerPrefab.GetInt("QuestID_" + i, -1);
-			if (@int < 0)
+			int iQuestID = MPlayerPrefab.GetInt("QuestID_" + i, -1);
+			if (iQuestID < 0)
 			{
 				continue;
 			}
-			float num = 0f;
-			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(@int);
+			float fProgress = 0f;
+			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(iQuestID);
 			if (questTableEntry == null || questTableEntry.m_MainLimit != QuestTableEntry.QuestMainLimit.PerfectClearAmount)
 			{
 				continue;
 			}
-			int num2 = 0;
-			num2 = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			int iKeySuffix = 0;
+			iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
 			if (questTableEntry.m_iAddLimit3 != 0)
 			{
-				num = (float)MPlayerPrefab.GetInt("Daily_Perfect_Count_" + num2, 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Perfect_Count_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1;
 			}
 			else
 			{
-				num = (float)MPlayerPrefab.GetInt("Daily_Perfect_Count", 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Perfect_Count", 0) / (float)questTableEntry.m_iAddLimit1;
 			}
-			if ((double)num >= 1.0)
+			if ((double)fProgress >= 1.0)
 			{
 				_AddQuestEntry(playerLV, questTableEntry);
 			}
-			MPlayerPrefab.SetInt("Quest_" + @int, (int)(num * 100f));
+			MPlayerPrefab.SetInt("Quest_" + iQuestID, (int)(fProgress * 100f));
 		}
 	}
 
@@ -1162,27 +1162,27 @@ public class AchievementCheck
 	{
 		for (int i = 1; i <= 6; i++)
 		{
-			int @int = MPlayerPrefab.GetInt("QuestID_" + i, -1);
-			if (@int < 0)
+			int iQuestID = MPlayerPrefab.GetInt("QuestID_" + i, -1);
+			if (iQuestID < 0)
 			{
 				continue;
 			}
-			float num = 0f;
-			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(@int);
+			float fProgress = 0f;
+			QuestTableEntry questTableEntry = CommonData.m_pQuestTable.FindEntryByID(iQuestID);
 			if (questTableEntry == null || questTableEntry.m_MainLimit != QuestTableEntry.QuestMainLimit.Gold)
 			{
 				continue;
 			}
-			int num2 = 0;
-			num2 = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			int iKeySuffix = 0;
+			iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
 			// Gold quests always read the suffixed key, even when AddLimit3 is 0, which gives
 			// "Daily_Gold_0".
-			num = (float)MPlayerPrefab.GetInt("Daily_Gold_" + num2, 0) / (float)questTableEntry.m_iAddLimit1;
-			if ((double)num >= 1.0)
+			fProgress = (float)MPlayerPrefab.GetInt("Daily_Gold_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1;
+			if ((double)fProgress >= 1.0)
 			{
 				_AddQuestEntry(playerLV, questTableEntry);
 			}
-			MPlayerPrefab.SetInt("Quest_" + @int, (int)(num * 100f));
+			MPlayerPrefab.SetInt("Quest_" + iQuestID, (int)(fProgress * 100f));
 		}
 	}
 
