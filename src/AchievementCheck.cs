@@ -224,11 +224,11 @@ public class AchievementCheck
 				// Random picks are used only while fewer than 75% of the table has been assigned
 				// this cycle; past that, a linear scan from index 0 finds the remaining unassigned
 				// quests, so the loop cannot spin on a mostly-used pool.
-				if ((float)MPlayerPrefab.GetInt("Quest_AssignedSize", 0) < 0.75f * (float)questList.Count)
+				if (MPlayerPrefab.GetInt("Quest_AssignedSize", 0) < 0.75f * questList.Count)
 				{
 					// UnityEngine.Random.value can return 1.0, which would make this index equal
 					// to questList.Count.
-					iPick = (int)(UnityEngine.Random.value * (float)questList.Count);
+					iPick = (int)(UnityEngine.Random.value * questList.Count);
 				}
 				else
 				{
@@ -1038,36 +1038,36 @@ public class AchievementCheck
 					// AddLimit3 of 0 reads the unsuffixed daily counter; anything else reads the
 					// suffixed one. Progress is the counter divided by the quest target
 					// m_iAddLimit1.
-					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Sword_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Sword_kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Sword_kill", 0) / questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Sword_kill_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Spear)
 				{
-					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Spear_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Spear_kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Spear_kill", 0) / questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Spear_kill_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Lance)
 				{
-					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Lance_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Lance_kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Lance_kill", 0) / questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Lance_kill_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.RideSkill)
 				{
-					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_RushSkill_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_RushSkill_kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_RushSkill_kill", 0) / questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_RushSkill_kill_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.SuperCombo)
 				{
-					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Skill_kill", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Skill_kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_Skill_kill", 0) / questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_Skill_kill_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1));
 				}
 			}
 			else if (questTableEntry.m_iAddLimit3 != 0)
 			{
-				fProgress = (float)MPlayerPrefab.GetInt("Daily_Total_Kill_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Total_Kill_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1;
 			}
 			else
 			{
-				fProgress = (float)MPlayerPrefab.GetInt("Daily_Total_Kill", 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Total_Kill", 0) / questTableEntry.m_iAddLimit1;
 			}
 			// A ratio of 1.0 or more completes the quest. _AddQuestEntry ignores quests already in
 			// the completed list.
-			if ((double)fProgress >= 1.0)
+			if (fProgress >= 1.0)
 			{
 				_AddQuestEntry(playerLV, questTableEntry);
 			}
@@ -1098,26 +1098,26 @@ public class AchievementCheck
 			{
 				if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Sword)
 				{
-					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_SwordCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_SwordCombo_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_SwordCombo", 0) / questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_SwordCombo_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Spear)
 				{
-					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_SpearCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_SpearCombo_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_SpearCombo", 0) / questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_SpearCombo_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1));
 				}
 				else if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Lance)
 				{
-					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_LanceCombo", 0) / (float)questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_LanceCombo_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1));
+					fProgress = ((questTableEntry.m_iAddLimit3 == 0) ? ((float)MPlayerPrefab.GetInt("Daily_LanceCombo", 0) / questTableEntry.m_iAddLimit1) : ((float)MPlayerPrefab.GetInt("Daily_LanceCombo_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1));
 				}
 			}
 			else if (questTableEntry.m_iAddLimit3 != 0)
 			{
-				fProgress = (float)MPlayerPrefab.GetInt("Daily_Combo_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Combo_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1;
 			}
 			else
 			{
-				fProgress = (float)MPlayerPrefab.GetInt("Daily_Combo", 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Combo", 0) / questTableEntry.m_iAddLimit1;
 			}
-			if ((double)fProgress >= 1.0)
+			if (fProgress >= 1.0)
 			{
 				_AddQuestEntry(playerLV, questTableEntry);
 			}
@@ -1144,13 +1144,13 @@ public class AchievementCheck
 			iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
 			if (questTableEntry.m_iAddLimit3 != 0)
 			{
-				fProgress = (float)MPlayerPrefab.GetInt("Daily_Perfect_Count_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Perfect_Count_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1;
 			}
 			else
 			{
-				fProgress = (float)MPlayerPrefab.GetInt("Daily_Perfect_Count", 0) / (float)questTableEntry.m_iAddLimit1;
+				fProgress = (float)MPlayerPrefab.GetInt("Daily_Perfect_Count", 0) / questTableEntry.m_iAddLimit1;
 			}
-			if ((double)fProgress >= 1.0)
+			if (fProgress >= 1.0)
 			{
 				_AddQuestEntry(playerLV, questTableEntry);
 			}
@@ -1177,8 +1177,8 @@ public class AchievementCheck
 			iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
 			// Gold quests always read the suffixed key, even when AddLimit3 is 0, which gives
 			// "Daily_Gold_0".
-			fProgress = (float)MPlayerPrefab.GetInt("Daily_Gold_" + iKeySuffix, 0) / (float)questTableEntry.m_iAddLimit1;
-			if ((double)fProgress >= 1.0)
+			fProgress = (float)MPlayerPrefab.GetInt("Daily_Gold_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1;
+			if (fProgress >= 1.0)
 			{
 				_AddQuestEntry(playerLV, questTableEntry);
 			}
