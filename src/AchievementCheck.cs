@@ -126,7 +126,6 @@ public class AchievementCheck
 				ServerInterface.ReportAchievementProgress(CommonData.GameCenterTitle + entry.m_iID, iProgress);
 			}
 		}
-		int int2 = MPlayerPrefab.GetInt("Level_1_Onslaught", 0);
 	}
 
 	private bool _FindKeyInCurrentList(int key)
@@ -1026,11 +1025,10 @@ public class AchievementCheck
 			{
 				continue;
 			}
-			int iKeySuffix = 0;
 			// Key suffix for the per-filter daily counters: values up to 100 are used as is,
 			// larger ones map into 10000 + (value % 100). Example: 205 becomes 10005.
 			// ClearAllQuestPlayerPrefs deletes both ranges for suffixes 0..99.
-			iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			int iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
 			if (questTableEntry.m_AddLimit2 != 0)
 			{
 				if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Sword)
@@ -1092,8 +1090,7 @@ public class AchievementCheck
 			{
 				continue;
 			}
-			int iKeySuffix = 0;
-			iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			int iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
 			if (questTableEntry.m_AddLimit2 != 0)
 			{
 				if (questTableEntry.m_AddLimit2 == QuestTableEntry.QuestAddLimit2.Sword)
@@ -1140,8 +1137,7 @@ public class AchievementCheck
 			{
 				continue;
 			}
-			int iKeySuffix = 0;
-			iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			int iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
 			if (questTableEntry.m_iAddLimit3 != 0)
 			{
 				fProgress = (float)MPlayerPrefab.GetInt("Daily_Perfect_Count_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1;
@@ -1173,8 +1169,7 @@ public class AchievementCheck
 			{
 				continue;
 			}
-			int iKeySuffix = 0;
-			iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
+			int iKeySuffix = ((questTableEntry.m_iAddLimit3 <= 100) ? questTableEntry.m_iAddLimit3 : (questTableEntry.m_iAddLimit3 % 100 + 10000));
 			// Gold quests always read the suffixed key, even when AddLimit3 is 0, which gives
 			// "Daily_Gold_0".
 			fProgress = (float)MPlayerPrefab.GetInt("Daily_Gold_" + iKeySuffix, 0) / questTableEntry.m_iAddLimit1;
