@@ -121,7 +121,7 @@ public class AchievementCheck
 		{
 			int iProgress = MPlayerPrefab.GetInt("Achievement" + entry.m_iID, -1);
 			// Reports partial progress only: skips unset (-1) and finished (100) entries.
-			if (iProgress != -1 && iProgress != 100 && entry.m_iID <= 1047)
+			if (iProgress != -1 && iProgress != 100 && entry.m_iID <= m_iGameCenterAchievementIndex)
 			{
 				ServerInterface.ReportAchievementProgress(CommonData.GameCenterTitle + entry.m_iID, iProgress);
 			}
@@ -156,7 +156,7 @@ public class AchievementCheck
 			MPlayerPrefab.SetInt("Achievement" + entry.m_iID, 100);
 			// This recursion ends because each entry passes the key check only once.
 			CheckAchievementAmount(m_CurAchievementList.Count);
-			if (IsLoginGameCenter() && entry.m_iID <= 1047)
+			if (IsLoginGameCenter() && entry.m_iID <= m_iGameCenterAchievementIndex)
 			{
 				ServerInterface.ReportAchievementProgress(CommonData.GameCenterTitle + entry.m_iID, 100f);
 			}
