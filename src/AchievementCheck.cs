@@ -401,22 +401,22 @@ public class AchievementCheck
 		AchievementType iType = AchievementType.SkeanAmount;
 		switch (iWeaponType)
 		{
-		case 1:
+		case CommonData.WEAPON_KATANA:
 			iType = AchievementType.SkeanAmount;
 			break;
-		case 2:
+		case CommonData.WEAPON_DOUBLE_AXE:
 			iType = AchievementType.HammerAmount;
 			break;
-		case 3:
+		case CommonData.WEAPON_BOW:
 			iType = AchievementType.BowAmount;
 			break;
-		case 4:
+		case CommonData.WEAPON_SWORD:
 			iType = AchievementType.SwordAmount;
 			break;
-		case 5:
+		case CommonData.WEAPON_KNIFE:
 			iType = AchievementType.KnifeAmount;
 			break;
-		case 6:
+		case CommonData.WEAPON_GUN:
 			iType = AchievementType.GunAmount;
 			break;
 		}
@@ -442,22 +442,22 @@ public class AchievementCheck
 		AchievementType iType = AchievementType.SkeanKillAmount;
 		switch (iWeaponType)
 		{
-		case 1:
+		case CommonData.WEAPON_KATANA:
 			iType = AchievementType.SkeanKillAmount;
 			break;
-		case 2:
+		case CommonData.WEAPON_DOUBLE_AXE:
 			iType = AchievementType.HammerKillAmount;
 			break;
-		case 3:
+		case CommonData.WEAPON_BOW:
 			iType = AchievementType.BowKillAmount;
 			break;
-		case 4:
+		case CommonData.WEAPON_SWORD:
 			iType = AchievementType.SwordKillAmount;
 			break;
-		case 5:
+		case CommonData.WEAPON_KNIFE:
 			iType = AchievementType.KnifeKillAmount;
 			break;
-		case 6:
+		case CommonData.WEAPON_GUN:
 			iType = AchievementType.GunKillAmount;
 			break;
 		}

@@ -555,17 +555,17 @@ public class CommonData {
     public static int GetPlayerWeaponType(int iPartID)
     {
         if (iPartID >= 1 && iPartID <= 100)
-            return 1;
+            return WEAPON_KATANA;
         if (iPartID >= 2 && iPartID <= 200)
-            return 2;
+            return WEAPON_DOUBLE_AXE;
         if (iPartID >= 3 && iPartID <= 300)
-            return 3;
+            return WEAPON_BOW;
         if (iPartID >= 1001 && iPartID <= 1100)
-            return 4;
+            return WEAPON_SWORD;
         if (iPartID >= 1101 && iPartID <= 1200)
-            return 5;
+            return WEAPON_KNIFE;
         if (iPartID >= 1201 && iPartID <= 1300)
-            return 6;
+            return WEAPON_GUN;
 
         return 0; //invalid weapon 
     }

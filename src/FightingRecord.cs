@@ -73,23 +73,23 @@ public class FightingRecord : MonoBehaviour
 	{
 		// Keys already present are kept, so a repeat load never overwrites counts from this
 		// session.
-		if (!mapWeaponKillMonster.ContainsKey(1))
-			mapWeaponKillMonster.Add(1, MPlayerPrefab.GetInt("Record_Skean_kill", 0));
+		if (!mapWeaponKillMonster.ContainsKey(CommonData.WEAPON_KATANA))
+			mapWeaponKillMonster.Add(CommonData.WEAPON_KATANA, MPlayerPrefab.GetInt("Record_Skean_kill", 0));
 
-		if (!mapWeaponKillMonster.ContainsKey(2))
-			mapWeaponKillMonster.Add(2, MPlayerPrefab.GetInt("Record_Hammer_kill", 0));
+		if (!mapWeaponKillMonster.ContainsKey(CommonData.WEAPON_DOUBLE_AXE))
+			mapWeaponKillMonster.Add(CommonData.WEAPON_DOUBLE_AXE, MPlayerPrefab.GetInt("Record_Hammer_kill", 0));
 
-		if (!mapWeaponKillMonster.ContainsKey(3))
-			mapWeaponKillMonster.Add(3, MPlayerPrefab.GetInt("Record_Bow_kill", 0));
+		if (!mapWeaponKillMonster.ContainsKey(CommonData.WEAPON_BOW))
+			mapWeaponKillMonster.Add(CommonData.WEAPON_BOW, MPlayerPrefab.GetInt("Record_Bow_kill", 0));
 
-		if (!mapWeaponKillMonster.ContainsKey(4))
-			mapWeaponKillMonster.Add(4, MPlayerPrefab.GetInt("Record_Sword_kill", 0));
+		if (!mapWeaponKillMonster.ContainsKey(CommonData.WEAPON_SWORD))
+			mapWeaponKillMonster.Add(CommonData.WEAPON_SWORD, MPlayerPrefab.GetInt("Record_Sword_kill", 0));
 
-		if (!mapWeaponKillMonster.ContainsKey(5))
-			mapWeaponKillMonster.Add(5, MPlayerPrefab.GetInt("Record_Knife_kill", 0));
+		if (!mapWeaponKillMonster.ContainsKey(CommonData.WEAPON_KNIFE))
+			mapWeaponKillMonster.Add(CommonData.WEAPON_KNIFE, MPlayerPrefab.GetInt("Record_Knife_kill", 0));
 
-		if (!mapWeaponKillMonster.ContainsKey(6))
-			mapWeaponKillMonster.Add(6, MPlayerPrefab.GetInt("Record_Gun_kill", 0));
+		if (!mapWeaponKillMonster.ContainsKey(CommonData.WEAPON_GUN))
+			mapWeaponKillMonster.Add(CommonData.WEAPON_GUN, MPlayerPrefab.GetInt("Record_Gun_kill", 0));
 
 		iRobotSkillKill = MPlayerPrefab.GetInt("Record_Robot_Skill_kill", 0);
 		iTotalKill = MPlayerPrefab.GetInt("Record_Total_Kill", 0);
@@ -103,22 +103,22 @@ public class FightingRecord : MonoBehaviour
 		{
 			switch (pair.Key)
 			{
-				case 1:
+				case CommonData.WEAPON_KATANA:
 					MPlayerPrefab.SetInt("Record_Skean_kill", pair.Value);
 					break;
-				case 2:
+				case CommonData.WEAPON_DOUBLE_AXE:
 					MPlayerPrefab.SetInt("Record_Hammer_kill", pair.Value);
 					break;
-				case 3:
+				case CommonData.WEAPON_BOW:
 					MPlayerPrefab.SetInt("Record_Bow_kill", pair.Value);
 					break;
-				case 4:
+				case CommonData.WEAPON_SWORD:
 					MPlayerPrefab.SetInt("Record_Sword_kill", pair.Value);
 					break;
-				case 5:
+				case CommonData.WEAPON_KNIFE:
 					MPlayerPrefab.SetInt("Record_Knife_kill", pair.Value);
 					break;
-				case 6:
+				case CommonData.WEAPON_GUN:
 					MPlayerPrefab.SetInt("Record_Gun_kill", pair.Value);
 					break;
 			}
