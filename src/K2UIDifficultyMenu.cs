@@ -30,7 +30,7 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 		// setter.
 		Color32 color;
 		NGUIControlUitility.ToColor32("0d004c", out color);
-		Color[] array = new Color[]
+		Color[] Colors = new Color[]
 		{
 			color,
 			color,
@@ -38,7 +38,7 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 			color,
 			color
 		};
-		this.MenuUICaptionColors = array;
+		this.MenuUICaptionColors = Colors;
 		if (this.ReferenceDragPanel == null)
 		{
 			return;
@@ -118,25 +118,25 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 			{
 				return null;
 			}
-			string[] array = new string[base.MenuItemCount];
+			string[] Captions = new string[base.MenuItemCount];
 			int menuItemCount = base.MenuItemCount;
 			for (int i = 0; i < menuItemCount; i++)
 			{
-				GameObject gameObject = base.Menu.Items[i];
-				if (!(gameObject == null))
+				GameObject ObjTemp = base.Menu.Items[i];
+				if (!(ObjTemp == null))
 				{
-					NGUIControlLabel component = gameObject.GetComponent<NGUIControlLabel>();
-					if (component)
+					NGUIControlLabel LabelTemp = ObjTemp.GetComponent<NGUIControlLabel>();
+					if (LabelTemp)
 					{
-						array[i] = component.text;
+						Captions[i] = LabelTemp.text;
 					}
 					else
 					{
-						array[i] = string.Empty;
+						Captions[i] = string.Empty;
 					}
 				}
 			}
-			return array;
+			return Captions;
 		}
 		set
 		{
@@ -147,19 +147,19 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 			int menuItemCount = base.MenuItemCount;
 			for (int i = 0; i < menuItemCount; i++)
 			{
-				GameObject gameObject = base.Menu.Items[i];
-				if (!(gameObject == null))
+				GameObject ObjTemp = base.Menu.Items[i];
+				if (!(ObjTemp == null))
 				{
-					NGUIControlLabel component = gameObject.GetComponent<NGUIControlLabel>();
-					if (component)
+					NGUIControlLabel LabelTemp = ObjTemp.GetComponent<NGUIControlLabel>();
+					if (LabelTemp)
 					{
 						if (value == null || value.Length <= i)
 						{
-							component.text = string.Empty;
+							LabelTemp.text = string.Empty;
 						}
 						else
 						{
-							component.text = value[i];
+							LabelTemp.text = value[i];
 						}
 					}
 				}
@@ -175,22 +175,22 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 			{
 				return null;
 			}
-			Color[] array = new Color[base.MenuItemCount];
+			Color[] Colors = new Color[base.MenuItemCount];
 			int menuItemCount = base.MenuItemCount;
 			for (int i = 0; i < menuItemCount; i++)
 			{
-				GameObject gameObject = base.Menu.Items[i];
-				NGUIControlLabel component = gameObject.GetComponent<NGUIControlLabel>();
-				if (component)
+				GameObject ObjTemp = base.Menu.Items[i];
+				NGUIControlLabel LabelTemp = ObjTemp.GetComponent<NGUIControlLabel>();
+				if (LabelTemp)
 				{
-					array[i] = component.color;
+					Colors[i] = LabelTemp.color;
 				}
 				else
 				{
-					array[i] = NGUIControlUitility.EmptyColor;
+					Colors[i] = NGUIControlUitility.EmptyColor;
 				}
 			}
-			return array;
+			return Colors;
 		}
 		set
 		{
@@ -201,17 +201,17 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 			int menuItemCount = base.MenuItemCount;
 			for (int i = 0; i < menuItemCount; i++)
 			{
-				GameObject gameObject = base.Menu.Items[i];
-				NGUIControlLabel component = gameObject.GetComponent<NGUIControlLabel>();
-				if (component)
+				GameObject ObjTemp = base.Menu.Items[i];
+				NGUIControlLabel LabelTemp = ObjTemp.GetComponent<NGUIControlLabel>();
+				if (LabelTemp)
 				{
 					if (value == null || value.Length <= i)
 					{
-						component.color = NGUIControlUitility.EmptyColor;
+						LabelTemp.color = NGUIControlUitility.EmptyColor;
 					}
 					else
 					{
-						component.color = value[i];
+						LabelTemp.color = value[i];
 					}
 				}
 			}
@@ -230,29 +230,29 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 			{
 				return null;
 			}
-			bool[] array = new bool[base.MenuItemCount];
+			bool[] Locks = new bool[base.MenuItemCount];
 			int menuItemCount = base.MenuItemCount;
 			for (int i = 0; i < menuItemCount; i++)
 			{
-				GameObject gameObject = base.Menu.Items[i];
-				if (gameObject == null)
+				GameObject ObjTemp = base.Menu.Items[i];
+				if (ObjTemp == null)
 				{
-					array[i] = false;
+					Locks[i] = false;
 				}
 				else
 				{
-					NGUIButtonLock component = gameObject.GetComponent<NGUIButtonLock>();
-					if (component)
+					NGUIButtonLock LockTemp = ObjTemp.GetComponent<NGUIButtonLock>();
+					if (LockTemp)
 					{
-						array[i] = component.Lock;
+						Locks[i] = LockTemp.Lock;
 					}
 					else
 					{
-						array[i] = true;
+						Locks[i] = true;
 					}
 				}
 			}
-			return array;
+			return Locks;
 		}
 		set
 		{
@@ -263,19 +263,19 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 			int menuItemCount = base.MenuItemCount;
 			for (int i = 0; i < menuItemCount; i++)
 			{
-				GameObject gameObject = base.Menu.Items[i];
-				if (!(gameObject == null))
+				GameObject ObjTemp = base.Menu.Items[i];
+				if (!(ObjTemp == null))
 				{
-					NGUIButtonLock component = gameObject.GetComponent<NGUIButtonLock>();
-					if (component)
+					NGUIButtonLock LockTemp = ObjTemp.GetComponent<NGUIButtonLock>();
+					if (LockTemp)
 					{
 						if (value == null || value.Length <= i)
 						{
-							component.Lock = true;
+							LockTemp.Lock = true;
 						}
 						else
 						{
-							component.Lock = value[i];
+							LockTemp.Lock = value[i];
 						}
 					}
 				}
@@ -300,27 +300,27 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 				return this.m_MenuImageButtons;
 			}
 			this.m_MenuImageButtons = null;
-			UIImageButton[] array = new UIImageButton[base.MenuItemCount];
+			UIImageButton[] Buttons = new UIImageButton[base.MenuItemCount];
 			int menuItemCount = base.MenuItemCount;
 			for (int i = 0; i < menuItemCount; i++)
 			{
-				GameObject gameObject = base.Menu.Items[i];
-				if (gameObject == null)
+				GameObject ObjTemp = base.Menu.Items[i];
+				if (ObjTemp == null)
 				{
-					array[i] = null;
+					Buttons[i] = null;
 					continue;
 				}
-				UIImageButton component = gameObject.GetComponent<UIImageButton>();
-				if (component)
+				UIImageButton ButtonTemp = ObjTemp.GetComponent<UIImageButton>();
+				if (ButtonTemp)
 				{
-					array[i] = component;
+					Buttons[i] = ButtonTemp;
 				}
 				else
 				{
-					array[i] = null;
+					Buttons[i] = null;
 				}
 			}
-			this.m_MenuImageButtons = array;
+			this.m_MenuImageButtons = Buttons;
 			return this.m_MenuImageButtons;
 		}
 	}
@@ -337,7 +337,7 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 			}
 			// These five caption keys fill the entries in order; any entry past the fifth gets
 			// empty text.
-			string[] array = new string[]
+			string[] Captions = new string[]
 			{
 				k2UIControlLocalization.GetUICaption(1000100),
 				k2UIControlLocalization.GetUICaption(1000101),
@@ -345,7 +345,7 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 				k2UIControlLocalization.GetUICaption(1000103),
 				k2UIControlLocalization.GetUICaption(1000104)
 			};
-			this.MenuUICaptions = array;
+			this.MenuUICaptions = Captions;
 		}
 	}
 
@@ -383,32 +383,32 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 	{
 		if (base.Menu)
 		{
-			int num = -1;
-			Vector3 v = base.CachedTweenPosition.position * -1f;
-			Vector3 b = Vector3.zero;
+			int index = -1;
+			Vector3 panelPosition = base.CachedTweenPosition.position * -1f;
+			Vector3 newClose = Vector3.zero;
 			for (int i = 0; i < base.MenuItemCount; i++)
 			{
-				GameObject gameObject = base.Menu.Items[i];
-				Vector3 vector = gameObject.transform.localPosition - v;
-				if (num == -1)
+				GameObject ObjTemp = base.Menu.Items[i];
+				Vector3 localPosition = ObjTemp.transform.localPosition - panelPosition;
+				if (index == -1)
 				{
-					b = vector;
-					num = 0;
+					newClose = localPosition;
+					index = 0;
 				}
-				else if (b.sqrMagnitude > vector.sqrMagnitude)
+				else if (newClose.sqrMagnitude > localPosition.sqrMagnitude)
 				{
-					b = vector;
-					num = i;
+					newClose = localPosition;
+					index = i;
 				}
 			}
-			if (num == -1)
+			if (index == -1)
 			{
 				base.ScrollTo(0);
 				base.Reset();
 			}
 			else
 			{
-				base.ScrollTo(num);
+				base.ScrollTo(index);
 			}
 		}
 	}
@@ -422,13 +422,13 @@ public class K2UIDifficultyMenu : NGUIScrollMenuControl
 		int menuItemCount = base.MenuItemCount;
 		for (int i = 0; i < menuItemCount; i++)
 		{
-			GameObject gameObject = base.Menu.Items[i];
-			if (!(gameObject == null))
+			GameObject ObjTemp = base.Menu.Items[i];
+			if (!(ObjTemp == null))
 			{
-				NGUIButtonLock component = gameObject.GetComponent<NGUIButtonLock>();
-				if (component)
+				NGUIButtonLock LockTemp = ObjTemp.GetComponent<NGUIButtonLock>();
+				if (LockTemp)
 				{
-					UnityEngine.Object.Destroy(component.LockImage);
+					UnityEngine.Object.Destroy(LockTemp.LockImage);
 				}
 			}
 		}
