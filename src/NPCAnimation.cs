@@ -10,7 +10,7 @@ internal class NPCAnimation : AnimationHandler
 {
 	//Local m_Cache
 	private MainController controllerMain;
-	private NPCController marioController;
+	private NPCController npcController;
 	private NPCWalkAround walkController;
 	private GameObject cameraObj;
 	private SmoothFollow cameraContorller;
@@ -87,7 +87,7 @@ internal class NPCAnimation : AnimationHandler
 		{
 			controllerMain = main_go.GetComponent<MainController>();
 		}
-		marioController = GetComponent<NPCController>();
+		npcController = GetComponent<NPCController>();
 		walkController = GetComponent<NPCWalkAround>();
 		cameraObj = GameObject.Find("Main Camera");
 		if(cameraObj != null)
@@ -197,8 +197,8 @@ internal class NPCAnimation : AnimationHandler
 			}
 		}
 
-		if (marioController != null) {
-			if ( marioController.IsJumping() && lastJump.time > landBounceTime){
+		if (npcController != null) {
+			if ( npcController.IsJumping() && lastJump.time > landBounceTime){
 				lastJump.speed = 0;
 			}
 		}
@@ -321,10 +321,10 @@ internal class NPCAnimation : AnimationHandler
 		if (animation[anim_dead])
 			animation.CrossFadeQueued(anim_dead, 0.3f, QueueMode.PlayNow);
 		
-		CharacterController marioCC = this.GetComponent<CharacterController>();
-		if(marioCC != null)
+		CharacterController charController = this.GetComponent<CharacterController>();
+		if(charController != null)
 		{
-			marioCC.enabled = false;
+			charController.enabled = false;
 		}
 		Destroy(gameObject, fDeadTime);
 	}

@@ -9,7 +9,7 @@ public class SuperCharAnimation : AnimationHandler
 	
 	private MainController controlleMain;
 	private DestroyController controllerDestroy;
-	private SuperCharController marioController;
+	private SuperCharController m_CharController;
 	private Dictionary<int, string> mapAtkPose = new Dictionary<int, string>();
 	private CCharacterAttr m_Attr;
 	
@@ -138,12 +138,12 @@ public class SuperCharAnimation : AnimationHandler
 	{
 		get
 		{
-			if (marioController == null)
+			if (m_CharController == null)
 			{
-				marioController = GetComponent<SuperCharController>();
+				m_CharController = GetComponent<SuperCharController>();
 			}
 			
-			return marioController;
+			return m_CharController;
 		}
 	}
 	
