@@ -254,9 +254,9 @@ public class AchievementTester : MonoBehaviour
 	void Start () 
 	{                
         //初始化角色信息类
-        GameObject gameObject = new GameObject("MainPlayer");
+        GameObject MainPlayerGO = new GameObject("MainPlayer");
         // m_PC is set here, before the buttons below are given their handlers, which read PC.
-        m_PC = gameObject.AddComponent<CMainPlayer>();
+        m_PC = MainPlayerGO.AddComponent<CMainPlayer>();
         m_PC.LoadData();
         //设置玩家页面
         GameObject AchievementPushToastGO = GameObject.Find("AchievementPushToast");

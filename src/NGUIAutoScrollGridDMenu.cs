@@ -139,8 +139,8 @@ public class NGUIAutoScrollGridDMenu : NGUIDScrollMenuControl
             Vector3 newClose = Vector3.zero;
             for (int i = 0; i < MenuItemCount; i++)
             {
-                GameObject gameObject = DynamicMenu.Items[i] as GameObject;
-                Vector3 localPosition = gameObject.transform.localPosition - panelPosition;
+                GameObject ObjTemp = DynamicMenu.Items[i] as GameObject;
+                Vector3 localPosition = ObjTemp.transform.localPosition - panelPosition;
                 if (index == -1)
                 {
                     newClose = localPosition;
