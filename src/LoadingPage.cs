@@ -54,9 +54,9 @@ public class LoadingPage : MonoBehaviour
 		PlaySound.Clear();
 		CUICommon.ClearFonts();
 
-		int num = (int)(UnityEngine.Random.value * (float)this.m_vTexName.Length);
-		num = Mathf.Clamp(num, 0, this.m_vTexName.Length);
-		string str = MutiLanguage.GetCurLanguage();
+		int texIndex = (int)(UnityEngine.Random.value * (float)this.m_vTexName.Length);
+		texIndex = Mathf.Clamp(texIndex, 0, this.m_vTexName.Length);
+		string curLanguage = MutiLanguage.GetCurLanguage();
 		this.m_tBackTex = (UnityEngine.Resources.Load("ScenePageData/LoadingPage/k2_11_p1", typeof(Texture)) as Texture);
 		this.m_rBack.width = (float)this.m_tBackTex.width;
 		this.m_rBack.height = (float)this.m_tBackTex.height;

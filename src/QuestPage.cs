@@ -345,19 +345,19 @@ public class QuestPage : MonoBehaviour
 		}
 		else
 		{
-			int lightStuff = 0;
+			int lightSlot = 0;
 			if (questListDragPointContainer.m_iDragHMaxMoveIndex < 10)
 			{
-				lightStuff = questListDragPointContainer.CurMoveHIndex;
+				lightSlot = questListDragPointContainer.CurMoveHIndex;
 			}
 			else
 			{
 				// Past ten positions, the current index is scaled into the ten slots. For example,
 				// a max index of 19 gives param 0.5, so index 13 lights slot 6.
 				float param = 10f / (questListDragPointContainer.m_iDragHMaxMoveIndex + 1);
-				lightStuff = (int)((float)questListDragPointContainer.CurMoveHIndex * param);
+				lightSlot = (int)((float)questListDragPointContainer.CurMoveHIndex * param);
 			}
-			lightTexture.m_Rect.y = lightTexture.m_Rect.height * lightStuff;
+			lightTexture.m_Rect.y = lightTexture.m_Rect.height * lightSlot;
 			lightTexture.m_bVisible = true;
 		}
 	}

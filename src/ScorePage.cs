@@ -1060,21 +1060,21 @@ public class ScorePage : MonoBehaviour
 		// Entry 3002 holds a "%d" placeholder. The amount replaces its two characters: with text
 		// "Got %d gold" and 50 gold the popup reads "Got 50 gold". No popup appears when there is
 		// no placeholder or the gold is zero.
-		string str = _GetCurUIContentTable().m_mapEntry[3002].m_Text;
-		int index2 = str.IndexOf("%d");
+		string goldTemplate = _GetCurUIContentTable().m_mapEntry[3002].m_Text;
+		int placeholderIndex = goldTemplate.IndexOf("%d");
 		int goldAmount = pFightingRecord.iGold;
-		if ((index2 >= 0) && (goldAmount != 0))
+		if ((placeholderIndex >= 0) && (goldAmount != 0))
 		{
-			string str2 = string.Empty;
-			if (index2 == 0)
+			string goldMessage = string.Empty;
+			if (placeholderIndex == 0)
 			{
-				str2 = goldAmount + str.Substring(index2 + 2);
+				goldMessage = goldAmount + goldTemplate.Substring(placeholderIndex + 2);
 			}
 			else
 			{
-				str2 = str.Substring(0, index2) + goldAmount + str.Substring(index2 + 2);
+				goldMessage = goldTemplate.Substring(0, placeholderIndex) + goldAmount + goldTemplate.Substring(placeholderIndex + 2);
 			}
-			CUIPrompt.Popup(str2);
+			CUIPrompt.Popup(goldMessage);
 		}
 
 		// The record is destroyed once the page has read it, so a later visit finds no
