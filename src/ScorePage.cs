@@ -267,7 +267,6 @@ public class ScorePage : MonoBehaviour
 		string strText          = string.Empty;
 		int clearCity           = pFightingRecord.iScene_Onslaught;
 		int clearLevel          = pFightingRecord.iScene_Wave;
-		int clearDifficult      = pFightingRecord.iScene_Level;
 
 
 		
