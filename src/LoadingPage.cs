@@ -54,12 +54,12 @@ public class LoadingPage : MonoBehaviour
 		PlaySound.Clear();
 		CUICommon.ClearFonts();
 
-		int texIndex = (int)(UnityEngine.Random.value * (float)this.m_vTexName.Length);
+		int texIndex = (int)(UnityEngine.Random.value * this.m_vTexName.Length);
 		texIndex = Mathf.Clamp(texIndex, 0, this.m_vTexName.Length);
 		string curLanguage = MutiLanguage.GetCurLanguage();
 		this.m_tBackTex = (UnityEngine.Resources.Load("ScenePageData/LoadingPage/k2_11_p1", typeof(Texture)) as Texture);
-		this.m_rBack.width = (float)this.m_tBackTex.width;
-		this.m_rBack.height = (float)this.m_tBackTex.height;
+		this.m_rBack.width = this.m_tBackTex.width;
+		this.m_rBack.height = this.m_tBackTex.height;
 		// The spinner is scaled 1.2x and anchored to the bottom-right of a 1024x768 layout before
 		// NearScreen adapts it. For example, a 64px frame becomes a 76.8px square at x 940.2, y
 		// 663.2.
@@ -68,8 +68,8 @@ public class LoadingPage : MonoBehaviour
 		this.m_rLoadingAnime.width = this.m_vLoadingAnime[0].width*1.2f;
 		this.m_rLoadingAnime.height = this.m_vLoadingAnime[0].height*1.2f;
 		this.m_rLoadingAnime = CUICommon.NearScreen(this.m_rLoadingAnime);
-		this.m_rLogoRect.width = (float)this.m_tLogo[0].width;
-		this.m_rLogoRect.height = (float)this.m_tLogo[0].height;
+		this.m_rLogoRect.width = this.m_tLogo[0].width;
+		this.m_rLogoRect.height = this.m_tLogo[0].height;
 		this.m_rLogoRect = CUICommon.NearScreen(this.m_rLogoRect);
 	}
 
@@ -77,7 +77,7 @@ public class LoadingPage : MonoBehaviour
 	{
 		UnityEngine.Debug.Log("Loading Start...");
 
-		SEPlayerManager.Play("surface_horse_01", 1f, true, (UnityEngine.GameObject.Find("Camera") as GameObject).transform.position);
+		SEPlayerManager.Play("surface_horse_01", 1f, true, UnityEngine.GameObject.Find("Camera").transform.position);
 
 		this.sNextPage = MPlayerPrefab.GetString("NextLoadingPage", string.Empty);
 		// The unload is only started here. Update polls it, and the scene switch waits until it is
