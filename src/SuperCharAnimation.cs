@@ -292,7 +292,7 @@ public class SuperCharAnimation : AnimationHandler
     {
 		CPoseTable pPoseTable = PoseTable;
 		
-		anim_wait = pPoseTable.GetPoseName(1, iWeaponType);
+		anim_wait = pPoseTable.GetPoseName(CPoseAction.IDLE, iWeaponType);
 		anim_wait_dead = pPoseTable.GetPoseName(2, iWeaponType);
         anim_move = pPoseTable.GetPoseName(101, iWeaponType);
 		
@@ -765,7 +765,7 @@ public class SuperCharAnimation : AnimationHandler
 		{
 			if (anim_wait == string.Empty)
 			{
-				anim_wait = PoseTable.GetPoseName(1, iWeaponType);
+				anim_wait = PoseTable.GetPoseName(CPoseAction.IDLE, iWeaponType);
 			}
 			
 			animation.CrossFade(anim_wait);
@@ -807,7 +807,7 @@ public class SuperCharAnimation : AnimationHandler
 				{
 					if (anim_wait == string.Empty)
 					{
-						anim_wait = PoseTable.GetPoseName(1, iWeaponType);
+						anim_wait = PoseTable.GetPoseName(CPoseAction.IDLE, iWeaponType);
 					}
 					
 					animation.CrossFade(anim_wait);
