@@ -105,7 +105,7 @@ internal class NPCAnimation : AnimationHandler
 		animation.cullingType = AnimationCullingType.AlwaysAnimate;
 		
 		//poses update
-		anim_wait = CommonData.m_pMonsterPoseTable.GetPoseName(1, iWeaponType);
+		anim_wait = CommonData.m_pMonsterPoseTable.GetPoseName(CPoseAction.IDLE, iWeaponType);
 		anim_wait_dead = CommonData.m_pMonsterPoseTable.GetPoseName(2, iWeaponType);
 		anim_move = CommonData.m_pMonsterPoseTable.GetPoseName(101, iWeaponType);
 		anim_hit = CommonData.m_pMonsterPoseTable.GetPoseName(201, iWeaponType);

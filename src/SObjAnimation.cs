@@ -50,7 +50,7 @@ public class SObjAnimation : AnimationHandler
 		}
 
 		// 角色動作
-		anim_wait = CommonData.m_pMonsterPoseTable.GetPoseName(1, iWeaponType);
+		anim_wait = CommonData.m_pMonsterPoseTable.GetPoseName(CPoseAction.IDLE, iWeaponType);
 		anim_wait_dead = CommonData.m_pMonsterPoseTable.GetPoseName(2, iWeaponType);
 		// The hit and death poses are switched to play once so they end instead of looping under
 		// the default Loop mode.

@@ -70,7 +70,7 @@ public class SceneEntityAnimation : AnimationHandler
 		}
 
 		// 角色動作
-		anim_wait = CommonData.m_pMonsterPoseTable.GetPoseName(1, iWeaponType);
+		anim_wait = CommonData.m_pMonsterPoseTable.GetPoseName(CPoseAction.IDLE, iWeaponType);
 		anim_wait_dead = CommonData.m_pMonsterPoseTable.GetPoseName(2, iWeaponType);
 		anim_hit  = CommonData.m_pMonsterPoseTable.GetPoseName(201, iWeaponType);
 		anim_dead = CommonData.m_pMonsterPoseTable.GetPoseName(202, iWeaponType);
