@@ -725,7 +725,7 @@ public class NPCAI : MonoBehaviour
 				{ 
 					if (friend.SEX == 0)
 						pose_name = CommonData.m_pBoyPoseTable.GetPoseName(pCurrentBehavior.m_vAction[iCurrentAction], weapon_type);
-					else if (friend.SEX == 1)
+					else if (friend.SEX == CommonData.GENDER_FEMALE)
 						pose_name = CommonData.m_pGirlPoseTable.GetPoseName(pCurrentBehavior.m_vAction[iCurrentAction], weapon_type);
 				}
 				else if (friend.IsRobotMode)

@@ -254,7 +254,7 @@ public class SuperCharAnimation : AnimationHandler
 				{
 					return CommonData.m_pBoyPoseTable;
 				}
-				else if(_GetPlayer().SEX == 1) //女性
+				else if(_GetPlayer().SEX == CommonData.GENDER_FEMALE) //女性
 				{
 					return CommonData.m_pGirlPoseTable;
 				}
@@ -1532,8 +1532,8 @@ public class SuperCharAnimation : AnimationHandler
 		if(name == string.Empty) return;
 
 		// 玩家是女角色時，聲音要使用女性聲優
-		if (m_Attr.IsPC && _GetPlayer() && _GetPlayer().SEX == 1 
-			|| m_Attr.IsFriend && _GetFriend() && _GetFriend().SEX == 1)
+		if (m_Attr.IsPC && _GetPlayer() && _GetPlayer().SEX == CommonData.GENDER_FEMALE 
+			|| m_Attr.IsFriend && _GetFriend() && _GetFriend().SEX == CommonData.GENDER_FEMALE)
 		{
 			string voiceFemale = CommonData.m_pVoiceTable.GetFemaleVoice(name);
 			if(voiceFemale != string.Empty)
