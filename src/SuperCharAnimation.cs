@@ -9,7 +9,7 @@ public class SuperCharAnimation : AnimationHandler
 	
 	private MainController controlleMain;
 	private DestroyController controllerDestroy;
-	private SuperCharController marioController;
+	private SuperCharController m_CharController;
 	private Dictionary<int, string> mapAtkPose = new Dictionary<int, string>();
 	private CCharacterAttr m_Attr;
 	
@@ -138,12 +138,12 @@ public class SuperCharAnimation : AnimationHandler
 	{
 		get
 		{
-			if (marioController == null)
+			if (m_CharController == null)
 			{
-				marioController = GetComponent<SuperCharController>();
+				m_CharController = GetComponent<SuperCharController>();
 			}
 			
-			return marioController;
+			return m_CharController;
 		}
 	}
 	
@@ -254,7 +254,7 @@ public class SuperCharAnimation : AnimationHandler
 				{
 					return CommonData.m_pBoyPoseTable;
 				}
-				else if(_GetPlayer().SEX == 1) //女性
+				else if(_GetPlayer().SEX == CommonData.GENDER_FEMALE) //女性
 				{
 					return CommonData.m_pGirlPoseTable;
 				}
@@ -292,7 +292,7 @@ public class SuperCharAnimation : AnimationHandler
     {
 		CPoseTable pPoseTable = PoseTable;
 		
-		anim_wait = pPoseTable.GetPoseName(1, iWeaponType);
+		anim_wait = pPoseTable.GetPoseName(CPoseAction.IDLE, iWeaponType);
 		anim_wait_dead = pPoseTable.GetPoseName(2, iWeaponType);
         anim_move = pPoseTable.GetPoseName(101, iWeaponType);
 		
@@ -765,7 +765,7 @@ public class SuperCharAnimation : AnimationHandler
 		{
 			if (anim_wait == string.Empty)
 			{
-				anim_wait = PoseTable.GetPoseName(1, iWeaponType);
+				anim_wait = PoseTable.GetPoseName(CPoseAction.IDLE, iWeaponType);
 			}
 			
 			animation.CrossFade(anim_wait);
@@ -807,7 +807,7 @@ public class SuperCharAnimation : AnimationHandler
 				{
 					if (anim_wait == string.Empty)
 					{
-						anim_wait = PoseTable.GetPoseName(1, iWeaponType);
+						anim_wait = PoseTable.GetPoseName(CPoseAction.IDLE, iWeaponType);
 					}
 					
 					animation.CrossFade(anim_wait);
@@ -1532,8 +1532,8 @@ public class SuperCharAnimation : AnimationHandler
 		if(name == string.Empty) return;
 
 		// 玩家是女角色時，聲音要使用女性聲優
-		if (m_Attr.IsPC && _GetPlayer() && _GetPlayer().SEX == 1 
-			|| m_Attr.IsFriend && _GetFriend() && _GetFriend().SEX == 1)
+		if (m_Attr.IsPC && _GetPlayer() && _GetPlayer().SEX == CommonData.GENDER_FEMALE 
+			|| m_Attr.IsFriend && _GetFriend() && _GetFriend().SEX == CommonData.GENDER_FEMALE)
 		{
 			string voiceFemale = CommonData.m_pVoiceTable.GetFemaleVoice(name);
 			if(voiceFemale != string.Empty)
