@@ -152,7 +152,7 @@ public class CLoginUIController : NGUIControlBase
                 {
                     // The dialog is raised by the gap so the field sits just above the keyboard.
                     // For example, a deep height of 474 and a field at 300 give an offset of 174.
-                    float _fYOffset = (float)_iDeepKeyboardHeight - (float)_iFoucsItemPosY;
+                    float _fYOffset = (float)_iDeepKeyboardHeight - _iFoucsItemPosY;
                     m_instance.transform.localPosition = new Vector3(m_instance.transform.localPosition.x, m_instance.transform.localPosition.y + _fYOffset, m_instance.transform.localPosition.z);
                 }
 

@@ -101,16 +101,16 @@ public class CUICommon
                 m_vScale = Vector3.one;
                 if( Screen.height != 640 )
                 {
-                    if( (float)Screen.width / 960.0f < (float)Screen.height / 640.0f )
-                        m_vScale = new Vector3( (float)Screen.width / 960.0f, (float)Screen.width / 960.0f, 1 );
+                    if( Screen.width / 960.0f < Screen.height / 640.0f )
+                        m_vScale = new Vector3( Screen.width / 960.0f, Screen.width / 960.0f, 1 );
                     else
-                        m_vScale = new Vector3( (float)Screen.height / 640.0f, (float)Screen.height / 640.0f, 1 );
+                        m_vScale = new Vector3( Screen.height / 640.0f, Screen.height / 640.0f, 1 );
                 }
             }
-            else if( (float)Screen.width / BaseX < (float)Screen.height / BaseY )
-                m_vScale = new Vector3( (float)Screen.width / BaseX, (float)Screen.width / BaseX, 1 );
+            else if( Screen.width / BaseX < Screen.height / BaseY )
+                m_vScale = new Vector3( Screen.width / BaseX, Screen.width / BaseX, 1 );
             else
-                m_vScale = new Vector3( (float)Screen.height / BaseY, (float)Screen.height / BaseY, 1 );
+                m_vScale = new Vector3( Screen.height / BaseY, Screen.height / BaseY, 1 );
             return m_vScale;
         }
     }
@@ -550,10 +550,10 @@ public class CUICommon
 
             MProfile.Begin("CUICommon:DrawFontTexture");
 
-            m_rTempRect.width = (float)t.width;
+            m_rTempRect.width = t.width;
             // The texture is drawn at its own pixel size. The rect is a shared static, so callers
             // must copy the returned value before the next draw call.
-            m_rTempRect.height = (float)t.height;
+            m_rTempRect.height = t.height;
 
             // Save color
             Color curColor = GUI.color;
@@ -815,8 +815,8 @@ public class CUICommon
 
         // The style's content offset moves the rect, because the text is drawn as a texture and
         // the style is not used for drawing.
-        rect.x += (float)style.contentOffset.x;
-        rect.y += (float)style.contentOffset.y;
+        rect.x += style.contentOffset.x;
+        rect.y += style.contentOffset.y;
 
         DrawLabelWithDynamicFont(rect, sText, "Arial", style.fontSize, style.alignment, style.normal.textColor, options);
     }

@@ -173,7 +173,7 @@ public class HealthController : MonoBehaviour
 		}
 
 		if (HUD_HPBar)
-			HUD_HPBar.HPPercentage = (float)charAttr.HP/(float)charAttr.MaxHP;
+			HUD_HPBar.HPPercentage = (float)charAttr.HP/charAttr.MaxHP;
 
 		// OnDead goes to this object first, then the controller is told what died.
 		if( charAttr.HP == 0 )

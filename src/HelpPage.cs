@@ -231,11 +231,11 @@ public class HelpPage : MonoBehaviour {
         m_rFriendEntryBtnRect = new Rect(0, 0, m_uiFriendScrollMenu.m_fGridWidth, m_uiFriendScrollMenu.m_fGridHeight);
         if (m_tFriendEntry)
         {
-            m_rFriendEntryBtnRect.width = (float)m_tFriendEntry.width;
-            m_rFriendEntryBtnRect.height = (float)m_tFriendEntry.height;
+            m_rFriendEntryBtnRect.width = m_tFriendEntry.width;
+            m_rFriendEntryBtnRect.height = m_tFriendEntry.height;
 
-            m_rHiredFriedFrameRect.width = (float)m_tFriendEntry.width;
-            m_rHiredFriedFrameRect.height = (float)m_tFriendEntry.height;
+            m_rHiredFriedFrameRect.width = m_tFriendEntry.width;
+            m_rHiredFriedFrameRect.height = m_tFriendEntry.height;
         }
 
         if (IGameCenter.IsLoggedInGameCenter)
@@ -248,25 +248,25 @@ public class HelpPage : MonoBehaviour {
 
         // Initial all GUIContent
 
-        m_rTitleBarRect_1.width = (float)m_tTitleBarTexture.width;
-        m_rTitleBarRect_1.height = (float)m_tTitleBarTexture.height;
-        m_rTitleBarRect_2.width = (float)m_tTitleBarTexture.width;
-        m_rTitleBarRect_2.height = (float)m_tTitleBarTexture.height;
+        m_rTitleBarRect_1.width = m_tTitleBarTexture.width;
+        m_rTitleBarRect_1.height = m_tTitleBarTexture.height;
+        m_rTitleBarRect_2.width = m_tTitleBarTexture.width;
+        m_rTitleBarRect_2.height = m_tTitleBarTexture.height;
 
-        m_rFriendIconRect.width = (float)m_tFriendIconTexture.width;
-        m_rFriendIconRect.height = (float)m_tFriendIconTexture.height;
+        m_rFriendIconRect.width = m_tFriendIconTexture.width;
+        m_rFriendIconRect.height = m_tFriendIconTexture.height;
 
-        m_rHiredIconRect.width = (float)m_tFriendIconTexture.width;
-        m_rHiredIconRect.height = (float)m_tFriendIconTexture.height;
+        m_rHiredIconRect.width = m_tFriendIconTexture.width;
+        m_rHiredIconRect.height = m_tFriendIconTexture.height;
 
-        m_rButtomLineRect.width = (float)m_tButtomLineTexture.width;
-        m_rButtomLineRect.height = (float)m_tButtomLineTexture.height;
+        m_rButtomLineRect.width = m_tButtomLineTexture.width;
+        m_rButtomLineRect.height = m_tButtomLineTexture.height;
 
-        m_rSmallWindowRect.width = (float)m_tSmallWindowTexture.width;
-        m_rSmallWindowRect.height = (float)m_tSmallWindowTexture.height;
+        m_rSmallWindowRect.width = m_tSmallWindowTexture.width;
+        m_rSmallWindowRect.height = m_tSmallWindowTexture.height;
 
-        m_rBigWindowRect.width = (float)m_tBigWindowTexture.width;
-        m_rBigWindowRect.height = (float)m_tBigWindowTexture.height;
+        m_rBigWindowRect.width = m_tBigWindowTexture.width;
+        m_rBigWindowRect.height = m_tBigWindowTexture.height;
 
         // On 960x640 screens the layout moves down 55 units and the scroll frame loses 100 in
         // height, so the list still fits between the title bars and the bottom line.

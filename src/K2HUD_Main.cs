@@ -118,7 +118,7 @@ public class K2HUD_Main : NGUIControlBase, HUDControlInterface
 	{
 		UIAnchor[] anchors = m_UIRoot.GetComponentsInChildren<UIAnchor>();
 
-		float baseX = ((float)Screen.width / (float)Screen.height);
+		float baseX = ((float)Screen.width / Screen.height);
 		baseX *= m_UIRoot.manualHeight;
 		// Half of the width beyond the 960 base, as a fraction of the full virtual width. E.g.
 		// manual height 640 on a 16:9 screen gives baseX ≈ 1137.8, offset = 88.9 / 1137.8 ≈ 0.078;

@@ -545,7 +545,7 @@ public class K2HUD_MainPad : NGUIControlBase
                 return 0.0f;
             // The gauge values are cast to float before dividing, so a half gauge gives 0.5 and
             // not 0; a zero maximum would give NaN or infinity.
-            float fValue = (float)K2HUD_Main.MainPlayer.ChangeGauge / (float)K2HUD_Main.MainPlayer.ChangeGaugeMax;
+            float fValue = (float)K2HUD_Main.MainPlayer.ChangeGauge / K2HUD_Main.MainPlayer.ChangeGaugeMax;
             return fValue;
         }
     }
@@ -578,11 +578,11 @@ public class K2HUD_MainPad : NGUIControlBase
             float fValue = 0.0f;
             if (K2HUD_Main.MainPlayer.IsHumanMode)
             {
-                fValue = (float)K2HUD_Main.MainPlayer.SkillGauge / (float)K2HUD_Main.MainPlayer.SkillGaugeMax;
+                fValue = (float)K2HUD_Main.MainPlayer.SkillGauge / K2HUD_Main.MainPlayer.SkillGaugeMax;
             }
             else if (K2HUD_Main.MainPlayer.IsRobotMode)
             {
-                fValue = (float)K2HUD_Main.MainPlayer.RobotSkillGauge / (float)K2HUD_Main.MainPlayer.RobotSkillGaugeMax;
+                fValue = (float)K2HUD_Main.MainPlayer.RobotSkillGauge / K2HUD_Main.MainPlayer.RobotSkillGaugeMax;
             }
             return fValue;
         }

@@ -243,7 +243,7 @@ public class K2HUD_PlayerStats : NGUIControlBase
 			if(K2HUD_Main.MainPlayer)
 			{
 				// MaxHP of 0 gives a NaN or infinite ratio; the UI_HP clamps do not catch NaN.
-				return (float)K2HUD_Main.MainPlayer.HP/(float)K2HUD_Main.MainPlayer.MaxHP;
+				return (float)K2HUD_Main.MainPlayer.HP/K2HUD_Main.MainPlayer.MaxHP;
 			}
 			return 0.0f;
 		}
@@ -260,7 +260,7 @@ public class K2HUD_PlayerStats : NGUIControlBase
 				// zero.
 				if(K2HUD_Main.MainPlayer.GetLvUpExp() > 0)
 				{
-					return (float)K2HUD_Main.MainPlayer.lExp/(float)K2HUD_Main.MainPlayer.GetLvUpExp();
+					return (float)K2HUD_Main.MainPlayer.lExp/K2HUD_Main.MainPlayer.GetLvUpExp();
 				}
 				return 0.0f;
 			}

@@ -256,7 +256,7 @@ public class K2UIMain : NGUIVisibleControlBase
         UIAnchor[] itemAnchors = attachedRoot.GetComponentsInChildren<UIAnchor>();
         // Width of the screen in design units; for example a 1136x640 screen at manual height 640
         // gives 1136, so post is 88 and the relative offset is 88/1136.
-        float CurrenntScren = ((float)Screen.width / (float)Screen.height);
+        float CurrenntScren = ((float)Screen.width / Screen.height);
         CurrenntScren *= attachedRoot.manualHeight;
         Vector2 post = new Vector2((CurrenntScren - mainBaseX) / 2.0f, 0f);
         post /= CurrenntScren;

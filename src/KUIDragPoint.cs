@@ -107,7 +107,7 @@ public class KUIDragPoint : KUIBase {
 		{
 			// Step per frame so that frameCon steps land on pos; with a frameCon of 0 the old
 			// vector is kept but UIUpdate jumps straight to pos.
-			m_DragRecoverVector = (pos-m_DragValue) * (1.0f / (float)frameCon);
+			m_DragRecoverVector = (pos-m_DragValue) * (1.0f / frameCon);
 		}
 
 		m_DragRecoverFrameCon = frameCon;

@@ -261,7 +261,7 @@ public class PredloadPage : MonoBehaviour {
 		
 		// Width scales with progress, clamped to 0–100. With a 544-pixel-wide texture, progress 50
 		// gives 272 and progress 150 still gives 544.
-		m_rProgressBar.width = (float)((Mathf.Clamp(m_iProgress, 0, 100) * m_ProgressBar.width )/ 100);
+		m_rProgressBar.width = ((Mathf.Clamp(m_iProgress, 0, 100) * m_ProgressBar.width )/ 100);
 		
 		GUI.DrawTexture (m_rLoadingProgressBG, m_LoadingProgressBG);
 		GUI.DrawTexture (m_rLeftDress, m_LeftDress);

@@ -355,7 +355,7 @@ public class QuestPage : MonoBehaviour
 				// Past ten positions, the current index is scaled into the ten slots. For example,
 				// a max index of 19 gives param 0.5, so index 13 lights slot 6.
 				float param = 10f / (questListDragPointContainer.m_iDragHMaxMoveIndex + 1);
-				lightStuff = (int)((float)questListDragPointContainer.CurMoveHIndex * param);
+				lightStuff = (int)(questListDragPointContainer.CurMoveHIndex * param);
 			}
 			lightTexture.m_Rect.y = lightTexture.m_Rect.height * lightStuff;
 			lightTexture.m_bVisible = true;
