@@ -52,32 +52,32 @@ public class CChangePWUIController : NGUIControlBase
 	private void Awake()
 	{
 		// Child names come from the prefab. If one is renamed, Find returns null and Awake throws.
-		this.m_lblTitle = (this.gameObject.transform.Find("1TitleText").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblAccount = (this.gameObject.transform.Find("2AccountText").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblAccountEdit = (this.gameObject.transform.Find("3Account").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblPasswd = (this.gameObject.transform.Find("4PasswordText").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblPasswdEdit = (this.gameObject.transform.Find("5Password").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblNewPasswd = (this.gameObject.transform.Find("6NewPasswdText").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblNewPasswdEdit = (this.gameObject.transform.Find("7NewPasswd").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblConfirmNewPasswd = (this.gameObject.transform.Find("8ConfirmNewPasswdText").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblConfirmNewPasswdEdit = (this.gameObject.transform.Find("9ConfirmNewPasswd").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblEmail = (this.gameObject.transform.Find("10EmailText").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblEmailEdit = (this.gameObject.transform.Find("11Email").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblOK = (this.gameObject.transform.Find("12OK").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
-		this.m_lblCancel = (this.gameObject.transform.Find("13Cancel").GetComponent<NGUIControlLabel>() as NGUIControlLabel);
+		this.m_lblTitle = this.gameObject.transform.Find("1TitleText").GetComponent<NGUIControlLabel>();
+		this.m_lblAccount = this.gameObject.transform.Find("2AccountText").GetComponent<NGUIControlLabel>();
+		this.m_lblAccountEdit = this.gameObject.transform.Find("3Account").GetComponent<NGUIControlLabel>();
+		this.m_lblPasswd = this.gameObject.transform.Find("4PasswordText").GetComponent<NGUIControlLabel>();
+		this.m_lblPasswdEdit = this.gameObject.transform.Find("5Password").GetComponent<NGUIControlLabel>();
+		this.m_lblNewPasswd = this.gameObject.transform.Find("6NewPasswdText").GetComponent<NGUIControlLabel>();
+		this.m_lblNewPasswdEdit = this.gameObject.transform.Find("7NewPasswd").GetComponent<NGUIControlLabel>();
+		this.m_lblConfirmNewPasswd = this.gameObject.transform.Find("8ConfirmNewPasswdText").GetComponent<NGUIControlLabel>();
+		this.m_lblConfirmNewPasswdEdit = this.gameObject.transform.Find("9ConfirmNewPasswd").GetComponent<NGUIControlLabel>();
+		this.m_lblEmail = this.gameObject.transform.Find("10EmailText").GetComponent<NGUIControlLabel>();
+		this.m_lblEmailEdit = this.gameObject.transform.Find("11Email").GetComponent<NGUIControlLabel>();
+		this.m_lblOK = this.gameObject.transform.Find("12OK").GetComponent<NGUIControlLabel>();
+		this.m_lblCancel = this.gameObject.transform.Find("13Cancel").GetComponent<NGUIControlLabel>();
 
 		// Each numbered child supplies its label, its input, its frame sprite and its transform.
-		this.m_iptAccount = (this.gameObject.transform.Find("3Account").GetComponent<UIInput>() as UIInput);
-		this.m_iptPasswd = (this.gameObject.transform.Find("5Password").GetComponent<UIInput>() as UIInput);
-		this.m_iptNewPasswd = (this.gameObject.transform.Find("7NewPasswd").GetComponent<UIInput>() as UIInput);
-		this.m_iptConfirmNewPasswd = (this.gameObject.transform.Find("9ConfirmNewPasswd").GetComponent<UIInput>() as UIInput);
-		this.m_iptEmail = (this.gameObject.transform.Find("11Email").GetComponent<UIInput>() as UIInput);
+		this.m_iptAccount = this.gameObject.transform.Find("3Account").GetComponent<UIInput>();
+		this.m_iptPasswd = this.gameObject.transform.Find("5Password").GetComponent<UIInput>();
+		this.m_iptNewPasswd = this.gameObject.transform.Find("7NewPasswd").GetComponent<UIInput>();
+		this.m_iptConfirmNewPasswd = this.gameObject.transform.Find("9ConfirmNewPasswd").GetComponent<UIInput>();
+		this.m_iptEmail = this.gameObject.transform.Find("11Email").GetComponent<UIInput>();
 
-		this.m_sptAccount = (this.gameObject.transform.Find("3Account").GetComponentInChildren<UISlicedSprite>() as UISlicedSprite);
-		this.m_sptPasswd = (this.gameObject.transform.Find("5Password").GetComponentInChildren<UISlicedSprite>() as UISlicedSprite);
-		this.m_sptNewPasswd = (this.gameObject.transform.Find("7NewPasswd").GetComponentInChildren<UISlicedSprite>() as UISlicedSprite);
-		this.m_sptConfirmNewPasswd = (this.gameObject.transform.Find("9ConfirmNewPasswd").GetComponentInChildren<UISlicedSprite>() as UISlicedSprite);
-		this.m_sptEmail = (this.gameObject.transform.Find("11Email").GetComponentInChildren<UISlicedSprite>() as UISlicedSprite);
+		this.m_sptAccount = this.gameObject.transform.Find("3Account").GetComponentInChildren<UISlicedSprite>();
+		this.m_sptPasswd = this.gameObject.transform.Find("5Password").GetComponentInChildren<UISlicedSprite>();
+		this.m_sptNewPasswd = this.gameObject.transform.Find("7NewPasswd").GetComponentInChildren<UISlicedSprite>();
+		this.m_sptConfirmNewPasswd = this.gameObject.transform.Find("9ConfirmNewPasswd").GetComponentInChildren<UISlicedSprite>();
+		this.m_sptEmail = this.gameObject.transform.Find("11Email").GetComponentInChildren<UISlicedSprite>();
 
 		this.m_tfAccount = this.gameObject.transform.Find("3Account");
 		this.m_tfPasswd = this.gameObject.transform.Find("5Password");
@@ -105,7 +105,7 @@ public class CChangePWUIController : NGUIControlBase
 
 	private void Start()
 	{
-		m_localizer = (GameObject.Find("UILocalizer").GetComponent<NGUIControlLocalizer>() as NGUIControlLocalizer);
+		m_localizer = GameObject.Find("UILocalizer").GetComponent<NGUIControlLocalizer>();
 		m_localizer.Localize();
 	}
 

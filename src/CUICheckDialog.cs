@@ -618,7 +618,7 @@ public class CUICheckDialog : MonoBehaviour {
                              string cancel_btn_text,
                              Action<bool> fnCallback)
     {
-        CUICheckDialog _this = (CUICheckDialog)Instance;
+        CUICheckDialog _this = Instance;
         GUIStyle textStyle = new GUIStyle(m_pDefaultTextStyle);
         textStyle.alignment = textAnchor;
 

@@ -123,7 +123,7 @@ public class CUIPrompt : MonoBehaviour
 			{
 				if(m_ObjAttached==null)
 					m_ObjAttached = new GameObject("PromptObj");
-				m_Instance=(CUIPrompt)m_ObjAttached.AddComponent<CUIPrompt>();
+				m_Instance=m_ObjAttached.AddComponent<CUIPrompt>();
 			}
 			return m_Instance;
 		}

@@ -449,7 +449,7 @@ public class CUIScrollMenu : MonoBehaviour {
 
 	private void OnGUI()
 	{
-		if((GUISkin)m_Skin)
+		if(m_Skin)
 			GUI.skin = m_Skin;
 
 		GUI.depth = m_iGUIDepth;

@@ -153,7 +153,7 @@ public class DestroyController : MonoBehaviour
 		
 		
 		//-- add SObjAnimation----
-		SObjAnimation animation = so.GetComponent<SObjAnimation>() as SObjAnimation ;
+		SObjAnimation animation = so.GetComponent<SObjAnimation>();
 		if (animation == null) 
 		{
 			return null;

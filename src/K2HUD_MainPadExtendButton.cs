@@ -20,7 +20,7 @@ public class K2HUD_MainPadExtendButton : NGUITweenPositionControl
     public override void Show()
     {
         // Always tweens in from the hidden position, even if the button is already out.
-        transform.localPosition = (Vector3)HidePosition;
+        transform.localPosition = HidePosition;
         base.Show();
         m_fHideTime = ShowGap + Time.time;
         m_bIsShow = true;

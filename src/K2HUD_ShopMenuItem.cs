@@ -267,7 +267,7 @@ public class K2HUD_ShopMenuItem : NGUIControlBase
                 return;
             }
 
-            CShowcaseEntry _info = value as CShowcaseEntry;
+            CShowcaseEntry _info = value;
 
             IconID = _info.m_sIcon;
             ItemName = _info.m_sName;

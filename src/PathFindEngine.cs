@@ -40,7 +40,7 @@ public class PathFindGridScanner
 			return;
 		}
 		
-		MeshFilter mf = ((GameObject)tBase.gameObject).GetComponent("MeshFilter") as MeshFilter;
+		MeshFilter mf = tBase.gameObject.GetComponent("MeshFilter") as MeshFilter;
 		if(mf == null)
 		{
 			return;
@@ -99,7 +99,7 @@ public class PathFindGridScanner
 				continue;
 			}
 			
-			BoxCollider bc = ((GameObject)obs.gameObject).GetComponent<BoxCollider>();
+			BoxCollider bc = obs.gameObject.GetComponent<BoxCollider>();
 			
 			float obs_scale_x = obs.localScale.x;
 			float obs_scale_z = obs.localScale.z;
@@ -136,7 +136,7 @@ public class PathFindGridScanner
 			}
 
 			//Test box
-			BoxCollider box = ((GameObject)collObj.gameObject).GetComponent<BoxCollider>();
+			BoxCollider box = collObj.gameObject.GetComponent<BoxCollider>();
 			if (box != null && box.size != Vector3.zero)
 			{
 				float coll_scale_x = collObj.localScale.x;
@@ -181,7 +181,7 @@ public class PathFindGridScanner
 				}
 			}
 			
-			SphereCollider spc = ((GameObject)collObj.gameObject).GetComponent<SphereCollider>();
+			SphereCollider spc = collObj.gameObject.GetComponent<SphereCollider>();
 			if(spc)
 			{
 				float scalef = collObj.localScale.x;
@@ -199,7 +199,7 @@ public class PathFindGridScanner
 				m_arSphereObstacleList.Add(v);
 			}
 			
-			CapsuleCollider ccc = ((GameObject)collObj.gameObject).GetComponent<CapsuleCollider>();
+			CapsuleCollider ccc = collObj.gameObject.GetComponent<CapsuleCollider>();
 			if(ccc)
 			{
 				float scalef = collObj.localScale.x;

@@ -102,7 +102,7 @@ class PlaySFX : MonoBehaviour {
 
 			if(m_mapSFXPool[name].Count < m_iMaxSFXPoolSize) // new Pool
 			{
-				GameObject tSFXObj = (GameObject)(GameObject)Resources.Load("SFX/" + name, typeof(GameObject));
+				GameObject tSFXObj = (GameObject)Resources.Load("SFX/" + name, typeof(GameObject));
 
 				if(tSFXObj!=null) {
 					GameObject tSFX = (GameObject)GameObject.Instantiate(tSFXObj);
