@@ -94,7 +94,7 @@ public class ArenaShowcase : MonoBehaviour {
             // m_iArena and at least five slots in each array.
             for (int i = 0; i < 5; i++)
             {
-                m_aGoldReward[i] = (float)m_tbArenaRewardTable.m_mapArenaReward[m_iArena][i + 1].m_fGoldPercentage;
+                m_aGoldReward[i] = m_tbArenaRewardTable.m_mapArenaReward[m_iArena][i + 1].m_fGoldPercentage;
             }
         }
         else
@@ -105,11 +105,11 @@ public class ArenaShowcase : MonoBehaviour {
         {
             for (int i = 0; i < 5; i++)
             {
-                m_aSilverCost[i] = (int)m_tbArenaConditionTable.m_mapArenaCondition[m_iArena][i + 1].m_iSilver;
+                m_aSilverCost[i] = m_tbArenaConditionTable.m_mapArenaCondition[m_iArena][i + 1].m_iSilver;
             }
             for (int i = 0; i < 5; i++)
             {
-                m_aLevelLimit[i] = (int)m_tbArenaConditionTable.m_mapArenaCondition[m_iArena][i + 1].m_iLevel;
+                m_aLevelLimit[i] = m_tbArenaConditionTable.m_mapArenaCondition[m_iArena][i + 1].m_iLevel;
             }
         }
         else

@@ -46,7 +46,7 @@ public class CCharacterAttr : MonoBehaviour
         "NPCAttackRangeScale",
     };
 
-    private int[] m_Attr = new int[(int)ATTR_MAX];
+    private int[] m_Attr = new int[ATTR_MAX];
 
     /// <summary>
     /// The setter replaces the array without a length check, so a shorter array makes the
@@ -63,7 +63,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public void SetAttr(int iIndex, int iValue)
     {
-        if (iIndex >= 0 && iIndex < (int)ATTR_MAX)
+        if (iIndex >= 0 && iIndex < ATTR_MAX)
             m_Attr[iIndex] = iValue;
     }
 
@@ -72,7 +72,7 @@ public class CCharacterAttr : MonoBehaviour
     /// </summary>
     public void AddAttr(int iIndex, int iValue)
     {
-        if (iIndex >= 0 && iIndex < (int)ATTR_MAX)
+        if (iIndex >= 0 && iIndex < ATTR_MAX)
             m_Attr[iIndex] += iValue;
     }
 
@@ -82,7 +82,7 @@ public class CCharacterAttr : MonoBehaviour
     public int GetAttr(int iIndex)
     {
         // An out-of-range index reads as 0 instead of throwing.
-        if (iIndex >= 0 && iIndex < (int)ATTR_MAX)
+        if (iIndex >= 0 && iIndex < ATTR_MAX)
             return m_Attr[iIndex];
 
         return 0;

@@ -39,7 +39,7 @@ public class CJsonValue
     public T Get<T>(string key, T def)
     {
         T val = Cast<T>(_GetValue(key));
-        if ((object)val == null)
+        if (val == null)
         {
             return def;
         }

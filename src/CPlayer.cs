@@ -776,9 +776,9 @@ public class CPlayer : MonoBehaviour
         {
             ColorEntry color_source = CommonData.m_pColorTable.m_mapEntry[iItemID];
             Color ori_color = new Color(
-                (float)color_source.m_iColorR / 255.0f,
-                (float)color_source.m_iColorG / 255.0f,
-                (float)color_source.m_iColorB / 255.0f);
+                color_source.m_iColorR / 255.0f,
+                color_source.m_iColorG / 255.0f,
+                color_source.m_iColorB / 255.0f);
             
             // Reduces the table colour to its chromaticity, so each channel becomes a share of the
             // sum. For example, (200,100,0)/255 becomes about (0.667,0.333,0.0). The +0.001 keeps

@@ -33,12 +33,12 @@ public class CPoseRateEntry : GUtTableEntry
     /// </summary>
     public float AttackRate
     {
-        get { return ((float)m_iAttackRate * 0.0001f); }
+        get { return (m_iAttackRate * 0.0001f); }
     }
 
     public float Penetrate
     {
-        get { return ((float)m_iPenetrate); }
+        get { return (m_iPenetrate); }
     }
 }
 

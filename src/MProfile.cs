@@ -361,7 +361,7 @@ public class MProfile : CDaemon<MProfile>
             float fPercent = fSeconds * 100 / (m_fTotalSec * 1000);
             float fPerFrame = fSeconds / m_iFrames; // Time per frame
             float fName = fSeconds / recording.Count; // Time per call
-            float fPf = (float)recording.Count / (float)m_iFrames; // Calls per frame
+            float fPf = (float)recording.Count / m_iFrames; // Calls per frame
 
             _AppendInfo((fPercent.ToString("0.000") + "%").PadRight(iPadLength));
             _ConcatInfo((fPerFrame.ToString("0.000") + "ms").PadRight(iPadLength));

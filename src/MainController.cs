@@ -3514,7 +3514,7 @@ public class MainController : MonoBehaviour {
 				
 				for(int i = 0; i < numpoint; i ++)
 				{
-					float t = (float)i / (float)numpoint;
+					float t = (float)i / numpoint;
 					prePosition = (Vector2)Catmull_Rom(pre, cur, next, nnext, t);
 					GUI.DrawTexture(new Rect(prePosition.x, prePosition.y, width, width), lineTex);
 				}

@@ -52,7 +52,7 @@ public class TableUpdater : MonoBehaviour
 						++iValue;
 				}
 
-				return ((float)iValue / (float)m_Progress.Count);
+				return ((float)iValue / m_Progress.Count);
 			}
 			return 0.0f;
 		}

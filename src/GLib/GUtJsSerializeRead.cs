@@ -233,7 +233,7 @@ namespace GLib
             int temp = 0;
             if (Serialize(name, ref temp))
             {
-                return (int)temp;
+                return temp;
             }
             else
             {
@@ -245,7 +245,7 @@ namespace GLib
             long temp = 0;
             if (Serialize(name, ref temp))
             {
-                return (long)temp;
+                return temp;
             }
             else
             {
