@@ -54,14 +54,14 @@ public class K2UIGenderSelectManager : NGUITweenPositionControl
 
         // Loads every model that might be shown: -1 loads both, 0 only the male, 1 only the
         // female.
-        if ((int)m_iSelectSex != 1)
+        if (m_iSelectSex != 1)
         {
             if (PCMale)
             {
                 PCMale.LoadPC();
             }
         }
-        if ((int)m_iSelectSex != 0)
+        if (m_iSelectSex != 0)
         {
             if (PCFemale)
             {

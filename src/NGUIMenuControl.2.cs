@@ -75,7 +75,7 @@ public class iOSUIPlayModeMenu : NGUIMenuControl
         NGUITweenPositionControl Tween;
         NGUITweenPositionControl PrevTween;
 
-        int nLen = (int)TotalTween.Length;
+        int nLen = TotalTween.Length;
 
 
         // Walks from the last item down, copying each item's show and hide positions from the item
