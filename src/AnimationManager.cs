@@ -142,7 +142,6 @@ public class AnimationManager
 			BscData data = pFullData.m_DataList[i];
 			int iSize2 = data.m_FrameDataList.Count;
 			for(var j = 0; j < iSize2; ++j){
-				AnimationEvent evt = new AnimationEvent();				
 				BscFrameData frameData = data.m_FrameDataList[j];
 				if(data.m_DataType == dataType && frameData.Frame == frame){
 					return frameData;

@@ -3375,7 +3375,6 @@ public class MainController : MonoBehaviour {
 		// 筆劃結束，清除線段
 		if(bEnd)
 		{
-			bool bSwipe = false;
 			lineDrawing = false;
 			if(linePoints.Count >= 2)
 			{
@@ -3404,7 +3403,6 @@ public class MainController : MonoBehaviour {
 						if(pFightingRecord.iPC_Mode == 1)
 						{
 							dir.Normalize();
-							bSwipe = true;
 						}
 					}
 				}

@@ -68,9 +68,6 @@ public class iOSUIPlayModeMenu : NGUIMenuControl
 
         MenuUICaptionColors = captions;
 
-        // Read but not used afterwards in this method.
-        int nReachedMaxLv = MPlayerPrefab.GetInt("Continue_Level", 0);
-
         var TotalTween = MenuTweenPositionControls;
         NGUITweenPositionControl Tween;
         NGUITweenPositionControl PrevTween;

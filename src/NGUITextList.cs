@@ -240,7 +240,6 @@ public class NGUITextList : NGUIControlBase
         // The panel offset is flipped on Y and shifted by the box height, then divided by the text
         // scale, so the collider follows the scrolled content in the label's scaled space.
         UIPanel p = textLabel.panel;
-        Vector4 clip = p.clipRange;
         Vector3 center = p.cachedTransform.localPosition;
         center.y *= -1;
         center.y += TextBoxHeight;

@@ -145,7 +145,6 @@ public class SceneEntityBombTrigger : MonoBehaviour
 			if (pTarget.transform)
 			{
 				Vector3 direction = pTarget.transform.position - this.transform.position;
-				float range = charAttr.MonsterAttackRangeScale;
 				if (direction.magnitude < charAttr.MonsterAttackRangeScale)
 				{
 					this._ExecuteHit(pTarget, evt);
@@ -168,7 +167,6 @@ public class SceneEntityBombTrigger : MonoBehaviour
 		{
 			// 檢查範圍
 			Vector3 direction = target.transform.position - this.transform.position;
-			float range = charAttr.MonsterAttackRangeScale;
 			if (direction.magnitude < charAttr.MonsterAttackRangeScale)
 			{
 				this._ExecuteHit(target, evt);

@@ -145,7 +145,6 @@ public class SceneEntityDamageTrigger : MonoBehaviour
 		{
 			// 檢查範圍
 			Vector3 direction = target.transform.position - this.transform.position;
-			float range = charAttr.MonsterAttackRangeScale;
 			if (direction.magnitude < charAttr.MonsterAttackRangeScale)
 			{
 				this._ExecuteHit(target, evt);
