@@ -3375,7 +3375,6 @@ public class MainController : MonoBehaviour {
 		// 筆劃結束，清除線段
 		if(bEnd)
 		{
-			bool bSwipe = false;
 			lineDrawing = false;
 			if(linePoints.Count >= 2)
 			{
@@ -3404,7 +3403,6 @@ public class MainController : MonoBehaviour {
 						if(pFightingRecord.iPC_Mode == 1)
 						{
 							dir.Normalize();
-							bSwipe = true;
 						}
 					}
 				}
@@ -3514,7 +3512,7 @@ public class MainController : MonoBehaviour {
 				
 				for(int i = 0; i < numpoint; i ++)
 				{
-					float t = (float)i / (float)numpoint;
+					float t = (float)i / numpoint;
 					prePosition = (Vector2)Catmull_Rom(pre, cur, next, nnext, t);
 					GUI.DrawTexture(new Rect(prePosition.x, prePosition.y, width, width), lineTex);
 				}

@@ -68,14 +68,11 @@ public class iOSUIPlayModeMenu : NGUIMenuControl
 
         MenuUICaptionColors = captions;
 
-        // Read but not used afterwards in this method.
-        int nReachedMaxLv = MPlayerPrefab.GetInt("Continue_Level", 0);
-
         var TotalTween = MenuTweenPositionControls;
         NGUITweenPositionControl Tween;
         NGUITweenPositionControl PrevTween;
 
-        int nLen = (int)TotalTween.Length;
+        int nLen = TotalTween.Length;
 
 
         // Walks from the last item down, copying each item's show and hide positions from the item
