@@ -1,34 +1,29 @@
 using UnityEngine;
-using System;
 using System.Collections.Generic;
 
-public class CDropContent
+/// <summary>
+/// Loads drop content rows into a map keyed by row key; a duplicate key yields no entry for that
+/// row.
+/// </summary>
+public class CDropContentTable : GUtTableLoader
 {
-    public int m_iType;
-    public int m_iValue;
-}
+    public Dictionary<int, CDropContentEntry> m_mapEntry = new Dictionary<int, CDropContentEntry>();
 
-public class CDropContentEntry : GUtTableEntry
-{
-    public int m_iID;
-
-    public Dictionary<int, CDropContent> m_DropMap = new Dictionary<int,CDropContent>();
-
-    public override void _Update(string[] sRow)
+    /// <summary>
+    /// Clears the map so a reload does not keep rows from the previous load.
+    /// </summary>
+    protected override void BeforeLoad()
     {
-        int iColumn = 0;
-        m_iID = int.Parse(sRow[iColumn++]);
-
-        // Values come in type/value pairs after the ID. The last column is not read as a type, but
-        // a value at the last column is read. With an even column count the final pair reads past
-        // the end.
-        for (int i = iColumn; i < sRow.Length - 1; i+=2)
+        m_mapEntry.Clear();
+    }
+    protected override GUtTableEntry _MakeEntry(int iKey)
+    {
+        if (m_mapEntry.ContainsKey(iKey))
         {
-            CDropContent pContent = new CDropContent();
-            pContent.m_iType = int.Parse(sRow[i] != string.Empty ? sRow[i] : "0");
-            pContent.m_iValue = int.Parse(sRow[i + 1] != string.Empty ? sRow[i + 1] : "0");
-            // Keys are 0,1,2… in column order.
-            m_DropMap.Add(m_DropMap.Count, pContent);
+            return null;
         }
+        CDropContentEntry entry = new CDropContentEntry();
+        m_mapEntry.Add(iKey, entry);
+        return entry;
     }
 }
