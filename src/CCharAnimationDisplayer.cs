@@ -803,9 +803,7 @@ class CCharAnimationDisplayer : AnimationHandler
 		}
 		else
 		{
-			Vector3 temp = this.gameObject.transform.position;
 			art_control.position = this.gameObject.transform.position;
-			this.gameObject.transform.position = temp;
 		}
 	}
 

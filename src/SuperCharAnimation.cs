@@ -1292,10 +1292,7 @@ public class SuperCharAnimation : AnimationHandler
 		}
 		else
 		{
-			Vector3 undoVector = gameObject.transform.position;
-
 			aPControl.position = gameObject.transform.position;
-			gameObject.transform.position = undoVector;
 		}
 	}
 
