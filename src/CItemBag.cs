@@ -251,9 +251,8 @@ public class CItemBag
             if (it.m_iItemSet == set_id &&
                 it.m_iItemType == (int)ItemType.eHumanEquip)
             {
-                // Part 3 passes this range check but would index past the three-slot array.
                 if (it.m_iItemPart >= 0 &&
-                    it.m_iItemPart <= 3)
+                    it.m_iItemPart < 3)
                 {
                     have_pieces[it.m_iItemPart] = true;
                 }
@@ -289,7 +288,7 @@ public class CItemBag
                 it.m_iItemType == (int)ItemType.eHumanEquip)
             {
                 if (it.m_iItemPart >= 0 &&
-                    it.m_iItemPart <= 3)
+                    it.m_iItemPart < 3)
                 {
                     have_pieces[it.m_iItemPart] = true;
                 }
@@ -322,9 +321,8 @@ public class CItemBag
             if (it.m_iItemSet == set_id &&
                 it.m_iItemType == (int)ItemType.eRobotEquip)
             {
-                // Part 13 passes this range check but maps to slot 5, beyond the five-slot array.
                 if (it.m_iItemPart >= 8 &&
-                    it.m_iItemPart <= 13)
+                    it.m_iItemPart < 13)
                 {
                     have_pieces[it.m_iItemPart - 8] = true;
                 }
@@ -359,7 +357,7 @@ public class CItemBag
                 it.m_iItemType == (int)ItemType.eRobotEquip)
             {
                 if (it.m_iItemPart >= 8 &&
-                    it.m_iItemPart <= 13)
+                    it.m_iItemPart < 13)
                 {
                     have_pieces[it.m_iItemPart - 8] = true;
                 }

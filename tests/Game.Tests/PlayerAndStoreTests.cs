@@ -80,6 +80,26 @@ public class PlayerAndStoreTests
 		Assert.Equal(-1, pc.GetMaxPotionNextCost());
 	}
 
+	// A set is its human parts 0 to 2 or robot parts 8 to 12; a piece of another part number is no
+	// slot of the set.
+	[Fact]
+	public void ItemSetCountsOnlyItsOwnSlots()
+	{
+		CItemBag bag = new CItemBag();
+		foreach (int part in new int[] { 0, 1, 3, 8, 9, 10, 11, 13 })
+			bag.m_mapItems.Add(part, new ItemSets(part * 10 + 1, part < 8 ? 2 : 4, part, 1, 1));
+		Assert.False(bag.HaveHumanSet(1));
+		Assert.False(bag.HaveHumanTitleSet(1, 1));
+		Assert.False(bag.HaveRobotSet(1));
+		Assert.False(bag.HaveRobotTitleSet(1, 1));
+		bag.m_mapItems.Add(2, new ItemSets(21, 2, 2, 1, 1));
+		bag.m_mapItems.Add(12, new ItemSets(121, 4, 12, 1, 1));
+		Assert.True(bag.HaveHumanSet(1));
+		Assert.True(bag.HaveHumanTitleSet(1, 1));
+		Assert.True(bag.HaveRobotSet(1));
+		Assert.True(bag.HaveRobotTitleSet(1, 1));
+	}
+
 	// The shop sells for silver, diamonds, gold, friend points and silver by level, puts the
 	// goods in the bag and equips them, and a present box opens into its items.
 	[Fact]
