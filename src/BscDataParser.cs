@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// One keyed entry of an action track. IPn, FPn and SPn hold the int, float and quoted-string
@@ -136,11 +137,11 @@ public class BscDataParser
 
     /// <summary>
     /// Splits the inside of a track's braces into top-level "{...}" frame strings. stIndex and
-    /// edIndex are both inclusive.
+    /// edIndex are both inclusive; empty braces give no frames.
     /// </summary>
     private bool _ParseFrameDataStringToList(string text,int stIndex,int edIndex)
     {
-        if (edIndex <= stIndex) return false;
+        if (edIndex + 1 < stIndex) return false;
 
         m_TempFrameDataStringList.Clear();
 
@@ -258,7 +259,7 @@ public class BscDataParser
     private bool _ParseFrameDataFloatValue(string strVar, string strValue, ref BscFrameData data)
     {
         int varIdx = int.Parse(strVar.Substring(2));
-        float num = float.Parse(strValue);
+        float num = float.Parse(strValue, CultureInfo.InvariantCulture);
         if (varIdx > 0 && varIdx <= 5)
         {
             switch (varIdx)
@@ -333,7 +334,7 @@ public class BscDataParser
         // unknown prefix is ignored and still counts as success.
         if (strVar == "frame")
         {
-            float num = float.Parse(strValue);
+            float num = float.Parse(strValue, CultureInfo.InvariantCulture);
             data.Frame = num;
             result = true;
         }
@@ -451,9 +452,7 @@ public class BscDataParser
         bool result = true;
 
         m_TempFullData = new BscFullData();
-        // The extra -1 cuts the last character before '=', so "attack =" gives "attack". When
-        // there is no space, as in "attack=", the name loses its final letter.
-        m_TempFullData.m_ActionName = text.Substring(stIndex,equalIdx - stIndex - 1).Trim();
+        m_TempFullData.m_ActionName = text.Substring(stIndex,equalIdx - stIndex).Trim();
 
         int scopeStIndex = 0;
         int scopeEdIndex = 0;
@@ -471,11 +470,10 @@ public class BscDataParser
         while (true)
         {
             bool needParseData = false;
-            // Stops when only spaces, newlines and braces are left before the closing brace. Tabs
-            // count as content, so a tab there starts another track parse, which fails.
+            // Stops when only spaces, tabs, newlines and braces are left before the closing brace.
             for (int i = tempStIndex; i < scopeEdIndex; i++)
             {
-                if (text[i] != ' ' && text[i] != '}' && text[i] != '\r' && text[i] != '\n')
+                if (text[i] != ' ' && text[i] != '}' && text[i] != '\r' && text[i] != '\n' && text[i] != '\t')
                 {
                     needParseData = true;
                     break;

@@ -201,4 +201,31 @@ public class PathAndAnimationTests
 		Assert.False(parser.Parse("b = {\nwalk = {\n{frame=1}\n}\n}\n"));
 		Assert.False(parser.m_FullDataList.ContainsKey("b"));
 	}
+
+	// Indented files, a name written close to its '=', an empty track and a device whose decimal
+	// separator is a comma all read as the plain form does, and the actions after them are kept.
+	[Fact]
+	public void CombatDataParserReadsIndentedTightAndEmptyActionsInAnyLocale()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)culture.Clone();
+		comma.NumberFormat.NumberDecimalSeparator = ",";
+		comma.NumberFormat.NumberGroupSeparator = ".";
+		System.Globalization.CultureInfo.CurrentCulture = comma;
+		try
+		{
+			BscDataParser parser = new BscDataParser();
+			Assert.True(parser.Parse("atk= {\n\thit = {\n\t\t{frame=0.3,FP5=2.5}\n\t}\n\tsound = {}\n\t}\nend = {\nSFX = {\n{frame=0.5}\n}\n}\n"));
+			List<BscData> tracks = parser.m_FullDataList["atk"].m_DataList;
+			Assert.Equal(2, tracks.Count);
+			Assert.Equal(0.3f, tracks[0].m_FrameDataList[0].Frame);
+			Assert.Equal(2.5f, tracks[0].m_FrameDataList[0].FP5);
+			Assert.Empty(tracks[1].m_FrameDataList);
+			Assert.Equal(0.5f, parser.m_FullDataList["end"].m_DataList[0].m_FrameDataList[0].Frame);
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
 }
