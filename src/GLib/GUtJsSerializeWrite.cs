@@ -45,12 +45,12 @@ namespace GLib
             return true;
         }
         /// <summary>
-        /// The long goes in as a float number field, the NUMBER type the reader's long overload
+        /// The long goes in as a whole number field, the NUMBER type the reader's long overload
         /// expects.
         /// </summary>
         public override bool Serialize(string name, ref long i)
         {
-            m_jsObj.AddField(name, (float)i);
+            m_jsObj.AddField(name, i);
             return true;
         }
         public override bool Serialize(string name, ref JSONObject jso)

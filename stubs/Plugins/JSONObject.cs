@@ -140,6 +140,14 @@ public class JSONObject
 		AddField(name, o);
 	}
 
+	public void AddField(string name, long val)
+	{
+		JSONObject o = new JSONObject();
+		o.type = Type.NUMBER;
+		o.n = val;
+		AddField(name, o);
+	}
+
 	// Adds a field, making this an OBJECT if it was NULL. A null value is added as a NULL object.
 	public void AddField(string name, JSONObject obj)
 	{

@@ -189,7 +189,7 @@ public class DialogAndToolTests
 		int iCount = 3;
 		float fPrice = 0.99f;
 		bool bSandbox = true;
-		long lTime = 1386000000L;
+		long lTime = 1386000001L;
 		JSONObject extra = new JSONObject();
 		extra.AddField("uid", "77");
 		Assert.True(writer.WriteMode());
@@ -207,7 +207,7 @@ public class DialogAndToolTests
 		Assert.Equal("diamond_100", reader.ReadString("productID", string.Empty));
 		Assert.Equal(3, reader.ReadInteger("count", -1));
 		Assert.Equal(0.99f, reader.ReadFloat("price", -1f));
-		Assert.Equal(1386000000L, reader.ReadLong("time", -1L));
+		Assert.Equal(1386000001L, reader.ReadLong("time", -1L));
 		bool bRead = false;
 		Assert.True(reader.Serialize("sandbox", ref bRead));
 		Assert.True(bRead);
