@@ -678,19 +678,19 @@ public class MPlayerPrefab
 
             _AddKey(account_id, "PC_Exp", ValueType.STRING);
 
-            _AddKey(account_id, "PC_Equip", ValueType.INT);
-            _AddKey(account_id, "PC_Equip", ValueType.INT);
-            _AddKey(account_id, "PC_Equip", ValueType.INT);
-            _AddKey(account_id, "PC_Equip", ValueType.INT);
-            _AddKey(account_id, "PC_Equip", ValueType.INT);
-            _AddKey(account_id, "PC_Equip", ValueType.INT);
-            _AddKey(account_id, "PC_Equip", ValueType.INT);
-            _AddKey(account_id, "PC_Equip", ValueType.INT);
+            _AddKey(account_id, "PC_Equip0", ValueType.INT);
+            _AddKey(account_id, "PC_Equip1", ValueType.INT);
+            _AddKey(account_id, "PC_Equip2", ValueType.INT);
+            _AddKey(account_id, "PC_Equip3", ValueType.INT);
+            _AddKey(account_id, "PC_Equip4", ValueType.INT);
+            _AddKey(account_id, "PC_Equip5", ValueType.INT);
+            _AddKey(account_id, "PC_Equip6", ValueType.INT);
+            _AddKey(account_id, "PC_Equip7", ValueType.INT);
 
             _AddKey(account_id, "PC_CurrentWeapon", ValueType.INT);
-            _AddKey(account_id, "PC_EquipItem", ValueType.INT);
-            _AddKey(account_id, "PC_EquipItem", ValueType.INT);
-            _AddKey(account_id, "PC_EquipItem", ValueType.INT);
+            _AddKey(account_id, "PC_EquipItem0", ValueType.INT);
+            _AddKey(account_id, "PC_EquipItem1", ValueType.INT);
+            _AddKey(account_id, "PC_EquipItem2", ValueType.INT);
 
 
             foreach (ItemTableEntry pEntry in CommonData.m_pItemTable.m_mapEntry.Values)

@@ -353,6 +353,24 @@ public class BootTests
 		ForgetSaves();
 	}
 
+	// A save of the older form, a key per account in PlayerPrefs, is carried into the key list slot by slot.
+	[Fact]
+	public void OlderSaveKeepsEachEquipmentSlot()
+	{
+		FreshStart();
+		PlayerPrefs.SetString("Unique_KeyList", "[{},{},{}]");
+		PlayerPrefs.SetString("0_PC_Name", "Player");
+		PlayerPrefs.SetInt("0_PC_Equip0", 200000001);
+		PlayerPrefs.SetInt("0_PC_Equip6", 100000002);
+		PlayerPrefs.SetInt("0_PC_EquipItem1", 500000001);
+		MPlayerPrefab.Init();
+		Assert.Equal(200000001, MPlayerPrefab.GetInt("PC_Equip0"));
+		Assert.Equal(100000002, MPlayerPrefab.GetInt("PC_Equip6"));
+		Assert.Equal(500000001, MPlayerPrefab.GetInt("PC_EquipItem1"));
+		Assert.Equal("Player", MPlayerPrefab.GetString("PC_Name"));
+		ForgetSaves();
+	}
+
 	[Fact]
 	public void SaveDataRoundTripsThroughTheEncryptedFile()
 	{
