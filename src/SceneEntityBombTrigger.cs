@@ -81,8 +81,8 @@ public class SceneEntityBombTrigger : MonoBehaviour
 
 			// The bomb swells at a rate of MonsterSizeScale*fScaleRate divided by fDelayTime. For
 			// example, with a scale of 1, a rate of 1 and a delay of 2 s, the bomb grows from 1 to
-			// about 2. A zero fDelayTime divides by zero.
-			fCurScale += (charAttr.MonsterSizeScale * fScaleRate) * Time.deltaTime / fDelayTime;
+			// about 2. With no delay it blasts at once and does not swell.
+			if (fDelayTime > 0.0f) fCurScale += (charAttr.MonsterSizeScale * fScaleRate) * Time.deltaTime / fDelayTime;
 			this.transform.localScale = new Vector3(fCurScale, fCurScale, fCurScale);
 		}
 	}
