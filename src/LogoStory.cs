@@ -34,10 +34,10 @@ public class LogoStory : MonoBehaviour
     {
         Vector3 size = guitex.transform.localScale;
 
-        // Example: on a 2048x1536 screen this gives scale 0.5 by 0.5; on exactly 1024x768 it would
-        // be zero.
-        size.x = (Screen.width - 1024) / 2048.0f;
-        size.y = (Screen.height - 768) / 1536.0f;
+        // The scale is the part of the screen beyond 1024x768 that the texture must fill. Example:
+        // on a 2048x1536 screen this gives scale 0.5 by 0.5; on exactly 1024x768 it would be zero.
+        size.x = (Screen.width - 1024) / (float)Screen.width;
+        size.y = (Screen.height - 768) / (float)Screen.height;
         
         guitex.transform.localScale = size;
     }
