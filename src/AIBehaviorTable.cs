@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// One behaviour: a chain of attack poses done in order, picked when the HP and distance
@@ -38,14 +39,14 @@ public class AIBehaviorEntry : GUtTableEntry
         m_iID = int.Parse(sRow[j]); j++;
         m_iHPMin = int.Parse(sRow[j]); j++;
         m_iHPMax = int.Parse(sRow[j]); j++;
-        m_fDistMin = float.Parse(sRow[j]); j++;
-        m_fDistMax = float.Parse(sRow[j]); j++;
+        m_fDistMin = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        m_fDistMax = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
         m_bFirstOnly = int.Parse(sRow[j]) != 0; j++;
         j++;
         m_vAction = AIEntry.ParseIntList(sRow[j]); j++;
-        m_fCDTime = float.Parse(sRow[j]); j++;
-        m_fGoBack = float.Parse(sRow[j]); j++;
-        m_fAttackRangeParam = float.Parse(sRow[j]); j++;
+        m_fCDTime = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        m_fGoBack = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        m_fAttackRangeParam = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
     }
 
     /// <summary>

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// One state change: while the HP and distance conditions hold, the attribute m_iAttr is set to
@@ -33,8 +34,8 @@ public class AIStateEntry : GUtTableEntry
         m_iID = int.Parse(sRow[j]); j++;
         m_iHPMin = int.Parse(sRow[j]); j++;
         m_iHPMax = int.Parse(sRow[j]); j++;
-        m_fDistMin = float.Parse(sRow[j]); j++;
-        m_fDistMax = float.Parse(sRow[j]); j++;
+        m_fDistMin = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        m_fDistMax = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
         m_iAttr = int.Parse(sRow[j]); j++;
         m_iParam = int.Parse(sRow[j]); j++;
         m_bEffect = int.Parse(sRow[j]) != 0; j++;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Summon done every m_fTime seconds by a monster or scene object (NPCAI, SObjAI).
@@ -26,7 +27,7 @@ public class AISummonEntry : GUtTableEntry
     {
         int j = 0;
         m_iID = int.Parse(sRow[j]); j++;
-        m_fTime = float.Parse(sRow[j]); j++;
+        m_fTime = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
         m_bInside = int.Parse(sRow[j]) != 0; j++;
         m_iMonsterID = int.Parse(sRow[j]); j++;
         m_iMonsterAI = int.Parse(sRow[j]); j++;

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// One AI: the behaviours it may pick (in priority order), its state changes, its summon and the
@@ -28,7 +29,7 @@ public class AIEntry : GUtTableEntry
         m_vBehavior = ParseIntList(sRow[j]); j++;
         m_vAIStateID = ParseIntList(sRow[j]); j++;
         m_iSummonID = int.Parse(sRow[j]); j++;
-        m_fWaitTime = float.Parse(sRow[j]); j++;
+        m_fWaitTime = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
     }
 
     /// <summary>

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class CDestroyObjectEntry : GUtTableEntry
 {
@@ -22,19 +23,19 @@ public class CDestroyObjectEntry : GUtTableEntry
         m_sSceneName = sRow[iColumn++];
         m_sObjectName = sRow[iColumn++];
 
-        float x = float.Parse(sRow[iColumn++]);
-        float y = float.Parse(sRow[iColumn++]);
-        float z = float.Parse(sRow[iColumn++]);
+        float x = float.Parse(sRow[iColumn++], CultureInfo.InvariantCulture);
+        float y = float.Parse(sRow[iColumn++], CultureInfo.InvariantCulture);
+        float z = float.Parse(sRow[iColumn++], CultureInfo.InvariantCulture);
         m_vObjectPos = new Vector3(x, y, z);
 
-        x = float.Parse(sRow[iColumn++]);
-        y = float.Parse(sRow[iColumn++]);
-        z = float.Parse(sRow[iColumn++]);
+        x = float.Parse(sRow[iColumn++], CultureInfo.InvariantCulture);
+        y = float.Parse(sRow[iColumn++], CultureInfo.InvariantCulture);
+        z = float.Parse(sRow[iColumn++], CultureInfo.InvariantCulture);
         m_vObjectDir = new Vector3(x, y, z);
 
-        x = float.Parse(sRow[iColumn++]);
-        y = float.Parse(sRow[iColumn++]);
-        z = float.Parse(sRow[iColumn++]);
+        x = float.Parse(sRow[iColumn++], CultureInfo.InvariantCulture);
+        y = float.Parse(sRow[iColumn++], CultureInfo.InvariantCulture);
+        z = float.Parse(sRow[iColumn++], CultureInfo.InvariantCulture);
         m_vObjectScale = new Vector3(x, y, z);
     }
 }

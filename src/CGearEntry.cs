@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// A gear spawn row holding an ID, a model name, a drop ID and then x,y pairs of spawn positions.
@@ -23,8 +24,8 @@ public class CGearEntry : GUtTableEntry
 
         for (int i = curr; i < sRow.Length - 1; i += 2)
         {
-            float x = float.Parse(sRow[i]);
-            float y = float.Parse(sRow[i + 1]);
+            float x = float.Parse(sRow[i], CultureInfo.InvariantCulture);
+            float y = float.Parse(sRow[i + 1], CultureInfo.InvariantCulture);
             // A pair is skipped if either coordinate is zero, not only when both are.
             if (x != 0.0f && y != 0.0f)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Keyed by pose name; column 0 is read only as the loader key.
@@ -22,8 +23,8 @@ public class CPoseRateEntry : GUtTableEntry
         m_iAttackRate = int.Parse(sRow[2]);
         m_iPenetrate = int.Parse(sRow[3]);
         
-        m_fHitBackDistance = float.Parse(sRow[4]);
-        m_fCastingTime = float.Parse(sRow[5]);
+        m_fHitBackDistance = float.Parse(sRow[4], CultureInfo.InvariantCulture);
+        m_fCastingTime = float.Parse(sRow[5], CultureInfo.InvariantCulture);
         m_sSFX = sRow[6].Replace("\"", string.Empty);
         m_sSound = sRow[7].Replace("\"", string.Empty);
     }

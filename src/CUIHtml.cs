@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Xml;
 using System.Text;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Small HTML-like markup drawn with IMGUI, left to right with line wrapping inside a rect:
@@ -169,7 +170,7 @@ public static class CUIHtml
 	private static float _AttributeFloat(XmlNode node, string sName, float fDefault)
 	{
 		float f;
-		if(float.TryParse(_Attribute(node, sName), out f))
+		if(float.TryParse(_Attribute(node, sName), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out f))
 			return f;
 		return fDefault;
 	}

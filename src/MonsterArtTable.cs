@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// Art settings of a monster model (MainController sets them on the spawned monster).
@@ -27,10 +28,10 @@ public class MonsterArtEntry : GUtTableEntry
         int j = 0;
         m_sModel = sRow[j]; j++;
         m_iWeaponType = int.Parse(sRow[j]); j++;
-        m_fDeadTime = float.Parse(sRow[j]); j++;
-        m_fHitBackDistance = float.Parse(sRow[j]); j++;
-        m_fHitBackTime = float.Parse(sRow[j]); j++;
-        m_fArtMoveSpeed = float.Parse(sRow[j]); j++;
+        m_fDeadTime = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        m_fHitBackDistance = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        m_fHitBackTime = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        m_fArtMoveSpeed = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
     }
 }
 

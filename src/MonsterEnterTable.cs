@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 /// <summary>
 /// One spawn line of a batch in a level table (level_beginner, level_1_NN, arena_1_NN).
@@ -50,21 +51,21 @@ public class MonsterEnterEntry : GUtTableEntry
         int j = 0;
         m_iWave = int.Parse(sRow[j]); j++;
         m_iBatch = int.Parse(sRow[j]); j++;
-        m_fBatchTime = float.Parse(sRow[j]); j++;
+        m_fBatchTime = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
         m_iMonsterID = int.Parse(sRow[j]); j++;
         m_iSceneEntityID = int.Parse(sRow[j]); j++;
         m_iItemID = int.Parse(sRow[j]); j++;
         m_iAI = int.Parse(sRow[j]); j++;
         m_iValue = int.Parse(sRow[j]); j++;
-        m_fPopRate = float.Parse(sRow[j]); j++;
+        m_fPopRate = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
         m_iOnStage = int.Parse(sRow[j]); j++;
         m_iEnterType = int.Parse(sRow[j]); j++;
-        m_fRMin = float.Parse(sRow[j]); j++;
-        m_fRMax = float.Parse(sRow[j]); j++;
-        float fX = float.Parse(sRow[j]); j++;
-        float fY = float.Parse(sRow[j]); j++;
-        float fW = float.Parse(sRow[j]); j++;
-        float fH = float.Parse(sRow[j]); j++;
+        m_fRMin = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        m_fRMax = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        float fX = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        float fY = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        float fW = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
+        float fH = float.Parse(sRow[j], CultureInfo.InvariantCulture); j++;
         m_EnterRect = new Rect(fX, fY, fW, fH);
         m_sSound = sRow[j]; j++;
     }

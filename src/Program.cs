@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using System.Globalization;
 
 public class CVoiceTable : GUtTableLoader
 {
@@ -431,9 +432,9 @@ public class ColorTicketEntry : GUtTableEntry
         int iRowIndex = 0;
         m_iColorID = int.Parse(sRow[iRowIndex]); iRowIndex++;
         m_sIconName = sRow[iRowIndex]; iRowIndex++;
-        m_fColorR = float.Parse(sRow[iRowIndex]); iRowIndex++;
-        m_fColorG = float.Parse(sRow[iRowIndex]); iRowIndex++;
-        m_fColorB = float.Parse(sRow[iRowIndex]); iRowIndex++;
+        m_fColorR = float.Parse(sRow[iRowIndex], CultureInfo.InvariantCulture); iRowIndex++;
+        m_fColorG = float.Parse(sRow[iRowIndex], CultureInfo.InvariantCulture); iRowIndex++;
+        m_fColorB = float.Parse(sRow[iRowIndex], CultureInfo.InvariantCulture); iRowIndex++;
         m_iMoneyType = int.Parse(sRow[iRowIndex]); iRowIndex++;
         m_iCost = int.Parse(sRow[iRowIndex]); iRowIndex++;
         m_iLocked = int.Parse(sRow[iRowIndex]); iRowIndex++;

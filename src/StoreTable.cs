@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// One shop row; instances sort by m_iOrderID only, so equal order IDs compare as 0 and keep no
@@ -38,9 +39,9 @@ public class StoreTableEntry : GUtTableEntry, System.IComparable
         this.m_iNums = int.Parse(sRow[i]); i++;
         this.m_iOrderID = int.Parse(sRow[i]); i++;
         this.m_iMoneyType = int.Parse(sRow[i]); i++;
-        this.m_fCost = float.Parse(sRow[i]); i++;
+        this.m_fCost = float.Parse(sRow[i], CultureInfo.InvariantCulture); i++;
         this.m_iReType = int.Parse(sRow[i]); i++;
-        this.m_fReCost = float.Parse(sRow[i]); i++;
+        this.m_fReCost = float.Parse(sRow[i], CultureInfo.InvariantCulture); i++;
         this.m_iState = int.Parse(sRow[i]); i++;
         this.m_iEnable = int.Parse(sRow[i]); i++;
         // m_iOrginalNums keeps the loaded quantity so later edits to m_iNums leave the table value

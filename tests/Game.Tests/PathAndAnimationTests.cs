@@ -203,9 +203,10 @@ public class PathAndAnimationTests
 	}
 
 	// Indented files, a name written close to its '=', an empty track and a device whose decimal
-	// separator is a comma all read as the plain form does, and the actions after them are kept.
+	// separator is a comma all read as the plain form does, and the actions after them are kept; the
+	// tables' numbers too are read with their dot on such a device.
 	[Fact]
-	public void CombatDataParserReadsIndentedTightAndEmptyActionsInAnyLocale()
+	public void CombatDataReadsIndentedTightAndEmptyActionsAndDotNumbersInAnyLocale()
 	{
 		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
 		System.Globalization.CultureInfo comma = (System.Globalization.CultureInfo)culture.Clone();
@@ -222,6 +223,10 @@ public class PathAndAnimationTests
 			Assert.Equal(2.5f, tracks[0].m_FrameDataList[0].FP5);
 			Assert.Empty(tracks[1].m_FrameDataList);
 			Assert.Equal(0.5f, parser.m_FullDataList["end"].m_DataList[0].m_FrameDataList[0].Frame);
+
+			MonsterArtTable art = new MonsterArtTable();
+			Assert.True(art.ParseText("Table:monster_art.csv\nDimension:6,1,1\nm101,17,2,0.2,0.25,0.3\n"));
+			Assert.Equal(0.25f, art.m_mapEntry["m101"].m_fHitBackTime);
 		}
 		finally
 		{
